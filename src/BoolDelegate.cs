@@ -1,0 +1,4 @@
+/// <summary>
+/// Parameterless predicate returning a bool.
+/// </summary>
+public delegate bool BoolDelegate();

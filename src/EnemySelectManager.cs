@@ -1,0 +1,47 @@
+public enum ParameterComparison
+{
+	/// <summary>
+	/// Default value is Greater, not Off, since Greater is declared first and takes zero.
+	/// </summary>
+	Greater, Smaller, Off
+}
+
+public enum ParameterResult
+{
+	Win, Loss, Draw, All
+}
+
+public enum ParameterOwner
+{
+	Player, Enemy, All
+}
+
+public enum ParameterScope
+{
+	This, Neighbour, Other, All
+}
+
+public enum ParameterTurnToAsh
+{
+	False, True
+}
+
+public enum ParameterBurn
+{
+	False, True
+}
+
+public enum ParameterChoose
+{
+	False, True
+}
+
+public enum ParameterActivation
+{
+	Manual, Passive, Instant, Scroll, None
+}
+
+public enum ParameterElement
+{
+	Ash, Fire, Water, Wood, Off
+}

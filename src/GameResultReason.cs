@@ -1,0 +1,11 @@
+/// <summary>
+/// Normal is 0, so a default-initialised value reads as Normal.
+/// </summary>
+public enum GameResultReason
+{
+	Normal,
+	FlipCoinError,
+	GaveUpWithButton,
+	TimerFinished,
+	RoomError
+}

@@ -1,0 +1,17 @@
+/// <summary>
+/// Values are implicit from 0, so ArenaDefault is the type's default.
+/// </summary>
+public enum GoToScreen
+{
+	ArenaDefault,
+	Crafting,
+	ArenaRanking,
+	Campaign,
+	ArenaCasual,
+	ArenaFriends,
+	BuildingType,
+	CampaignMissionXInChapterY,
+	City,
+	ShopBooster,
+	OptionsTab
+}
