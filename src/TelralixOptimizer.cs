@@ -6,7 +6,7 @@ using UnityEngine;
 /// Scans the loaded scene for rendering and physics setups worth reviewing. The results are
 /// snapshots and do not update themselves.
 /// </summary>
-public static class TelralixOptimizer
+public static class TequilaOptimizer
 {
 	public class TelralixOptimizerData
 	{
@@ -53,13 +53,13 @@ public static class TelralixOptimizer
 	/// <summary>
 	/// Created on first access and then shared.
 	/// </summary>
-	public static TelralixRuntimeOptimizer Runtime
+	public static TequilaRuntimeOptimizer Runtime
 	{
 		get
 		{
 			if (runtimeOptimizer == null)
 			{
-				runtimeOptimizer = new TelralixRuntimeOptimizer();
+				runtimeOptimizer = new TequilaRuntimeOptimizer();
 			}
 
 			return runtimeOptimizer;
@@ -225,7 +225,7 @@ public static class TelralixOptimizer
 		}
 	}
 
-	private static TelralixRuntimeOptimizer runtimeOptimizer;
+	private static TequilaRuntimeOptimizer runtimeOptimizer;
 	/// <summary>
 	/// Keys are full hierarchy paths, and the bool values are never read. Being static, the set
 	/// keeps growing for the whole session.

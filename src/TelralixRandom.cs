@@ -1,19 +1,19 @@
 using System;
 
-public partial class TelralixRandom
+public partial class TequilaRandom
 {
-    public TelralixRandom(RandomValueDelegate random)
+    public TequilaRandom(RandomValueDelegate random)
     {
         nextValue = random;
     }
 
-    public static TelralixRandom Main
+    public static TequilaRandom Main
     {
         get
         {
             if (mainRandom == null)
             {
-                mainRandom = new TelralixRandom();
+                mainRandom = new TequilaRandom();
             }
 
             return mainRandom;
@@ -100,7 +100,7 @@ public partial class TelralixRandom
         }
     }
 
-    private static TelralixRandom mainRandom;
+    private static TequilaRandom mainRandom;
     private RandomValueDelegate nextValue;
     private System.Random random;
 }

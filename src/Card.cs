@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A card on the screen.
+/// </summary>
+public class Card : MonoBehaviour
+{
+}

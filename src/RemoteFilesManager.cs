@@ -1,0 +1,6 @@
+/// <summary>
+/// Keeps the files that are fetched from the server; CardRemoteFiles creates it and AssetBundleSoundManager uses it.
+/// </summary>
+public class RemoteFilesManager
+{
+}

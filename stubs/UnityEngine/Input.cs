@@ -1,0 +1,91 @@
+// Stand-in for Unity's Input (UnityEngine): holds the touches, mouse and keys that the host delivers.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        private static readonly Queue<List<Touch>> queued = new Queue<List<Touch>>();
+        private static Touch[] current = new Touch[0];
+        private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        private static readonly List<KeyCode> keysQueued = new List<KeyCode>();
+
+        public static bool multiTouchEnabled { get; set; }
+        public static Vector3 acceleration { get; set; }
+        public static Touch[] touches { get { return current.ToArray(); } }
+        public static int touchCount { get { return current.Length; } }
+        public static Touch GetTouch(int index) { return current[index]; }
+        public static Vector3 mousePosition { get; private set; }
+        public static bool anyKey { get { return keysHeld.Count > 0 || current.Length > 0; } }
+        public static bool anyKeyDown { get { return keysDown.Count > 0 || current.Any(t => t.phase == TouchPhase.Began); } }
+
+        /// <summary>The first finger stands for the left mouse button too.</summary>
+        public static bool GetMouseButtonDown(int button) { return button == 0 && current.Any(t => t.fingerId == 0 && t.phase == TouchPhase.Began); }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && current.Any(t => t.fingerId == 0 && (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)); }
+        public static bool GetMouseButton(int button) { return button == 0 && current.Any(t => t.fingerId == 0); }
+        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
+        public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
+        public static float GetAxis(string axisName) { return 0f; }
+
+        /// <summary>Host: a tap at screen pixels (origin at the bottom left): the finger goes down in the next
+        /// frame and up in the frame after.</summary>
+        public static void Tap(float x, float y)
+        {
+            var p = new Vector2(x, y);
+            queued.Enqueue(new List<Touch> { new Touch { fingerId = 0, position = p, phase = TouchPhase.Began, tapCount = 1 } });
+            queued.Enqueue(new List<Touch> { new Touch { fingerId = 0, position = p, phase = TouchPhase.Ended, tapCount = 1 } });
+        }
+
+        /// <summary>Host: a drag from one point to another over the given number of frames (at least one).</summary>
+        public static void Drag(Vector2 from, Vector2 to, int frames)
+        {
+            frames = Mathf.Max(1, frames);
+            queued.Enqueue(new List<Touch> { new Touch { fingerId = 0, position = from, phase = TouchPhase.Began } });
+            Vector2 last = from;
+            for (int i = 1; i <= frames; i++)
+            {
+                Vector2 p = Vector2.Lerp(from, to, i / (float)frames);
+                queued.Enqueue(new List<Touch> { new Touch { fingerId = 0, position = p, deltaPosition = p - last, deltaTime = Engine.FrameStep, phase = TouchPhase.Moved } });
+                last = p;
+            }
+            queued.Enqueue(new List<Touch> { new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended } });
+        }
+
+        /// <summary>Host: a key pressed in the next frame and released in the frame after.</summary>
+        public static void PressKey(KeyCode key) { keysQueued.Add(key); }
+
+        internal static void BeginFrame()
+        {
+            current = queued.Count > 0 ? queued.Dequeue().ToArray() : new Touch[0];
+            if (current.Length > 0) mousePosition = new Vector3(current[0].position.x, current[0].position.y, 0f);
+            keysUp.Clear(); keysUp.UnionWith(keysHeld); keysHeld.Clear(); keysDown.Clear();
+            foreach (KeyCode k in keysQueued) { keysDown.Add(k); keysHeld.Add(k); }
+            keysQueued.Clear();
+        }
+
+        internal static void EndFrame() { }
+
+        /// <summary>True while delivered touches are still waiting for their frames.</summary>
+        public static bool HasQueuedInput { get { return queued.Count > 0 || keysQueued.Count > 0; } }
+
+        internal static void Reset()
+        {
+            queued.Clear(); current = new Touch[0]; keysDown.Clear(); keysHeld.Clear(); keysUp.Clear(); keysQueued.Clear();
+            mousePosition = Vector3.zero;
+        }
+    }
+}

@@ -1,0 +1,323 @@
+// Stand-in for Unity's rendering classes (UnityEngine): they hold their values (colour, text, enabled, shader name);
+// nothing is drawn, and art is a blank placeholder.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Shader : Object
+    {
+        private static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
+        public static Shader Find(string name)
+        {
+            if (!shaders.TryGetValue(name, out Shader s)) shaders[name] = s = new Shader { name = name };
+            return s;
+        }
+        public int renderQueue { get; set; } = 2000;
+    }
+
+    public class Texture : Object
+    {
+        public int width { get; set; } = 1;
+        public int height { get; set; } = 1;
+        public FilterMode filterMode { get; set; }
+        public TextureWrapMode wrapMode { get; set; }
+    }
+
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+
+    public class Texture2D : Texture
+    {
+        private Color[] pixels = new Color[1];
+        public Texture2D() { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+        public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
+        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
+        public Color[] GetPixels() { return pixels.ToArray(); }
+        public void SetPixels(Color[] colors) { pixels = colors.ToArray(); }
+        public void Apply() { }
+        public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
+        public byte[] EncodeToPNG() { return new byte[0]; }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+        public bool Create() { return true; }
+        public void Release() { }
+        public static RenderTexture active { get; set; }
+    }
+
+    public class Material : Object
+    {
+        private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+
+        public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
+        public Material(Material source)
+        {
+            shader = source.shader; name = source.name; renderQueueField = source.renderQueueField;
+            foreach (var p in source.properties) properties[p.Key] = p.Value;
+        }
+        internal Material() { }
+
+        public Shader shader { get; set; }
+        private int renderQueueField = -1;
+        public int renderQueue { get { return renderQueueField >= 0 ? renderQueueField : shader == null ? 2000 : shader.renderQueue; } set { renderQueueField = value; } }
+
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+
+        private T Get<T>(string key, T fallback) { return properties.TryGetValue(key, out object v) && v is T t ? t : fallback; }
+
+        /// <summary>Every property is taken to exist, as the shaders here are placeholders.</summary>
+        public bool HasProperty(string propertyName) { return true; }
+        public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
+        public void SetColor(string propertyName, Color color) { properties[propertyName] = color; }
+        public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
+        public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
+        public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
+        public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
+        public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
+        public void SetVector(string propertyName, Vector4 value) { properties[propertyName] = value; }
+        public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
+        public void SetTexture(string propertyName, Texture texture) { properties[propertyName] = texture; }
+        public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "_ST_offset", Vector2.zero); }
+        public void SetTextureOffset(string propertyName, Vector2 offset) { properties[propertyName + "_ST_offset"] = offset; }
+        public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "_ST_scale", Vector2.one); }
+        public void SetTextureScale(string propertyName, Vector2 scale) { properties[propertyName + "_ST_scale"] = scale; }
+        public void CopyPropertiesFromMaterial(Material m) { foreach (var p in m.properties) properties[p.Key] = p.Value; }
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public Vector3[] normals { get; set; } = new Vector3[0];
+        public Vector2[] uv { get; set; } = new Vector2[0];
+        public Vector2[] uv2 { get; set; } = new Vector2[0];
+        public Color[] colors { get; set; } = new Color[0];
+        public Color32[] colors32 { get; set; } = new Color32[0];
+        public int[] triangles { get; set; } = new int[0];
+        public Bounds bounds { get; set; }
+        public int vertexCount { get { return vertices.Length; } }
+        public int subMeshCount { get; set; } = 1;
+
+        public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
+        public void RecalculateNormals() { normals = vertices.Select(v => Vector3.back).ToArray(); }
+        public void RecalculateBounds()
+        {
+            if (vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
+            var b = new Bounds(vertices[0], Vector3.zero);
+            foreach (Vector3 v in vertices) b.Encapsulate(v);
+            bounds = b;
+        }
+        public void SetTriangles(int[] triangles, int submesh) { this.triangles = triangles; }
+        public int[] GetTriangles(int submesh) { return triangles; }
+        public void MarkDynamic() { }
+        public void Optimize() { }
+
+        /// <summary>A unit quad or cube of vertices, for primitives.</summary>
+        internal static Mesh Primitive(PrimitiveType type)
+        {
+            float h = 0.5f, d = type == PrimitiveType.Quad || type == PrimitiveType.Plane ? 0f : 0.5f;
+            var m = new Mesh { name = type.ToString(), vertices = new[] { new Vector3(-h, -h, -d), new Vector3(h, h, d) } };
+            m.RecalculateBounds();
+            return m;
+        }
+    }
+
+    public class MeshFilter : Component
+    {
+        private Mesh meshField;
+        public Mesh sharedMesh { get { return meshField; } set { meshField = value; } }
+        /// <summary>Unity hands out a copy of a shared mesh on first use; here the filter gets its own mesh once.</summary>
+        public Mesh mesh
+        {
+            get { if (meshField == null) meshField = new Mesh(); return meshField; }
+            set { meshField = value; }
+        }
+    }
+
+    public class Renderer : Component
+    {
+        private Material[] mats = new Material[0];
+        internal bool enabledField = true;
+
+        public bool enabled { get { return enabledField; } set { enabledField = value; } }
+        public bool isVisible { get { return enabledField && gameObject.activeInHierarchy; } }
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public bool castShadows { get; set; }
+        public bool receiveShadows { get; set; }
+
+        public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
+        public Material[] sharedMaterials { get { return mats.ToArray(); } set { mats = value.ToArray(); } }
+        /// <summary>As in Unity, reading material gives the renderer its own copy of a shared material.</summary>
+        public Material material
+        {
+            get
+            {
+                if (mats.Length == 0 || mats[0] == null) mats = new[] { new Material(Shader.Find("Diffuse")) };
+                else if (!ownsMaterial) mats[0] = new Material(mats[0]);
+                ownsMaterial = true;
+                return mats[0];
+            }
+            set { mats = new[] { value }; ownsMaterial = true; }
+        }
+        public Material[] materials { get { return mats; } set { mats = value; } }
+        [System.NonSerialized] private bool ownsMaterial;
+
+        /// <summary>The world bounds of the mesh (or of a unit square when there is none) under the transform.</summary>
+        public virtual Bounds bounds
+        {
+            get
+            {
+                MeshFilter filter = GetComponent<MeshFilter>();
+                Bounds local = filter != null && filter.sharedMesh != null ? filter.sharedMesh.bounds : LocalBounds;
+                return WorldBounds(transform, local);
+            }
+        }
+
+        /// <summary>The local bounds used when no mesh is set (components such as sprites give their own).</summary>
+        protected virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.zero); } }
+
+        internal static Bounds WorldBounds(Transform t, Bounds local)
+        {
+            Vector3 min = local.min, max = local.max;
+            var result = new Bounds(t.TransformPoint(local.center), Vector3.zero);
+            for (int i = 0; i < 8; i++)
+                result.Encapsulate(t.TransformPoint(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
+            return result;
+        }
+    }
+
+    public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer { }
+
+    public class LineRenderer : Renderer
+    {
+        private Vector3[] positions = new Vector3[0];
+        public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
+        public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+        public void SetWidth(float start, float end) { }
+        public void SetColors(Color start, Color end) { }
+        public bool useWorldSpace { get; set; } = true;
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        public float time { get; set; }
+        public float startWidth { get; set; }
+        public float endWidth { get; set; }
+    }
+
+    public class Font : Object
+    {
+        public Material material { get; set; } = new Material(Shader.Find("Font"));
+    }
+
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAlignment { Left, Center, Right }
+
+    public class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+        public Font font { get; set; }
+        public int fontSize { get; set; }
+        public float characterSize { get; set; } = 1f;
+        public float lineSpacing { get; set; } = 1f;
+        public float offsetZ { get; set; }
+        public float tabSize { get; set; } = 4f;
+        public bool richText { get; set; } = true;
+        public Color color { get; set; } = Color.white;
+        public TextAnchor anchor { get; set; }
+        public TextAlignment alignment { get; set; }
+    }
+
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main
+        {
+            get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? allCameras.FirstOrDefault(); }
+        }
+        public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
+        public static Camera current { get { return main; } }
+        public static int allCamerasCount { get { return allCameras.Length; } }
+
+        public bool orthographic { get; set; } = true;
+        public float orthographicSize { get; set; } = 5f;
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
+        public float far { get { return farClipPlane; } set { farClipPlane = value; } }
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public Color backgroundColor { get; set; } = Color.black;
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public RenderTexture targetTexture { get; set; }
+        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+        public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
+        public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
+        public Rect pixelRect { get { return new Rect(0, 0, pixelWidth, pixelHeight); } }
+        public float aspect { get { return aspectField > 0 ? aspectField : pixelWidth / (float)pixelHeight; } set { aspectField = value; } }
+        private float aspectField;
+        public void ResetAspect() { aspectField = 0; }
+        public void Render() { }
+
+        public void CopyFrom(Camera other)
+        {
+            orthographic = other.orthographic; orthographicSize = other.orthographicSize; fieldOfView = other.fieldOfView;
+            nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane; depth = other.depth; cullingMask = other.cullingMask;
+            backgroundColor = other.backgroundColor; clearFlags = other.clearFlags; targetTexture = other.targetTexture; rect = other.rect;
+            transform.position = other.transform.position; transform.rotation = other.transform.rotation;
+        }
+
+        /// <summary>Half the view's height at the given distance, in world units.</summary>
+        private float HalfHeight(float distance)
+        {
+            return orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * distance;
+        }
+
+        /// <summary>Pixels (origin at the bottom left) and a distance along the view to a world point.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            float half = HalfHeight(p.z);
+            float u = (p.x - pixelWidth * 0.5f) / (pixelHeight * 0.5f) * half;
+            float v = (p.y - pixelHeight * 0.5f) / (pixelHeight * 0.5f) * half;
+            return transform.position + transform.right * u + transform.up * v + transform.forward * p.z;
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 world)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (world - transform.position);
+            float half = HalfHeight(local.z);
+            if (half == 0) half = 1e-6f;
+            return new Vector3(pixelWidth * 0.5f + local.x / half * pixelHeight * 0.5f, pixelHeight * 0.5f + local.y / half * pixelHeight * 0.5f, local.z);
+        }
+
+        public Vector3 WorldToViewportPoint(Vector3 world)
+        {
+            Vector3 s = WorldToScreenPoint(world);
+            return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 v) { return ScreenToWorldPoint(new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z)); }
+        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
+        public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
+
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward);
+            Vector3 far = ScreenToWorldPoint(new Vector3(p.x, p.y, 1f));
+            return new Ray(transform.position, far - transform.position);
+        }
+    }
+}
