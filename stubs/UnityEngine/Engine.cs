@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public static class Engine
+    public static partial class Engine
     {
         /// <summary>Seconds that one frame advances Time.</summary>
         public const float FrameStep = 1f / 30f;

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-    public struct Touch
+    public partial struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
@@ -16,7 +16,7 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    public static class Input
+    public static partial class Input
     {
         private static readonly Queue<List<Touch>> queued = new Queue<List<Touch>>();
         private static Touch[] current = new Touch[0];

@@ -13,14 +13,14 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
+    public sealed partial class AddComponentMenu : Attribute
     {
         public AddComponentMenu(string menuName) { }
     }
 
     /// <summary>Adding a component with this attribute adds the named components too.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
+    public sealed partial class RequireComponent : Attribute
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
@@ -28,12 +28,12 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 
-    public class AudioClip : Object
+    public partial class AudioClip : Object
     {
         public float length { get; set; }
     }
 
-    public class AudioSource : Behaviour
+    public partial class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
@@ -51,7 +51,7 @@ namespace UnityEngine
         public void Pause() { isPlaying = false; }
     }
 
-    public class AudioListener : Behaviour
+    public partial class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
         public static bool pause { get; set; }
@@ -59,7 +59,7 @@ namespace UnityEngine
 
     public enum LightType { Spot, Directional, Point }
 
-    public class Light : Behaviour
+    public partial class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
@@ -69,7 +69,7 @@ namespace UnityEngine
 
     /// <summary>A bundle file read from disk. Bundles are the engine's own binary format: the stand-in opens
     /// an existing file and finds no assets in it.</summary>
-    public class AssetBundle : Object
+    public partial class AssetBundle : Object
     {
         public static AssetBundle CreateFromFile(string path)
         {
@@ -83,13 +83,13 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
     }
 
-    public sealed class AndroidJavaException : Exception
+    public sealed partial class AndroidJavaException : Exception
     {
         public AndroidJavaException(string message) : base(message) { }
     }
 
     /// <summary>The Java bridge of Android builds: there is no Java VM here, so every call throws.</summary>
-    public class AndroidJavaObject : IDisposable
+    public partial class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { throw NoVm(className); }
         protected AndroidJavaObject() { }
@@ -103,14 +103,14 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    public class AndroidJavaClass : AndroidJavaObject
+    public partial class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) { throw NoVm(className); }
     }
 
     public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
-    public static class SystemInfo
+    public static partial class SystemInfo
     {
         public static string deviceModel { get { return "stand-in"; } }
         public static string deviceName { get { return Environment.MachineName; } }
@@ -124,7 +124,7 @@ namespace UnityEngine
 
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, B = 98 }
 
-    public class GUITexture : Behaviour
+    public partial class GUITexture : Behaviour
     {
         public Texture texture { get; set; }
         public Color color { get; set; } = Color.white;

@@ -1,7 +1,7 @@
 // Stand-in for Unity's colliders and rigid bodies (UnityEngine): box raycasts for touches, no simulation.
 namespace UnityEngine
 {
-    public class Collider : Component
+    public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
@@ -39,27 +39,27 @@ namespace UnityEngine
         }
     }
 
-    public class BoxCollider : Collider
+    public partial class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
         public override Bounds bounds { get { return Renderer.WorldBounds(transform, new Bounds(center, size)); } }
     }
 
-    public class SphereCollider : Collider
+    public partial class SphereCollider : Collider
     {
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public override Bounds bounds { get { return Renderer.WorldBounds(transform, new Bounds(center, Vector3.one * radius * 2f)); } }
     }
 
-    public class MeshCollider : Collider
+    public partial class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
         public override Bounds bounds { get { return sharedMesh != null ? Renderer.WorldBounds(transform, sharedMesh.bounds) : base.bounds; } }
     }
 
-    public class Rigidbody : Component
+    public partial class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
@@ -70,7 +70,7 @@ namespace UnityEngine
         public void AddTorque(Vector3 torque) { }
     }
 
-    public static class Physics
+    public static partial class Physics
     {
         /// <summary>The nearest collider of the active scene along the ray.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)

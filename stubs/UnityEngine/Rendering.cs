@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Shader : Object
+    public partial class Shader : Object
     {
         private static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
         public static Shader Find(string name)
@@ -17,7 +17,7 @@ namespace UnityEngine
         public int renderQueue { get; set; } = 2000;
     }
 
-    public class Texture : Object
+    public partial class Texture : Object
     {
         public int width { get; set; } = 1;
         public int height { get; set; } = 1;
@@ -29,7 +29,7 @@ namespace UnityEngine
     public enum TextureWrapMode { Repeat, Clamp }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
-    public class Texture2D : Texture
+    public partial class Texture2D : Texture
     {
         private Color[] pixels = new Color[1];
         public Texture2D() { }
@@ -44,7 +44,7 @@ namespace UnityEngine
         public byte[] EncodeToPNG() { return new byte[0]; }
     }
 
-    public class RenderTexture : Texture
+    public partial class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public bool Create() { return true; }
@@ -52,7 +52,7 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
     }
 
-    public class Material : Object
+    public partial class Material : Object
     {
         private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 
@@ -94,7 +94,7 @@ namespace UnityEngine
         public void CopyPropertiesFromMaterial(Material m) { foreach (var p in m.properties) properties[p.Key] = p.Value; }
     }
 
-    public class Mesh : Object
+    public partial class Mesh : Object
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
@@ -131,7 +131,7 @@ namespace UnityEngine
         }
     }
 
-    public class MeshFilter : Component
+    public partial class MeshFilter : Component
     {
         private Mesh meshField;
         public Mesh sharedMesh { get { return meshField; } set { meshField = value; } }
@@ -143,7 +143,7 @@ namespace UnityEngine
         }
     }
 
-    public class Renderer : Component
+    public partial class Renderer : Component
     {
         private Material[] mats = new Material[0];
         internal bool enabledField = true;
@@ -196,10 +196,10 @@ namespace UnityEngine
         }
     }
 
-    public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
+    public partial class MeshRenderer : Renderer { }
+    public partial class SkinnedMeshRenderer : Renderer { }
 
-    public class LineRenderer : Renderer
+    public partial class LineRenderer : Renderer
     {
         private Vector3[] positions = new Vector3[0];
         public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
@@ -209,14 +209,14 @@ namespace UnityEngine
         public bool useWorldSpace { get; set; } = true;
     }
 
-    public class TrailRenderer : Renderer
+    public partial class TrailRenderer : Renderer
     {
         public float time { get; set; }
         public float startWidth { get; set; }
         public float endWidth { get; set; }
     }
 
-    public class Font : Object
+    public partial class Font : Object
     {
         public Material material { get; set; } = new Material(Shader.Find("Font"));
     }
@@ -224,7 +224,7 @@ namespace UnityEngine
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum TextAlignment { Left, Center, Right }
 
-    public class TextMesh : Component
+    public partial class TextMesh : Component
     {
         public string text { get; set; } = "";
         public Font font { get; set; }
@@ -241,7 +241,7 @@ namespace UnityEngine
 
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
-    public class Camera : Behaviour
+    public partial class Camera : Behaviour
     {
         public static Camera main
         {

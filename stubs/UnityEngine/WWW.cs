@@ -14,7 +14,7 @@ namespace UnityEngine
     /// A coroutine that yields a WWW resumes once it is done. error is null on success, and a
     /// message when the fetch failed or the server answered with a status of 400 or more.
     /// </summary>
-    public sealed class WWW : IYieldWait, IDisposable
+    public sealed partial class WWW : IYieldWait, IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
 

@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     // Axis-aligned box kept as a centre and half-size (extents).
-    public struct Bounds : IEquatable<Bounds>, IFormattable
+    public partial struct Bounds : IEquatable<Bounds>, IFormattable
     {
         public Vector3 center;
         public Vector3 extents;

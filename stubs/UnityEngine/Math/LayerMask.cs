@@ -2,7 +2,7 @@
 namespace UnityEngine
 {
     // Layers come from a small fixed table: Unity's built-in ones plus the layers this game names.
-    public struct LayerMask
+    public partial struct LayerMask
     {
         public int value;
 

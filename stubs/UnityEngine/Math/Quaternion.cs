@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     // Euler angles are in degrees and follow Unity's order: Z first, then X, then Y
     // (q = Y * X * Z), so eulerAngles gives (pitch, yaw, roll) each in [0, 360).
-    public struct Quaternion : IEquatable<Quaternion>, IFormattable
+    public partial struct Quaternion : IEquatable<Quaternion>, IFormattable
     {
         public const float kEpsilon = 1e-6f;
         public float x;

@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     // One shared System.Random; setting seed (or InitState) restarts it so a run repeats.
-    public static class Random
+    public static partial class Random
     {
         private static int s_Seed = new System.Random().Next();
         private static System.Random s_Rng = new System.Random(s_Seed);

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Ray : IFormattable
+    public partial struct Ray : IFormattable
     {
         public Vector3 origin;
         private Vector3 m_Direction;

@@ -2,7 +2,7 @@
 namespace UnityEngine
 {
     // Filled in by whoever does the cast (e.g. Collider.Raycast).
-    public struct RaycastHit
+    public partial struct RaycastHit
     {
         public Vector3 point;
         public Vector3 normal;

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Rect : IEquatable<Rect>, IFormattable
+    public partial struct Rect : IEquatable<Rect>, IFormattable
     {
         public float x;
         public float y;
