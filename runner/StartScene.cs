@@ -17,6 +17,7 @@ public static class StartScene
 
         Camera menuCamera = Camera("MenuCamera", 10);
         new GameObject("MainMenuManager", typeof(MainMenuManager)).GetComponent<MainMenuManager>().MenuCamera = menuCamera;
+        new GameObject("InputManager", typeof(InputManager));
 
         new GameObject("DynamicAssetsManager", typeof(DynamicAssetsManager));
 

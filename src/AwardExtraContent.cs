@@ -1,5 +1,5 @@
 /*
- * Base for a reward's extra content, with empty virtual fitting and text hooks.
+ * Base for a reward's extra content, with empty virtual fitting, text and special-badge hooks.
  */
 using UnityEngine;
 
@@ -12,6 +12,11 @@ public class AwardExtraContent : MonoBehaviour
 
     public virtual void SetText(int textID, float charSize, TextMeshWrapper.ColorTable color)
     { 
+
+    }
+
+    public virtual void SetSpecial(string specialText)
+    {
 
     }
 }

@@ -1,6 +1,7 @@
 /*
  * Fades a renderer's material colour to a target over a fixed time, at a constant rate per second.
  */
+using ST;
 using UnityEngine;
 
 public class CardColorTransform : ITransform

@@ -11,7 +11,7 @@
 using System;
 using UnityEngine;
 using Sfs2X;
-using SFSAPIResponses;
+using static SFSAPIResponses;
 using Sfs2X.Entities.Data;
 using ST;
 

@@ -10,7 +10,7 @@
  */
 using System;
 using UnityEngine;
-using SFSAPIResponses;
+using static SFSAPIResponses;
 using ST;
 using System.Collections.Generic;
 

@@ -57,15 +57,24 @@ public class LanguageManager
 	}
 
 	/// <summary>
-	/// Setting it drops the texts of the former language; they are read again on use.
+	/// Setting it drops the texts of the former language; they are read again on use. On a change of language the
+	/// language items in the scene show their texts in the new one.
 	/// </summary>
 	public Language CurrentLanguage
 	{
 		get { return currentLanguage; }
 		set
 		{
+			Language oldLanguage = currentLanguage;
 			currentLanguage = value;
 			sheets.Clear();
+			if (value != oldLanguage)
+			{
+				foreach (LanguageItem item in UnityEngine.Object.FindObjectsOfType<LanguageItem>())
+				{
+					item.OnLanguageChanged(oldLanguage, value);
+				}
+			}
 		}
 	}
 

@@ -3,6 +3,7 @@
  * inner points, and queues a wait, the path movement and a second wait on this object; when the
  * queue finishes, the callback runs and the object is destroyed.
  */
+using ST;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -130,7 +130,7 @@ public class ParticlePointer : MenuElement
 	#region MenuElement.CheckEvent
 	public override bool CheckEvent(MenuEvent e)
 	{
-		if (e.Type == MenuEventType.PointerDown)
+		if (e.Type == MenuEventType.Press)
 		{
 			if (IsInTouchBox(e.WorldPosition.x, e.WorldPosition.y))
 			{
@@ -168,7 +168,7 @@ public class ParticlePointer : MenuElement
 		
 		// The time gate and delegate only block new effects. Release and Move below are handled
 		// regardless.
-		if(e.Type == MenuEventType.PointerDown && checkTime)
+		if(e.Type == MenuEventType.Press && checkTime)
         {
 			particleInstance = AttachParticles(gameObject, ParticlePrefab);
 			UpdateParticlePosition(e);

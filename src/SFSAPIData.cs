@@ -1,10 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Data of the server connection that outlives a run: the version of the downloaded bundles is kept in
-/// PlayerPrefs and starts at SFSAPIBundleDownloader.STARTING_BUNDLE_VERSION.
+/// Data of the server connection: the version of the downloaded bundles, kept in PlayerPrefs across runs (it starts
+/// at SFSAPIBundleDownloader.STARTING_BUNDLE_VERSION); the server's time and the match to rejoin are in
+/// SFSAPIData.Server.cs.
 /// </summary>
-public static class SFSAPIData
+public static partial class SFSAPIData
 {
 	private const string CurrentBundleVersionKey = "SFSAPIData_CurrentBundleVersion";
 

@@ -40,7 +40,7 @@ public class SimpleTextExtra : AwardExtraContent
         Text.DefinedColor = color;
     }
 
-    public void SetSpecial(string specialText)
+    public override void SetSpecial(string specialText)
     {
         // Only an exact empty string hides the badge; null still shows it. The badge text takes
         // 0.8 of Text's current size, so it follows a size set earlier by SetText.

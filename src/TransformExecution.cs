@@ -1,3 +1,4 @@
+using ST;
 using UnityEngine;
 
 public enum TransformEventType

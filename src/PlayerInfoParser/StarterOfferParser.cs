@@ -41,7 +41,7 @@ namespace PlayerInfoParser
             SFSExtender.PutAndEncodeString(playerInfo, SubParser.Signature(new object[] { STARTER_OFFER, STARTER_OFFER_OFFER_FINISHED }), user.starterOffer.OfferFinished.ToString());
         }
 
-        public override void Parse(SFSObject playerInfo, ref User user)
+        public override void Parse(SFSObject playerInfo, ref User user, int version)
         {
             user.starterOffer.ExpirationTime = SFSExtender.GetAndDecodeString(playerInfo, SubParser.Signature(new object[] { STARTER_OFFER, STARTER_OFFER_EXPIRATION_TIME }));
             // bool.Parse accepts only "True" or "False", in any case, which is what bool.ToString

@@ -10,6 +10,8 @@ namespace Sfs2X.Entities.Data
     {
         int Size();
         object GetElementAt(int index);
+        SFSDataWrapper GetWrappedElementAt(int index);
+        void Add(SFSDataWrapper val);
 
         bool GetBool(int index);
         byte GetByte(int index);
@@ -50,6 +52,10 @@ namespace Sfs2X.Entities.Data
         public int Size() { return data.Count; }
 
         public object GetElementAt(int index) { return data[index].Value; }
+
+        public SFSDataWrapper GetWrappedElementAt(int index) { return new SFSDataWrapper((int)data[index].Key, data[index].Value); }
+
+        public void Add(SFSDataWrapper val) { Add((SFSDataType)val.Type, val.Data); }
 
         public IEnumerator GetEnumerator()
         {

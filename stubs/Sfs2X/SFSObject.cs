@@ -7,6 +7,9 @@ namespace Sfs2X.Entities.Data
     public interface ISFSObject
     {
         bool ContainsKey(string key);
+        string[] GetKeys();
+        SFSDataWrapper GetData(string key);
+        void Put(string key, SFSDataWrapper val);
 
         bool GetBool(string key);
         byte GetByte(string key);
@@ -50,6 +53,17 @@ namespace Sfs2X.Entities.Data
         public static SFSObject NewInstance() { return new SFSObject(); }
 
         public bool ContainsKey(string key) { return data.ContainsKey(key); }
+
+        public string[] GetKeys() { return new List<string>(data.Keys).ToArray(); }
+
+        /// <summary>The value of key with its type; null for a missing key.</summary>
+        public SFSDataWrapper GetData(string key)
+        {
+            if (!data.TryGetValue(key, out KeyValuePair<SFSDataType, object> entry)) return null;
+            return new SFSDataWrapper((int)entry.Key, entry.Value);
+        }
+
+        public void Put(string key, SFSDataWrapper val) { Put(key, (SFSDataType)val.Type, val.Data); }
 
         private T Get<T>(string key, SFSDataType type)
         {

@@ -12,7 +12,7 @@ public class StartTests : SceneTest
         Engine.Frames(3);
 
         Assert.Empty(Engine.Exceptions);
-        foreach (string name in new[] { "NotificationCenter", "HelpManager", "Alerts", "Voice", "Loading", "PlayerBar", "DialogBox", "PurchaseDialog", "InviteDialog" })
+        foreach (string name in new[] { "NotificationCenter", "HelpManager", "Alerts", "Voice", "Loading", "PlayerBar" })
             Assert.NotNull(GameObject.Find(name));
         Assert.Equal(new[] { "Window", "DialogBox", "PurchaseDialog", "InviteDialog" }, MainMenuManager.Instance.dialogs.Select(d => d.name));
         Assert.Same(MainMenuManager.Instance.MenuCamera, Voice.Instance.CardCamera);

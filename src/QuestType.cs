@@ -1,0 +1,40 @@
+/// <summary>
+/// What a quest asks of the player; the configuration names it by number ("typeId").
+/// </summary>
+public enum QuestType
+{
+	ArenaDiscovered,
+	BuyFirstBooster,
+	CraftCardForTheFirstTime,
+	DealAtLeastXDamageAtOnce,
+	DealDoubleDamageXTimes,
+	DealXDamageTotal,
+	EarnXGold,
+	EnterBuilding,
+	EnterCityXTimes,
+	EnterDailyTaskFirstTime,
+	EnterMenuTab,
+	FinishMissionXinChapterY,
+	FinishMissionXinChapterYinZTurns,
+	FinishMissionXinChapterYUsingOnlyCardsOfType,
+	FinishMissionXinChapterYWithoutCardsOfType,
+	FinishMissionXinChapterYWithoutCardsWithSkillZ,
+	GetFirstCardWithXSkills,
+	InviteAFriend,
+	KillXOpponentCardsOfColor,
+	KillXOpponentCardsOfTypeAndColor,
+	OpenRulebook,
+	OwnXCards,
+	OwnXCardsOfCardType,
+	PlayXGamesOfType,
+	ReachLeagueX,
+	UseIndividualCardOfTypeXTimes,
+	UseSkillXTimes,
+	UseXCardsOfColor,
+	UseXCardsOfTypeAndColor,
+	WatchAdInDiamondsShop,
+	WinGameInXTurns,
+	WinWithXMoreHP,
+	WinXGamesOfType,
+	WinXGamesOfTypeInARow
+}

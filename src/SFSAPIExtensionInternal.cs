@@ -1,0 +1,102 @@
+using System;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
+using UnityEngine;
+
+/// <summary>
+/// The extension requests of the game's server: each request goes out as an ExtensionRequest named by the command
+/// in its parameters, the server's reply under the same command answers it, and ResolveIncomingRequest hands the
+/// reply to the listeners. The layer remembers the last login, to log in again after a reconnection.
+/// </summary>
+public class SFSAPIExtensionInternal
+{
+	/// <summary>The server's verdict on an in-app purchase receipt.</summary>
+	public enum IAP_VERIFICATION_STATUS
+	{
+		NEGATIVE,
+		PENDING,
+		POSITIVE,
+	}
+
+	public const string CMD_SERVER_TIME = "server_time";
+	public const string CMD_AUTO_LOGIN = "auto_login";
+	public const string CMD_LOGIN_BY_EMAIL = "login_email";
+	public const string CMD_LOGIN_BY_NICK = "login_nick";
+	public const string CMD_LOGOUT = "logout";
+	public const string CMD_GET_PLAYER_INFO = "player_info_get";
+	public const string CMD_SYNCHRONIZE_PLAYER_INFO = "player_info_set";
+	public const string CMD_FRIEND_LIST = "friend_list";
+	public const string CMD_SYNCHRONIZE_OPTIONS = "options";
+	public const string CMD_EVENT_SIGN_UP = "event_sign_up";
+	public const string CMD_EVENT_DATA = "event_data";
+	public const string CMD_VASSALS_GET = "vassals_get";
+	public const string CMD_VASSALS_REMOVE = "vassals_remove";
+	public const string CMD_VASSALS_CLAIM = "vassals_claim";
+
+	/// <summary>Every reply carries its code under this key.</summary>
+	public const string ERROR_CODE = "errorCode";
+
+	private static OutgoingRequest lastLogin;
+
+	public static void Send(OutgoingRequest request)
+	{
+		string command = request.parameters.GetUtfString(SFSAPIExtensionInternalKeys.COMMAND);
+		SFSAPICoreInternal.Instance.SmartFox.Send(new ExtensionRequest(command, request.parameters));
+	}
+
+	/// <summary>A response answers the request waiting for its reply when it has the same command.</summary>
+	public static void OnExtensionResponse(string command, SFSObject parameters)
+	{
+		OutgoingRequest current = SFSAPIRequestQueue.Instance.GetCurrentOutgoingRequest();
+		if (current != null && current.parameters.GetUtfString(SFSAPIExtensionInternalKeys.COMMAND) == command)
+		{
+			SFSAPIRequestQueue.Instance.AddIncomingRequest(new IncomingRequest(current.type, parameters));
+		}
+		else
+		{
+			Debug.LogWarning("SFSAPIExtensionInternal: a response to " + command + " that no request waits for");
+		}
+	}
+
+	/// <summary>
+	/// Reads the reply's code and passes it with the reply to onRequestResponse, then to onFinish (an
+	/// SFSAPIRequestResponseDelegate). A successful login makes it the last login and sets SFSAPIUtils.VersionStatus;
+	/// a logout forgets the last login.
+	/// </summary>
+	public static void ResolveIncomingRequest(Delegate onFinish, SFSObject parameters, SFSObject outgoingParameters, RequestType type)
+	{
+		SFSAPIResponses.SFSAPIResponseErrorCode errorCode = (SFSAPIResponses.SFSAPIResponseErrorCode)parameters.GetInt(ERROR_CODE);
+		if (errorCode == SFSAPIResponses.SFSAPIResponseErrorCode.OK && outgoingParameters != null)
+		{
+			if (IsLogin(type) && !outgoingParameters.ContainsKey("recovery"))
+			{
+				outgoingParameters.PutBool("register", false);
+				lastLogin = new OutgoingRequest(type, outgoingParameters, null);
+				SFSAPIUtils.VersionStatus = SFSAPIUtils.CompareVersions(SFSAPIUtils.GetAppVersionName(), parameters.GetUtfString("cv"));
+			}
+			else if (type == RequestType.REQUEST_LOGOUT)
+			{
+				lastLogin = null;
+			}
+		}
+		if (SFSAPIResponses.onRequestResponse != null)
+		{
+			SFSAPIResponses.onRequestResponse(type, errorCode, parameters);
+		}
+		if (onFinish != null)
+		{
+			((SFSAPIRequestResponseDelegate)onFinish)(type, errorCode, parameters);
+		}
+	}
+
+	/// <summary>The last successful login, to send again after a reconnection, or null.</summary>
+	public static OutgoingRequest RepeatLastLogin()
+	{
+		return lastLogin != null ? new OutgoingRequest(lastLogin.type, lastLogin.parameters, null) : null;
+	}
+
+	private static bool IsLogin(RequestType type)
+	{
+		return type == RequestType.REQUEST_AUTO_LOGIN || type == RequestType.REQUEST_LOGIN_BY_EMAIL || type == RequestType.REQUEST_LOGIN_BY_NICK;
+	}
+}

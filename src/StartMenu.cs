@@ -1,0 +1,102 @@
+using UnityEngine;
+
+/// <summary>
+/// Starts the player's session once the first scene is up (it sits in that scene, after ApplicationInitializer):
+/// points the connection at the server that the build names, reads the configuration, connects, then logs in with
+/// CheckSocialAndLogin. The loading screen stays up meanwhile; a failed connection or login offers to try again.
+/// </summary>
+public class StartMenu : MonoBehaviour
+{
+	/// <summary>The loading screen's owner while CheckSocialAndLogin runs.</summary>
+	private static readonly object loginLoading = new object();
+
+	void Start()
+	{
+		SetServerConfig();
+		MainParser.Parse();
+		Connect();
+	}
+
+	void OnDestroy()
+	{
+		SFSAPIResponses.ConnectResponse -= OnConnectResponse;
+	}
+
+	/// <summary>
+	/// Logs the player in and loads the profile and the friend list. Signing in to the social platform, which
+	/// socialSignIn asks for, needs its plug-in, which has no stand-in on this machine: the player logs in by the
+	/// device's auto login.
+	/// </summary>
+	public static void CheckSocialAndLogin(bool socialSignIn)
+	{
+		Loading.Instance.Show(loginLoading);
+		LoginManager.AutoLogin(delegate(SFSAPIResponses.SFSAPIResponseErrorCode errorCode, bool autoLoginAvailable)
+		{
+			if (errorCode != SFSAPIResponses.SFSAPIResponseErrorCode.SUCCESSFUL)
+			{
+				Loading.Instance.Hide(loginLoading);
+				OfferRetry("The login failed (" + errorCode + ").", delegate()
+				{
+					CheckSocialAndLogin(socialSignIn);
+				});
+				return;
+			}
+			PlayerInfoSynchronizer.RetrievePlayerInfoFromSmartfoxSDK(delegate()
+			{
+				SFSAPIRequests.LoadFriendList(delegate(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode friendsErrorCode, Sfs2X.Entities.Data.SFSObject parameters)
+				{
+					Loading.Instance.Hide(loginLoading);
+				});
+			});
+		});
+	}
+
+	/// <summary>
+	/// The server type saved in the server settings, else the build's (build_config's serverType), names the
+	/// server; a type that SFSAPIServerConfigHelper does not list has no address of its own, and the build's
+	/// balancerIP serves it.
+	/// </summary>
+	private static void SetServerConfig()
+	{
+		if (string.IsNullOrEmpty(SFSAPIServerConfigHelper.SavedServerType))
+		{
+			SFSAPIServerConfigHelper.SavedServerType = BuildConfig.ServerType ?? string.Empty;
+		}
+		SFSAPIServerConfigHelper.SetServerConfig();
+		if (string.IsNullOrEmpty(SFSAPIServerConfig.serverName))
+		{
+			SFSAPIServerConfig.serverName = BuildConfig.BalancerIP;
+		}
+		SFSAPIServerConfigHelper.serverSettingsSet = true;
+	}
+
+	private void Connect()
+	{
+		Loading.Instance.Show(this);
+		SFSAPIResponses.ConnectResponse += OnConnectResponse;
+		SFSAPIRequestQueue.Instance.AddToRequestQueue(SFSAPIConnectionInternal.ConnectPrepare(false));
+	}
+
+	private void OnConnectResponse(bool success, string errorMessage, bool timeout)
+	{
+		SFSAPIResponses.ConnectResponse -= OnConnectResponse;
+		Loading.Instance.Hide(this);
+		if (success)
+		{
+			CheckSocialAndLogin(false);
+		}
+		else
+		{
+			OfferRetry(errorMessage, Connect);
+		}
+	}
+
+	private static void OfferRetry(string message, ActionDelegate retry)
+	{
+		Debug.LogError("StartMenu: " + message);
+		(MainMenuManager.Instance.dialogs[1] as DialogBox).Show("Connection", message, (DialogWindow dialog, int button) =>
+		{
+			retry();
+		});
+	}
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// A named submenu inside a menu: entering it enters the parent menu and shows this submenu in place of
+/// its siblings.
+/// </summary>
+public class SubmenuEntry : Menu
+{
+	/// <summary>The nearest menu above this submenu.</summary>
+	public Menu Parent
+	{
+		get { return transform.parent.GetComponentInParent<Menu>(); }
+	}
+
+	public override void Enter()
+	{
+		Menu parent = Parent;
+		parent.Enter();
+		foreach (SubmenuEntry sibling in parent.GetComponentsInChildren<SubmenuEntry>(true))
+		{
+			if (sibling.Parent == parent)
+			{
+				sibling.gameObject.SetActive(sibling == this);
+			}
+		}
+	}
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// A player: the one on this device (UserInterface.CurrentUser), whose profile PlayerInfoSynchronizer loads and
+/// stores, or another one that a ranking or an event lists. A new User holds the empty state that a new account
+/// starts from; the sub-parsers and LoadDefault fill it in.
+/// </summary>
+public class User
+{
+	public string UUID;
+	public string Nick;
+	public CardFraction Faction;
+	public int AvatarID;
+	public List<int> OwnedAvatars = new List<int>();
+	public long Experience;
+	public int Level;
+	public int MMRPoints;
+	public bool IsInMastersLeague;
+	public bool RankingEntered;
+	public bool InvitationEnabled;
+
+	public int Gold;
+	public int Shards;
+	public int Bars;
+
+	public List<CardData> CardsAlbum = new List<CardData>();
+	public List<DeckData> Decks = new List<DeckData>();
+	public int ChosenDeckId;
+	public CardData CardToForge;
+	public CardData ForgeCardToClaim;
+	public List<CardData> CardsToMelt = new List<CardData>();
+	public int FusionLevel;
+	public CardData FusionCardOut;
+
+	public Dictionary<string, int> CampaignProgress = new Dictionary<string, int>();
+	public FUFStatus FUF_Status = new FUFStatus();
+
+	public int CurrentRewardCycleId;
+	public int ClaimRewardCycleId;
+	public bool IsCurrencyToClaim;
+	public bool IsRewardsToClaim;
+	public bool ShouldResetPointsClaimed;
+	public DateTime RewardCycleBeginTime;
+	public DateTime DailyQuestsBeginTime;
+	public List<int> UsedRewardCycleIds = new List<int>();
+	public int PointsClaimedForDailyQuests;
+	public List<int> RewardTiersClaimed = new List<int>();
+	public bool HasClaimedSpecialDailyQuestReward;
+	public bool IsDailyQuestsStarted;
+	public bool HasSeenDailyQuestsToday;
+	/// <summary>For each reward tier, its slots: the (faction, card id) picked for each, or null.</summary>
+	public Dictionary<int, List<Tuple<int, int>>> TierPickedCardIds = new Dictionary<int, List<Tuple<int, int>>>();
+
+	public bool GoldDoublerCanClaim;
+	/// <summary>An encoded date (StringEncoder), or "-1" while no doubling period runs.</summary>
+	public string GoldDoublerExpirationDate = "-1";
+	public string GoldDoublerRefreshDate = "-1";
+	public int GoldDoublerNumRefreshes;
+	public bool GoldDoublerUnlimited;
+	/// <summary>The gold the doubler holds for the player to claim.</summary>
+	public int GoldDoublerGoldValue;
+
+	public bool IsVassal;
+	public bool IsVassalsRewardClaimed;
+	public bool HasSeenVassalsList;
+	public long VassalLastClaimExp;
+
+	public int GoldDoublerGold
+	{
+		get { return GoldDoublerGoldValue; }
+	}
+
+	public DeckData ChoosenDeck
+	{
+		get { return Decks[ChosenDeckId]; }
+	}
+
+	public void AddCardToAlbum(CardData card)
+	{
+		CardsAlbum.Add(card);
+	}
+
+	/// <summary>
+	/// A card's value depends on its owner's faction, so the cards of the album and of the decks are valued again
+	/// after the faction changes.
+	/// </summary>
+	public void RecalculateCardsValues()
+	{
+		foreach (CardData card in CardsAlbum)
+		{
+			card.Value = card.GetCardValue(Faction);
+		}
+		foreach (DeckData deck in Decks)
+		{
+			foreach (CardData card in deck.Cards)
+			{
+				card.Value = card.GetCardValue(Faction);
+			}
+		}
+	}
+}

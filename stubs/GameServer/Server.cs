@@ -1,0 +1,95 @@
+// Stand-in for the game's SmartFox server and its zone extension: accounts, stored profiles and the answers to the game's requests.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Sfs2X.Entities.Data;
+
+namespace GameServer
+{
+    /// <summary>
+    /// The server of this machine, kept in memory: SmartFox's Connect reaches Instance, and Start puts a fresh one in
+    /// its place (tests begin with one). Fields are public so that a test can read and arrange the server's state.
+    /// </summary>
+    public class Server
+    {
+        private static Server instance;
+
+        public static Server Instance
+        {
+            get
+            {
+                if (instance == null) instance = new Server();
+                return instance;
+            }
+        }
+
+        /// <summary>A fresh server, with no accounts, which Instance gives from now on.</summary>
+        public static Server Start()
+        {
+            instance = new Server();
+            return instance;
+        }
+
+        public readonly List<Account> Accounts = new List<Account>();
+
+        /// <summary>The players signed up for each tournament event, by event id.</summary>
+        public readonly Dictionary<int, List<EventEntry>> Events = new Dictionary<int, List<EventEntry>>();
+
+        /// <summary>The addresses that a password recovery mail went to, in order.</summary>
+        public readonly List<string> RecoveryMails = new List<string>();
+
+        /// <summary>The client version the server serves; null serves the version that each client reports.</summary>
+        public string ClientVersion;
+
+        /// <summary>Sent as "new-bundles-new" with each login when set: the bundles a client must download.</summary>
+        public SFSObject Bundles;
+
+        /// <summary>Opens a session; the server answers it through reply (command, parameters).</summary>
+        public Session Connect(Action<string, SFSObject> reply)
+        {
+            return new Session(this, reply);
+        }
+
+        public Account FindByUuid(string uuid) { return Accounts.FirstOrDefault(a => a.Uuid == uuid); }
+
+        /// <summary>A new account with a guest nick ("Player" and its number) and an empty profile.</summary>
+        public Account CreateAccount()
+        {
+            Account account = new Account { Uuid = Guid.NewGuid().ToString(), Nick = "Player" + (Accounts.Count + 1) };
+            Accounts.Add(account);
+            return account;
+        }
+    }
+
+    public class Account
+    {
+        public string Uuid;
+        public string Nick;
+        public string Email;
+        public string Password;
+        /// <summary>The device whose auto login enters this account.</summary>
+        public string DeviceId;
+        /// <summary>The player's profile as the client last synchronized it; empty for a new account.</summary>
+        public SFSObject Profile = new SFSObject();
+        public string Language;
+        public int AvatarId;
+        public int Faction;
+        public long Experience;
+        /// <summary>UUIDs of the friends.</summary>
+        public readonly List<string> Friends = new List<string>();
+        public readonly List<VassalLink> Vassals = new List<VassalLink>();
+    }
+
+    /// <summary>A vassal of an account: another account, with the experience it had at the last claim.</summary>
+    public class VassalLink
+    {
+        public string Uuid;
+        public long LastClaimExp;
+    }
+
+    public class EventEntry
+    {
+        public string Uuid;
+        public int Win, Lost, Matches, Ratio, RankingPoints, ParticipationPoints;
+    }
+}

@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using PelroVo;
+using TequilaUtils;
+using UnityEngine;
+using Xunit;
+
+public class ConfigurationTests : SceneTest
+{
+    private class TestBalance
+    {
+        [CardBalanceField(FieldType.FUF, "CARD", Option.Delta, -1)] public int Card;
+        [CardBalanceField(FieldType.Forge, "TIME")] public float Time = 3f;
+        [CardBalanceField(FieldType.Forge, "MISSING")] public int Missing = 7;
+        [CardBalanceField(FieldType.Forge, "WRONG")] public int Wrong = 5;
+        [CardBalanceField(FieldType.Fusion, "OTHER")] public int Other = 1;
+        [CardBalanceField(FieldType.Forge, "COST_", Option.MinIndex, 0, Option.MaxIndex, 3, Option.DefaultValue, 100, Option.Offset, 1)]
+        public List<int> Costs = new List<int> { 2, 5 };
+    }
+
+    [Fact]
+    public void TheConfigurationLoadsItsMissions()
+    {
+        MainParser.Parse();
+
+        MissionData first = MissionsInterface.GetMissionById(1);
+        Assert.Equal("mission_1", first.ImageId);
+        Assert.Equal(new[] { 1 }, first.Decks);
+        Assert.Equal(new[] { 1, 2, 3 }, first.AwardId);
+        Assert.Equal(new[] { 5, 10, 15 }, first.StarSteps);
+        Assert.Equal(new[] { 2, 6 }, first.FirstOpponentHand);
+        Assert.Equal(20, first.OpponentHP);
+        Assert.Equal(new[] { 10, 15, 20 }, MissionsInterface.GetMissionById(2).StarSteps);
+        Assert.Empty(MissionsInterface.GetMissionById(3).FirstOpponentHand);
+
+        // A configuration in persistent data is read instead of the one that ships.
+        WriteConfiguration(Mission(1, "aiHp", 40));
+        MainParser.Parse();
+        Assert.Equal(40, MissionsInterface.GetMissionById(1).OpponentHP);
+    }
+
+    [Fact]
+    public void AMissionWithoutAKeyStopsTheParseAfterTheMissionsBeforeIt()
+    {
+        WriteConfiguration(Mission(101), Mission(102, "aiHp", null), Mission(103));
+
+        Assert.Throws<KeyNotFoundException>(() => MainParser.Parse());
+        Assert.NotNull(MissionsInterface.GetMissionById(101));
+        Assert.Null(MissionsInterface.GetMissionById(102));
+        Assert.Null(MissionsInterface.GetMissionById(103));
+    }
+
+    [Fact]
+    public void TheBalanceReadsItsTaggedFieldsAndItsFunctionsJoinTheirPoints()
+    {
+        var balance = new TestBalance();
+        var values = new Dictionary<string, object> { { "CARD", 50L }, { "TIME", "2.5" }, { "WRONG", "abc" }, { "OTHER", "9" }, { "COST_2", "8" }, { "COST_4", 9L } };
+
+        var statuses = BalanceHelper.Parse(balance, values, new[] { FieldType.FUF, FieldType.Forge });
+
+        Assert.Equal(49, balance.Card);
+        Assert.Equal(2.5f, balance.Time);
+        Assert.Equal(7, balance.Missing);
+        Assert.Equal(5, balance.Wrong);
+        Assert.Equal(1, balance.Other);
+        Assert.Equal(new[] { 2, 8, 100, 9 }, balance.Costs);
+        Assert.Equal(BalanceHelper.FieldStatus.Missing, statuses["MISSING"]);
+        Assert.Equal(BalanceHelper.FieldStatus.Incorrect, statuses["WRONG"]);
+        Assert.False(statuses.ContainsKey("OTHER"));
+
+        // Balance's default gold exchange: 1, 80, 160 and 320 bars.
+        var exchange = new MathFunction(new List<float> { 1, 80, 160, 320 }, new List<float> { 1, 7000, 10500, 14000 });
+        Assert.Equal(7000f, exchange.GetValue(80));
+        Assert.Equal(8750f, exchange.GetValue(120));
+        Assert.Equal(17500f, exchange.GetValue(480));
+    }
+
+    private static Dictionary<string, object> Mission(int id, string key = null, object value = null)
+    {
+        var mission = new Dictionary<string, object>
+        {
+            { "missionId", id }, { "googleDocsTitleId", 1 }, { "googleDocsDescId", 2 }, { "googleSummaryId", 3 },
+            { "graphic", "Missions/m.png" }, { "deckId", 1 }, { "reward1Id", 1 }, { "reward2Id", 2 }, { "reward3Id", 3 },
+            { "googleOpponentNameId", 4 }, { "playerHp", 25 }, { "aiHp", 20 }, { "avatarId", 2 }, { "firstEnemyHand", "1" },
+            { "reward1Hp", 5 }, { "reward2Hp", 10 }, { "reward3Hp", 15 }
+        };
+        if (key != null && value == null)
+            mission.Remove(key);
+        else if (key != null)
+            mission[key] = value;
+        return mission;
+    }
+
+    private static void WriteConfiguration(params Dictionary<string, object>[] missions)
+    {
+        string json = JsonSerializer.Serialize(new Dictionary<string, object> { { "missions", missions } });
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, MainParser.ConfigurationFileName), json);
+    }
+}

@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using PlayerInfoParser;
+using Sfs2X.Entities.Data;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The player's profile: a new account's defaults, what the profile stores through the server stand-in, each
+/// sub-parser's keys, and the encoded values of the profile object.
+/// </summary>
+public class ProfileTests : SceneTest
+{
+    /// <summary>Each card as "id:skill ids=value", to compare cards read back with the ones packed.</summary>
+    private static string Describe(IEnumerable<CardData> cards)
+    {
+        return string.Join(" ", cards.Select(c => c.Id + ":" + string.Join(".", c.Skills.Select(s => s.Id)) + "=" + c.Value));
+    }
+
+    [Fact]
+    public void ANewAccountGetsTheDefaultProfileAndGetsBackWhatItSynchronized()
+    {
+        Server server = Server.Start();
+        BuildConfig.ReadFromFile();
+        StartScene.Create();
+        Engine.Frames(10);
+        Assert.Empty(Engine.Exceptions);
+
+        User user = UserInterface.CurrentUser;
+        Assert.Equal(server.Accounts[0].Uuid, user.UUID);
+        Assert.Equal(BalanceInterface.GetCurrentBalance().InitialGoldAmount, user.Gold);
+        Assert.Equal(BalanceInterface.GetCurrentBalance().InitialDiamondAmount, user.Shards);
+        Assert.Equal(1, user.Level);
+        Assert.Empty(user.CardsAlbum);
+        Assert.Null(user.ForgeCardToClaim);
+
+        user.Gold += 25;
+        user.Experience = 1L << 40;
+        user.Faction = CardFraction.Warriors;
+        user.FUF_Status.NextMission = 2;
+        user.FUF_Status.WasMinizoomOpen = true;
+        user.GoldDoublerExpirationDate = "1234";
+        user.FusionCardOut = CardsInterface.GetAllCards().Values.First().Clone();
+        PlayerInfoSynchronizer.Synchronize(delegate() { });
+        Engine.Frames(5);
+        PlayerInfoSynchronizer.RetrievePlayerInfoFromSmartfoxSDK(delegate() { });
+        Engine.Frames(5);
+
+        User read = UserInterface.CurrentUser;
+        Assert.NotSame(user, read);
+        Assert.Equal(new object[] { user.Gold, user.Experience, user.Faction, 2, true, false, "1234", user.FusionCardOut.Id },
+            new object[] { read.Gold, read.Experience, read.Faction, read.FUF_Status.NextMission, read.FUF_Status.WasMinizoomOpen,
+                read.FUF_Status.IsFinished, read.GoldDoublerExpirationDate, read.FusionCardOut.Id });
+    }
+
+    [Fact]
+    public void EachSubParserReadsBackWhatItPacked()
+    {
+        MainParser.Parse();
+        List<CardData> cards = CardsInterface.GetAllCards().Values.Take(3).Select(c => c.Clone()).ToList();
+        User user = new User { Faction = CardFraction.Rogues, Bars = 40, ChosenDeckId = 1 };
+        user.CardsAlbum.AddRange(cards);
+        user.Decks.Add(new DeckData { Name = "Fire & Ice: żar|1,2", Cards = { cards[0] } });
+        user.Decks.Add(new DeckData { Name = "", Cards = { cards[1], cards[2] } });
+        user.RecalculateCardsValues();
+        user.CardToForge = cards[2];
+        user.CardsToMelt.Add(cards[1]);
+
+        SubParser[] parsers = { new CardsAlbumParser(), new ForgeParser() };
+        SFSObject playerInfo = new SFSObject();
+        foreach (SubParser parser in parsers)
+        {
+            parser.Pack(user, ref playerInfo);
+        }
+        User read = new User { Faction = user.Faction, Bars = 3, ForgeCardToClaim = cards[0] };
+        foreach (SubParser parser in parsers)
+        {
+            parser.Clear(ref read);
+            parser.Parse(playerInfo, ref read, 1);
+        }
+
+        Assert.Equal(Describe(user.CardsAlbum), Describe(read.CardsAlbum));
+        Assert.Equal(user.Decks.Select(d => d.Name + " " + Describe(d.Cards)), read.Decks.Select(d => d.Name + " " + Describe(d.Cards)));
+        Assert.Same(read.Decks[1], read.ChoosenDeck);
+        Assert.Equal(40, read.Bars);
+        Assert.Null(read.ForgeCardToClaim);
+        Assert.Equal(Describe(new[] { user.CardToForge }), Describe(new[] { read.CardToForge }));
+        Assert.Equal(Describe(user.CardsToMelt), Describe(read.CardsToMelt));
+    }
+
+    [Fact]
+    public void EncodedStringsAndArraysReadBackUnchanged()
+    {
+        SFSObject playerInfo = new SFSObject();
+        playerInfo.PutAndEncodeString("s", "Zoë: 5|3,2;\"x\"");
+        SFSExtender.PutAndEncodeIntArray(playerInfo, "i", new[] { -7, 0, int.MaxValue });
+        playerInfo.PutAndEncodeIntArray("e", new int[0]);
+        playerInfo.PutAndEncodeStringArray("a", new[] { "a:b", "", "1,2" });
+
+        Assert.Equal("Zoë: 5|3,2;\"x\"", SFSExtender.GetAndDecodeString(playerInfo, "s"));
+        Assert.Equal(new[] { -7, 0, int.MaxValue }, playerInfo.GetAndDecodeIntArray("i"));
+        Assert.Empty(playerInfo.GetAndDecodeIntArray("e"));
+        Assert.Equal(new[] { "a:b", "", "1,2" }, playerInfo.GetAndDecodeStringArray("a"));
+        Assert.Null(playerInfo.GetAndDecodeString("missing"));
+    }
+}
