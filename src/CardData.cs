@@ -60,7 +60,7 @@ public class CardData {
 	}
 	
 	/// <summary>
-	/// The order of checks matters: the Hero type overrides rarity, Mythic gives Paper, Common
+	/// The order of checks matters: the Hero type overrides rarity, Base gives Paper, Common
 	/// gives Bronze, Uncommon gives Silver, and every other rarity gives Gold.
 	/// </summary>
 	public CardFacture Facture {
@@ -68,7 +68,7 @@ public class CardData {
 			if (Type==CardType.Hero) {
 				return CardFacture.Hero;
 			}
-			if (Rarity==CardRarity.Mythic) {
+			if (Rarity==CardRarity.Base) {
 				return CardFacture.Paper;
 			}
 			if (Rarity == CardRarity.Common) {
@@ -426,7 +426,7 @@ public class CardData {
 	public List<int> GetSkillsCanBeActivated() {
 		var indices = new List<int>();
 		for (var i = 0; i < Skills.Count; i++) {
-			if (Skills[i].Activation==ParameterActivation.None && Skills[i].SkillState==ParameterState.None) {
+			if (Skills[i].Activation==ParameterActivation.None && Skills[i].SkillState==Skill.State.None) {
 				indices.Add(Skills[i].Id);
 			}
 		}

@@ -6,6 +6,9 @@ using UnityEngine;
 /// </summary>
 public class SubmenuEntry : Menu
 {
+	/// <summary>News waiting in this submenu, for its entry to show until the player looks.</summary>
+	public int Notifications;
+
 	/// <summary>The nearest menu above this submenu.</summary>
 	public Menu Parent
 	{
@@ -23,5 +26,10 @@ public class SubmenuEntry : Menu
 				sibling.gameObject.SetActive(sibling == this);
 			}
 		}
+	}
+
+	public void AddNotification()
+	{
+		Notifications++;
 	}
 }

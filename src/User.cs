@@ -61,6 +61,9 @@ public class User
 	/// <summary>The gold the doubler holds for the player to claim.</summary>
 	public int GoldDoublerGoldValue;
 
+	/// <summary>The player's entry in each event (EventInterface's ids) the player has one in.</summary>
+	public Dictionary<int, UserEventData> EventsData = new Dictionary<int, UserEventData>();
+
 	public bool IsVassal;
 	public bool IsVassalsRewardClaimed;
 	public bool HasSeenVassalsList;

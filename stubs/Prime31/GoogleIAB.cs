@@ -1,0 +1,151 @@
+// Stand-in for Prime31's Android in-app billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo):
+// no store is reached from here, so a purchase is never paid unless a test sets GoogleIAB.PurchasesSucceed; the store's
+// products are the ones a test puts in GoogleIAB.Products (none otherwise).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+/// <summary>A purchase as the store reports it.</summary>
+public class GooglePurchase
+{
+    /// <summary>Both spellings of the paid state are the same value.</summary>
+    public enum GooglePurchaseState
+    {
+        Purchased = 0,
+        PURCHASED = Purchased,
+        Canceled,
+        Refunded
+    }
+
+    public string orderId;
+    public string productId;
+    public long purchaseTime;
+    public GooglePurchaseState purchaseState;
+    public string developerPayload;
+    public string purchaseToken;
+    /// <summary>The store's JSON of the purchase.</summary>
+    public string originalJson;
+    /// <summary>The store's signature of originalJson: null, as no store key signs here.</summary>
+    public string signature;
+}
+
+/// <summary>A product of the store.</summary>
+public class GoogleSkuInfo
+{
+    public string productId;
+    /// <summary>The price as shown to the player, with its currency, e.g. "0,99 €".</summary>
+    public string price;
+    public string priceCurrencyCode;
+    /// <summary>The price in millionths of the currency unit.</summary>
+    public long priceAmountMicros;
+}
+
+/// <summary>Calls to the store. Each answer comes at once, as an event of GoogleIABManager.</summary>
+public static class GoogleIAB
+{
+    private const int BILLING_RESPONSE_RESULT_USER_CANCELED = 1;
+    private const int BILLING_RESPONSE_RESULT_ITEM_UNAVAILABLE = 4;
+    private const int BILLING_RESPONSE_RESULT_ITEM_ALREADY_OWNED = 7;
+
+    /// <summary>The products the store sells: none unless a test adds them.</summary>
+    public static readonly List<GoogleSkuInfo> Products = new List<GoogleSkuInfo>();
+
+    /// <summary>Whether a purchase is paid. False: the player is never charged, so each purchase fails as
+    /// cancelled. Only a test sets it.</summary>
+    public static bool PurchasesSucceed;
+
+    private static readonly List<GooglePurchase> owned = new List<GooglePurchase>();
+
+    /// <summary>Connects to the billing service with the app's public key.</summary>
+    public static void init(string publicKey)
+    {
+        GoogleIABManager.RaiseBillingSupported();
+    }
+
+    /// <summary>Answers with the purchases owned and the product details among these SKUs.</summary>
+    public static void queryInventory(string[] skus)
+    {
+        GoogleIABManager.RaiseQueryInventorySucceeded(
+            owned.Where(p => skus.Contains(p.productId)).ToList(),
+            Products.Where(p => skus.Contains(p.productId)).ToList());
+    }
+
+    public static void purchaseProduct(string sku)
+    {
+        purchaseProduct(sku, string.Empty);
+    }
+
+    public static void purchaseProduct(string sku, string developerPayload)
+    {
+        if (!PurchasesSucceed)
+        {
+            GoogleIABManager.RaisePurchaseFailed("User canceled: nothing is paid in this stand-in", BILLING_RESPONSE_RESULT_USER_CANCELED);
+            return;
+        }
+        if (!Products.Any(p => p.productId == sku))
+        {
+            GoogleIABManager.RaisePurchaseFailed("Item unavailable: " + sku, BILLING_RESPONSE_RESULT_ITEM_UNAVAILABLE);
+            return;
+        }
+        if (owned.Any(p => p.productId == sku))
+        {
+            GoogleIABManager.RaisePurchaseFailed("Item already owned: " + sku, BILLING_RESPONSE_RESULT_ITEM_ALREADY_OWNED);
+            return;
+        }
+
+        var purchase = new GooglePurchase
+        {
+            orderId = "GPA." + Guid.NewGuid().ToString("N"),
+            productId = sku,
+            purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+            purchaseState = GooglePurchase.GooglePurchaseState.Purchased,
+            developerPayload = developerPayload,
+            purchaseToken = Guid.NewGuid().ToString("N")
+        };
+        purchase.originalJson = JsonSerializer.Serialize(new
+        {
+            purchase.orderId,
+            purchase.productId,
+            purchase.purchaseTime,
+            purchaseState = (int)purchase.purchaseState,
+            purchase.developerPayload,
+            purchase.purchaseToken
+        });
+        owned.Add(purchase);
+        GoogleIABManager.RaisePurchaseSucceeded(purchase);
+    }
+
+    /// <summary>Uses up an owned product so that it can be bought again.</summary>
+    public static void consumeProduct(string sku)
+    {
+        GooglePurchase purchase = owned.FirstOrDefault(p => p.productId == sku);
+        if (purchase == null)
+        {
+            GoogleIABManager.RaiseConsumePurchaseFailed("Item not owned: " + sku);
+            return;
+        }
+        owned.Remove(purchase);
+        GoogleIABManager.RaiseConsumePurchaseSucceeded(purchase);
+    }
+}
+
+/// <summary>The store's answers.</summary>
+public static class GoogleIABManager
+{
+    public static event Action billingSupportedEvent;
+    /// <summary>Owned purchases and product details.</summary>
+    public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
+    public static event Action<GooglePurchase> purchaseSucceededEvent;
+    /// <summary>The error message and the store's response code.</summary>
+    public static event Action<string, int> purchaseFailedEvent;
+    public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
+    public static event Action<string> consumePurchaseFailedEvent;
+
+    internal static void RaiseBillingSupported() { billingSupportedEvent?.Invoke(); }
+    internal static void RaiseQueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { queryInventorySucceededEvent?.Invoke(purchases, skus); }
+    internal static void RaisePurchaseSucceeded(GooglePurchase purchase) { purchaseSucceededEvent?.Invoke(purchase); }
+    internal static void RaisePurchaseFailed(string error, int response) { purchaseFailedEvent?.Invoke(error, response); }
+    internal static void RaiseConsumePurchaseSucceeded(GooglePurchase purchase) { consumePurchaseSucceededEvent?.Invoke(purchase); }
+    internal static void RaiseConsumePurchaseFailed(string error) { consumePurchaseFailedEvent?.Invoke(error); }
+}
