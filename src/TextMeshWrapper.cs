@@ -24,11 +24,7 @@ public class TextMeshWrapper : MonoBehaviour
 
 	private TextMesh Mesh
 	{
-		get
-		{
-			TextMesh mesh = GetComponent<TextMesh>();
-			return mesh != null ? mesh : gameObject.AddComponent<TextMesh>();
-		}
+		get { return GetComponent<TextMesh>(); }
 	}
 
 	public string Text
