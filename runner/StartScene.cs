@@ -29,6 +29,7 @@ public static class StartScene
         new GameObject("CardImageManager", typeof(CardImageManager));
 
         new GameObject("ApplicationInitializer", typeof(ApplicationInitializer));
+        new GameObject("StartMenu", typeof(StartMenu));
         new GameObject("SFSAPIBundleDownloader", typeof(SFSAPIBundleDownloader));
     }
 

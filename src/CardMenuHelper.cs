@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The game's main menus by name, and the player level each menu or feature needs, which the configuration's
@@ -9,10 +10,67 @@ public static class CardMenuHelper
 {
 	private static readonly Dictionary<string, int> levelsRequired = new Dictionary<string, int>();
 
-	/// <summary>The tavern's menu (its submenus: EventsMenu, QuestMenu, VassalsMenu), or null while MainMenuManager has not added it.</summary>
+	/// <summary>The tavern's menu (its submenus: EventsMenu, QuestMenu, VassalsMenu), or null while it is not loaded.</summary>
 	public static Menu Tavern
 	{
 		get { return FindMenu("Tavern"); }
+	}
+
+	/// <summary>The city, the game's first menu after the login.</summary>
+	public static Menu MainMenu
+	{
+		get { return FindMenu("MainMenu"); }
+	}
+
+	/// <summary>The arena (its submenus: RankingMenuTab, CasualMenu, FriendlistMenu).</summary>
+	public static Menu MultiplayerMenu
+	{
+		get { return FindMenu("MultiplayerMenu"); }
+	}
+
+	/// <summary>The campaign.</summary>
+	public static Menu SingleplayerMenu
+	{
+		get { return FindMenu("SingleplayerMenu"); }
+	}
+
+	/// <summary>The armory's shop (its submenus: BoostersMenu).</summary>
+	public static Menu MarketplaceMenu
+	{
+		get { return FindMenu("MarketplaceMenu"); }
+	}
+
+	/// <summary>The card album (its submenus: CardFusionMenu).</summary>
+	public static Menu CardAlbum
+	{
+		get { return FindMenu("CardAlbum"); }
+	}
+
+	/// <summary>Enters the campaign for a mission of a chapter (1-based); the campaign opens at its start.</summary>
+	public static void EnterCampaignMenu(int chapter, int mission)
+	{
+		SingleplayerMenu.Enter();
+	}
+
+	/// <summary>
+	/// Whether the player's chosen deck holds the balance's CardsCountInDeck cards; when it does not and
+	/// showLoadDeckAvatar is set, the player is told (InformAboutIncorrectDeck).
+	/// </summary>
+	public static bool HasCorrectDeck(bool showLoadDeckAvatar = true)
+	{
+		User user = UserInterface.CurrentUser;
+		bool correct = user.Decks.Count > 0 && user.ChoosenDeck.Cards.Count == BalanceInterface.GetCurrentBalance().CardsCountInDeck;
+		if (!correct && showLoadDeckAvatar)
+		{
+			InformAboutIncorrectDeck();
+		}
+		return correct;
+	}
+
+	/// <summary>Tells the player that the chosen deck has not the cards a game needs.</summary>
+	public static void InformAboutIncorrectDeck()
+	{
+		(MainMenuManager.Instance.dialogs[1] as DialogBox).Show("Deck", "Your deck needs " + BalanceInterface.GetCurrentBalance().CardsCountInDeck + " cards.", (DialogWindow dialog, int button) => { });
 	}
 
 	/// <summary>Replaces the levels required with these (menu or feature name to level).</summary>
@@ -38,7 +96,7 @@ public static class CardMenuHelper
 
 	private static Menu FindMenu(string name)
 	{
-		TouchMenuManager menu = MainMenuManager.Instance.Menus.SafeGet(name);
+		GameObject menu = GameObject.Find(name);
 		return menu == null ? null : menu.GetComponent<Menu>();
 	}
 }

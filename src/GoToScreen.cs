@@ -13,5 +13,9 @@ public enum GoToScreen
 	CampaignMissionXInChapterY,
 	City,
 	ShopBooster,
-	OptionsTab
+	OptionsTab,
+	Default,
+	Events,
+	Quests,
+	Vassals
 }

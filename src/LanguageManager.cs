@@ -29,6 +29,11 @@ public class LanguageManager
 				return id >= 0 && id < lines.Count ? lines[id] : string.Empty;
 			}
 		}
+
+		public string this[Sheet sheet, uint id]
+		{
+			get { return this[sheet, (int)id]; }
+		}
 	}
 
 	private static LanguageManager instance;

@@ -12,11 +12,18 @@ public static class MainParser
 	public const string ConfigurationEncryptedFileName = "configuration.enc";
 	public const string ConfigurationMD5FileName = "configuration.md5";
 
+	private const string BalanceKey = "balance";
+	private const string MenuLevelsKey = "menuLevels";
+	private const string SkillsKey = "skills";
+	private const string CardsKey = "cards";
+	private const string CardsListsKey = "cardsLists";
 	private const string MissionsKey = "missions";
+	private const string ChaptersKey = "chapters";
 
 	/// <summary>
 	/// Reads the configuration in persistent data, or the one that ships in Resources when there is none, and hands
-	/// its parts to their parsers.
+	/// its parts to their parsers: the balance and the skills first, as the cards' values and skills come from them.
+	/// A configuration without a part other than the missions leaves that part as it was.
 	/// </summary>
 	public static void Parse()
 	{
@@ -26,6 +33,30 @@ public static class MainParser
 			: Resources.Load<TextAsset>(Path.GetFileNameWithoutExtension(ConfigurationFileName)).text;
 
 		var configuration = (Dictionary<string, object>)Json.Deserialize(json);
+		if (configuration.ContainsKey(BalanceKey))
+		{
+			BalanceInterface.Load((Dictionary<string, object>)configuration[BalanceKey]);
+		}
+		if (configuration.ContainsKey(MenuLevelsKey))
+		{
+			CardMenuHelper.LoadLevelsRequired((Dictionary<string, object>)configuration[MenuLevelsKey]);
+		}
+		if (configuration.ContainsKey(SkillsKey))
+		{
+			new SkillsParser().Parse((List<object>)configuration[SkillsKey]);
+		}
+		if (configuration.ContainsKey(CardsKey))
+		{
+			new CardsParser().Parse((List<object>)configuration[CardsKey]);
+		}
+		if (configuration.ContainsKey(CardsListsKey))
+		{
+			CardsListsInterface.Load((List<object>)configuration[CardsListsKey]);
+		}
 		new MissionsParser().Parse((List<object>)configuration[MissionsKey]);
+		if (configuration.ContainsKey(ChaptersKey))
+		{
+			CampaignInterface.Load((List<object>)configuration[ChaptersKey]);
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -23,6 +24,12 @@ public class Menu : MonoBehaviour
 			manager.AddMenu(GetComponent<TouchMenuManager>());
 		}
 		manager.AddActiveMenu(name);
+	}
+
+	/// <summary>Whether the named menu is this menu or one of its submenus.</summary>
+	public bool Contains(string menuName)
+	{
+		return name == menuName || GetComponentsInChildren<SubmenuEntry>(true).Any(submenu => submenu.name == menuName);
 	}
 
 	/// <summary>The submenu of that name directly under this menu, or null (logged when logIfMissing).</summary>

@@ -1,7 +1,9 @@
+using System;
 using UnityEngine;
 
 /// <summary>
-/// Shared component created at start by ApplicationInitializer from its prefab.
+/// Shared component created at start by ApplicationInitializer from its prefab. The game's notices go through it
+/// to the banner (NotificationManager).
 /// </summary>
 public class NotificationCenter : MonoBehaviour
 {
@@ -10,5 +12,18 @@ public class NotificationCenter : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
+	}
+
+	/// <summary>
+	/// Puts up a notice of this type: shown for duration seconds, delay seconds after displayTime (a synchronized
+	/// time) or at once when there is none; onDisplay runs when it has slid in.
+	/// </summary>
+	public void ParseNotification(NotificationType type, string message, float duration = 3f, float delay = 0f, DateTime? displayTime = null, ActionDelegate onDisplay = null)
+	{
+		Notification notification = new Notification(type, message, duration);
+		notification.Delay = delay;
+		notification.DisplayTime = displayTime;
+		notification.OnDisplayAction = onDisplay;
+		NotificationManager.Instance.HandleNotification(notification);
 	}
 }

@@ -7,8 +7,31 @@ public class PlayerBar : MonoBehaviour
 {
 	public static PlayerBar Instance { get; private set; }
 
+	/// <summary>The bar's background, which the tabs' contents are sized against.</summary>
+	public tk2dSprite Background;
+
+	/// <summary>The name of the tab the bar shows ("Tab2", "Tab3"...); empty while it shows none.</summary>
+	public string CurrentTab;
+
 	void Awake()
 	{
 		Instance = this;
+	}
+
+	/// <summary>Opens the bar on its current tab for the avatar's player, then calls onShown.</summary>
+	public void Show(AvatarPart avatar, ActionDelegate onShown)
+	{
+		gameObject.SetActive(true);
+		MoveToTab(CurrentTab);
+		if (onShown != null)
+		{
+			onShown();
+		}
+	}
+
+	/// <summary>Switches the bar to the named tab.</summary>
+	public void MoveToTab(string tabName)
+	{
+		CurrentTab = tabName;
 	}
 }

@@ -15,7 +15,7 @@ public static class PlayerInfoSynchronizer
 
 	/// <summary>
 	/// The parts of the profile, in the order they are read: the user's own fields first, since the cards are
-	/// valued for the faction. AvatarPlayerInfoParser, CampaignProgressParser, DailyQuestPlayerInfoParser,
+	/// valued for the faction. AvatarPlayerInfoParser, DailyQuestPlayerInfoParser,
 	/// GoldCapParser, SpecialOfferParser and StarterOfferParser join with the classes they need.
 	/// </summary>
 	private static readonly SubParser[] parsers = new SubParser[]
@@ -23,6 +23,7 @@ public static class PlayerInfoSynchronizer
 		new UserParser(),
 		new CardsAlbumParser(),
 		new ForgeParser(),
+		new CampaignProgressParser(),
 	};
 
 	/// <summary>

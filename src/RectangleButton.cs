@@ -40,6 +40,8 @@ public class RectangleButton : ProcedurallyColoredButton
 	private GameObject rightWing;
 	private GameObject leftOrnament;
 	private GameObject rightOrnament;
+	private TextMeshWrapper wingPrice;
+	private tk2dSprite wingCurrency;
 
 	public static RectangleButton Create(Transform parent, ColorSet color, Size size)
 	{
@@ -75,6 +77,25 @@ public class RectangleButton : ProcedurallyColoredButton
 	{
 		content.transform.parent = rightWing.transform;
 		content.transform.localPosition = new Vector3(0f, 0f, -0.01f);
+	}
+
+	/// <summary>Shows a price in the right wing: the amount over the icon of its currency.</summary>
+	public void SetRightWingCurrency(PurchaseCurrency currency, int price)
+	{
+		if (wingPrice == null)
+		{
+			wingPrice = new GameObject("Price").AddComponent<TextMeshWrapper>();
+			wingPrice.Anchor = TextAnchor.MiddleCenter;
+			wingPrice.Aligment = TextAlignment.Center;
+			wingPrice.DefinedColor = TextMeshWrapper.ColorTable.Light;
+			SetRightWingContent(wingPrice.gameObject);
+			wingPrice.transform.localPosition = new Vector3(0f, 0.2f, -0.01f);
+			wingCurrency = new GameObject("Currency").AddComponent<tk2dSprite>();
+			SetRightWingContent(wingCurrency.gameObject);
+			wingCurrency.transform.localPosition = new Vector3(0f, -0.25f, -0.01f);
+		}
+		wingPrice.Text = price.ToString();
+		wingCurrency.SetSprite("currency_" + currency.ToString().ToLower());
 	}
 
 	/// <summary>Sizes the face, places the wings and ornaments that are on, and fits the touch box to them.</summary>

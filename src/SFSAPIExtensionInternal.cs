@@ -32,6 +32,7 @@ public class SFSAPIExtensionInternal
 	public const string CMD_VASSALS_GET = "vassals_get";
 	public const string CMD_VASSALS_REMOVE = "vassals_remove";
 	public const string CMD_VASSALS_CLAIM = "vassals_claim";
+	public const string CMD_IAP_VERIFY = "iap_verify";
 
 	/// <summary>Every reply carries its code under this key.</summary>
 	public const string ERROR_CODE = "errorCode";

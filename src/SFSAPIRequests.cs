@@ -71,10 +71,25 @@ public static class SFSAPIRequests
 		Queue(RequestType.REQUEST_SYNCHRONIZE_PLAYER_INFO, SFSAPIExtensionInternal.CMD_SYNCHRONIZE_PLAYER_INFO, parameters, onFinish);
 	}
 
-	/// <summary>Reply: "fl", one "uuid|nick" a friend.</summary>
+	/// <summary>Reply: "fl", one "uuid|nick" a friend, which becomes the current user's FriendList.</summary>
 	public static void LoadFriendList(SFSAPIRequestResponseDelegate onFinish)
 	{
-		Queue(RequestType.REQUEST_LOAD_FRIEND_LIST, SFSAPIExtensionInternal.CMD_FRIEND_LIST, new SFSObject(), onFinish);
+		Queue(RequestType.REQUEST_LOAD_FRIEND_LIST, SFSAPIExtensionInternal.CMD_FRIEND_LIST, new SFSObject(), delegate(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode errorCode, SFSObject reply)
+		{
+			if (errorCode == SFSAPIResponses.SFSAPIResponseErrorCode.SUCCESSFUL)
+			{
+				UserInterface.CurrentUser.FriendList = new System.Collections.Generic.List<User>();
+				foreach (string friend in reply.GetUtfStringArray("fl"))
+				{
+					string[] uuidAndNick = friend.Split('|');
+					UserInterface.CurrentUser.FriendList.Add(new User { UUID = uuidAndNick[0], Nick = uuidAndNick[1] });
+				}
+			}
+			if (onFinish != null)
+			{
+				onFinish(type, errorCode, reply);
+			}
+		});
 	}
 
 	/// <summary>
@@ -132,6 +147,18 @@ public static class SFSAPIRequests
 		SFSObject parameters = new SFSObject();
 		parameters.PutSFSArray("vc", vassals);
 		Queue(RequestType.REQUEST_VASSALS_CLAIM_REWARD, SFSAPIExtensionInternal.CMD_VASSALS_CLAIM, parameters, onFinish);
+	}
+
+	/// <summary>
+	/// Has the server check a store purchase of the product by its purchase token, and give the player what it
+	/// buys when the purchase is good. Reply: "status", an SFSAPIExtensionInternal.IAP_VERIFICATION_STATUS.
+	/// </summary>
+	public static void VerifyPurchase(string productId, string purchaseToken, SFSAPIRequestResponseDelegate onFinish)
+	{
+		SFSObject parameters = new SFSObject();
+		parameters.PutUtfString("pid", productId);
+		parameters.PutUtfString("ptoken", purchaseToken);
+		Queue(RequestType.REQUEST_IAP_VERIFICATION, SFSAPIExtensionInternal.CMD_IAP_VERIFY, parameters, onFinish);
 	}
 
 	private static void Queue(RequestType type, string command, SFSObject parameters, SFSAPIRequestResponseDelegate onFinish)

@@ -32,4 +32,9 @@ public class SubmenuEntry : Menu
 	{
 		Notifications++;
 	}
+
+	public void ClearNotifications()
+	{
+		Notifications = 0;
+	}
 }

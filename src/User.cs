@@ -19,6 +19,13 @@ public class User
 	public bool IsInMastersLeague;
 	public bool RankingEntered;
 	public bool InvitationEnabled;
+	/// <summary>The friends that SFSAPIRequests.LoadFriendList last loaded.</summary>
+	public List<User> FriendList = new List<User>();
+	/// <summary>The friend invitations the player has sent and those waiting for the player's answer.</summary>
+	public List<User> InvitationsSent = new List<User>();
+	public List<User> InvitationsReceived = new List<User>();
+	/// <summary>How many times the player has done each action that a one-time quest waits for.</summary>
+	public UserActions Actions = new UserActions();
 
 	public int Gold;
 	public int Shards;
@@ -64,6 +71,9 @@ public class User
 	/// <summary>The player's entry in each event (EventInterface's ids) the player has one in.</summary>
 	public Dictionary<int, UserEventData> EventsData = new Dictionary<int, UserEventData>();
 
+	/// <summary>The counters that the player's analytics properties report.</summary>
+	public SwrveData SwrveData = new SwrveData();
+
 	public bool IsVassal;
 	public bool IsVassalsRewardClaimed;
 	public bool HasSeenVassalsList;
@@ -101,5 +111,40 @@ public class User
 				card.Value = card.GetCardValue(Faction);
 			}
 		}
+	}
+
+	/// <summary>The games won, by the faction the player had when winning them.</summary>
+	public Dictionary<CardFraction, int> WinsByFaction = new Dictionary<CardFraction, int>();
+
+	/// <summary>The hero cards of the album (mercenaries left out); a hero's number of skills is its level.</summary>
+	public List<CardData> Heroes
+	{
+		get { return CardsAlbum.FindAll(card => card.Type == CardType.Hero); }
+	}
+
+	/// <summary>
+	/// The games won with this faction; CardFraction.None gives the games won with any faction, factionless ones
+	/// included.
+	/// </summary>
+	public int GetWinsByFaction(CardFraction faction)
+	{
+		int wins = 0;
+		foreach (KeyValuePair<CardFraction, int> factionWins in WinsByFaction)
+		{
+			if (faction == CardFraction.None || factionWins.Key == faction)
+			{
+				wins += factionWins.Value;
+			}
+		}
+		return wins;
+	}
+}
+
+/// <summary>A count for each UserAction; an action never done counts 0.</summary>
+public class UserActions : Dictionary<UserAction, int>
+{
+	public int GetValue(UserAction action)
+	{
+		return this.SafeGet(action);
 	}
 }

@@ -174,7 +174,7 @@ public class VassalsInterface {
 	public static Award GetVassalRegisterReward() {
 		Award registerReward = null;
 		if (BalanceInterface.GetCurrentBalance().VassalRegisterRewardId == VASSAL_REWARD_UNDEFINED_ID) {
-			registerReward = new Award(1000, hard: 0, ally: 0);
+			registerReward = new Award(1000, 0, 0);
 		} else {
 			registerReward = AwardsInterface.GetAwardById(BalanceInterface.GetCurrentBalance().VassalRegisterRewardId);
 		}
@@ -233,7 +233,7 @@ public class VassalsInterface {
 	public static int GetGoldRewardForFullVassalBar() {
 		Award goldReward = null;
 		if (BalanceInterface.GetCurrentBalance().VassalFullBarGoldRewardId == VASSAL_REWARD_UNDEFINED_ID) {
-			goldReward = new Award(2000, hard: 0, ally: 0);
+			goldReward = new Award(2000, 0, 0);
 		} else {
 			goldReward = AwardsInterface.GetAwardById(BalanceInterface.GetCurrentBalance().VassalFullBarGoldRewardId);
 		}
@@ -247,7 +247,7 @@ public class VassalsInterface {
 	public static int GetDiamondRewardForFullVassalBar() {
 		Award diamondsReward = null;
 		if (BalanceInterface.GetCurrentBalance().VassalFullBarDiamondsRewardId == VASSAL_REWARD_UNDEFINED_ID) {
-			diamondsReward = new Award(20, hard: 0, ally: 0);
+			diamondsReward = new Award(20, 0, 0);
 		} else {
 			diamondsReward = AwardsInterface.GetAwardById(BalanceInterface.GetCurrentBalance().VassalFullBarDiamondsRewardId);
 		}

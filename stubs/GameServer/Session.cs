@@ -83,6 +83,7 @@ namespace GameServer
                 case "vassals_get":
                 case "vassals_remove":
                 case "vassals_claim":
+                case "iap_verify":
                     return User == null ? NotLoggedIn : AnswerUser(cmd, request, answer);
             }
             return null;
@@ -128,6 +129,10 @@ namespace GameServer
                         VassalLink link = User.Vassals.FirstOrDefault(v => v.Uuid == claim.GetUtfString("vu"));
                         if (link != null) link.LastClaimExp = claim.GetLong("cev");
                     }
+                    break;
+                case "iap_verify":
+                    // No store signs purchases here, so no receipt is good: the status is NEGATIVE (0).
+                    answer.PutInt("status", 0);
                     break;
             }
             return OK;

@@ -41,6 +41,21 @@ public class ConfigurationTests : SceneTest
     }
 
     [Fact]
+    public void TheConfigurationLoadsItsCardsWithTheirSkillsAndValues()
+    {
+        MainParser.Parse();
+
+        // Configuration ids start at 1: card 2 holds skill 2 in the first of its two slots.
+        CardData card = CardsInterface.GetCardById(1);
+        Assert.Same(SkillsInterface.GetSkillById(1), Assert.Single(card.Skills));
+        Assert.Equal(MechanicsId.HIDE, card.Skills[0].MechanicsId);
+        Assert.Equal(new[] { ParameterActivation.Manual }, card.FreeSkillSlots);
+        // Skills' risk plus the balance's element value (6), or its Ash value (3) for an Ash card.
+        Assert.Equal(3 + 6, card.Value);
+        Assert.Equal(2 + 3 + 4 + 3, CardsInterface.GetCardById(3).Value);
+    }
+
+    [Fact]
     public void AMissionWithoutAKeyStopsTheParseAfterTheMissionsBeforeIt()
     {
         WriteConfiguration(Mission(101), Mission(102, "aiHp", null), Mission(103));

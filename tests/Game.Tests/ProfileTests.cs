@@ -90,6 +90,34 @@ public class ProfileTests : SceneTest
     }
 
     [Fact]
+    public void CampaignProgressReadBackOpensTheNextChapterAndCountsTheWonOnes()
+    {
+        MainParser.Parse();
+        UserInterface.CurrentUser = new User();
+        CampaignProgressParser parser = new CampaignProgressParser();
+        parser.Clear(ref UserInterface.CurrentUser);
+        parser.LoadDefault(ref UserInterface.CurrentUser);
+        int chapter, mission;
+        CampaignHelper.NextAvaliableMission(out chapter, out mission);
+        Assert.Equal((1, 0, 0), (chapter, mission, CampaignHelper.GetProgress(1, 0)));
+
+        CampaignInterface.Load(new List<object> { new Dictionary<string, object> { { "chapterId", 1 }, { "missions", new List<object> { 1, 2 } } },
+            new Dictionary<string, object> { { "chapterId", 2 }, { "missions", new List<object> { 3 } } } });
+        CampaignHelper.UpdateProgress(1, 0, 3, false);
+        CampaignHelper.UpdateProgress(1, 1, 1, false);
+        SFSObject playerInfo = new SFSObject();
+        parser.Pack(UserInterface.CurrentUser, ref playerInfo);
+        parser.Clear(ref UserInterface.CurrentUser);
+        parser.Parse(playerInfo, ref UserInterface.CurrentUser, 1);
+
+        CampaignHelper.NextAvaliableMission(out chapter, out mission);
+        Assert.Equal((2, 0, 0), (chapter, mission, CampaignHelper.GetProgress(2, 0)));
+        Assert.Equal(3, CampaignHelper.GetProgress(1, 0));
+        Assert.Equal(1, CampaignHelper.GetNumberOfCompletedChapters());
+        Assert.Equal(-1, CampaignHelper.GetProgress(3, 0));
+    }
+
+    [Fact]
     public void EncodedStringsAndArraysReadBackUnchanged()
     {
         SFSObject playerInfo = new SFSObject();

@@ -39,7 +39,7 @@ public class ServerTests : SceneTest
     public void ASecondStartOfTheDeviceLogsInWithTheProfileItSynchronized()
     {
         StartGame();
-        UserInterface.CurrentUser.OwnedAvatars.Add(999);
+        UserInterface.CurrentUser.Experience = 999;
         PlayerInfoSynchronizer.Synchronize(delegate() { });
         Engine.Frames(5);
 
@@ -47,7 +47,7 @@ public class ServerTests : SceneTest
         StartGame();
 
         Assert.Single(server.Accounts);
-        Assert.Contains(999, UserInterface.CurrentUser.OwnedAvatars);
+        Assert.Equal(999, UserInterface.CurrentUser.Experience);
     }
 
     [Fact]

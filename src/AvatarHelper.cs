@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Picks avatars of AvatarInterface for a faction.
+/// </summary>
+public static class AvatarHelper
+{
+	/// <summary>
+	/// The avatars of this faction that the shop sells, that is all but the faction's default one; with onlyOwned,
+	/// only those among the current user's OwnedAvatars. CardFraction.None gives the factionless ones.
+	/// </summary>
+	public static List<AvatarData> GetShopAvatarsByFaction(CardFraction faction, bool onlyOwned)
+	{
+		return AvatarInterface.GetAllAvatars().FindAll(avatar => avatar.Faction == faction && !avatar.IsDefault
+			&& (!onlyOwned || UserInterface.CurrentUser.OwnedAvatars.Contains(avatar.Id)));
+	}
+}

@@ -1,0 +1,24 @@
+/// <summary>
+/// The player's ranking: league, division and streak, read from PlayerPrefs the first time it is asked for.
+/// </summary>
+public static class RankingInterface
+{
+	private static RankingData rankingData;
+
+	/// <summary>The one RankingData of the game; its WinningStreak lives only in memory, so it is kept here.</summary>
+	public static RankingData RankingData
+	{
+		get
+		{
+			if (rankingData == null)
+				rankingData = RankingData.RankingDataFromPlayerPrefs();
+			return rankingData;
+		}
+	}
+
+	/// <summary>The player's league (0 the top league of one division, -1 not yet known).</summary>
+	public static int CurrentLeagueNumber
+	{
+		get { return RankingData.League; }
+	}
+}

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The analytics events that the game posts to Swrve, each under its Swrve name.
+/// </summary>
+public static class SwrveEventsDictionary
+{
+	/// <summary>One named event; post sends it with the payload given, as key and value pairs.</summary>
+	public class EVENT
+	{
+		public readonly string Name;
+
+		public EVENT(string name)
+		{
+			Name = name;
+		}
+
+		public void post(params Tuple<string, string>[] payload)
+		{
+			Dictionary<string, string> values = new Dictionary<string, string>();
+			foreach (Tuple<string, string> pair in payload)
+			{
+				values[pair.Item1] = pair.Item2;
+			}
+			SwrveComponent.Instance.SDK.NamedEvent(Name, values);
+		}
+	}
+
+	public static readonly EVENT MONETIZATION_STORE_GOLD_DOUBLER_START_PURCHASE = new EVENT("monetization.store.gold_doubler.start_purchase");
+	public static readonly EVENT MONETIZATION_STORE_GOLD_DOUBLER_COMPLETE_PURCHASE = new EVENT("monetization.store.gold_doubler.complete_purchase");
+	public static readonly EVENT MONETIZATION_STORE_GOLD_DOUBLER_CANCEL_PURCHASE = new EVENT("monetization.store.gold_doubler.cancel_purchase");
+	public static readonly EVENT MONETIZATION_STORE_GOLD_DOUBLER_PERM_START_PURCHASE = new EVENT("monetization.store.gold_doubler_perm.start_purchase");
+	public static readonly EVENT MONETIZATION_STORE_GOLD_DOUBLER_PERM_COMPLETE_PURCHASE = new EVENT("monetization.store.gold_doubler_perm.complete_purchase");
+	public static readonly EVENT MONETIZATION_STORE_GOLD_DOUBLER_PERM_CANCEL_PURCHASE = new EVENT("monetization.store.gold_doubler_perm.cancel_purchase");
+	public static readonly EVENT MONETIZATION_STORE_GOLD_DOUBLER_CLAIM = new EVENT("monetization.store.gold_doubler.claim");
+	public static readonly EVENT MONETIZATION_STORE_GOLD_DOUBLER_CLAIM_GOLD = new EVENT("monetization.store.gold_doubler.claim_gold");
+	/// <summary>A store purchase that the server did not confirm; posted with product_type and product_name.</summary>
+	public static readonly EVENT MONETIZATION_STORE_PURCHASE_VERIFICATION_FAILED = new EVENT("monetization.store.purchase_verification_failed");
+}
