@@ -26,6 +26,9 @@ public static class Program
             }
         }
         Application.SetDataRoot(data);
+        // Kinesis posts go to KINESIS_ENDPOINT when set, else to this machine, never to the code's own endpoint.
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("KINESIS_ENDPOINT")))
+            AWSSignatureV4_S3_Sample.Util.HttpHelpers.EndpointOverride = "http://127.0.0.1:9";
 
         StartScene.Create();
 

@@ -31,6 +31,7 @@ public static class StartScene
         new GameObject("ApplicationInitializer", typeof(ApplicationInitializer));
         new GameObject("StartMenu", typeof(StartMenu));
         new GameObject("SFSAPIBundleDownloader", typeof(SFSAPIBundleDownloader));
+        new GameObject("SwrveComponent", typeof(SwrveComponent));
     }
 
     private static Camera Camera(string name, float depth)

@@ -63,7 +63,7 @@ public class LanguageManager
 
 	/// <summary>
 	/// Setting it drops the texts of the former language; they are read again on use. On a change of language the
-	/// language items in the scene show their texts in the new one.
+	/// language items in the scene show their texts in the new one, and the language change listeners are told.
 	/// </summary>
 	public Language CurrentLanguage
 	{
@@ -78,6 +78,10 @@ public class LanguageManager
 				foreach (LanguageItem item in UnityEngine.Object.FindObjectsOfType<LanguageItem>())
 				{
 					item.OnLanguageChanged(oldLanguage, value);
+				}
+				foreach (LanguageChangeListener listener in UnityEngine.Object.FindObjectsOfType<LanguageChangeListener>())
+				{
+					listener.OnLanguageChanged(oldLanguage, value);
 				}
 			}
 		}

@@ -76,4 +76,13 @@ public class Loading : MonoBehaviour
 			current = null;
 		}
 	}
+
+	/// <summary>After a change of language: the executors put their texts in the new language.</summary>
+	public void AfterTranslation(Language language)
+	{
+		foreach (LoadingExecutor executor in new HashSet<LoadingExecutor>(Executors))
+		{
+			executor.AfterTranslation(language);
+		}
+	}
 }

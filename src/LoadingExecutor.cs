@@ -21,4 +21,8 @@ public class LoadingExecutor : MonoBehaviour
 	public virtual void OnContentChanged(object content)
 	{
 	}
+
+	public virtual void AfterTranslation(Language language)
+	{
+	}
 }

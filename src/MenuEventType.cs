@@ -7,5 +7,6 @@ public enum MenuEventType
 	Release,
 	Move,
 	Back,
-	Special
+	Special,
+	Touch
 }

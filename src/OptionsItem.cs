@@ -11,7 +11,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using TextMeshCreator;
+
 
 
 public class OptionsItem : DynamicTableElement

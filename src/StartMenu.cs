@@ -23,7 +23,8 @@ public class StartMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Logs the player in and loads the profile and the friend list. Signing in to the social platform, which
+	/// Logs the player in and loads the profile and the friend list; the login goes to Kinesis' monitor stream and
+	/// the profile's values to Swrve's user properties. Signing in to the social platform, which
 	/// socialSignIn asks for, needs its plug-in, which has no stand-in on this machine: the player logs in by the
 	/// device's auto login.
 	/// </summary>
@@ -43,6 +44,8 @@ public class StartMenu : MonoBehaviour
 			}
 			PlayerInfoSynchronizer.RetrievePlayerInfoFromSmartfoxSDK(delegate()
 			{
+				KinesisWrapper.post(MonitorHelperForKinesis.prepareMessageForLogin(true));
+				SwrveUserPreferences.updateUserPrefsAfterSync();
 				SFSAPIRequests.LoadFriendList(delegate(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode friendsErrorCode, Sfs2X.Entities.Data.SFSObject parameters)
 				{
 					Loading.Instance.Hide(loginLoading);

@@ -1,5 +1,5 @@
 // Stand-in for the Swrve SDK (SwrveComponent, SwrveSDK, IapRewards and the namespaces Swrve, Swrve.ResourceManager,
-// Swrve.Messaging, Swrve.User): it accepts the calls and sends nothing, as no Swrve server is reached from here. The
+// Swrve.Messaging, Swrve.User): it records the events and user updates it is given and sends nothing, as no Swrve server is reached from here. The
 // user resources are empty unless a test fills ResourceManager.UserResources.
 using System;
 using System.Collections.Generic;
@@ -37,7 +37,7 @@ public class SwrveComponent : MonoBehaviour
 
 /// <summary>The Swrve SDK: events, purchases and user properties are accepted and dropped; resources come from
 /// ResourceManager.</summary>
-public class SwrveSDK
+public partial class SwrveSDK
 {
     /// <summary>True once the component has started the SDK.</summary>
     public bool Initialised;
@@ -49,9 +49,9 @@ public class SwrveSDK
         Initialised = true;
     }
 
-    public void NamedEvent(string name, Dictionary<string, string> payload = null) { }
+    public void NamedEvent(string name, Dictionary<string, string> payload = null) { NamedEvents.Add(name); }
 
-    public void UserUpdate(Dictionary<string, string> attributes) { }
+    public void UserUpdate(Dictionary<string, string> attributes) { UserUpdates.Add(new Dictionary<string, string>(attributes)); }
 
     public void Iap(int quantity, string productId, double productPrice, string currency) { }
 
@@ -119,7 +119,7 @@ namespace Swrve.ResourceManager
 namespace Swrve.Messaging
 {
     /// <summary>One layout of an in-app message.</summary>
-    public class SwrveMessageFormat
+    public partial class SwrveMessageFormat
     {
         public SwrveMessage Message;
     }

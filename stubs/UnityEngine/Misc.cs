@@ -96,7 +96,7 @@ namespace UnityEngine
         protected static Exception NoVm(string what) { return new AndroidJavaException("No Java VM in this stand-in: " + what); }
         public T Call<T>(string methodName, params object[] args) { throw NoVm(methodName); }
         public void Call(string methodName, params object[] args) { throw NoVm(methodName); }
-        public T CallStatic<T>(string methodName, params object[] args) { throw NoVm(methodName); }
+        public T CallStatic<T>(string methodName, params object[] args) { if (plugin != null) return (T)plugin(methodName, args); throw NoVm(methodName); }
         public void CallStatic(string methodName, params object[] args) { throw NoVm(methodName); }
         public T Get<T>(string fieldName) { throw NoVm(fieldName); }
         public T GetStatic<T>(string fieldName) { throw NoVm(fieldName); }
@@ -105,7 +105,7 @@ namespace UnityEngine
 
     public partial class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) { throw NoVm(className); }
+        public AndroidJavaClass(string className) { if (!Plugins.TryGetValue(className, out plugin)) throw NoVm(className); }
     }
 
     public enum DeviceType { Unknown, Handheld, Console, Desktop }

@@ -18,6 +18,8 @@ public abstract class SceneTest : IDisposable
         Engine.Reset();
         Application.SetDataRoot(DataRoot);
         Resources.Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        // Kinesis posts go to this machine (a port that nothing listens on), never to the code's own endpoint.
+        AWSSignatureV4_S3_Sample.Util.HttpHelpers.EndpointOverride = "http://127.0.0.1:9";
     }
 
     public virtual void Dispose()

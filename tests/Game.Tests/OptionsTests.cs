@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using AWSSignatureV4_S3_Sample.Signers;
+using AWSSignatureV4_S3_Sample.Util;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Options and language, the tutorial book, and the analytics: Kinesis records signed and posted to a listener on
+/// this machine, Swrve's user properties.
+/// </summary>
+public class OptionsTests : SceneTest
+{
+    private readonly Server server = Server.Start();
+
+    public OptionsTests()
+    {
+        BuildConfig.ReadFromFile();
+    }
+
+    private static void StartGame()
+    {
+        StartScene.Create();
+        Engine.Frames(10);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>One HTTP request as a listener on this machine received it.</summary>
+    private class Received
+    {
+        public string Method;
+        public Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        public JsonElement Body;
+        public JsonElement Batch { get { return JsonDocument.Parse(Convert.FromBase64String(Body.GetProperty("Data").GetString())).RootElement; } }
+    }
+
+    /// <summary>
+    /// Listens on a free port of 127.0.0.1, points HttpHelpers at it and gives the first request that arrives within
+    /// the time (answered 200), or null.
+    /// </summary>
+    private static System.Threading.Tasks.Task<Received> Listen(TcpListener listener, int milliseconds = 10000)
+    {
+        listener.Start();
+        HttpHelpers.EndpointOverride = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+        var accept = listener.AcceptTcpClientAsync();
+        return System.Threading.Tasks.Task.Run(() =>
+        {
+            if (!accept.Wait(milliseconds)) return null;
+            using TcpClient client = accept.Result;
+            NetworkStream stream = client.GetStream();
+            var reader = new StreamReader(stream, Encoding.UTF8);
+            var received = new Received { Method = reader.ReadLine().Split(' ')[0] };
+            for (string line = reader.ReadLine(); line != ""; line = reader.ReadLine())
+                received.Headers[line.Substring(0, line.IndexOf(':'))] = line.Substring(line.IndexOf(':') + 1).Trim();
+            char[] body = new char[int.Parse(received.Headers["Content-Length"])];
+            reader.ReadBlock(body, 0, body.Length);
+            received.Body = JsonDocument.Parse(new string(body)).RootElement;
+            stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\n{}"));
+            return received;
+        });
+    }
+
+    [Fact]
+    public void TheLoginSendsOneSignedKinesisRecordToTheListenerThatTheSettingNames()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        var received = Listen(listener);
+
+        StartGame();
+
+        Received request = received.Result;
+        listener.Stop();
+        Assert.Equal("POST", request.Method);
+        Assert.Equal("kinesis.us-east-1.amazonaws.com", request.Headers["Host"]);
+        Assert.Equal("Kinesis_20131202.PutRecord", request.Headers["X-Amz-Target"]);
+        Assert.StartsWith("AWS4-HMAC-SHA256 Credential=YOUR_AWS_ACCESS_KEY/", request.Headers["Authorization"]);
+        Assert.Contains("SignedHeaders=content-length;content-type;host;x-amz-date;x-amz-target, Signature=", request.Headers["Authorization"]);
+        Assert.Equal("test_stream", request.Body.GetProperty("StreamName").GetString());
+        Assert.Equal(UserInterface.CurrentUser.UUID, request.Body.GetProperty("PartitionKey").GetString());
+        JsonElement message = request.Batch[0];
+        Assert.Equal("Login", message.GetProperty("type").GetString());
+        Assert.Equal("Monitor", message.GetProperty("sub_stream").GetString());
+        Assert.Equal(UserInterface.CurrentUser.UUID, message.GetProperty("user_id").GetString());
+        Assert.True(message.GetProperty("data").GetProperty("success").GetBoolean());
+    }
+
+    [Fact]
+    public void TheSignatureIsTheOneOfTheSigV4ExamplePostVanilla()
+    {
+        var signer = new AWS4SignerForPOST
+        {
+            EndpointUri = new Uri("https://example.amazonaws.com/"), HttpMethod = "POST", Service = "service", Region = "us-east-1",
+            RequestDateTime = new DateTime(2015, 8, 30, 12, 36, 0, DateTimeKind.Utc)
+        };
+        var headers = new Dictionary<string, string>();
+        string emptyHash = AWS4SignerBase.ToHexString(AWS4SignerBase.CanonicalRequestHashAlgorithm.ComputeHash(new byte[0]), true);
+
+        string authorization = signer.ComputeSignature(headers, string.Empty, emptyHash, "AKIDEXAMPLE", "wJalrXUtnFEMI/K7MDENG+bPxRfiCYEXAMPLEKEY");
+
+        Assert.Equal("AWS4-HMAC-SHA256 Credential=AKIDEXAMPLE/20150830/us-east-1/service/aws4_request, SignedHeaders=host;x-amz-date, "
+            + "Signature=5da7c1a2acd57cee7505fc6676e4e544621c30862966e37dddb68e92efbe5d6b", authorization);
+        Assert.Equal("20150830T123600Z", headers["X-Amz-Date"]);
+    }
+
+    [Fact]
+    public void AKinesisBatchGoesByItsFirstMessagesStreamAndANullMessageStopsIt()
+    {
+        UserInterface.CurrentUser = new User { UUID = "u1" };
+        KinesisWrapper.ConfigLog.STREAM_NAME = "log_stream";
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        var received = Listen(listener);
+
+        KinesisWrapper.post(BasicKinesisMessage.getBasicMessageStruct(BasicKinesisMessage.KinesisStreamTypes.Log, BasicKinesisMessage.KinesisMessageTypes.Exception, null), null);
+        KinesisWrapper.post(BasicKinesisMessage.getBasicMessageStruct(BasicKinesisMessage.KinesisStreamTypes.Log, BasicKinesisMessage.KinesisMessageTypes.Exception, null),
+            MonitorHelperForKinesis.prepareMessageForStartup());
+
+        Received request = received.Result;
+        Assert.Null(Listen(listener, 500).Result);
+        listener.Stop();
+        KinesisWrapper.ConfigLog.STREAM_NAME = "test_stream";
+        Assert.Equal("log_stream", request.Body.GetProperty("StreamName").GetString());
+        Assert.Equal(new[] { "Exception", "Launch" }, request.Batch.EnumerateArray().Select(m => m.GetProperty("type").GetString()));
+        Assert.Equal("error", request.Batch[0].GetProperty("data").GetString());
+    }
+
+    [Fact]
+    public void TheProfilesValuesReachSwrveInOneUserUpdateAfterTheLogin()
+    {
+        StartGame();
+
+        Dictionary<string, string> update = Assert.Single(SwrveComponent.Instance.SDK.UserUpdates);
+        Assert.Equal("1", update["level"]);
+        Assert.Equal(UserInterface.CurrentUser.Gold.ToString(), update["gold_balance"]);
+        Assert.Equal("factionless", update["faction"]);
+        Assert.Equal(UserInterface.CurrentUser.UUID, update["user_uuid"]);
+        Assert.True(update.ContainsKey("location"));
+    }
+
+    [Fact]
+    public void SwrvePropertiesWaitInTheBufferUntilACommitAndAnEmptyBufferSendsNothing()
+    {
+        StartGame();
+        SwrveComponent.Instance.SDK.UserUpdates.Clear();
+
+        SwrveUserPreferences.updateProperties("level", 3);
+        SwrveUserPreferences.updateProperties("level", "4");
+        SwrveUserPreferences.updateProperties("faction", "mages");
+        Assert.Empty(SwrveComponent.Instance.SDK.UserUpdates);
+        SwrveUserPreferences.commitProperties();
+        SwrveUserPreferences.commitProperties();
+
+        Dictionary<string, string> update = Assert.Single(SwrveComponent.Instance.SDK.UserUpdates);
+        Assert.Equal(new Dictionary<string, string> { { "level", "4" }, { "faction", "mages" } }, update);
+    }
+}
