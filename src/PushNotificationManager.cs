@@ -10,7 +10,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-public class PushNotificationManager
+public class PushNotificationManager : IPushNotificationPlugin
 {
 	/// <summary>
 	/// DailyQuests notifications are stacked under one entry on the device; DontGroup ones stand alone.
@@ -81,5 +81,57 @@ public class PushNotificationManager
 	public string GetDeviceID()
 	{
 		return null;
+	}
+
+	/// <summary>The number shown on the game's icon.</summary>
+	public int BadgeCounter;
+
+	// The device's plug-in (IPushNotificationPlugin) is this manager itself: no notification service runs here.
+	public void Init()
+	{
+	}
+
+	public void SetBadgeCounter(int count)
+	{
+		BadgeCounter = count;
+	}
+
+	void IPushNotificationPlugin.ScheduleLocalNotification(DateTime time, string title, string message, IDictionary payload)
+	{
+		ScheduleLocalNotification(time, title, message, payload);
+	}
+
+	/// <summary>With no value, cancels every pending notification whose payload has the key.</summary>
+	void IPushNotificationPlugin.CancelScheduledNotification(string key, string value)
+	{
+		if (value != null)
+		{
+			CancelScheduledNotification(key, value);
+		}
+		else
+		{
+			Scheduled.RemoveAll(n => n.Payload.Contains(key));
+		}
+	}
+
+	void IPushNotificationPlugin.CancelScheduledNotification(IDictionary payload)
+	{
+		CancelScheduledNotification(payload);
+	}
+
+	public string GetTimeZoneID()
+	{
+		return TimeZoneInfo.Local.Id;
+	}
+
+	public string GetCountry()
+	{
+		return System.Globalization.RegionInfo.CurrentRegion.TwoLetterISORegionName;
+	}
+
+	/// <summary>The payloads of the notifications the player opened the game from: none, as nothing fires here.</summary>
+	public IDictionary[] GetPayload()
+	{
+		return new IDictionary[0];
 	}
 }
