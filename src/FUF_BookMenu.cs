@@ -9,7 +9,7 @@
  */
 using Sfs2X.Entities.Data;
 using UnityEngine;
-
+using ST;
 
 public class FUF_BookMenu : MenuEventCallback
 {

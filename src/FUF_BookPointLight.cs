@@ -5,7 +5,7 @@
  * one. TurnOff stops this motion and fades the light out.
  */
 using UnityEngine;
-
+using ST;
 
 public class FUF_BookPointLight : MonoBehaviour
 {
