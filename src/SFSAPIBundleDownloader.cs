@@ -280,7 +280,7 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
 				if (currentDownloadBundle.bytesDownloaded > 10000000) {
 					bundleDownloadAndUnpackProgressDelegate(BundleDownloaderState.Unpacking, currentDownloadIndex, urllListCurrentlyDownloading.Count, 0, null);
 				}
-		
+				checkBundlesToHandle = false;
 				Scheduler.Instance.AddTaskAtFrame (1, delegate {
 					UnpackDownloadedBundle ();
 				});

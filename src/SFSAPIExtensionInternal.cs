@@ -62,7 +62,8 @@ public class SFSAPIExtensionInternal
 	/// <summary>
 	/// Reads the reply's code and passes it with the reply to onRequestResponse, then to onFinish (an
 	/// SFSAPIRequestResponseDelegate). A successful login makes it the last login and sets SFSAPIUtils.VersionStatus;
-	/// a logout forgets the last login.
+	/// a logout forgets the last login. A login's reply lists the bundles to download to the
+	/// first scene's SFSAPIBundleDownloader.
 	/// </summary>
 	public static void ResolveIncomingRequest(Delegate onFinish, SFSObject parameters, SFSObject outgoingParameters, RequestType type)
 	{
@@ -74,6 +75,7 @@ public class SFSAPIExtensionInternal
 				outgoingParameters.PutBool("register", false);
 				lastLogin = new OutgoingRequest(type, outgoingParameters, null);
 				SFSAPIUtils.VersionStatus = SFSAPIUtils.CompareVersions(SFSAPIUtils.GetAppVersionName(), parameters.GetUtfString("cv"));
+				((SFSAPIBundleDownloader)UnityEngine.Object.FindObjectOfType(typeof(SFSAPIBundleDownloader))).ProcessSFSParameters(parameters, true);
 			}
 			else if (type == RequestType.REQUEST_LOGOUT)
 			{

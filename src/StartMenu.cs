@@ -41,14 +41,61 @@ public class StartMenu : MonoBehaviour
 				});
 				return;
 			}
-			PlayerInfoSynchronizer.RetrievePlayerInfoFromSmartfoxSDK(delegate()
+			DownloadNewBundles(delegate()
 			{
-				SFSAPIRequests.LoadFriendList(delegate(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode friendsErrorCode, Sfs2X.Entities.Data.SFSObject parameters)
+				PlayerInfoSynchronizer.RetrievePlayerInfoFromSmartfoxSDK(delegate()
 				{
-					Loading.Instance.Hide(loginLoading);
+					SFSAPIRequests.LoadFriendList(delegate(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode friendsErrorCode, Sfs2X.Entities.Data.SFSObject parameters)
+					{
+						Loading.Instance.Hide(loginLoading);
+					});
 				});
 			});
 		});
+	}
+
+	/// <summary>
+	/// Downloads and unpacks the bundles that the login's reply listed, if they are newer than the ones in persistent
+	/// data, with their progress on the loading screen, then reads the configuration and the images they brought;
+	/// onFinish follows. A bundle that does not unpack offers to try again.
+	/// </summary>
+	private static void DownloadNewBundles(ActionDelegate onFinish)
+	{
+		SFSAPIBundleDownloader downloader = FindObjectOfType<SFSAPIBundleDownloader>();
+		if (!downloader.HasNewBundlesToDownload)
+		{
+			onFinish();
+			return;
+		}
+		SFSAPIBundleDownloader.BundleDownloadAndUnpackProgressDelegate progressDelegate = null;
+		progressDelegate = delegate(SFSAPIBundleDownloader.BundleDownloaderState state, int index, int count, float progress, System.Collections.Generic.List<SFSAPIDownloadedBundle> bundles)
+		{
+			if (state == SFSAPIBundleDownloader.BundleDownloaderState.Downloading)
+			{
+				Loading.Instance.Show(loginLoading, 0, new System.Tuple<string, float>("Downloading", progress));
+			}
+			else if (state == SFSAPIBundleDownloader.BundleDownloaderState.UnpackError)
+			{
+				Loading.Instance.Hide(loginLoading);
+				OfferRetry("A download could not be unpacked.", delegate()
+				{
+					Loading.Instance.Show(loginLoading);
+					downloader.DownloadAndUnpackAllBundles(progressDelegate, true);
+				});
+			}
+			else if (state == SFSAPIBundleDownloader.BundleDownloaderState.Finished)
+			{
+				downloader.ProcessDownloadedBundle(0, delegate()
+				{
+					downloader.ParseConfigurationFiles(delegate()
+					{
+						MainParser.Parse();
+						onFinish();
+					});
+				});
+			}
+		};
+		downloader.DownloadAndUnpackAllBundles(progressDelegate);
 	}
 
 	/// <summary>

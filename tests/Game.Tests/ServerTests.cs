@@ -1,5 +1,11 @@
+using System;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading;
 using GameServer;
+using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
 
@@ -108,5 +114,44 @@ public class ServerTests : SceneTest
 
         Assert.Equal(SFSAPIResponses.SFSAPIResponseErrorCode.NOT_CONNECTED, code);
         Assert.Empty(server.Accounts);
+    }
+
+    [Fact]
+    public void ALoginThatListsNewerBundlesDownloadsAndUnpacksThemBeforeTheProfile()
+    {
+        // Bundle 1026: a configuration whose mission 1 has 40 HP, and a small card image, with its description.
+        JsonNode configuration = JsonNode.Parse(File.ReadAllText(Path.Combine(Resources.Folder, MainParser.ConfigurationFileName)));
+        configuration["configurationId"] = 1026;
+        configuration["missions"][0]["aiHp"] = 40;
+        string zip = Path.Combine(DataRoot, "1026.zip"), description = Path.Combine(DataRoot, "1026.txt");
+        using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+        {
+            using (StreamWriter writer = new StreamWriter(archive.CreateEntry(MainParser.ConfigurationFileName).Open())) writer.Write(configuration.ToJsonString());
+            archive.CreateEntry("1026-card_small_1.png");
+        }
+        File.WriteAllText(description, "configuration.json 1 0 0 0 1026.zip\n1026-card_small_1.png 1 0 0 0 1026.zip\n");
+        SFSObject bundle = new SFSObject();
+        bundle.PutUtfStringArray("b_a", new[] { new Uri(description).AbsoluteUri, new Uri(zip).AbsoluteUri });
+        bundle.PutLong("s_a", new FileInfo(zip).Length);
+        SFSArray bundles = new SFSArray();
+        bundles.AddSFSObject(bundle);
+        server.Bundles = new SFSObject();
+        server.Bundles.PutSFSArray("ba", bundles);
+        server.Bundles.PutInt("v", 1026);
+
+        StartScene.Create();
+        for (int i = 0; i < 300 && (UserInterface.CurrentUser == null || Loading.Instance.IsEnabled); i++)
+        {
+            Engine.Frame();
+            Thread.Sleep(2);
+        }
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.False(Loading.Instance.IsEnabled);
+        Assert.Equal(1026, SFSAPIData.CurrentBundleVersion);
+        Assert.Equal(40, MissionsInterface.GetMissionById(1).OpponentHP);
+        Assert.Equal(Path.Combine(Application.persistentDataPath, "1026-card_small_1.png"),
+            Assert.Single(UnityEngine.Object.FindObjectOfType<CardImageManager>().SmallImageManager.Images));
+        Assert.Equal(server.Accounts[0].Uuid, UserInterface.CurrentUser.UUID);
     }
 }
