@@ -140,7 +140,7 @@ public class ServerTests : SceneTest
         server.Bundles.PutInt("v", 1026);
 
         StartScene.Create();
-        for (int i = 0; i < 300 && (UserInterface.CurrentUser == null || Loading.Instance.IsEnabled); i++)
+        for (int i = 0; i < 300 && (SFSAPIData.CurrentBundleVersion != 1026 || Loading.Instance.IsEnabled); i++)
         {
             Engine.Frame();
             Thread.Sleep(2);
