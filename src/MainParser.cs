@@ -58,5 +58,9 @@ public static class MainParser
 		{
 			CampaignInterface.Load((List<object>)configuration[ChaptersKey]);
 		}
+		if (configuration.ContainsKey("avatars"))
+		{
+			AvatarInterface.Load((List<object>)configuration["avatars"]);
+		}
 	}
 }

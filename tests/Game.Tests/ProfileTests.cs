@@ -66,8 +66,9 @@ public class ProfileTests : SceneTest
         user.RecalculateCardsValues();
         user.CardToForge = cards[2];
         user.CardsToMelt.Add(cards[1]);
+        user.OwnedAvatars.Add(6);
 
-        SubParser[] parsers = { new CardsAlbumParser(), new ForgeParser() };
+        SubParser[] parsers = { new CardsAlbumParser(), new ForgeParser(), new AvatarPlayerInfoParser() };
         SFSObject playerInfo = new SFSObject();
         foreach (SubParser parser in parsers)
         {
@@ -87,6 +88,13 @@ public class ProfileTests : SceneTest
         Assert.Null(read.ForgeCardToClaim);
         Assert.Equal(Describe(new[] { user.CardToForge }), Describe(new[] { read.CardToForge }));
         Assert.Equal(Describe(user.CardsToMelt), Describe(read.CardsToMelt));
+        // Each faction's default avatar joins the owned ones; the factionless default is the avatar of a player
+        // without a faction.
+        Assert.Equal(new[] { 6, 1, 3, 4, 5 }, read.OwnedAvatars);
+        Assert.Equal(0, read.AvatarID);
+        User factionless = new User();
+        new AvatarPlayerInfoParser().Parse(playerInfo, ref factionless, 1);
+        Assert.Equal(1, factionless.AvatarID);
     }
 
     [Fact]
