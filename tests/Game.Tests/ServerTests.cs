@@ -154,4 +154,31 @@ public class ServerTests : SceneTest
             Assert.Single(UnityEngine.Object.FindObjectOfType<CardImageManager>().SmallImageManager.Images));
         Assert.Equal(server.Accounts[0].Uuid, UserInterface.CurrentUser.UUID);
     }
+
+    [Fact]
+    public void TheTokenWindowLogsInToAnAccountMadeBeforeAndTellsARefusal()
+    {
+        StartGame();
+        Account account = server.CreateAccount();
+        account.Email = "alice@example.com";
+        account.Password = "secret";
+        TokenWindow window = TokenWindow.Create(null);
+        window.Show();
+
+        window.Name = account.Email;
+        window.Password = "wrong";
+        window.LogIn();
+        Engine.Frames(10);
+        Assert.Contains("LOGIN_WRONG_PASSWORD", ((DialogBox)MainMenuManager.Instance.dialogs[1]).Message.Text);
+        Assert.True(window.IsActive);
+
+        window.Password = "secret";
+        window.LogIn();
+        Engine.Frames(10);
+
+        Assert.True(window == null);
+        Assert.Equal(account.Uuid, UserInterface.CurrentUser.UUID);
+        Assert.False(Loading.Instance.IsEnabled);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
