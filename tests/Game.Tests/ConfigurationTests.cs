@@ -38,6 +38,29 @@ public class ConfigurationTests : SceneTest
         WriteConfiguration(Mission(1, "aiHp", 40));
         MainParser.Parse();
         Assert.Equal(40, MissionsInterface.GetMissionById(1).OpponentHP);
+        // That configuration has no cards: the ones read before stay.
+        Assert.Equal(9, CardsInterface.GetCardById(1).Value);
+    }
+
+    [Fact]
+    public void ACardKeepsSlotsWithoutAKnownSkillAndACardWithoutAKeyStopsTheParse()
+    {
+        MainParser.Parse();
+        var slots = new List<object>
+        {
+            new Dictionary<string, object> { { "slotType", 1L }, { "skillId", 99L } },
+            new Dictionary<string, object> { { "slotType", null }, { "skillId", 1L } },
+            new Dictionary<string, object> { { "slotType", 2L }, { "skillId", null } },
+        };
+        var noRarity = Card(102, new List<object>());
+        noRarity.Remove("rarity");
+
+        Assert.Throws<KeyNotFoundException>(() => new CardsParser().Parse(new List<object> { Card(101, slots), noRarity, Card(103, new List<object>()) }));
+        CardData card = CardsInterface.GetAllCards()[100];
+        Assert.Equal(new[] { SkillsInterface.GetSkillById(0) }, card.Skills);
+        Assert.Equal(new[] { ParameterActivation.Passive, ParameterActivation.Instant }, card.SkillSlots);
+        Assert.False(CardsInterface.GetAllCards().ContainsKey(101));
+        Assert.False(CardsInterface.GetAllCards().ContainsKey(102));
     }
 
     [Fact]
@@ -89,6 +112,15 @@ public class ConfigurationTests : SceneTest
         Assert.Equal(7000f, exchange.GetValue(80));
         Assert.Equal(8750f, exchange.GetValue(120));
         Assert.Equal(17500f, exchange.GetValue(480));
+    }
+
+    private static Dictionary<string, object> Card(int id, List<object> slots)
+    {
+        return new Dictionary<string, object>
+        {
+            { "cardId", id }, { "googleDocsTitleId", 1 }, { "googleDocsDescId", 2 }, { "graphic", "cards/c.png" }, { "fraction", 1 },
+            { "type", 1 }, { "cardValue", 2 }, { "element", 1 }, { "rarity", 1 }, { "cardCollection", 1 }, { "slots", slots }
+        };
     }
 
     private static Dictionary<string, object> Mission(int id, string key = null, object value = null)
