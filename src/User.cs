@@ -138,6 +138,9 @@ public class User
 		}
 		return wins;
 	}
+
+	/// <summary>The player's ranking games and unique heroes, as the statistics tabs show them.</summary>
+	public UserStatistics statistics = new UserStatistics();
 }
 
 /// <summary>A count for each UserAction; an action never done counts 0.</summary>

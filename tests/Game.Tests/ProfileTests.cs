@@ -140,4 +140,26 @@ public class ProfileTests : SceneTest
         Assert.Equal(new[] { "a:b", "", "1,2" }, playerInfo.GetAndDecodeStringArray("a"));
         Assert.Null(playerInfo.GetAndDecodeString("missing"));
     }
+
+    [Fact]
+    public void TheStatisticsCountTheLastGamesLostAndTheDistinctHeroesCraftedFirst()
+    {
+        MainParser.Parse();
+        var statistics = new UserStatistics { WinsInRankingGame = 2, LoosesInRankingGame = 1, LastRankingGameResults = new[] { false, true, false, false } };
+        Assert.Equal(66, (int)statistics.WinLoseRatio);
+        Assert.Equal(new[] { 0, 66, 75, 75 }, new[] { 0, 3, 4, 10 }.Select(statistics.GetLostGamesPercent));
+
+        // Two crafted copies of one hero count once; the base hero is no crafted one.
+        User user = new User();
+        CardData hero = CardsInterface.GetAllCards().Values.First(c => c.Type == CardType.Hero);
+        CardData crafted = hero.Clone();
+        crafted.Id |= 1 << 30;
+        CardData other = crafted.Clone();
+        other.Skills.Clear();
+        user.CardsAlbum.AddRange(new[] { hero.Clone(), crafted, crafted.Clone(), other });
+        statistics.FirstCraftedHeroes.Add(crafted.GetUniqueID());
+
+        Assert.Equal(2, statistics.GetNumberOfFirstCraftedHeroesByAll(user));
+        Assert.Equal(1, statistics.GetNumberOfFirstCraftedHeroesByUser(user));
+    }
 }
