@@ -4,5 +4,13 @@
 public enum CardType
 {
 	Hero,
-	Mercenary
+	Mercenary,
+	Normal,
+	Support
+}
+
+/// <summary>The card types as a skill's parameter names them.</summary>
+public static class ParameterType
+{
+	public const CardType Support = CardType.Support;
 }

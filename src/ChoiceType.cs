@@ -7,5 +7,6 @@ public enum ChoiceType
 	Slot,
 	Button,
 	Cancel,
-	Skill
+	Skill,
+	Element
 }

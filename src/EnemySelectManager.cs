@@ -3,12 +3,18 @@ public enum ParameterComparison
 	/// <summary>
 	/// Default value is Greater, not Off, since Greater is declared first and takes zero.
 	/// </summary>
-	Greater, Smaller, Off
+	Greater, Smaller, Off,
+	Bigger = Greater
 }
 
 public enum ParameterResult
 {
 	Win, Loss, Draw, All
+}
+
+public enum ParameterRandom
+{
+	False, True
 }
 
 public enum ParameterOwner
@@ -18,7 +24,7 @@ public enum ParameterOwner
 
 public enum ParameterScope
 {
-	This, Neighbour, Other, All
+	This, Neighbour, Other, All, Ally
 }
 
 public enum ParameterTurnToAsh
@@ -38,7 +44,7 @@ public enum ParameterChoose
 
 public enum ParameterActivation
 {
-	Manual, Passive, Instant, Scroll, None
+	Manual, Passive, Instant, Scroll, None, BeforeBattle, OnTrigger
 }
 
 public enum ParameterElement

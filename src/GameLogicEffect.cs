@@ -34,7 +34,7 @@ public class GameLogicEffect
 		// The put animation goes first so every trap hit, skill effect and glow below plays after
 		// the card is seen landing.
 		GameLogic.AddAnimations(new GameMessage(GameMessageType.ANIM_CARD_PUT,
-			new[] { GameMessageParameter.CardId, cardId, GameMessageParameter.User, player, GameMessageParameter.SlotId, (int)slot }), ref messages);
+			new object[] { GameMessageParameter.CardId, cardId, GameMessageParameter.User, player, GameMessageParameter.SlotId, (int)slot }), ref messages);
 
 		// Runs before the scroll test, so a trap facing the slot fires for every placement, and
 		// any lethal trap hit is already in GameLogic.IsGameOver by the time the game-over check
@@ -81,7 +81,7 @@ public class GameLogicEffect
 		// Any negative value means no result yet; 0, 1 or 2 was set by a trap or skill above and
 		// is passed on unchanged as the User of GAME_OVER.
 		if (GameLogic.IsGameOver >= 0)
-			messages.Add(new GameMessage(GameMessageType.GAME_OVER, new [] { GameMessageParameter.User, GameLogic.IsGameOver }));
+			messages.Add(new GameMessage(GameMessageType.GAME_OVER, new object[] { GameMessageParameter.User, GameLogic.IsGameOver }));
 
 		return messages;
 	}
@@ -105,13 +105,13 @@ public class GameLogicEffect
 			// Failure messages are appended after the existing list, so an ERROR_INFO_MESSAGE
 			// stays at index 0 and is followed by the no-target notice and the alert animation.
 			messages.Add(new GameMessage(GameMessageType.SKILL_ACTIVATION_NO_VALID_TARGETS,
-				new[] { GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId }));
+				new object[] { GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId }));
 			messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN));
 			messages.Add(new GameMessage(GameMessageType.ANIM_SHOW_ALLERT, new object[] { GameMessageParameter.TextId, alertId , GameMessageParameter.User, game.Options.DevicePlayer }));
 			messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END));
 		}
 		else if (messages.Find(msg => msg.IsRequest) == null)
-			messages.Insert(0, new GameMessage(GameMessageType.BEFORE_SKILL, new[] { GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId }));
+			messages.Insert(0, new GameMessage(GameMessageType.BEFORE_SKILL, new object[] { GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId }));
 
 		return messages;
 	}
@@ -169,7 +169,7 @@ public class GameLogicEffect
 			// CHANGE_ELEMENT always carries parallel arrays: Cards[i] receives Element[i]. Here
 			// both arrays have one entry, the acting card and the copied color.
 			GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-				new[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { (int)newColor } });
+				new object[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { (int)newColor } });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 		}
@@ -200,7 +200,7 @@ public class GameLogicEffect
 			}
 
 			GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-				new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, colors.ToArray() });
+				new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, colors.ToArray() });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 		}
@@ -229,7 +229,7 @@ public class GameLogicEffect
 			if (targets.Count > 0)
 			{
 				GameMessage m = new GameMessage(GameMessageType.HIDE_CARDS,
-					new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Value, values.ToArray() });
+					new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Value, values.ToArray() });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -282,11 +282,11 @@ public class GameLogicEffect
 			// The special-step animation gets the same card and color arrays as the CHANGE_ELEMENT
 			// below, so the effect plays on exactly the cards that change.
 			messages.Add(new GameMessage(GameMessageType.ANIM_SPECIAL_STEP,
-				new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.SkillId, skillId, GameMessageParameter.Element, colors.ToArray() }));
+				new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.SkillId, skillId, GameMessageParameter.Element, colors.ToArray() }));
 			messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 
 			GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-				new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, colors.ToArray() });
+				new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, colors.ToArray() });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
         }
@@ -320,7 +320,7 @@ public class GameLogicEffect
 			if (targets.Count > 0)
 			{
 				GameMessage m = new GameMessage(GameMessageType.CHANGE_VALUE,
-				new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Value, values.ToArray(), GameMessageParameter.OldValue, valuesOld.ToArray() });
+				new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Value, values.ToArray(), GameMessageParameter.OldValue, valuesOld.ToArray() });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -347,11 +347,11 @@ public class GameLogicEffect
 				{
 					messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 					messages.Add(new GameMessage(GameMessageType.ANIM_RISK_COMPARISON,
-						new[] { GameMessageParameter.Cards, new int[] { cardId, GameHelper.GetOppositeCard(game, cardId) }, GameMessageParameter.Win, new int[] { 1, 0 } }));
+						new object[] { GameMessageParameter.Cards, new int[] { cardId, GameHelper.GetOppositeCard(game, cardId) }, GameMessageParameter.Win, new int[] { 1, 0 } }));
 					messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 
 					GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-						new[] { GameMessageParameter.Cards, new int[] { GameHelper.GetOppositeCard(game, cardId) }, GameMessageParameter.Element, new int[] { 0 } });
+						new object[] { GameMessageParameter.Cards, new int[] { GameHelper.GetOppositeCard(game, cardId) }, GameMessageParameter.Element, new int[] { 0 } });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 				}
@@ -389,17 +389,17 @@ public class GameLogicEffect
 					{
 						messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 						messages.Add(new GameMessage(GameMessageType.ANIM_RISK_COMPARISON,
-							new[] { GameMessageParameter.Cards, new int[] { GameHelper.GetOppositeCard(game, cardId) }, GameMessageParameter.Win, new int[] { 1 } }));
+							new object[] { GameMessageParameter.Cards, new int[] { GameHelper.GetOppositeCard(game, cardId) }, GameMessageParameter.Win, new int[] { 1 } }));
 						messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 					}
 
 					messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 					messages.Add(new GameMessage(GameMessageType.ANIM_SPECIAL_STEP,
-						new[] { GameMessageParameter.Cards, new int[] { GameHelper.GetOppositeCard(game, cardId) }, GameMessageParameter.SkillId, skillId }));
+						new object[] { GameMessageParameter.Cards, new int[] { GameHelper.GetOppositeCard(game, cardId) }, GameMessageParameter.SkillId, skillId }));
 					messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 
 					GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-						new[] { GameMessageParameter.Cards, new int[] { GameHelper.GetOppositeCard(game, cardId) }, GameMessageParameter.Element, new int[] { 0 } });
+						new object[] { GameMessageParameter.Cards, new int[] { GameHelper.GetOppositeCard(game, cardId) }, GameMessageParameter.Element, new int[] { 0 } });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 				}
@@ -436,7 +436,7 @@ public class GameLogicEffect
 				if (game.Data.Players[opp].HP <= value)
 				{
 					GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[opp].HP) });
+						new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[opp].HP) });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 					GameLogic.IsGameOver = GameHelper.GetPlayer(game.Data.GetCardPosition(cardId));
@@ -444,26 +444,26 @@ public class GameLogicEffect
 				else
 				{
 					GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value });
+						new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 				}
 
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_SPECIAL_STEP,
-					new[] { GameMessageParameter.User, opp, GameMessageParameter.Cards, cards.ToArray(), GameMessageParameter.SkillId, skillId }));
+					new object[] { GameMessageParameter.User, opp, GameMessageParameter.Cards, cards.ToArray(), GameMessageParameter.SkillId, skillId }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-					new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
+					new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
 						GameMessageParameter.Time, game.Data.Players[opp].HP <= value ? 13 : 1 }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 			}
 			else if (value < 0)
 			{
 				GameMessage m = new GameMessage(GameMessageType.HEAL_PLAYER,
-					new[] { GameMessageParameter.User, (opp + 1) % 2, GameMessageParameter.Power, -value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId});
+					new object[] { GameMessageParameter.User, (opp + 1) % 2, GameMessageParameter.Power, -value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId});
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -495,7 +495,7 @@ public class GameLogicEffect
 
 			if (card >= 0 && target >= 0)
 			{
-				GameMessage m = new GameMessage(GameMessageType.MOVE_CARD, new[] { GameMessageParameter.CardId, card, GameMessageParameter.SlotId, target });
+				GameMessage m = new GameMessage(GameMessageType.MOVE_CARD, new object[] { GameMessageParameter.CardId, card, GameMessageParameter.SlotId, target });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -529,7 +529,7 @@ public class GameLogicEffect
 			// SWITCH_CARDS uses one-element arrays for both sides, the same shape
 			// GenerateSkillAnimations reads back for ANIM_SWITCH_CARDS.
 			GameMessage m = new GameMessage(GameMessageType.SWITCH_CARDS,
-				new[] { GameMessageParameter.CardId0, new int[] { cardId }, GameMessageParameter.CardId1, new int[] { target } });
+				new object[] { GameMessageParameter.CardId0, new int[] { cardId }, GameMessageParameter.CardId1, new int[] { target } });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 
@@ -539,7 +539,7 @@ public class GameLogicEffect
 			if (sSkill.Owner == ParameterOwner.Enemy)
 			{
 				GameMessage m1 = new GameMessage(GameMessageType.CHANGE_VALUE,
-					new[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Value, new int[] { 2 }, GameMessageParameter.OldValue, new int[] { self.Value }, GameMessageParameter.Offset, 1 });
+					new object[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Value, new int[] { 2 }, GameMessageParameter.OldValue, new int[] { self.Value }, GameMessageParameter.Offset, 1 });
 				messages.Add(m1);
 				doneMessages.Add(m1.ToDoneMessage());
             }
@@ -574,7 +574,7 @@ public class GameLogicEffect
 			{
 				int exchangeTarget = game.Data.Players[opp].CardsStack[TequilaRandom.Main.Range<int>(0, game.Data.Players[opp].CardsStack.Count - 1)];
 				GameMessage m = new GameMessage(GameMessageType.EXCHANGE_CARDS,
-					new[] { GameMessageParameter.CardId0, new int[] { target }, GameMessageParameter.CardId1, new int[] { exchangeTarget } });
+					new object[] { GameMessageParameter.CardId0, new int[] { target }, GameMessageParameter.CardId1, new int[] { exchangeTarget } });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -607,7 +607,7 @@ public class GameLogicEffect
 			if (targets.Count > 0)
 			{
 				GameMessage m = new GameMessage(GameMessageType.CHANGE_SLOT_VALUE,
-				new[] { GameMessageParameter.SlotId, targets.ToArray(), GameMessageParameter.Value, values.ToArray() });
+				new object[] { GameMessageParameter.SlotId, targets.ToArray(), GameMessageParameter.Value, values.ToArray() });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -645,7 +645,7 @@ public class GameLogicEffect
             if (targets.Count > 0)
 			{
 				GameMessage m = new GameMessage(GameMessageType.CLEAR_PLEDGE,
-				new[] { GameMessageParameter.SlotId, targets.ToArray() });
+				new object[] { GameMessageParameter.SlotId, targets.ToArray() });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -671,7 +671,7 @@ public class GameLogicEffect
 					if (game.Data.Players[opp].HP <= value)
 					{
 						GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-							new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[opp].HP) });
+							new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[opp].HP) });
 						messages.Add(m);
 						doneMessages.Add(m.ToDoneMessage());
 						GameLogic.IsGameOver = GameHelper.GetPlayer(game.Data.GetCardPosition(cardId));
@@ -679,20 +679,20 @@ public class GameLogicEffect
 					else
 					{
 						GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-							new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value });
+							new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value });
 						messages.Add(m);
 						doneMessages.Add(m.ToDoneMessage());
 					}
 					messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 					messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
+						new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
 						 GameMessageParameter.Time, game.Data.Players[opp].HP <= value ? 15 : 1}));
 					messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 				}
 				else if (value < 0)
 				{
 					GameMessage m = new GameMessage(GameMessageType.HEAL_PLAYER,
-						new[] { GameMessageParameter.User, (opp + 1) % 2, GameMessageParameter.Power, -value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId});
+						new object[] { GameMessageParameter.User, (opp + 1) % 2, GameMessageParameter.Power, -value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId});
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 				}
@@ -765,14 +765,14 @@ public class GameLogicEffect
 			if (sSkill.Owner == ParameterOwner.Enemy && sSkill.Choose == ParameterChoose.False)
 			{
 				GameMessage m = new GameMessage(GameMessageType.EXCHANGE_CARDS_WITH_ENEMY,
-					new[] { GameMessageParameter.CardId0, targets.ToArray(), GameMessageParameter.CardId1, targets1.ToArray() });
+					new object[] { GameMessageParameter.CardId0, targets.ToArray(), GameMessageParameter.CardId1, targets1.ToArray() });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
 			else
 			{
 				GameMessage m = new GameMessage(GameMessageType.EXCHANGE_CARDS,
-				new[] { GameMessageParameter.CardId0, targets.ToArray(), GameMessageParameter.CardId1, targets1.ToArray() });
+				new object[] { GameMessageParameter.CardId0, targets.ToArray(), GameMessageParameter.CardId1, targets1.ToArray() });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -854,7 +854,7 @@ public class GameLogicEffect
 			// ANIM_DISABLE_SKILLS in GenerateSkillAnimations, and the same message type with F1 =
 			// 1 is used by EnableSkill.
 			GameMessage m = new GameMessage(GameMessageType.CHANGE_SKILLS_STATE,
-				new[] { GameMessageParameter.CardId, removedCards.ToArray(), GameMessageParameter.SkillId, removedSkill.ToArray(),
+				new object[] { GameMessageParameter.CardId, removedCards.ToArray(), GameMessageParameter.SkillId, removedSkill.ToArray(),
 						GameMessageParameter.State, states.ToArray(), GameMessageParameter.OldValue, statesOld.ToArray(), GameMessageParameter.F1, 0});
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
@@ -867,7 +867,7 @@ public class GameLogicEffect
 				if (game.Data.Players[selfDmg].HP <= sSkill.SelfDamage)
 				{
 					GameMessage m1 = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, Mathf.Min(sSkill.SelfDamage, game.Data.Players[selfDmg].HP) });
+						new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, Mathf.Min(sSkill.SelfDamage, game.Data.Players[selfDmg].HP) });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 					GameLogic.IsGameOver = GameHelper.GetPlayer(game.Data.GetCardPosition(cardId));
@@ -875,14 +875,14 @@ public class GameLogicEffect
 				else
 				{
 					GameMessage m1 = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage });
+						new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 				}
 
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-					new[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
+					new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
 						GameMessageParameter.Time, game.Data.Players[selfDmg].HP <= sSkill.SelfDamage ? 13 : 1}));
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 			}
@@ -940,7 +940,7 @@ public class GameLogicEffect
 				if (self.Skills[i].MechanicsId == MechanicsId.SIMULATE) position = i;
 			}
 			GameMessage m = new GameMessage(GameMessageType.COPY_SKILL,
-				new[] { GameMessageParameter.CardId0, cardId, GameMessageParameter.Position, position, GameMessageParameter.CardId1, opposedCard, GameMessageParameter.SkillId, skillToCopy.Id });
+				new object[] { GameMessageParameter.CardId0, cardId, GameMessageParameter.Position, position, GameMessageParameter.CardId1, opposedCard, GameMessageParameter.SkillId, skillToCopy.Id });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 		}
@@ -965,7 +965,7 @@ public class GameLogicEffect
 			if (sSkill.Owner != ParameterOwner.Player)
 			{
 				GameMessage m = new GameMessage(GameMessageType.TURN_OFF_ACTIVATION,
-					new[] { GameMessageParameter.User, opp, GameMessageParameter.Value, game.Data.RoundCounter + 1 });
+					new object[] { GameMessageParameter.User, opp, GameMessageParameter.Value, game.Data.RoundCounter + 1 });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -974,7 +974,7 @@ public class GameLogicEffect
 			if (sSkill.Owner != ParameterOwner.Enemy && game.Data.RoundCounter + 2 <= 6)
 			{
 				GameMessage m = new GameMessage(GameMessageType.TURN_OFF_ACTIVATION,
-					new[] { GameMessageParameter.User, p, GameMessageParameter.Value, game.Data.RoundCounter + 2 });
+					new object[] { GameMessageParameter.User, p, GameMessageParameter.Value, game.Data.RoundCounter + 2 });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -988,7 +988,7 @@ public class GameLogicEffect
 			if (sSkill.TurnAsh == ParameterTurnToAsh.True)
 			{
 				GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-				new[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
+				new object[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -998,7 +998,7 @@ public class GameLogicEffect
 				if (game.Data.Players[selfDmg].HP <= sSkill.SelfDamage)
 				{
 					GameMessage m1 = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, Mathf.Min(sSkill.SelfDamage, game.Data.Players[selfDmg].HP) });
+						new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, Mathf.Min(sSkill.SelfDamage, game.Data.Players[selfDmg].HP) });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 
@@ -1007,14 +1007,14 @@ public class GameLogicEffect
 				else
 				{
 					GameMessage m1 = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage });
+						new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 				}
 
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-					new[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
+					new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
 						GameMessageParameter.Time, game.Data.Players[selfDmg].HP <= sSkill.SelfDamage ? 13 : 1}));
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 			}
@@ -1032,7 +1032,7 @@ public class GameLogicEffect
 			if (game.Data.Players[p].AdditionalActivations.Count < 4)
 			{
 				GameMessage m = new GameMessage(GameMessageType.ADD_ACTIVATION,
-					new[] { GameMessageParameter.User, p, GameMessageParameter.Element, (int)sSkill.Element, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, sSkill.Id });
+					new object[] { GameMessageParameter.User, p, GameMessageParameter.Element, (int)sSkill.Element, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, sSkill.Id });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -1055,7 +1055,7 @@ public class GameLogicEffect
 			if (game.Data.Players[opp].ScrollCard >= 0)
 			{
 				GameMessage m = new GameMessage(GameMessageType.REMOVE_SCROLL,
-					new[] { GameMessageParameter.User, opp, GameMessageParameter.CardId0, game.Data.Players[opp].ScrollCard, GameMessageParameter.CardId1, cardId, GameMessageParameter.SkillId, skillId });
+					new object[] { GameMessageParameter.User, opp, GameMessageParameter.CardId0, game.Data.Players[opp].ScrollCard, GameMessageParameter.CardId1, cardId, GameMessageParameter.SkillId, skillId });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -1081,11 +1081,11 @@ public class GameLogicEffect
 			}
 
 			GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-				new[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
+				new object[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 
-			GameMessage m1 = new GameMessage(GameMessageType.COPY_CARDS, new[] { GameMessageParameter.CardId0, new int[] { sSkill.Choices[0] }, GameMessageParameter.CardId1, new int[] { sSkill.Choices[1] } });
+			GameMessage m1 = new GameMessage(GameMessageType.COPY_CARDS, new object[] { GameMessageParameter.CardId0, new int[] { sSkill.Choices[0] }, GameMessageParameter.CardId1, new int[] { sSkill.Choices[1] } });
 			messages.Add(m1);
 			doneMessages.Add(m1.ToDoneMessage());
 		}
@@ -1104,7 +1104,7 @@ public class GameLogicEffect
 
 			// Puts this card in CardId0 and the chosen card in CardId1, the reverse of the order
 			// Replicate uses below.
-			GameMessage m = new GameMessage(GameMessageType.COPY_CARDS, new[] { GameMessageParameter.CardId0, new int[] { cardId }, GameMessageParameter.CardId1, new int[] { sSkill.Choices[0] } });
+			GameMessage m = new GameMessage(GameMessageType.COPY_CARDS, new object[] { GameMessageParameter.CardId0, new int[] { cardId }, GameMessageParameter.CardId1, new int[] { sSkill.Choices[0] } });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 		}
@@ -1124,7 +1124,7 @@ public class GameLogicEffect
 			{
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_SHOW_ENEMY_CARDS,
-					new[] { GameMessageParameter.Cards, tgs, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, sSkill.Id }));
+					new object[] { GameMessageParameter.Cards, tgs, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, sSkill.Id }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 			}
 			else
@@ -1169,7 +1169,7 @@ public class GameLogicEffect
 				new object[] { GameMessageParameter.Cards, targets.ToArray() }));
 			messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 			GameMessage m0 = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-				new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, values.ToArray() });
+				new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, values.ToArray() });
 			messages.Add(m0);
 			doneMessages.Add(m0.ToDoneMessage());
         }
@@ -1216,7 +1216,7 @@ public class GameLogicEffect
 			}
 
 			GameMessage m = new GameMessage(GameMessageType.CHANGE_SKILLS_STATE,
-				new[] { GameMessageParameter.CardId, activeCard.ToArray(), GameMessageParameter.SkillId, activeSkill.ToArray(),
+				new object[] { GameMessageParameter.CardId, activeCard.ToArray(), GameMessageParameter.SkillId, activeSkill.ToArray(),
 						GameMessageParameter.State, states.ToArray(), GameMessageParameter.OldValue, statesOld.ToArray(), GameMessageParameter.F1, 1});
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
@@ -1233,7 +1233,7 @@ public class GameLogicEffect
 
 			// battle will be restarted
 			GameMessage m = new GameMessage(GameMessageType.PLEDGE_CARDS,
-				new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.SkillId, sSkill.Id });
+				new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.SkillId, sSkill.Id });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 
@@ -1260,7 +1260,7 @@ public class GameLogicEffect
 			if (targets.Count > 0)
 			{
 				GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-					new[] { GameMessageParameter.Cards, new int[] { target }, GameMessageParameter.Element, new int[] { (int)sSkill.Element }, GameMessageParameter.F1, 1 });
+					new object[] { GameMessageParameter.Cards, new int[] { target }, GameMessageParameter.Element, new int[] { (int)sSkill.Element }, GameMessageParameter.F1, 1 });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 
@@ -1290,7 +1290,7 @@ public class GameLogicEffect
 				}
 
 				GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-				new[] { GameMessageParameter.Cards, new int[] { sSkill.Choices[0] }, GameMessageParameter.Element, new int[] { 0 } });
+				new object[] { GameMessageParameter.Cards, new int[] { sSkill.Choices[0] }, GameMessageParameter.Element, new int[] { 0 } });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -1312,21 +1312,21 @@ public class GameLogicEffect
 			// while the animations show the uncapped Value; CheckGameOver receives both amounts
 			// after the messages are built.
 			GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, p, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[p].HP) });
+						new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[p].HP) });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 
 			GameMessage m1 = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[opp].HP) });
+						new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[opp].HP) });
 			messages.Add(m1);
 			doneMessages.Add(m1.ToDoneMessage());
 
 			messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 			messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-				new[] { GameMessageParameter.User, p, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, sSkill.Id,
+				new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, sSkill.Id,
 					GameMessageParameter.Time, game.Data.Players[p].HP <= value ? 13 : 1 }));
 			messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-				new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, sSkill.Id,
+				new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, sSkill.Id,
 					GameMessageParameter.Time, game.Data.Players[opp].HP <= value ? 13 : 1 }));
 
 			messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
@@ -1355,14 +1355,14 @@ public class GameLogicEffect
             if (targets.Count > 0)
 			{
 				GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-						new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, colors.ToArray(), GameMessageParameter.F1, 0 });
+						new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, colors.ToArray(), GameMessageParameter.F1, 0 });
 
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_MASS_ENCHANT,
-					new[] { GameMessageParameter.CardId, cardId, GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, colors.ToArray() }));
+					new object[] { GameMessageParameter.CardId, cardId, GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, colors.ToArray() }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 			}
 			else
@@ -1399,14 +1399,14 @@ public class GameLogicEffect
 			}
 
 			GameMessage m = new GameMessage(GameMessageType.COPY_CARDS,
-				new[] { GameMessageParameter.CardId0, fromCards.ToArray(), GameMessageParameter.CardId1, toCards.ToArray() });
+				new object[] { GameMessageParameter.CardId0, fromCards.ToArray(), GameMessageParameter.CardId1, toCards.ToArray() });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 
 			if (sSkill.TurnAsh == ParameterTurnToAsh.True)
 			{
 				GameMessage m1 = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-					new[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
+					new object[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
 				messages.Add(m1);
 				doneMessages.Add(m1.ToDoneMessage());
 			}
@@ -1417,7 +1417,7 @@ public class GameLogicEffect
 				if (game.Data.Players[selfDmg].HP <= sSkill.SelfDamage)
 				{
 					GameMessage m1 = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, Mathf.Min(sSkill.SelfDamage, game.Data.Players[selfDmg].HP) });
+						new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, Mathf.Min(sSkill.SelfDamage, game.Data.Players[selfDmg].HP) });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 					GameLogic.IsGameOver = GameHelper.GetPlayer(game.Data.GetCardPosition(cardId));
@@ -1425,14 +1425,14 @@ public class GameLogicEffect
 				else
 				{
 					GameMessage m1 = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage });
+						new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 				}
 
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-					new[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
+					new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
 						GameMessageParameter.Time, game.Data.Players[selfDmg].HP <= sSkill.SelfDamage ? 13 : 1}));
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 			}
@@ -1464,19 +1464,19 @@ public class GameLogicEffect
 			}
             
             GameMessage m = new GameMessage(GameMessageType.DESTROY_EVERYTHING,
-				new[] { GameMessageParameter.Cards, cards.ToArray(), GameMessageParameter.SlotId, slots.ToArray(), GameMessageParameter.CardId, scrolls.ToArray() });
+				new object[] { GameMessageParameter.Cards, cards.ToArray(), GameMessageParameter.SlotId, slots.ToArray(), GameMessageParameter.CardId, scrolls.ToArray() });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 			
 			messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 			messages.Add(new GameMessage(GameMessageType.ANIM_DESTROY_EVERYTHING,
-				new[] { GameMessageParameter.Cards, cards.ToArray(), GameMessageParameter.SlotId, slots.ToArray(), GameMessageParameter.CardId, scrolls.ToArray() }));
+				new object[] { GameMessageParameter.Cards, cards.ToArray(), GameMessageParameter.SlotId, slots.ToArray(), GameMessageParameter.CardId, scrolls.ToArray() }));
 			messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 
 			// This card is pledged separately after the destruction, then the put phase restarts
 			// as in Peace.
 			GameMessage m1 = new GameMessage(GameMessageType.PLEDGE_CARDS,
-				new[] { GameMessageParameter.Cards, new int[] { cardId } });
+				new object[] { GameMessageParameter.Cards, new int[] { cardId } });
 			messages.Add(m1);
 			doneMessages.Add(m1.ToDoneMessage());
 
@@ -1545,7 +1545,7 @@ public class GameLogicEffect
 				if (valueSelf > 0)
 				{
 					GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-							new[] { GameMessageParameter.User, p, GameMessageParameter.Power, Mathf.Min(valueSelf, game.Data.Players[p].HP) });
+							new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, Mathf.Min(valueSelf, game.Data.Players[p].HP) });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 				}
@@ -1553,7 +1553,7 @@ public class GameLogicEffect
 				if (valueEnemy > 0)
 				{
 					GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-							new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, Mathf.Min(valueEnemy, game.Data.Players[opp].HP) });
+							new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, Mathf.Min(valueEnemy, game.Data.Players[opp].HP) });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 				}
@@ -1562,7 +1562,7 @@ public class GameLogicEffect
 				if (valueSelf > 0)
 				{
 					GameMessage m = new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-							new[] { GameMessageParameter.User, p, GameMessageParameter.Power, valueSelf, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, sSkill.Id,
+							new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, valueSelf, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, sSkill.Id,
 						GameMessageParameter.Time, game.Data.Players[p].HP <= valueSelf ? 13 : 1 });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
@@ -1571,7 +1571,7 @@ public class GameLogicEffect
 				if (valueEnemy > 0)
 				{
 					GameMessage m = new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-							new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, valueEnemy, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, sSkill.Id,
+							new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, valueEnemy, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, sSkill.Id,
 						GameMessageParameter.Time, game.Data.Players[opp].HP <= valueEnemy ? 13 : 1 });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
@@ -1588,7 +1588,7 @@ public class GameLogicEffect
 			{
 				clearSelf.AddRange(clearEnemy);
 				GameMessage m = new GameMessage(GameMessageType.CLEAR_PLEDGE,
-						new[] { GameMessageParameter.SlotId, clearSelf.ToArray() });
+						new object[] { GameMessageParameter.SlotId, clearSelf.ToArray() });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -1619,14 +1619,14 @@ public class GameLogicEffect
 			if (targets.Count > 0)
 			{
 				GameMessage m = new GameMessage(GameMessageType.CHANGE_VALUE,
-						new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Value, values.ToArray(), GameMessageParameter.OldValue, valuesOld.ToArray() });
+						new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Value, values.ToArray(), GameMessageParameter.OldValue, valuesOld.ToArray() });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 
 				if (sSkill.TurnAsh == ParameterTurnToAsh.True)
 				{
 					GameMessage m1 = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-						new[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
+						new object[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 				}
@@ -1644,7 +1644,7 @@ public class GameLogicEffect
 			// Always emits the move; GenerateSkillAnimations only animates it when the multiplier
 			// value is not 1 at that time.
 			GameMessage m = new GameMessage(GameMessageType.MOVE_MULTIPLIER,
-				new[] { GameMessageParameter.SlotId, sSkill.Choices[0] });
+				new object[] { GameMessageParameter.SlotId, sSkill.Choices[0] });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 		}
@@ -1669,7 +1669,7 @@ public class GameLogicEffect
 			X3Skill sSkill = (X3Skill)skill;
 
 			GameMessage m = new GameMessage(GameMessageType.UPGRADE_MULTIPLIER,
-				new[] { GameMessageParameter.Value, sSkill.Value });
+				new object[] { GameMessageParameter.Value, sSkill.Value });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 		}
@@ -1697,7 +1697,7 @@ public class GameLogicEffect
 				targets.Add(cardId);
 				targets.Add(destroyed);
 				GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-					new[] { GameMessageParameter.Cards, new int[] { destroyed }, GameMessageParameter.Element, new int[] { 0 }, GameMessageParameter.F1, 1 });
+					new object[] { GameMessageParameter.Cards, new int[] { destroyed }, GameMessageParameter.Element, new int[] { 0 }, GameMessageParameter.F1, 1 });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 
@@ -1709,7 +1709,7 @@ public class GameLogicEffect
 				if (sSkill.TurnAsh == ParameterTurnToAsh.True)
 				{
 					GameMessage m1 = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-						new[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
+						new object[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 				}
@@ -1742,7 +1742,7 @@ public class GameLogicEffect
 				target = sSkill.Choices[0];
 
 			GameMessage m = new GameMessage(GameMessageType.SUBSTITUTE_CARD,
-				new[] { GameMessageParameter.CardId0, new int[] { cardId }, GameMessageParameter.CardId1, new int[] { target } });
+				new object[] { GameMessageParameter.CardId0, new int[] { cardId }, GameMessageParameter.CardId1, new int[] { target } });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 
@@ -1752,7 +1752,7 @@ public class GameLogicEffect
 				if (game.Data.Players[selfDmg].HP <= sSkill.SelfDamage)
 				{
 					GameMessage m1 = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, Mathf.Min(sSkill.SelfDamage, game.Data.Players[selfDmg].HP) });
+						new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, Mathf.Min(sSkill.SelfDamage, game.Data.Players[selfDmg].HP) });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 
@@ -1761,14 +1761,14 @@ public class GameLogicEffect
 				else
 				{
 					GameMessage m1 = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage });
+						new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 				}
 
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-					new[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
+					new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, sSkill.SelfDamage, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
 						GameMessageParameter.Time, game.Data.Players[selfDmg].HP <= sSkill.SelfDamage ? 13 : 1}));
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 			}
@@ -1790,7 +1790,7 @@ public class GameLogicEffect
 				if (game.Data.Players[p].HP <= value)
 				{
 					GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, p, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[p].HP) });
+						new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[p].HP) });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 					GameLogic.IsGameOver = (p + 1) % 2;
@@ -1798,13 +1798,13 @@ public class GameLogicEffect
 				else
 				{
 					GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, p, GameMessageParameter.Power, value });
+						new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, value });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 				}
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-					new[] { GameMessageParameter.User, p, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
+					new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
 						GameMessageParameter.Time, game.Data.Players[p].HP <= value ? 13 : 1 }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 			}
@@ -1840,14 +1840,14 @@ public class GameLogicEffect
 			if (targets.Count > 0)
 			{
 				GameMessage m = new GameMessage(GameMessageType.CHANGE_VALUE,
-				new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Value, values.ToArray(), GameMessageParameter.OldValue, valuesOld.ToArray() });
+				new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Value, values.ToArray(), GameMessageParameter.OldValue, valuesOld.ToArray() });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 
 				if (sSkill.TurnAsh == ParameterTurnToAsh.True)
 				{
 					GameMessage m1 = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-					new[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
+					new object[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 				}
@@ -1876,11 +1876,11 @@ public class GameLogicEffect
 			{
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_SHOW_CARDS_ELEMENT,
-					new[] { GameMessageParameter.Cards, scope.ToArray() }));
+					new object[] { GameMessageParameter.Cards, scope.ToArray() }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_END, new object[] { }));
 
 				GameMessage m = new GameMessage(GameMessageType.CHANGE_VALUE,
-					new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Value, values.ToArray(), GameMessageParameter.OldValue, valuesOld.ToArray() });
+					new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Value, values.ToArray(), GameMessageParameter.OldValue, valuesOld.ToArray() });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -1903,7 +1903,7 @@ public class GameLogicEffect
 			if (targets.Count > 0)
 			{
 				GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-					new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, colors.ToArray() });
+					new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, colors.ToArray() });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -1926,7 +1926,7 @@ public class GameLogicEffect
 			{
 				int target = game.Data.Players[opp].CardsStack[TequilaRandom.Main.Range<int>(0, game.Data.Players[opp].CardsStack.Count - 1)];
 				GameMessage m = new GameMessage(GameMessageType.EXCHANGE_CARDS,
-					new[] { GameMessageParameter.CardId0, new int[] { card }, GameMessageParameter.CardId1, new int[] { target } });
+					new object[] { GameMessageParameter.CardId0, new int[] { card }, GameMessageParameter.CardId1, new int[] { target } });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -1951,7 +1951,7 @@ public class GameLogicEffect
 				if (sSkill.Owner != ParameterOwner.Enemy)
 				{
 					GameMessage m = new GameMessage(GameMessageType.ADD_CARD,
-						new[] { GameMessageParameter.User, p, GameMessageParameter.CardId0, cardId, GameMessageParameter.CardId1, sSkill.Value });
+						new object[] { GameMessageParameter.User, p, GameMessageParameter.CardId0, cardId, GameMessageParameter.CardId1, sSkill.Value });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 				}
@@ -1959,7 +1959,7 @@ public class GameLogicEffect
 				if (sSkill.Owner != ParameterOwner.Player)
 				{
 					GameMessage m = new GameMessage(GameMessageType.ADD_CARD,
-						new[] { GameMessageParameter.User, (p + 1) % 2, GameMessageParameter.CardId0, cardId, GameMessageParameter.CardId1, sSkill.Value });
+						new object[] { GameMessageParameter.User, (p + 1) % 2, GameMessageParameter.CardId0, cardId, GameMessageParameter.CardId1, sSkill.Value });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 				}
@@ -2023,7 +2023,7 @@ public class GameLogicEffect
 			if (targets.Count > 0)
 			{
 				GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-					new[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, colors.ToArray() });
+					new object[] { GameMessageParameter.Cards, targets.ToArray(), GameMessageParameter.Element, colors.ToArray() });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -2055,7 +2055,7 @@ public class GameLogicEffect
 					if (game.Data.Players[opp].HP <= value)
 					{
 						GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-							new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[opp].HP) });
+							new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[opp].HP) });
 						messages.Add(m);
 						doneMessages.Add(m.ToDoneMessage());
 						GameLogic.IsGameOver = p;
@@ -2063,12 +2063,12 @@ public class GameLogicEffect
 					else
 					{
 						GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value });
+						new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value });
 						messages.Add(m);
 						doneMessages.Add(m.ToDoneMessage());
 					}
 					messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
+						new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
 						GameMessageParameter.Time, game.Data.Players[opp].HP <= value ? 13 : 1 }));
 				}
 
@@ -2077,7 +2077,7 @@ public class GameLogicEffect
 					if (game.Data.Players[p].HP <= value)
 					{
 						GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-							new[] { GameMessageParameter.User, p, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[p].HP) });
+							new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[p].HP) });
 						messages.Add(m);
 						doneMessages.Add(m.ToDoneMessage());
 						// If a result is already recorded, for example the opponent died just
@@ -2089,12 +2089,12 @@ public class GameLogicEffect
 					else
 					{
 						GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-								new[] { GameMessageParameter.User, p, GameMessageParameter.Power, value });
+								new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, value });
 						messages.Add(m);
 						doneMessages.Add(m.ToDoneMessage());
 					}
 					messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, p, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
+						new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
 						GameMessageParameter.Time, game.Data.Players[p].HP <= value ? 13 : 1}));
 				}
 
@@ -2102,7 +2102,7 @@ public class GameLogicEffect
 				if (sSkill.TurnAsh == ParameterTurnToAsh.True)
 				{
 					GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-					new[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
+					new object[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 				}
@@ -2137,7 +2137,7 @@ public class GameLogicEffect
 					if (game.Data.Players[opp].HP <= value)
 					{
 						GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-							new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[opp].HP) });
+							new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[opp].HP) });
 						messages.Add(m);
 						doneMessages.Add(m.ToDoneMessage());
 						GameLogic.IsGameOver = p;
@@ -2145,12 +2145,12 @@ public class GameLogicEffect
 					else
 					{
 						GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value });
+						new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value });
 						messages.Add(m);
 						doneMessages.Add(m.ToDoneMessage());
 					}
 					messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
+						new object[] { GameMessageParameter.User, opp, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
 						GameMessageParameter.Time, game.Data.Players[opp].HP <= value ? 13 : 1 }));
 				}
 
@@ -2159,7 +2159,7 @@ public class GameLogicEffect
 					if (game.Data.Players[p].HP <= value)
 					{
 						GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-							new[] { GameMessageParameter.User, p, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[p].HP) });
+							new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[p].HP) });
 						messages.Add(m);
 						doneMessages.Add(m.ToDoneMessage());
 						// Same rule as TableCharge: 2 when a result is already recorded, otherwise
@@ -2170,12 +2170,12 @@ public class GameLogicEffect
 					else
 					{
 						GameMessage m = new GameMessage(GameMessageType.HIT_FROM_SKILL,
-								new[] { GameMessageParameter.User, p, GameMessageParameter.Power, value });
+								new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, value });
 						messages.Add(m);
 						doneMessages.Add(m.ToDoneMessage());
 					}
 					messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, p, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
+						new object[] { GameMessageParameter.User, p, GameMessageParameter.Power, value, GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId,
 						GameMessageParameter.Time, game.Data.Players[p].HP <= value ? 13 : 1 }));
 				}
 
@@ -2184,7 +2184,7 @@ public class GameLogicEffect
 				if (sSkill.TurnAsh == ParameterTurnToAsh.True)
 				{
 					GameMessage m = new GameMessage(GameMessageType.CHANGE_ELEMENT,
-					new[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
+					new object[] { GameMessageParameter.Cards, new int[] { cardId }, GameMessageParameter.Element, new int[] { 0 } });
 					messages.Add(m);
 					doneMessages.Add(m.ToDoneMessage());
 				}
@@ -2239,7 +2239,7 @@ public class GameLogicEffect
 			ovr.AddRange(targets);
 
 			GameMessage m = new GameMessage(GameMessageType.REMOVE_AND_REPLACE,
-				new[] { GameMessageParameter.CardId0, replacements.ToArray(), GameMessageParameter.CardId1, ovr.ToArray(), GameMessageParameter.User, 1 });
+				new object[] { GameMessageParameter.CardId0, replacements.ToArray(), GameMessageParameter.CardId1, ovr.ToArray(), GameMessageParameter.User, 1 });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 		}
@@ -2263,7 +2263,7 @@ public class GameLogicEffect
 			}
 
 			GameMessage m = new GameMessage(GameMessageType.RESET_RISK_AND_ELEMENT,
-				new[] { GameMessageParameter.Cards, targets.ToArray() });
+				new object[] { GameMessageParameter.Cards, targets.ToArray() });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 		}
@@ -2285,7 +2285,7 @@ public class GameLogicEffect
 			{
 				int target = game.Data.Players[opp].CardsStack[TequilaRandom.Main.Range<int>(0, game.Data.Players[opp].CardsStack.Count - 1)];
 				GameMessage m = new GameMessage(GameMessageType.EXCHANGE_CARDS,
-					new[] { GameMessageParameter.CardId0, new int[] { targetSelected }, GameMessageParameter.CardId1, new int[] { target } });
+					new object[] { GameMessageParameter.CardId0, new int[] { targetSelected }, GameMessageParameter.CardId1, new int[] { target } });
 				messages.Add(m);
 				doneMessages.Add(m.ToDoneMessage());
 			}
@@ -2326,7 +2326,7 @@ public class GameLogicEffect
 				return messages;
 
 			GameMessage m = new GameMessage(GameMessageType.REMOVE_AND_REPLACE,
-				new[] { GameMessageParameter.CardId0, destroyed.ToArray(), GameMessageParameter.CardId1, replacements.ToArray(), GameMessageParameter.User, 0 });
+				new object[] { GameMessageParameter.CardId0, destroyed.ToArray(), GameMessageParameter.CardId1, replacements.ToArray(), GameMessageParameter.User, 0 });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
         }
@@ -2362,7 +2362,7 @@ public class GameLogicEffect
 				return messages;
 
 			GameMessage m = new GameMessage(GameMessageType.CHANGE_ADDITIONAL_ACTIVATION_ELEMENT,
-				new[] { GameMessageParameter.Element, (int)sSkill.Element, GameMessageParameter.User, target });
+				new object[] { GameMessageParameter.Element, (int)sSkill.Element, GameMessageParameter.User, target });
 			messages.Add(m);
 			doneMessages.Add(m.ToDoneMessage());
 		}
@@ -2412,7 +2412,7 @@ public class GameLogicEffect
 			// current skill range as an int array.
 			return new GameMessage(
 				choiceType == Skill.ChoiceType.Cards ? GameMessageType.REQUEST_CARD : GameMessageType.REQUEST_SLOT,
-				new[] { GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId, GameMessageParameter.Choices, activSkill.GetSkillRange(game, cardId).ToArray() });
+				new object[] { GameMessageParameter.CardId, cardId, GameMessageParameter.SkillId, skillId, GameMessageParameter.Choices, activSkill.GetSkillRange(game, cardId).ToArray() });
 		}
 		
 		return null;
@@ -2442,9 +2442,9 @@ public class GameLogicEffect
 		if (feedMessages.Count > 0 && feedMessages[0].Type != GameMessageType.REQUEST_CARD && feedMessages[0].Type != GameMessageType.REQUEST_SLOT)
 		{
 			messages.Add(new GameMessage(GameMessageType.CHANGE_SKILLS_STATE,
-				new[] { GameMessageParameter.CardId, new int[] { cardId }, GameMessageParameter.SkillId, new int[] { skillId }, GameMessageParameter.State, new int[] { (int)Skill.State.TurnOff } }));
+				new object[] { GameMessageParameter.CardId, new int[] { cardId }, GameMessageParameter.SkillId, new int[] { skillId }, GameMessageParameter.State, new int[] { (int)Skill.State.TurnOff } }));
 			skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_CHANGE_SKILLS_STATE,
-				new[] { GameMessageParameter.CardId, new int[] { cardId }, GameMessageParameter.SkillId, new int[] { skillId }, GameMessageParameter.State, new int[] { (int)Skill.State.State }, GameMessageParameter.OldValue, new int[] { (int)activSkill.SkillState } }));
+				new object[] { GameMessageParameter.CardId, new int[] { cardId }, GameMessageParameter.SkillId, new int[] { skillId }, GameMessageParameter.State, new int[] { (int)Skill.State.State }, GameMessageParameter.OldValue, new int[] { (int)activSkill.SkillState } }));
 		}
 
 		// disable skills once used
@@ -2453,9 +2453,9 @@ public class GameLogicEffect
             if (activSkill.MechanicsId == MechanicsId.CHANGE_HP || activSkill.MechanicsId == MechanicsId.DISPOSABLE || activSkill.MechanicsId == MechanicsId.RISKY || activSkill.MechanicsId == MechanicsId.STABILIZE || activSkill.MechanicsId == MechanicsId.TRICK || activSkill.MechanicsId == MechanicsId.UNDEAD || activSkill.MechanicsId == MechanicsId.DEVOUR || activSkill.MechanicsId == MechanicsId.ADD_CARD || activSkill.MechanicsId == MechanicsId.UNTARGETABLE)
 			{
 				messages.Add(new GameMessage(GameMessageType.CHANGE_SKILLS_STATE,
-					new[] { GameMessageParameter.CardId, new int[] { cardId }, GameMessageParameter.SkillId, new int[] { skillId }, GameMessageParameter.State, new int[] { 2 } }));
+					new object[] { GameMessageParameter.CardId, new int[] { cardId }, GameMessageParameter.SkillId, new int[] { skillId }, GameMessageParameter.State, new int[] { 2 } }));
 				skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_CHANGE_SKILLS_STATE,
-					new[] { GameMessageParameter.CardId, new int[] { cardId }, GameMessageParameter.SkillId, new int[] { skillId }, GameMessageParameter.State, new int[] { 2 }, GameMessageParameter.OldValue, new int[] { (int)activSkill.SkillState } }));
+					new object[] { GameMessageParameter.CardId, new int[] { cardId }, GameMessageParameter.SkillId, new int[] { skillId }, GameMessageParameter.State, new int[] { 2 }, GameMessageParameter.OldValue, new int[] { (int)activSkill.SkillState } }));
 			}
 		}
 
@@ -2463,9 +2463,9 @@ public class GameLogicEffect
 		if (feedMessages.Count == 0 && activSkill.Activation == ParameterActivation.Scroll && activSkill.MechanicsId == MechanicsId.BANNER)
 		{
 			messages.Add(new GameMessage(GameMessageType.CHANGE_SKILLS_STATE,
-				new[] { GameMessageParameter.CardId, new int[] { cardId }, GameMessageParameter.SkillId, new int[] { skillId }, GameMessageParameter.State, new int[] { 2 } }));
+				new object[] { GameMessageParameter.CardId, new int[] { cardId }, GameMessageParameter.SkillId, new int[] { skillId }, GameMessageParameter.State, new int[] { 2 } }));
 			skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_CHANGE_SKILLS_STATE,
-				new[] { GameMessageParameter.CardId, new int[] { cardId }, GameMessageParameter.SkillId, new int[] { skillId }, GameMessageParameter.State, new int[] { 2 }, GameMessageParameter.OldValue, new int[] { (int)activSkill.SkillState } }));
+				new object[] { GameMessageParameter.CardId, new int[] { cardId }, GameMessageParameter.SkillId, new int[] { skillId }, GameMessageParameter.State, new int[] { 2 }, GameMessageParameter.OldValue, new int[] { (int)activSkill.SkillState } }));
 		}
 
 		// For default and Scroll activations, the first skill of the round is marked through the
@@ -2479,13 +2479,13 @@ public class GameLogicEffect
 
 				if (!game.Data.WasSkillUsedInThisRound)
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_GUI_SKILL_USED,
-						new[] { GameMessageParameter.User, player, GameMessageParameter.Value, game.Data.RoundCounter }));
+						new object[] { GameMessageParameter.User, player, GameMessageParameter.Value, game.Data.RoundCounter }));
 				else
 				{
 					messages.Add(new GameMessage(GameMessageType.ADDITIONAL_ACTIVATION_USED,
-						new[] { GameMessageParameter.User, player, GameMessageParameter.Element, (int)self.Element }));
+						new object[] { GameMessageParameter.User, player, GameMessageParameter.Element, (int)self.Element }));
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_ADDITIONAL_ACTIVATION_USED,
-						new[] { GameMessageParameter.User, player, GameMessageParameter.Element, (int)self.Element }));
+						new object[] { GameMessageParameter.User, player, GameMessageParameter.Element, (int)self.Element }));
 				}
 			}
 		}
@@ -2521,43 +2521,43 @@ public class GameLogicEffect
 					// such as color transfer, mass enchant or surge.
 					if (!messages[i].IntParameters.ContainsKey(GameMessageParameter.F1))
                         skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_CHANGE_ELEMENT,
-						new[] { GameMessageParameter.Cards, target, GameMessageParameter.Element, newColors.ToArray() }));
+						new object[] { GameMessageParameter.Cards, target, GameMessageParameter.Element, newColors.ToArray() }));
 				}
 				break;
 				case GameMessageType.SWITCH_CARDS:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_SWITCH_CARDS,
-						new[] { GameMessageParameter.CardId0, messages[i].IntTableParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntTableParameters[GameMessageParameter.CardId1] }));
+						new object[] { GameMessageParameter.CardId0, messages[i].IntTableParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntTableParameters[GameMessageParameter.CardId1] }));
 					break;
 				case GameMessageType.CLEAR_PLEDGE:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_CLEAR_PLEDGE,
-						new[] { GameMessageParameter.SlotId, messages[i].IntTableParameters[GameMessageParameter.SlotId], GameMessageParameter.State, 0 }));
+						new object[] { GameMessageParameter.SlotId, messages[i].IntTableParameters[GameMessageParameter.SlotId], GameMessageParameter.State, 0 }));
 					break;
 				case GameMessageType.MOVE_CARD:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_MOVE_CARD,
-						new[] { GameMessageParameter.CardId, messages[i].IntParameters[GameMessageParameter.CardId], GameMessageParameter.SlotId, messages[i].IntParameters[GameMessageParameter.SlotId] }));
+						new object[] { GameMessageParameter.CardId, messages[i].IntParameters[GameMessageParameter.CardId], GameMessageParameter.SlotId, messages[i].IntParameters[GameMessageParameter.SlotId] }));
 					break;
 				case GameMessageType.EXCHANGE_CARDS:
 					// Exchanges play a special step on the acting card in the main block, and the
 					// exchange animation itself is deferred to the final block.
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_SPECIAL_STEP,
-						new[] { GameMessageParameter.Cards, new[] { cardId }, GameMessageParameter.SkillId, skillId }));
+						new object[] { GameMessageParameter.Cards, new[] { cardId }, GameMessageParameter.SkillId, skillId }));
                     doneMessages.Add(new GameMessage(GameMessageType.ANIM_EXCHANGE_CARDS,
-						new[] { GameMessageParameter.CardId0, messages[i].IntTableParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntTableParameters[GameMessageParameter.CardId1] }));
+						new object[] { GameMessageParameter.CardId0, messages[i].IntTableParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntTableParameters[GameMessageParameter.CardId1] }));
 					break;
 				case GameMessageType.EXCHANGE_CARDS_WITH_ENEMY:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_EXCHANGE_CARDS_WITH_ENEMY,
-						new[] { GameMessageParameter.CardId0, messages[i].IntTableParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntTableParameters[GameMessageParameter.CardId1] }));
+						new object[] { GameMessageParameter.CardId0, messages[i].IntTableParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntTableParameters[GameMessageParameter.CardId1] }));
 					break;
 				case GameMessageType.CHANGE_VALUE:
 					// CHANGE_VALUE with an Offset, as from Switch, has its animation deferred to
 					// the final block so it plays after the switch.
 					if (messages[i].IntParameters.ContainsKey(GameMessageParameter.Offset))
 						doneMessages.Add(new GameMessage(GameMessageType.ANIM_CHANGE_VALUE,
-							new[] { GameMessageParameter.Cards, messages[i].IntTableParameters[GameMessageParameter.Cards], GameMessageParameter.Value, messages[i].IntTableParameters[GameMessageParameter.Value],
+							new object[] { GameMessageParameter.Cards, messages[i].IntTableParameters[GameMessageParameter.Cards], GameMessageParameter.Value, messages[i].IntTableParameters[GameMessageParameter.Value],
 								GameMessageParameter.OldValue, messages[i].IntTableParameters[GameMessageParameter.OldValue], GameMessageParameter.Offset, messages[i].IntParameters[GameMessageParameter.Offset] }));
 					else
 						skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_CHANGE_VALUE,
-							new[] { GameMessageParameter.Cards, messages[i].IntTableParameters[GameMessageParameter.Cards], GameMessageParameter.Value, messages[i].IntTableParameters[GameMessageParameter.Value],
+							new object[] { GameMessageParameter.Cards, messages[i].IntTableParameters[GameMessageParameter.Cards], GameMessageParameter.Value, messages[i].IntTableParameters[GameMessageParameter.Value],
 								GameMessageParameter.OldValue, messages[i].IntTableParameters[GameMessageParameter.OldValue] }));
 					break;
 				case GameMessageType.CHANGE_SKILLS_STATE:
@@ -2565,32 +2565,32 @@ public class GameLogicEffect
 					{
 						if (messages[i].IntParameters[GameMessageParameter.F1] == 0)
 							skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_DISABLE_SKILLS,
-							new[] { GameMessageParameter.CardId, messages[i].IntTableParameters[GameMessageParameter.CardId], GameMessageParameter.SkillId, messages[i].IntTableParameters[GameMessageParameter.SkillId],
+							new object[] { GameMessageParameter.CardId, messages[i].IntTableParameters[GameMessageParameter.CardId], GameMessageParameter.SkillId, messages[i].IntTableParameters[GameMessageParameter.SkillId],
 								GameMessageParameter.State, messages[i].IntTableParameters[GameMessageParameter.State], GameMessageParameter.OldValue, messages[i].IntTableParameters[GameMessageParameter.OldValue]}));
 						else
 							skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_ENABLE_SKILLS,
-							new[] { GameMessageParameter.CardId, messages[i].IntTableParameters[GameMessageParameter.CardId], GameMessageParameter.SkillId, messages[i].IntTableParameters[GameMessageParameter.SkillId],
+							new object[] { GameMessageParameter.CardId, messages[i].IntTableParameters[GameMessageParameter.CardId], GameMessageParameter.SkillId, messages[i].IntTableParameters[GameMessageParameter.SkillId],
 								GameMessageParameter.State, messages[i].IntTableParameters[GameMessageParameter.State], GameMessageParameter.OldValue, messages[i].IntTableParameters[GameMessageParameter.OldValue] }));
 					}
 					break;
 				case GameMessageType.COPY_SKILL:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_COPY_SKILL,
-						new[] { GameMessageParameter.CardId0, messages[i].IntParameters[GameMessageParameter.CardId0], GameMessageParameter.Position, messages[i].IntParameters[GameMessageParameter.Position],
+						new object[] { GameMessageParameter.CardId0, messages[i].IntParameters[GameMessageParameter.CardId0], GameMessageParameter.Position, messages[i].IntParameters[GameMessageParameter.Position],
 							GameMessageParameter.CardId1, messages[i].IntParameters[GameMessageParameter.CardId1], GameMessageParameter.SkillId, messages[i].IntParameters[GameMessageParameter.SkillId] }));
 					break;
 				case GameMessageType.TURN_OFF_ACTIVATION:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_SPECIAL_STEP,
-						new[] { GameMessageParameter.Cards, new[] { cardId }, GameMessageParameter.SkillId, skillId, GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User],
+						new object[] { GameMessageParameter.Cards, new[] { cardId }, GameMessageParameter.SkillId, skillId, GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User],
 							GameMessageParameter.Value, messages[i].IntParameters[GameMessageParameter.Value] }));
 					break;
 				case GameMessageType.ADD_ACTIVATION:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_ADD_ACTIVATION,
-						new[] { GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User], GameMessageParameter.Element, messages[i].IntParameters[GameMessageParameter.Element],
+						new object[] { GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User], GameMessageParameter.Element, messages[i].IntParameters[GameMessageParameter.Element],
 							GameMessageParameter.CardId, messages[i].IntParameters[GameMessageParameter.CardId], GameMessageParameter.SkillId, messages[i].IntParameters[GameMessageParameter.SkillId] }));
 					break;
 				case GameMessageType.REMOVE_SCROLL:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_REMOVE_SCROLL,
-						new[] { GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User], GameMessageParameter.CardId0, messages[i].IntParameters[GameMessageParameter.CardId0],
+						new object[] { GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User], GameMessageParameter.CardId0, messages[i].IntParameters[GameMessageParameter.CardId0],
 							GameMessageParameter.CardId1, messages[i].IntParameters[GameMessageParameter.CardId1], GameMessageParameter.SkillId, messages[i].IntParameters[GameMessageParameter.SkillId] }));
 					break;
 				case GameMessageType.COPY_CARDS:
@@ -2599,7 +2599,7 @@ public class GameLogicEffect
 					int[] skills = new int[messages[i].IntTableParameters[GameMessageParameter.CardId0].Length];
                     ArrayExtender.Fill(skills, skillId);
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_COPY_CARDS,
-						new[] { GameMessageParameter.CardId0, messages[i].IntTableParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntTableParameters[GameMessageParameter.CardId1],
+						new object[] { GameMessageParameter.CardId0, messages[i].IntTableParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntTableParameters[GameMessageParameter.CardId1],
 							GameMessageParameter.SkillId, skills }));
 					break;
 				// Peace passes a SkillId with its pledge and Armageddon does not; the animation
@@ -2607,21 +2607,21 @@ public class GameLogicEffect
 				case GameMessageType.PLEDGE_CARDS:
 					if (messages[i].IntParameters.ContainsKey(GameMessageParameter.SkillId))
 						skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_PLEDGE_CARDS,
-							new[] { GameMessageParameter.Cards, messages[i].IntTableParameters[GameMessageParameter.Cards], GameMessageParameter.SkillId, messages[i].IntParameters[GameMessageParameter.SkillId] }));
+							new object[] { GameMessageParameter.Cards, messages[i].IntTableParameters[GameMessageParameter.Cards], GameMessageParameter.SkillId, messages[i].IntParameters[GameMessageParameter.SkillId] }));
 					else
 						skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_PLEDGE_CARDS,
-							new[] { GameMessageParameter.Cards, messages[i].IntTableParameters[GameMessageParameter.Cards] }));
+							new object[] { GameMessageParameter.Cards, messages[i].IntTableParameters[GameMessageParameter.Cards] }));
 					break;
 				case GameMessageType.HIDE_CARDS:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_HIDE_CARDS,
-						new[] { GameMessageParameter.Cards, messages[i].IntTableParameters[GameMessageParameter.Cards], GameMessageParameter.Value, messages[i].IntTableParameters[GameMessageParameter.Value] }));
+						new object[] { GameMessageParameter.Cards, messages[i].IntTableParameters[GameMessageParameter.Cards], GameMessageParameter.Value, messages[i].IntTableParameters[GameMessageParameter.Value] }));
 					break;
 				case GameMessageType.MOVE_MULTIPLIER:
 					// Multiplier animations are skipped while the multiplier value is 1, read from
 					// game.Data at this point.
 					if (game.Data.Multiplier.Value != 1)
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_MOVE_MULTIPLIER,
-						new[] { GameMessageParameter.SlotId, messages[i].IntParameters[GameMessageParameter.SlotId] }));
+						new object[] { GameMessageParameter.SlotId, messages[i].IntParameters[GameMessageParameter.SlotId] }));
 					break;
 				case GameMessageType.REVERSE_MULTIPLIER:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_REVERSE_MULTIPLIER));
@@ -2629,32 +2629,32 @@ public class GameLogicEffect
 				case GameMessageType.UPGRADE_MULTIPLIER:
 					if (game.Data.Multiplier.Value != 1)
 						skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_UPGRADE_MULTIPLIER,
-							new[] { GameMessageParameter.Value, messages[i].IntParameters[GameMessageParameter.Value] }));
+							new object[] { GameMessageParameter.Value, messages[i].IntParameters[GameMessageParameter.Value] }));
 					break;
 				case GameMessageType.HEAL_PLAYER:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_HEAL_PLAYER,
-						new[] { GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User], GameMessageParameter.Power, messages[i].IntParameters[GameMessageParameter.Power],
+						new object[] { GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User], GameMessageParameter.Power, messages[i].IntParameters[GameMessageParameter.Power],
 							GameMessageParameter.CardId, messages[i].IntParameters[GameMessageParameter.CardId], GameMessageParameter.SkillId, messages[i].IntParameters[GameMessageParameter.SkillId] }));
 					break;
 				case GameMessageType.SUBSTITUTE_CARD:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_SUBSTITUTE_CARD,
-						new[] { GameMessageParameter.CardId0, messages[i].IntTableParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntTableParameters[GameMessageParameter.CardId1] }));
+						new object[] { GameMessageParameter.CardId0, messages[i].IntTableParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntTableParameters[GameMessageParameter.CardId1] }));
 					break;
 				case GameMessageType.ADD_CARD:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_ADD_CARD,
-						new[] { GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User], GameMessageParameter.CardId0, messages[i].IntParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntParameters[GameMessageParameter.CardId1] }));
+						new object[] { GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User], GameMessageParameter.CardId0, messages[i].IntParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntParameters[GameMessageParameter.CardId1] }));
 					break;
 				case GameMessageType.REMOVE_AND_REPLACE:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_REMOVE_AND_REPLACE,
-						new[] { GameMessageParameter.CardId0, messages[i].IntTableParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntTableParameters[GameMessageParameter.CardId1], GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User] }));
+						new object[] { GameMessageParameter.CardId0, messages[i].IntTableParameters[GameMessageParameter.CardId0], GameMessageParameter.CardId1, messages[i].IntTableParameters[GameMessageParameter.CardId1], GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User] }));
 					break;
 				case GameMessageType.RESET_RISK_AND_ELEMENT:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_RESET_RISK_AND_ELEMENT,
-						new[] { GameMessageParameter.Cards, messages[i].IntTableParameters[GameMessageParameter.Cards] }));
+						new object[] { GameMessageParameter.Cards, messages[i].IntTableParameters[GameMessageParameter.Cards] }));
 					break;
 				case GameMessageType.CHANGE_ADDITIONAL_ACTIVATION_ELEMENT:
 					skillAnimationMessages.Add(new GameMessage(GameMessageType.ANIM_CHANGE_ADDITIONAL_ACTIVATION_ELEMENT,
-						new[] { GameMessageParameter.Element, messages[i].IntParameters[GameMessageParameter.Element], GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User] }));
+						new object[] { GameMessageParameter.Element, messages[i].IntParameters[GameMessageParameter.Element], GameMessageParameter.User, messages[i].IntParameters[GameMessageParameter.User] }));
                     break;
 			}
 		}
@@ -2700,31 +2700,31 @@ public class GameLogicEffect
 				if (game.Data.Players[player].HP <= value)
 				{
 					messages.Add(new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, player, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[player].HP) }));
+						new object[] { GameMessageParameter.User, player, GameMessageParameter.Power, Mathf.Min(value, game.Data.Players[player].HP) }));
 					GameLogic.IsGameOver = (player + 1) % 2;
 				}
 				else
 				{
 					messages.Add(new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, player, GameMessageParameter.Power, value }));
+						new object[] { GameMessageParameter.User, player, GameMessageParameter.Power, value }));
 				}
 
 				messages.Add(new GameMessage(GameMessageType.ANIM_BLOCK_BEGIN, new object[] { }));
 				// Only an animation of the trap skill's state change is emitted here; OldValue is
 				// fixed to TurnOn rather than read from the skill.
 				messages.Add(new GameMessage(GameMessageType.ANIM_CHANGE_SKILLS_STATE,
-						new[] { GameMessageParameter.CardId, new int[] { oppositeCard }, GameMessageParameter.SkillId, new int[] { opposedSkill.Id }, GameMessageParameter.State, new int[] { (int)Skill.State.State }, GameMessageParameter.OldValue, new int[] { (int)Skill.State.TurnOn } }));
+						new object[] { GameMessageParameter.CardId, new int[] { oppositeCard }, GameMessageParameter.SkillId, new int[] { opposedSkill.Id }, GameMessageParameter.State, new int[] { (int)Skill.State.State }, GameMessageParameter.OldValue, new int[] { (int)Skill.State.TurnOn } }));
 				messages.Add(new GameMessage(GameMessageType.ANIM_ACTIVATE_TRAP,
-					new[] { GameMessageParameter.CardId, cardId, GameMessageParameter.User, player, GameMessageParameter.Power, value, GameMessageParameter.Time, game.Data.Players[player].HP <= value ? 13 : 1 }));
+					new object[] { GameMessageParameter.CardId, cardId, GameMessageParameter.User, player, GameMessageParameter.Power, value, GameMessageParameter.Time, game.Data.Players[player].HP <= value ? 13 : 1 }));
 
 				if (opposedSkill.TurnAsh == ParameterTurnToAsh.True)
 				{
 					// The state and animation messages for the ash are added together, since this
 					// path does not go through GenerateSkillAnimations.
 					messages.Add(new GameMessage(GameMessageType.CHANGE_ELEMENT,
-					new[] { GameMessageParameter.Cards, new[] { oppositeCard }, GameMessageParameter.Element, new int[] { 0 } }));
+					new object[] { GameMessageParameter.Cards, new[] { oppositeCard }, GameMessageParameter.Element, new int[] { 0 } }));
 					messages.Add(new GameMessage(GameMessageType.ANIM_CHANGE_ELEMENT,
-					new[] { GameMessageParameter.Cards, new[] { oppositeCard }, GameMessageParameter.Element, new int[] { 0 } }));
+					new object[] { GameMessageParameter.Cards, new[] { oppositeCard }, GameMessageParameter.Element, new int[] { 0 } }));
 				}
 
 				if (opposedSkill.SelfDamage > 0)
@@ -2734,17 +2734,17 @@ public class GameLogicEffect
 					if (game.Data.Players[(player + 1) % 2].HP <= opposedSkill.SelfDamage)
 					{
 						messages.Add(new GameMessage(GameMessageType.HIT_FROM_SKILL,
-							new[] { GameMessageParameter.User, (player + 1) % 2, GameMessageParameter.Power, Mathf.Min(opposedSkill.SelfDamage, game.Data.Players[(player + 1) % 2].HP) }));
+							new object[] { GameMessageParameter.User, (player + 1) % 2, GameMessageParameter.Power, Mathf.Min(opposedSkill.SelfDamage, game.Data.Players[(player + 1) % 2].HP) }));
 						GameLogic.IsGameOver = GameLogic.IsGameOver >= 0 ? 2 : GameHelper.GetPlayer(game.Data.GetCardPosition(cardId));
 					}
 					else
 					{
 						messages.Add(new GameMessage(GameMessageType.HIT_FROM_SKILL,
-						new[] { GameMessageParameter.User, (player + 1) % 2, GameMessageParameter.Power, opposedSkill.SelfDamage }));
+						new object[] { GameMessageParameter.User, (player + 1) % 2, GameMessageParameter.Power, opposedSkill.SelfDamage }));
 					}
 
 					messages.Add(new GameMessage(GameMessageType.ANIM_HIT_FROM_SKILL,
-							new[] { GameMessageParameter.User, (player + 1) % 2, GameMessageParameter.Power, opposedSkill.SelfDamage, GameMessageParameter.CardId, oppositeCard, GameMessageParameter.SkillId, opposedSkill.Id,
+							new object[] { GameMessageParameter.User, (player + 1) % 2, GameMessageParameter.Power, opposedSkill.SelfDamage, GameMessageParameter.CardId, oppositeCard, GameMessageParameter.SkillId, opposedSkill.Id,
 						GameMessageParameter.Time, game.Data.Players[(player + 1) % 2].HP <= opposedSkill.SelfDamage ? 13 : 1 }));
 				}
 

@@ -135,6 +135,11 @@ public class Skill
 		return 0;
 	}
 
+	/// <summary>Called when the player touches the game (ON_USER_INTERACTION); a skill that waits for it overrides this.</summary>
+	public virtual void OnUserInteraction()
+	{
+	}
+
 	public override string ToString()
 	{
 		return MechanicsId.ToString();

@@ -16,6 +16,8 @@ public enum SlotID
 	/// None is 99, well outside the 0 to 11 slot range.
 	/// </summary>
 	None = 99,
+	Player1_ComboSlot = Player1_Slot2,
+	Player2_ComboSlot = Player2_Slot2,
 }
 
 public enum SlotMark

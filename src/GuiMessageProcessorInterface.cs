@@ -1,0 +1,38 @@
+/// <summary>
+/// Shows the match's messages on the in-match screen: it opens GameGui when the game starts
+/// (when the options ask for graphics) and plays each animation message on it.
+/// </summary>
+public class GuiMessageProcessorInterface : MessageProcessorInterface
+{
+	public GuiMessageProcessorInterface()
+	{
+	}
+
+	public override void OnGameStarted(GameManager game, int startingPlayer, bool specifiedInitialState)
+	{
+		if (game.Options.CreateGraphic)
+			GameGui.Open(game);
+	}
+
+	public override void OnLeaveGame(GameManager game)
+	{
+		if (GameGui.Instance != null)
+			GameGui.Instance.Close();
+	}
+
+	protected override ActionDelegate PlayAnimation(GameManager game, GameMessage msg, ActionDelegate onFinish)
+	{
+		if (GameGui.Instance == null)
+		{
+			onFinish();
+			return null;
+		}
+		return GameGui.Instance.PlayAnimation(game, msg, onFinish);
+	}
+
+	public override void RefreshImmediately(GameManager game)
+	{
+		if (GameGui.Instance != null)
+			GameGui.Instance.Refresh(game);
+	}
+}
