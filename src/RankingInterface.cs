@@ -21,4 +21,15 @@ public static class RankingInterface
 	{
 		get { return RankingData.League; }
 	}
+
+	/// <summary>The player's division in the league (1 the best).</summary>
+	public static int CurrentDivisionNumber
+	{
+		get { return RankingData.Division; }
+	}
+
+	public static MatchmakingHelper MatchmakingHelper
+	{
+		get { return RankingData.MatchmakingHelper; }
+	}
 }

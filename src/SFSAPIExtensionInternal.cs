@@ -48,6 +48,10 @@ public class SFSAPIExtensionInternal
 	/// <summary>A response answers the request waiting for its reply when it has the same command.</summary>
 	public static void OnExtensionResponse(string command, SFSObject parameters)
 	{
+		if (ResolvePush(command, parameters))
+		{
+			return;
+		}
 		OutgoingRequest current = SFSAPIRequestQueue.Instance.GetCurrentOutgoingRequest();
 		if (current != null && current.parameters.GetUtfString(SFSAPIExtensionInternalKeys.COMMAND) == command)
 		{
@@ -66,6 +70,16 @@ public class SFSAPIExtensionInternal
 	/// </summary>
 	public static void ResolveIncomingRequest(Delegate onFinish, SFSObject parameters, SFSObject outgoingParameters, RequestType type)
 	{
+		if (type == RequestType.REQUEST_START_MATCHMAKING || type == RequestType.REQUEST_ROLL_MATCHMAKING)
+		{
+			SFSAPIExtensionInternalMatchmaking.ResolveMatchmakingIncomingRequestStart(onFinish, parameters, outgoingParameters, type);
+			return;
+		}
+		if (type == RequestType.REQUEST_CANCEL_MATCHMAKING)
+		{
+			SFSAPIExtensionInternalMatchmaking.ResolveMatchmakingIncomingRequestCancel(onFinish, parameters, outgoingParameters, type);
+			return;
+		}
 		SFSAPIResponses.SFSAPIResponseErrorCode errorCode = (SFSAPIResponses.SFSAPIResponseErrorCode)parameters.GetInt(ERROR_CODE);
 		if (errorCode == SFSAPIResponses.SFSAPIResponseErrorCode.OK && outgoingParameters != null)
 		{
@@ -99,5 +113,53 @@ public class SFSAPIExtensionInternal
 	private static bool IsLogin(RequestType type)
 	{
 		return type == RequestType.REQUEST_AUTO_LOGIN || type == RequestType.REQUEST_LOGIN_BY_EMAIL || type == RequestType.REQUEST_LOGIN_BY_NICK;
+	}
+
+	// Online play: the match's requests, and the server's pushes in a match.
+	public const string CMD_GAMEPLAY_TRY_GAME = "gameplay_try_game";
+	public const string CMD_GAMEPLAY_SET_CARDS = "gameplay_set_cards";
+	public const string CMD_GAMEPLAY_SET_TIMER = "gameplay_set_timer";
+	public const string CMD_GAMEPLAY_CHECK_MESSAGE = "gameplay_check_message";
+	public const string CMD_GAMEPLAY_SEND_MESSAGE = "gameplay_send_message";
+	public const string CMD_GAMEPLAY_GAME_OVER = "gameplay_game_over";
+	public const string CMD_GAMEPLAY_REJOIN = "gameplay_rejoin";
+	public const string PUSH_GAMEPLAY_CARDS = "gameplay_cards";
+	public const string PUSH_GAMEPLAY_MESSAGE = "gameplay_message";
+	public const string PUSH_GAMEPLAY_TIMER = "gameplay_timer";
+
+	/// <summary>When the match was made, in milliseconds since 1970 (UTC), in the push that starts it.</summary>
+	public const string MATCHMAKING_TIMESTAMP = "mt";
+
+	/// <summary>
+	/// The server's pushes, which answer no request of their own: matchmaking's (by their action) and a match's,
+	/// which go to SFSAPIResponses' listeners.
+	/// </summary>
+	private static bool ResolvePush(string command, SFSObject parameters)
+	{
+		switch (command)
+		{
+			case SFSAPIExtensionInternalKeys.MULTIPLAYER_COMMAND:
+				SFSAPIExtensionInternalMatchmaking.ResolveMatchmakingCommand(parameters);
+				return true;
+			case PUSH_GAMEPLAY_CARDS:
+				if (SFSAPIResponses.onSetCardsReceived != null)
+				{
+					SFSAPIResponses.onSetCardsReceived(parameters);
+				}
+				return true;
+			case PUSH_GAMEPLAY_MESSAGE:
+				if (SFSAPIResponses.onGameplayMessageReceived != null)
+				{
+					SFSAPIResponses.onGameplayMessageReceived(parameters);
+				}
+				return true;
+			case PUSH_GAMEPLAY_TIMER:
+				if (SFSAPIResponses.onGameplaySetTimerReceived != null)
+				{
+					SFSAPIResponses.onGameplaySetTimerReceived(parameters);
+				}
+				return true;
+		}
+		return false;
 	}
 }

@@ -82,7 +82,8 @@ public class SFSAPIRequestQueue : MonoBehaviour
 
 	/// <summary>
 	/// The connection is gone: with reconnect, a connection and the last login go first in the queue, then the
-	/// request that was waiting for its reply; without, that request is answered NOT_CONNECTED.
+	/// rejoin of a match in progress (SFSAPIData.UUIDToRejoin), then the request that was waiting for its reply;
+	/// without, that request is answered NOT_CONNECTED.
 	/// </summary>
 	public void OnConnectionLost(bool reconnect)
 	{
@@ -99,6 +100,10 @@ public class SFSAPIRequestQueue : MonoBehaviour
 		if (lost != null)
 		{
 			outgoing.Insert(0, lost);
+		}
+		if (SFSAPIData.UUIDToRejoin != null)
+		{
+			outgoing.Insert(0, SFSAPIRequests.GameplayRejoin(SFSAPIData.UUIDToRejoin));
 		}
 		OutgoingRequest login = SFSAPIExtensionInternal.RepeatLastLogin();
 		if (login != null)

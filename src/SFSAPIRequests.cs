@@ -161,6 +161,141 @@ public static class SFSAPIRequests
 		Queue(RequestType.REQUEST_IAP_VERIFICATION, SFSAPIExtensionInternal.CMD_IAP_VERIFY, parameters, onFinish);
 	}
 
+	// Online play. Matchmaking goes through SFSAPIExtensionInternalMatchmaking; its replies are the server's pushes.
+
+	/// <summary>How a player answers a friend's invitation to a game.</summary>
+	public enum FriendMatchmakingResponse
+	{
+		FRIEND_MATCHMAKING_RESPONSE_ACCEPT,
+		FRIEND_MATCHMAKING_RESPONSE_REJECT,
+		/// <summary>Not now: refused, and the inviter is told to wait.</summary>
+		FRIEND_MATCHMAKING_RESPONSE_WAIT,
+	}
+
+	/// <summary>
+	/// A ranked search at the league and division that MatchmakingHelper picks. onFinish gets the opponent found (the
+	/// push "u", "n", "exp", "ava", "fac", "mmr", "t" the player this client is, "s" the seed, "mt" the time) or why
+	/// the search ended.
+	/// </summary>
+	public static void StartRankingMatchmaking(SFSAPIMatchmakingResponseDelegate onFinish)
+	{
+		SFSAPIExtensionInternalMatchmaking.PrepareStartMatchmaking(SFSAPIExtensionInternalMatchmaking.MatchmakingGameType.MATCHMAKING_GAME_RANKING, onFinish);
+	}
+
+	/// <summary>As StartRankingMatchmaking, a casual search at the player's level; the hand-over restart passes -1 as the second value, which the request does not carry.</summary>
+	public static void StartCasualMatchmaking(SFSAPIMatchmakingResponseDelegate onFinish, int unused)
+	{
+		SFSAPIExtensionInternalMatchmaking.PrepareStartMatchmaking(SFSAPIExtensionInternalMatchmaking.MatchmakingGameType.MATCHMAKING_GAME_CASUAL, onFinish);
+	}
+
+	/// <summary>As StartRankingMatchmaking, a search for a game of the event that EventHelper shows.</summary>
+	public static void StartEventMatchmaking(SFSAPIMatchmakingResponseDelegate onFinish)
+	{
+		SFSAPIExtensionInternalMatchmaking.PrepareStartMatchmaking(SFSAPIExtensionInternalMatchmaking.MatchmakingGameType.MATCHMAKING_GAME_EVENT, onFinish);
+	}
+
+	/// <summary>Invites the friend to a game; the friend gets a REQUEST_FRIEND_INVITATION push and answers with RespondFriendMatchmaking.</summary>
+	public static void StartFriendMatchmaking(string friendUUID, SFSAPIMatchmakingResponseDelegate onFinish)
+	{
+		SFSAPIExtensionInternalMatchmaking.PrepareStartFriendMatchmaking(friendUUID, onFinish);
+	}
+
+	/// <summary>Answers the invitation of the friend; reason goes with it ("r").</summary>
+	public static void RespondFriendMatchmaking(string friendUUID, FriendMatchmakingResponse response, int reason, SFSAPIMatchmakingResponseDelegate onFinish)
+	{
+		SFSAPIExtensionInternalMatchmaking.PrepareRespondFriendMatchmaking(friendUUID, response, reason, onFinish);
+	}
+
+	/// <summary>Ends the search in progress; the search's callback gets MATCHMAKING_CANCELED_BY_USER, onFinish the server's code.</summary>
+	public static void CancelMatchmaking(SFSAPIRequestResponseDelegate onFinish)
+	{
+		SFSAPIExtensionInternalMatchmaking.PrepareCancelMatchmaking(onFinish);
+	}
+
+	/// <summary>
+	/// The state of the match's flip of the coin. Reply: for each player's UUID that set cards, an object with "cd",
+	/// the SYNC_FLIPCOIN_SET_CARDS message, and "mt", when the match was made (milliseconds since 1970).
+	/// </summary>
+	public static void GameplayTryGame(SFSAPIRequestResponseDelegate onFinish)
+	{
+		Queue(RequestType.REQUEST_GAMEPLAY_TRY_GAME, SFSAPIExtensionInternal.CMD_GAMEPLAY_TRY_GAME, new SFSObject(), onFinish);
+	}
+
+	/// <summary>Sets the player's cards for the flip of the coin (a serialized SYNC_FLIPCOIN_SET_CARDS message); the opponent gets them as a push.</summary>
+	public static void GameplaySetCards(string message)
+	{
+		SFSObject parameters = new SFSObject();
+		parameters.PutUtfString("cd", message);
+		Queue(RequestType.REQUEST_GAMEPLAY_SET_CARDS, SFSAPIExtensionInternal.CMD_GAMEPLAY_SET_CARDS, parameters, null);
+	}
+
+	/// <summary>
+	/// Starts the player's timer at timestamp (DateTime.ToBinary), or cancels it; without force a running timer of
+	/// the player stays. Reply and the opponent's push: "p", "c" (cancelled) and "t", the timer as the server keeps it.
+	/// </summary>
+	public static void GameplaySetTimer(byte player, long timestamp, bool force, bool cancel, SFSAPIRequestResponseDelegate onFinish)
+	{
+		SFSObject parameters = new SFSObject();
+		parameters.PutByte("p", player);
+		parameters.PutLong("t", timestamp);
+		parameters.PutBool("f", force);
+		parameters.PutBool("c", cancel);
+		Queue(RequestType.REQUEST_GAMEPLAY_SET_TIMER, SFSAPIExtensionInternal.CMD_GAMEPLAY_SET_TIMER, parameters, onFinish);
+	}
+
+	/// <summary>
+	/// Asks for the opponent's batches after lastMessageID and those of missing. Reply: "dl", those batches ("id:data");
+	/// "w" and "s", the result and its reason, once the game's end is recorded.
+	/// </summary>
+	public static void GameplayCheckMessage(int lastMessageID, int[] missing, bool missingDetected, SFSAPIRequestResponseDelegate onFinish)
+	{
+		SFSObject parameters = MessagesState(lastMessageID, missing);
+		parameters.PutBool("md", missingDetected);
+		Queue(RequestType.REQUEST_GAMEPLAY_CHECK_MESSAGE, SFSAPIExtensionInternal.CMD_GAMEPLAY_CHECK_MESSAGE, parameters, onFinish);
+	}
+
+	/// <summary>Sends a batch of messages ("id:data") numbered messageID; the opponent gets it as a push. Reply: "dl" as GameplayCheckMessage's.</summary>
+	public static void GameplaySendMessage(int lastMessageID, int[] missing, int messageID, string data, SFSAPIRequestResponseDelegate onFinish)
+	{
+		SFSObject parameters = MessagesState(lastMessageID, missing);
+		parameters.PutInt("id", messageID);
+		parameters.PutUtfString("d", data);
+		Queue(RequestType.REQUEST_GAMEPLAY_SEND_MESSAGE, SFSAPIExtensionInternal.CMD_GAMEPLAY_SEND_MESSAGE, parameters, onFinish);
+	}
+
+	/// <summary>
+	/// Reports the game's result and its reason; the server records it once both players report the same. Reply: "dl"
+	/// as GameplayCheckMessage's, and "w" and "s" once recorded.
+	/// </summary>
+	public static void GameplayNotifyGameOver(byte result, byte resultReason, int lastMessageID, int[] missing, SFSAPIRequestResponseDelegate onFinish)
+	{
+		SFSObject parameters = MessagesState(lastMessageID, missing);
+		parameters.PutByte("w", result);
+		parameters.PutByte("s", resultReason);
+		Queue(RequestType.REQUEST_GAMEPLAY_GAME_OVER, SFSAPIExtensionInternal.CMD_GAMEPLAY_GAME_OVER, parameters, onFinish);
+	}
+
+	/// <summary>
+	/// The request that takes the player back into the match with the opponent after a reconnection, which
+	/// SFSAPIRequestQueue sends after the login. Reply: "s", the room's status (0 the match goes on, 1 it is gone).
+	/// </summary>
+	public static OutgoingRequest GameplayRejoin(string opponentUUID)
+	{
+		SFSObject parameters = new SFSObject();
+		parameters.PutUtfString(SFSAPIExtensionInternalKeys.UUID, opponentUUID);
+		parameters.PutUtfString(SFSAPIExtensionInternalKeys.COMMAND, SFSAPIExtensionInternal.CMD_GAMEPLAY_REJOIN);
+		return new OutgoingRequest(RequestType.REQUEST_GAMEPLAY_REJOIN, parameters, null);
+	}
+
+	/// <summary>The receiving side's state of the opponent's batches: the last one and those missing before it.</summary>
+	private static SFSObject MessagesState(int lastMessageID, int[] missing)
+	{
+		SFSObject parameters = new SFSObject();
+		parameters.PutInt("lm", lastMessageID);
+		parameters.PutIntArray("ml", missing);
+		return parameters;
+	}
+
 	private static void Queue(RequestType type, string command, SFSObject parameters, SFSAPIRequestResponseDelegate onFinish)
 	{
 		parameters.PutUtfString(SFSAPIExtensionInternalKeys.COMMAND, command);

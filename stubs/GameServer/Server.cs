@@ -10,7 +10,7 @@ namespace GameServer
     /// The server of this machine, kept in memory: SmartFox's Connect reaches Instance, and Start puts a fresh one in
     /// its place (tests begin with one). Fields are public so that a test can read and arrange the server's state.
     /// </summary>
-    public class Server
+    public partial class Server
     {
         private static Server instance;
 
@@ -47,7 +47,9 @@ namespace GameServer
         /// <summary>Opens a session; the server answers it through reply (command, parameters).</summary>
         public Session Connect(Action<string, SFSObject> reply)
         {
-            return new Session(this, reply);
+            Session session = new Session(this, reply);
+            Sessions.Add(session);
+            return session;
         }
 
         public Account FindByUuid(string uuid) { return Accounts.FirstOrDefault(a => a.Uuid == uuid); }

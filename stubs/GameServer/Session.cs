@@ -12,7 +12,7 @@ namespace GameServer
     /// server time and logout are answered to anyone; the others need a logged-in account. A command the server
     /// does not know gets no reply.
     /// </summary>
-    public class Session
+    public partial class Session
     {
         public const int OK = 0;
         public const int UnknownUser = 1;
@@ -36,6 +36,7 @@ namespace GameServer
 
         public void Close()
         {
+            server.Matches.Leave(this);
             Closed = true;
             User = null;
         }
@@ -43,6 +44,7 @@ namespace GameServer
         public void Handle(string cmd, SFSObject request)
         {
             if (Closed) return;
+            if (server.Matches.Handle(this, cmd, request)) return;
             SFSObject answer = new SFSObject();
             int? errorCode = Answer(cmd, request, answer);
             if (errorCode == null)
