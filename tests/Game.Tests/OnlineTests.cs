@@ -133,4 +133,60 @@ public class OnlineTests : SceneTest
         Assert.Equal((byte)GameResult.WinPlayer1, LastPush("gameplay_game_over").GetByte("w"));
         Assert.Equal((byte)GameResult.WinPlayer1, server.Matches.Games[0].Result);
     }
+
+    [Fact]
+    public void AWaitingSearchRollsWhenItsTimeIsUpAndTheRollFindsTheOpponent()
+    {
+        SFSAPIRequests.StartCasualMatchmaking(found.Add, -1);
+        Engine.Frames(10);
+        Assert.Equal(0, SFSAPIExtensionInternalMatchmaking.matchmakingParams.rollCounter);
+        Engine.Frames((int)(BalanceInterface.GetCurrentBalance().JoinTime * 30) + 10);
+        Assert.Equal(1, SFSAPIExtensionInternalMatchmaking.matchmakingParams.rollCounter);
+        Assert.Empty(found);
+
+        Other().Handle("multi_random", Params("a", (byte)8));
+        Engine.Frames(5);
+
+        Assert.Equal(other.User.Uuid, Assert.Single(found).UUID);
+    }
+
+    [Fact]
+    public void AnInvitationFailsForAFriendOfflineOrBusyAndARefusalToldToWaitSaysSo()
+    {
+        Account offline = server.CreateAccount();
+        SFSAPIRequests.StartFriendMatchmaking(offline.Uuid, found.Add);
+        Engine.Frames(5);
+        Other().Handle("multi_random", Params("a", (byte)8));
+        SFSAPIRequests.StartFriendMatchmaking(other.User.Uuid, found.Add);
+        Engine.Frames(5);
+        other.Handle("multi_random", Params("a", (byte)9));
+        SFSAPIRequests.StartFriendMatchmaking(other.User.Uuid, found.Add);
+        Engine.Frames(5);
+        Assert.Equal(15, LastPush("multi_random").GetByte("a"));
+        other.Handle("multi_random", Params("a", (byte)14, "u", UserInterface.CurrentUser.UUID, "r", 0, "w", true));
+        Engine.Frames(5);
+
+        Assert.Equal(new[] { Code.MATCHMAKING_INVITE_FAILED, Code.MATCHMAKING_FRIEND_BUSY, Code.MATCHMAKING_FRIEND_WAIT }, found.Select(f => f.ErrorCode));
+        Assert.Null(found[2].UUID);
+    }
+
+    [Fact]
+    public void AFriendsInvitationReachesTheGameAndAcceptingItStartsTheMatch()
+    {
+        SFSObject invitation = null;
+        SFSAPIResponses.onRequestResponse = (type, errorCode, parameters) =>
+        {
+            if (type == RequestType.REQUEST_FRIEND_INVITATION) invitation = parameters;
+        };
+        Other().Handle("multi_random", Params("a", (byte)11, "u", UserInterface.CurrentUser.UUID));
+        Engine.Frames(5);
+        SFSAPIResponses.onRequestResponse = null;
+
+        SFSAPIRequests.RespondFriendMatchmaking(invitation.GetUtfString("u"), SFSAPIRequests.FriendMatchmakingResponse.FRIEND_MATCHMAKING_RESPONSE_ACCEPT, 0, found.Add);
+        Engine.Frames(5);
+
+        Assert.Equal("Rival", invitation.GetUtfString("n"));
+        Assert.Equal(1, Assert.Single(found).PlayerNumber);
+        Assert.Equal(0, LastPush("multi_random").GetByte("t"));
+    }
 }
