@@ -460,9 +460,9 @@ public class ServerGameConnection {
     private GameResult OnGameOverReceived(bool generateResponseMessageIfNotOver, SFSObject parameters)
 	{
 		// No result key means the game is still running. A missing reason defaults to
-		// GameActionComplete.
+		// Normal.
 		GameResult result = (parameters.ContainsKey(GAME_RESULT_KEY) ?  (GameResult)parameters.GetByte(GAME_RESULT_KEY) : GameResult.NotSpecified);
-		GameResultReason reason = (parameters.ContainsKey(SURRENDER_KEY) ? (GameResultReason)parameters.GetByte(SURRENDER_KEY) : GameResultReason.GameActionComplete);
+		GameResultReason reason = (parameters.ContainsKey(SURRENDER_KEY) ? (GameResultReason)parameters.GetByte(SURRENDER_KEY) : GameResultReason.Normal);
 
         if(generateResponseMessageIfNotOver || result != GameResult.NotSpecified) {
 			GenerateDebugMessage(new GameMessage(GameMessageType.SYNC_GAME_OVER_RESPONSE, GameMessageParameter.Player, DevicePlayer, GameMessageParameter.User, (int)result, GameMessageParameter.Surrender, (int)reason));
