@@ -83,7 +83,7 @@ public static class ColorHelper
 		return getColor();
 	}
 
-	public static void SetColor(GameObject obj, Color color)
+	public static void SetColor(this GameObject obj, Color color)
 	{
 		GetColorDelegate getColor;
 		SetColorDelegate setColor;

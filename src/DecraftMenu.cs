@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ST;
+using Assets.Scripts.Src.Structs;
 
 /// <summary>
 /// The menu keeps one set of Skills and SkillWrappers slots for its whole life and reuses them for
@@ -261,7 +262,7 @@ public class DecraftMenu : MenuEventCallback
 
 		// A wrapper being pressed may change the selection, so the price and button state are
 		// recomputed.
-		if (element is DecraftSkillWrapper && evt.Type == MenuEventType.Special && evt.SpecialValue == (int)DecraftSkillWrapper.Action.ButtonDown)
+		if (element is DecraftSkillWrapper && evt.Type == MenuEventType.Special && evt.SpecialValue == DecraftSkillWrapper.SPECIAL_EVENT_CHOOSE_CHANGED)
 		{
 			UpdateDecraftButton();
 		}
@@ -360,7 +361,7 @@ public class DecraftMenu : MenuEventCallback
 			FitTextToResolution(SkillScroll, i);
 			Skills[i].Icon.transform.localPosition = new Vector3(0.0f, 0.0f, -0.1f);
 			SkillWrappers[i].AfterInitialize();
-			SkillWrappers[i].SetStateImmediately(show ? DecraftSkillWrapper.State.Choosen : DecraftSkillWrapper.State.NonChoosenPermanently);
+			SkillWrappers[i].SetStateImmediately(show ? DecraftSkillWrapper.State.Choosen : DecraftSkillWrapper.State.Blocked);
 		}
 
 		SkillScroll.NotifyContentChanged();

@@ -76,4 +76,11 @@ public class Loading : MonoBehaviour
 			current = null;
 		}
 	}
+
+	// Area E (card album):
+	/// <summary>Shows the loading screen in a mode (the executor of that index).</summary>
+	public void Show(object owner, LoadingMode mode)
+	{
+		Show(owner, (int)mode, null);
+	}
 }

@@ -80,4 +80,11 @@ public class MenuEventCallback : MonoBehaviour
 		Vector3 position = MenuCamera.transform.position;
 		transform.position = new Vector3(position.x, position.y, transform.position.z);
 	}
+
+	// Area E (card album):
+	/// <summary>The menus' host.</summary>
+	public MainMenuManager MainManager
+	{
+		get { return MainMenuManager.Instance; }
+	}
 }

@@ -34,4 +34,22 @@ public class PlayerBar : MonoBehaviour
 	{
 		CurrentTab = tabName;
 	}
+
+	// Area E (card album):
+	/// <summary>Which way the bar's tabs open from the bar.</summary>
+	public enum ExpansionDirection
+	{
+		Up,
+		Down
+	}
+
+	public ExpansionDirection Direction;
+
+	/// <summary>Whether the bar shows its tabs.</summary>
+	public bool TabsVisible;
+
+	public void SetTabs(bool visible)
+	{
+		TabsVisible = visible;
+	}
 }

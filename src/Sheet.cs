@@ -46,6 +46,9 @@ public enum Sheet
 	/// </summary>
 	[SheetFile("strings_hard_currency")]
 	Currency,
+	/// <summary>Formatting texts (101: the digit-group separator).</summary>
+	[SheetFile("strings_command")]
+	Command,
 }
 
 public enum TextRarityMode

@@ -15,4 +15,19 @@ public class SkillImageManager : MonoBehaviour
 			SmallSkillManager.UpdateImageList(onFinish);
 		});
 	}
+
+	// Area E (card album): the shared instance and the skill icons that the zoom views borrow.
+	public static SkillImageManager Instance { get; private set; }
+
+	void Awake()
+	{
+		Instance = this;
+	}
+
+	/// <summary>A new skill icon: an object with a renderer carrying a SkillImageObject.</summary>
+	public ImageObject Pop()
+	{
+		GameObject icon = new GameObject("SkillImage", typeof(MeshRenderer));
+		return icon.AddComponent<SkillImageObject>();
+	}
 }

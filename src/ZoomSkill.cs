@@ -1,4 +1,5 @@
 using UnityEngine;
+using ST;
 
 /// <summary>
 /// Shows one skill in the card zoom view: icon, name, activation label and wrapped description. The
@@ -128,7 +129,7 @@ public class ZoomSkill : MonoBehaviour
     /// Stores `skill`, which keeps the icon dimmed in `UpdateAlpha` until `SetVisibleImmediately`
     /// clears it. `skillsCount` must be positive, because it divides the wrap width.
     /// </summary>
-    public void InitializeWithSkill(CardData card, Skill skill, int skillsCount, bool enableButton)
+    public void InitializeWithSkill(CardData card, Skill skill, int skillsCount)
     {
         this.skill = skill;
 

@@ -1,4 +1,3 @@
-using GameStructs;
 using UnityEngine;
 
 namespace Assets.Scripts.Src.Structs
