@@ -91,4 +91,7 @@ public class AvatarPart : MonoBehaviour
 			MainButton.gameObject.SetActive(false);
 		}
 	}
+
+	/// <summary>Whether the bar's buttons take touches.</summary>
+	public bool ButtonsEnabled = true;
 }

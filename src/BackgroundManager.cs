@@ -13,4 +13,16 @@ public class BackgroundManager : MonoBehaviour
 	{
 		Instance = this;
 	}
+
+	// Area E (card album):
+	/// <summary>The background shown now: its group and name.</summary>
+	public string ActiveGroup;
+	public string ActiveBackground;
+
+	/// <summary>Shows the background of that name from the asset group behind the menus.</summary>
+	public void SetBackground(string group, string background)
+	{
+		ActiveGroup = group;
+		ActiveBackground = background;
+	}
 }

@@ -97,6 +97,41 @@ public static class CardMenuHelper
 	private static Menu FindMenu(string name)
 	{
 		GameObject menu = GameObject.Find(name);
+		if (menu == null && MainMenuManager.Instance.Menus.ContainsKey(name))
+		{
+			// A closed menu is inactive, so GameObject.Find misses it.
+			menu = MainMenuManager.Instance.Menus[name].gameObject;
+		}
 		return menu == null ? null : menu.GetComponent<Menu>();
+	}
+
+	// Area E (card album):
+	/// <summary>
+	/// Goes to the menu of that name (created from its prefab on first use) in place of the top menu, under a
+	/// loading fade: onFaded runs once the screen is covered, before the menu opens, and onFinish after.
+	/// </summary>
+	public static void ChangeMenuWithFade(string name, ActionDelegate onFaded = null, ActionDelegate onFinish = null, bool closeTopMenu = true)
+	{
+		MainMenuManager manager = MainMenuManager.Instance;
+		object fade = new object();
+		Loading.Instance.Show(fade, Loading.LoadingSource.menu, null);
+		if (onFaded != null)
+		{
+			onFaded();
+		}
+		if (!manager.Menus.ContainsKey(name))
+		{
+			manager.CreateDynamicMenu(name);
+		}
+		if (closeTopMenu && manager.TopMenu != null && manager.TopMenuName != name)
+		{
+			manager.CloseMenu(manager.TopMenuName);
+		}
+		manager.AddActiveMenu(name);
+		Loading.Instance.Hide(fade);
+		if (onFinish != null)
+		{
+			onFinish();
+		}
 	}
 }

@@ -385,7 +385,7 @@ public class ForgeMenu : CardAlbumPart
 				});
 			});
 		}
-		else if (element == Button && evt.Type == MenuEventType.Special && evt.SpecialValue == 2 && Button.State == ButtonState.Normal)
+		else if (element == Button && evt.Type == MenuEventType.Special && evt.SpecialValue == 2 && Button.State == ButtonState.Active)
 		{
 			// Forging runs only while the forge button is in its Normal state, which
 			// UpdateInterface grants only when the forge price is above zero.
@@ -754,14 +754,14 @@ public class ForgeMenu : CardAlbumPart
 			Bar.UpdateState(forgePrice, meltSum, toMelt);
 			// The forge button is enabled only when a card is in the forge slot with a price above
 			// zero.
-			Button.State = forgePrice > 0 ? ButtonState.Normal : ButtonState.Disabled;
+			Button.State = forgePrice > 0 ? ButtonState.Active : ButtonState.Nonactive;
 		}
 		else
 		{
 			Bar.AnimateUpdateState(forgePrice, meltSum, toMelt);
-			Button.ChangeState(forgePrice > 0 ? ButtonState.Normal : ButtonState.Disabled);
+			Button.ChangeState(forgePrice > 0 ? ButtonState.Active : ButtonState.Nonactive);
 		}
-		MeltButton.ChangeState(toMelt <= 0 ? ButtonState.Disabled : ButtonState.Normal);
+		MeltButton.ChangeState(toMelt <= 0 ? ButtonState.Nonactive : ButtonState.Active);
 		// Melt and clear controls are active only when the queued cards are worth at least one
 		// bar.
 		ClearButton.gameObject.SetActive(toMelt > 0);

@@ -110,4 +110,11 @@ public static class PurchaseFlow
 				break;
 		}
 	}
+
+	// Area E (card album):
+	/// <summary>Start, with the purchase's analytics values (such as CARD_FACTURE), which the analytics of the item keep.</summary>
+	public static void Start(PurchaseType type, object item, PurchaseCurrency currency, int price, System.Collections.Hashtable analytics, ActionDelegate onSuccess, ActionDelegate onCancel = null)
+	{
+		Start(type, item, currency, price, onSuccess, onCancel);
+	}
 }

@@ -36,4 +36,9 @@ public static class SwrveEventsDictionary
 	public static readonly EVENT MONETIZATION_STORE_GOLD_DOUBLER_CLAIM_GOLD = new EVENT("monetization.store.gold_doubler.claim_gold");
 	/// <summary>A store purchase that the server did not confirm; posted with product_type and product_name.</summary>
 	public static readonly EVENT MONETIZATION_STORE_PURCHASE_VERIFICATION_FAILED = new EVENT("monetization.store.purchase_verification_failed");
+	// Area E (card album): the forge.
+	public static readonly EVENT CARD_COLLECTION_FORGE_MELT = new EVENT("card_collection.forge.melt");
+	public static readonly EVENT CARD_COLLECTION_FORGE_FORGE_CARD = new EVENT("card_collection.forge.forge_card");
+	public static readonly EVENT CARD_COLLECTION_FORGE_FORGE_HERO = new EVENT("card_collection.forge.forge_hero");
+	public static readonly EVENT CARD_COLLECTION_FORGE_CLAIM = new EVENT("card_collection.forge.claim");
 }

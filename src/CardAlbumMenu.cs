@@ -1,0 +1,147 @@
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The card album (the menu CardMenuHelper.CardAlbum): a gallery of the player's cards, its filters and the avatar,
+/// shared by the album's parts (its submenus, such as ForgeMenu and CardFusionMenu). Entering a submenu makes its
+/// part current: the part gets the menu's hooks and events, and the gallery shows its cards.
+/// </summary>
+public class CardAlbumMenu : MenuEventCallback
+{
+	/// <summary>Seconds that the album's parts take to come in.</summary>
+	public float MenuInTransitionTime = 0.3f;
+
+	public CardAlbumGallery Gallery;
+
+	public CardAlbumFilters Filters;
+
+	public AvatarPart Avatar;
+
+	private CardAlbumPart current;
+
+	public TouchMenuManager MenuManager
+	{
+		get { return GetComponent<TouchMenuManager>(); }
+	}
+
+	/// <summary>The part shown now, or null.</summary>
+	public CardAlbumPart CurrentPart
+	{
+		get { return current; }
+	}
+
+	private CardAlbumPart[] Parts
+	{
+		get { return GetComponentsInChildren<CardAlbumPart>(true); }
+	}
+
+	public override void Initialize()
+	{
+		Avatar = AvatarPart.CreateAvatarPart(true, true, 1f, true, AvatarPartBar.ContentType.Nick, AvatarPartBar.ContentType.VirtualGoods);
+		Avatar.transform.parent = transform;
+		Avatar.SetCurrentUser();
+		foreach (CardAlbumPart part in Parts)
+		{
+			part.Initialize();
+		}
+	}
+
+	public override void FitToResolution(bool firstTime)
+	{
+		Avatar.FitToResolution(AvatarPart.Mode.MenuBottom);
+		foreach (CardAlbumPart part in Parts)
+		{
+			part.FitToResolution();
+		}
+	}
+
+	public override void AfterTranslation(Language language, bool firstTime)
+	{
+		foreach (CardAlbumPart part in Parts)
+		{
+			part.AfterTranslation(language, firstTime);
+		}
+	}
+
+	public override void OnLoad()
+	{
+		EmplaceCameraToCurrentMenu();
+		foreach (CardAlbumPart part in Parts)
+		{
+			part.OnLoad();
+		}
+		current = null;
+		UpdateCurrentPart();
+	}
+
+	public override void OnUnload()
+	{
+		if (current != null)
+		{
+			current.Leave(null, true);
+		}
+		current = null;
+	}
+
+	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
+	{
+		if (current != null)
+		{
+			current.OnMenuEvent(element, evt);
+		}
+	}
+
+	public override void OnUncaughtEvent(MenuEvent evt)
+	{
+		if (evt.Type == MenuEventType.Back)
+		{
+			MainManager.CloseMenu(name);
+		}
+	}
+
+	void Update()
+	{
+		UpdateCurrentPart();
+	}
+
+	/// <summary>Shows the card in the zoom, with the title.</summary>
+	public void ZoomCard(Card card, string title)
+	{
+		ZoomMenu.Instance.StartZoom(title, new CardData[] { card.Data }, 0, CardSpecialAction.None);
+	}
+
+	/// <summary>Puts a dragged card back into its gallery cell; a card whose cell is gone goes back to CardManager.</summary>
+	public void ReturnCardToGallery(Card card, int column, int row)
+	{
+		card.Top = false;
+		CardAlbumElement cell = column >= 0 && column < Gallery.ColumnsCount ? Gallery.GetCellElement(column, row) as CardAlbumElement : null;
+		if (cell == null || cell.cardGraphic != card)
+		{
+			CardManager.Instance.PushCard(card);
+			return;
+		}
+		card.transform.parent = cell.transform;
+		card.transform.localPosition = new Vector3(0f, 0f, -0.1f);
+	}
+
+	/// <summary>The part of the active submenu becomes current: the one before leaves, the new one comes in.</summary>
+	private void UpdateCurrentPart()
+	{
+		CardAlbumPart active = Parts.FirstOrDefault(part => part.gameObject.activeSelf);
+		if (active == current || !MenuManager.IsActive)
+		{
+			return;
+		}
+		if (current != null)
+		{
+			current.Leave(null, true);
+		}
+		current = active;
+		if (current != null)
+		{
+			Gallery.Listener = current.GetGalleryListener();
+			current.SwitchTo(null, true);
+			current.ResetGalleryImmediately();
+		}
+	}
+}
