@@ -26,4 +26,19 @@ public static class AwardsInterface
 	{
 		return awards[id].Clone();
 	}
+
+	/// <summary>
+	/// Reads the configuration's "awards": each entry is an "awardId", its AwardType number "type", its "params" and
+	/// its "experience". An award read again replaces the one with its id.
+	/// </summary>
+	public static void Load(List<object> entries)
+	{
+		foreach (Dictionary<string, object> entry in entries)
+		{
+			List<int> parameters = ((List<object>)entry["params"]).ConvertAll(value => int.Parse(value.ToString()));
+			Award award = new Award((AwardType)int.Parse(entry["type"].ToString()), parameters);
+			award.experince = entry.ContainsKey("experience") ? int.Parse(entry["experience"].ToString()) : 0;
+			AddAward(award, int.Parse(entry["awardId"].ToString()));
+		}
+	}
 }

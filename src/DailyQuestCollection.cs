@@ -11,7 +11,7 @@ public class DailyQuestCollection : QuestCollection
 {
     public DailyQuestType Type;
     public int Points;
-    public BoosterData.CurrencyType CurrencyType;
+    public PurchaseCurrency CurrencyType;
     public int CurrencyValue;
 
     private DailyQuestData currentQuest = null;

@@ -13,7 +13,7 @@ public class DailyQuestData
     public DailyQuestType Type;
     public int Points;
     public int CurrencyValue;
-    public BoosterData.CurrencyType CurrencyType;
+    public PurchaseCurrency CurrencyType;
 
     //--------------------------------------------------------------------------
     public DailyQuestData(QuestData questData)

@@ -95,7 +95,7 @@ public class DailyQuestsParser
 		// A missing points, currency or currencyValue key falls back to 0; a present but
 		// non-numeric value throws.
 		collection.Points = (questCollectionJsonData.ContainsKey(JsonKeyPoints) ? int.Parse(questCollectionJsonData[JsonKeyPoints].ToString()) : 0);
-		collection.CurrencyType = (CurrencyType)(questCollectionJsonData.ContainsKey(JsonKeyCurrency) ? int.Parse(questCollectionJsonData[JsonKeyCurrency].ToString()) : 0);
+		collection.CurrencyType = (PurchaseCurrency)(questCollectionJsonData.ContainsKey(JsonKeyCurrency) ? int.Parse(questCollectionJsonData[JsonKeyCurrency].ToString()) : 0);
         collection.CurrencyValue = (questCollectionJsonData.ContainsKey(JsonKeyCurrencyValue) ? int.Parse(questCollectionJsonData[JsonKeyCurrencyValue].ToString()) : 0);
 
 		if (questCollectionJsonData.ContainsKey(JsonKeyTasks)) 

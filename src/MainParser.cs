@@ -58,5 +58,22 @@ public static class MainParser
 		{
 			CampaignInterface.Load((List<object>)configuration[ChaptersKey]);
 		}
+		if (configuration.ContainsKey(AwardsKey))
+		{
+			AwardsInterface.Load((List<object>)configuration[AwardsKey]);
+		}
+		if (configuration.ContainsKey(QuestsKey))
+		{
+			QuestsConfiguration = (Dictionary<string, object>)configuration[QuestsKey];
+		}
 	}
+
+	private const string AwardsKey = "awards";
+	private const string QuestsKey = "quests";
+
+	/// <summary>
+	/// The configuration's quests by group number, as QuestsParser reads them; they are the player's own
+	/// (QuestInterface keeps them per user), so each profile read parses them anew (QuestsPlayerInfoParser).
+	/// </summary>
+	public static Dictionary<string, object> QuestsConfiguration = new Dictionary<string, object>();
 }

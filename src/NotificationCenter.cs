@@ -26,4 +26,10 @@ public class NotificationCenter : MonoBehaviour
 		notification.OnDisplayAction = onDisplay;
 		NotificationManager.Instance.HandleNotification(notification);
 	}
+
+	/// <summary>Drops the notice waiting under this scheduler id.</summary>
+	public void CancelNotification(string schedulerID)
+	{
+		NotificationManager.Instance.CancelNotification(schedulerID);
+	}
 }

@@ -24,6 +24,7 @@ public static class PlayerInfoSynchronizer
 		new CardsAlbumParser(),
 		new ForgeParser(),
 		new CampaignProgressParser(),
+		new QuestsPlayerInfoParser(),
 	};
 
 	/// <summary>

@@ -36,4 +36,9 @@ public static class SwrveEventsDictionary
 	public static readonly EVENT MONETIZATION_STORE_GOLD_DOUBLER_CLAIM_GOLD = new EVENT("monetization.store.gold_doubler.claim_gold");
 	/// <summary>A store purchase that the server did not confirm; posted with product_type and product_name.</summary>
 	public static readonly EVENT MONETIZATION_STORE_PURCHASE_VERIFICATION_FAILED = new EVENT("monetization.store.purchase_verification_failed");
+	/// <summary>The tavern's daily quests: a quest's "go", a claimed quest, a tier of the rewards track reached and claimed.</summary>
+	public static readonly EVENT TAVERN_DAILY_QUESTS_GO_TO = new EVENT("tavern.daily_quests.go_to");
+	public static readonly EVENT TAVERN_DAILY_QUESTS_TASK_CLAIMED = new EVENT("tavern.daily_quests.task_claimed");
+	public static readonly EVENT TAVERN_DAILY_QUESTS_MILESTONE_REACHED = new EVENT("tavern.daily_quests.milestone_reached");
+	public static readonly EVENT TAVERN_DAILY_QUESTS_MILESTONE_CLAIMED = new EVENT("tavern.daily_quests.milestone_claimed");
 }
