@@ -48,4 +48,14 @@ public class Menu : MonoBehaviour
 		}
 		return null;
 	}
+
+	/// <summary>The avatar bar and the header that the menu's tabs use (the tavern's).</summary>
+	public AvatarPart Avatar;
+	public MenuHeader Header;
+
+	/// <summary>The menu's input side, on the menu's root.</summary>
+	public TouchMenuManager MenuManager
+	{
+		get { return GetComponent<TouchMenuManager>(); }
+	}
 }

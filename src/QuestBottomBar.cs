@@ -5,6 +5,7 @@
  * state, while Hide resets only the button's look to GoToButton and leaves CurrentState alone.
  * Every move goes through AnimateMovement, which cancels the previous one first.
  */
+using ST;
 using UnityEngine;
 
 public class QuestBottomBar : MonoBehaviour {

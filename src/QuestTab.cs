@@ -9,6 +9,7 @@
  * override, because it creates the box and page they all use.
  */
 using System;
+using ST;
 using UnityEngine;
 
 /// <summary>
