@@ -76,6 +76,7 @@ public class DailyQuestRewardsCycle
     {
         DailyQuestRewardsCycle cycle = new DailyQuestRewardsCycle(IsRotable, DurationInMs);
         cycle.Index = Index;
+        cycle.Id = Id;
         // Id is not copied, so a clone has Id 0.
         foreach (DailyQuestRewardsTier rewardsTier in RewardTiers.Values)
         {

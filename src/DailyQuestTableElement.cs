@@ -7,6 +7,7 @@
  * press and target-finished callbacks to optional delegates. MakeInBackground and MakeInForeground
  * queue visibility transforms on the button and shadows.
  */
+using ST;
 using UnityEngine;
 
 /// <summary>

@@ -8,6 +8,7 @@
  * sized the box first.
  */
 using System;
+using ST;
 using UnityEngine;
 
 public class DailyTaskWindow : MenuEventCallback {

@@ -41,4 +41,6 @@ public static class SwrveEventsDictionary
 	public static readonly EVENT TAVERN_DAILY_QUESTS_TASK_CLAIMED = new EVENT("tavern.daily_quests.task_claimed");
 	public static readonly EVENT TAVERN_DAILY_QUESTS_MILESTONE_REACHED = new EVENT("tavern.daily_quests.milestone_reached");
 	public static readonly EVENT TAVERN_DAILY_QUESTS_MILESTONE_CLAIMED = new EVENT("tavern.daily_quests.milestone_claimed");
+	/// <summary>A card picked for a reward tier of the daily quests.</summary>
+	public static readonly EVENT TAVERN_CARD_PICKER_CHOOSE_CARD = new EVENT("tavern.card_picker.choose_card");
 }

@@ -137,7 +137,7 @@ public class TourmentEventBonusItem : DynamicTableElement
 
             case TourmentEventBounusType.Element:
                 ElementPart.SetActive(true);
-                if (Data.Data.Element == CardElement.None)
+                if (Data.Data.Element == CardElement.Ash)
                 {
                     ElementIcon.SetSprite("ui_filters_elements_dust");
                 }

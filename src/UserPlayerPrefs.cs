@@ -25,4 +25,25 @@ public static class UserPlayerPrefs
 	{
 		PlayerPrefs.Save();
 	}
+
+	/// <summary>The current user's own value of the key (its key is prefixed with the user's UUID).</summary>
+	public static bool HasUserKey(string key)
+	{
+		return PlayerPrefs.HasKey(UserKey(key));
+	}
+
+	public static string GetUserString(string key)
+	{
+		return PlayerPrefs.GetString(UserKey(key));
+	}
+
+	public static void SetUserString(string key, string value)
+	{
+		PlayerPrefs.SetString(UserKey(key), value);
+	}
+
+	private static string UserKey(string key)
+	{
+		return UserInterface.CurrentUser.UUID + "_" + key;
+	}
 }
