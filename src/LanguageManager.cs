@@ -34,6 +34,11 @@ public class LanguageManager
 		{
 			get { return this[sheet, (int)id]; }
 		}
+
+		public string this[SheetTextId textId]
+		{
+			get { return this[textId.Sheet, textId.Id]; }
+		}
 	}
 
 	private static LanguageManager instance;

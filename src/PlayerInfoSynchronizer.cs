@@ -16,7 +16,7 @@ public static class PlayerInfoSynchronizer
 	/// <summary>
 	/// The parts of the profile, in the order they are read: the user's own fields first, since the cards are
 	/// valued for the faction. AvatarPlayerInfoParser, DailyQuestPlayerInfoParser,
-	/// GoldCapParser, SpecialOfferParser and StarterOfferParser join with the classes they need.
+	/// SpecialOfferParser and StarterOfferParser join with the classes they need.
 	/// </summary>
 	private static readonly SubParser[] parsers = new SubParser[]
 	{
@@ -24,6 +24,7 @@ public static class PlayerInfoSynchronizer
 		new CardsAlbumParser(),
 		new ForgeParser(),
 		new CampaignProgressParser(),
+		new GoldCapParser(),
 	};
 
 	/// <summary>

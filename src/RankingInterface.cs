@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// The player's ranking: league, division and streak, read from PlayerPrefs the first time it is asked for.
 /// </summary>
@@ -20,5 +22,11 @@ public static class RankingInterface
 	public static int CurrentLeagueNumber
 	{
 		get { return RankingData.League; }
+	}
+
+	/// <summary>The players of a league by division, as ParseLeagueData last stored them.</summary>
+	public static List<List<User>> GetLeagueRankingData(int league)
+	{
+		return RankingData.LeagueRankingData[league];
 	}
 }

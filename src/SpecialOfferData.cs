@@ -124,7 +124,7 @@ public class SpecialOfferData
     /// <returns>The random special offer.</returns>
     public static SpecialOfferData GetRandomSpecialOffer(OfferType offerType = OfferType.Other)
     {
-        SpecialOfferData specialOffer = new SpecialOfferData(TelralixRandom.Main.Range(0, 100), offerType);
+        SpecialOfferData specialOffer = new SpecialOfferData(TequilaRandom.Main.Range(0, 100), offerType);
         specialOffer.InAppId = "com.telralixgames.elementsfree.starterpack";
 
         // HereAndNow offers get the gold-doubler award type, so they receive no award ids below.
@@ -139,20 +139,20 @@ public class SpecialOfferData
 
         if (specialOffer.AwardType == SpecialOfferData.OfferAwardType.FromAwardList)
         {
-            int numAwards = TelralixRandom.Main.Range(1, 5);
+            int numAwards = TequilaRandom.Main.Range(1, 5);
             specialOffer.AwardIds = new List<int>();
 
             for (int i = 0; i < numAwards; i++)
             {
                 // Each award id is drawn with Range from zero to the count of all awards.
-                specialOffer.AwardIds.Add(TelralixRandom.Main.Range(0, AwardsInterface.GetAllAwards().Count));  
+                specialOffer.AwardIds.Add(TequilaRandom.Main.Range(0, AwardsInterface.GetAllAwards().Count));  
             }
         }
         
         specialOffer.FillWithStarterOfferDefaultTexts();
         specialOffer.Trigger = SpecialOfferTrigger.GetRandomTrigger();
         // Duration is given in seconds here, while parsed offers use minutes.
-        specialOffer.Duration = TimeSpan.FromSeconds(TelralixRandom.Main.Range(10, 120));
+        specialOffer.Duration = TimeSpan.FromSeconds(TequilaRandom.Main.Range(10, 120));
 
         return specialOffer;
     }

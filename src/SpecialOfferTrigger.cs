@@ -230,7 +230,7 @@ public class SpecialOfferTrigger
 
         if (conditionType == ConditionType.ExpLevelReached)
         {
-            offerTrigger.Conditions.Add(conditionType, TelralixRandom.Main.Range(2, 10));
+            offerTrigger.Conditions.Add(conditionType, TequilaRandom.Main.Range(2, 10));
         }
 
         if (conditionType == ConditionType.FinishedAllSPBooks)
@@ -240,13 +240,13 @@ public class SpecialOfferTrigger
 
         if (conditionType == ConditionType.XMultiGamesLosingStreak)
         {
-            offerTrigger.Conditions.Add(conditionType, TelralixRandom.Main.Range(1, 10));
+            offerTrigger.Conditions.Add(conditionType, TequilaRandom.Main.Range(1, 10));
         }
 
         if (conditionType == ConditionType.XPercentMultiGamesLost)
         {
-            offerTrigger.Conditions.Add(conditionType, TelralixRandom.Main.Range(1, 100));
-            offerTrigger.Conditions.Add(ConditionType.XMultiGamesLosingStreak, TelralixRandom.Main.Range(1, 10));
+            offerTrigger.Conditions.Add(conditionType, TequilaRandom.Main.Range(1, 100));
+            offerTrigger.Conditions.Add(ConditionType.XMultiGamesLosingStreak, TequilaRandom.Main.Range(1, 10));
         }
 
         return offerTrigger;

@@ -138,6 +138,9 @@ public class User
 		}
 		return wins;
 	}
+
+	/// <summary>The gold earned in the current gold-cap window (GoldCapParser).</summary>
+	public UserGoldCap goldCap = new UserGoldCap();
 }
 
 /// <summary>A count for each UserAction; an action never done counts 0.</summary>
