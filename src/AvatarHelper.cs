@@ -14,4 +14,11 @@ public static class AvatarHelper
 		return AvatarInterface.GetAllAvatars().FindAll(avatar => avatar.Faction == faction && !avatar.IsDefault
 			&& (!onlyOwned || UserInterface.CurrentUser.OwnedAvatars.Contains(avatar.Id)));
 	}
+
+	/// <summary>The id of the faction's default avatar (its champion), or -1 when it has none.</summary>
+	public static int GetDefaultAvatarIdForFaction(CardFraction faction)
+	{
+		AvatarData avatar = AvatarInterface.GetAllAvatars().Find(a => a.Faction == faction && a.IsDefault);
+		return avatar != null ? avatar.Id : -1;
+	}
 }

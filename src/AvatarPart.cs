@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The avatar bar of a player: avatar, level and the bar beside it.
 /// </summary>
-public class AvatarPart : MonoBehaviour
+public partial class AvatarPart : MonoBehaviour
 {
 	/// <summary>
 	/// The avatar bar of the current user in the menus; null while the menus have none.

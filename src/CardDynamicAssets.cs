@@ -10,4 +10,11 @@ public static class CardDynamicAssets
 	{
 		return Application.platform == RuntimePlatform.IPhonePlayer && SystemInfo.deviceModel.StartsWith("iPhone");
 	}
+
+	/// <summary>True on an iPad given the High quality art.</summary>
+	public static bool AreIpadRetinaAssetsLoaded()
+	{
+		return Application.platform == RuntimePlatform.IPhonePlayer && SystemInfo.deviceModel.StartsWith("iPad")
+			&& AssetQualityManager.Instance.Quality == AssetQuality.High;
+	}
 }

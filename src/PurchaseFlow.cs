@@ -44,6 +44,8 @@ public static class PurchaseFlow
 			return;
 		}
 		SetAmount(user, currency, GetAmount(user, currency) - price);
+		lastCurrency = currency;
+		lastPrice = price;
 		onSuccess();
 	}
 
@@ -109,5 +111,16 @@ public static class PurchaseFlow
 				user.Bars = amount;
 				break;
 		}
+	}
+
+	private static PurchaseCurrency lastCurrency;
+	private static int lastPrice;
+
+	/// <summary>Gives back the price of the last purchase that Start took, when what was bought could not be stored.</summary>
+	public static void Cancel()
+	{
+		User user = UserInterface.CurrentUser;
+		SetAmount(user, lastCurrency, GetAmount(user, lastCurrency) + lastPrice);
+		lastPrice = 0;
 	}
 }

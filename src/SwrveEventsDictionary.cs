@@ -36,4 +36,6 @@ public static class SwrveEventsDictionary
 	public static readonly EVENT MONETIZATION_STORE_GOLD_DOUBLER_CLAIM_GOLD = new EVENT("monetization.store.gold_doubler.claim_gold");
 	/// <summary>A store purchase that the server did not confirm; posted with product_type and product_name.</summary>
 	public static readonly EVENT MONETIZATION_STORE_PURCHASE_VERIFICATION_FAILED = new EVENT("monetization.store.purchase_verification_failed");
+
+	public static readonly EVENT ARMORY_FACTIONS_ENSIGN_CANCEL = new EVENT("armory.factions.ensign_cancel");
 }

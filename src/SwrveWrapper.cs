@@ -21,4 +21,10 @@ public class SwrveWrapper : GameComponent
 			return "factionless";
 		}
 	}
+
+	/// <summary>Reports a choice in the faction shop, with the faction the player was looking at.</summary>
+	public static void sendFactionsChangeEvent(SwrveEventsDictionary.EVENT swrveEvent, CardFraction faction)
+	{
+		swrveEvent.post(new Tuple<string, string>("faction", _translateFactionName(faction)));
+	}
 }

@@ -1,0 +1,72 @@
+using UnityEngine;
+
+/// <summary>
+/// The armory's shop (CardMenuHelper.MarketplaceMenu): a header, the avatar bar, the tabs, and one page (ShopPart)
+/// for each submenu, such as FactionsMenu. The page whose submenu is entered gets the menu's events.
+/// </summary>
+public class MarketplaceMenu : MenuEventCallback
+{
+	public AvatarPart Avatar;
+	public MenuHeader Header;
+	public GameObject Tabs;
+
+	private ShopPart[] parts;
+	private ShopPart currentPart;
+
+	public override void Initialize()
+	{
+		parts = GetComponentsInChildren<ShopPart>(true);
+		foreach (ShopPart part in parts)
+		{
+			part.ParentMenu = this;
+			part.Initialize();
+		}
+	}
+
+	public override void FitToResolution(bool firstTime)
+	{
+		foreach (ShopPart part in parts)
+		{
+			part.FitToResolution();
+		}
+	}
+
+	public override void AfterTranslation(Language language, bool firstTime)
+	{
+		foreach (ShopPart part in parts)
+		{
+			part.AfterTranslation(language, firstTime);
+		}
+	}
+
+	public override void OnLoad()
+	{
+		foreach (ShopPart part in parts)
+		{
+			part.OnLoad();
+		}
+	}
+
+	/// <summary>Switches to the page of the submenu that is entered, leaving the one shown before.</summary>
+	public void Update()
+	{
+		ShopPart entered = System.Array.Find(parts ?? new ShopPart[0], part => part.GetMenu() != null && part.GetMenu().gameObject.activeInHierarchy);
+		if (entered != currentPart && entered != null)
+		{
+			if (currentPart != null)
+			{
+				currentPart.Leave();
+			}
+			currentPart = entered;
+			currentPart.SwitchTo();
+		}
+	}
+
+	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
+	{
+		if (currentPart != null)
+		{
+			currentPart.OnMenuEvent(element, evt);
+		}
+	}
+}
