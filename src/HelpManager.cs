@@ -12,12 +12,18 @@ public class HelpManager : MonoBehaviour
 		Instance = this;
 	}
 
-	/// <summary>The entries of the help shown, or null while none is shown.</summary>
-	public HelpEntry[] Entries { get; private set; }
+	// Area E (card album):
+	/// <summary>The help shown now: its entries (each a text pointing at a part of the screen), title and footer.</summary>
+	public HelpEntry[] Entries;
+	public string Title;
+	public string Footer;
 
-	/// <summary>Shows the help made of these entries (a page each), with a title and a text.</summary>
-	public void CreateAndShow(HelpEntry[] entries, string title, string text)
+	/// <summary>Shows the help made of the entries over the menus.</summary>
+	public void CreateAndShow(HelpEntry[] entries, string title, string footer)
 	{
 		Entries = entries;
+		Title = title;
+		Footer = footer;
+		gameObject.SetActive(true);
 	}
 }

@@ -49,6 +49,17 @@ public static class PurchaseFlow
 		onSuccess();
 	}
 
+	private static PurchaseCurrency lastCurrency;
+	private static int lastPrice;
+
+	/// <summary>Gives back the price of the last purchase that Start took, when what was bought could not be stored.</summary>
+	public static void Cancel()
+	{
+		User user = UserInterface.CurrentUser;
+		SetAmount(user, lastCurrency, GetAmount(user, lastCurrency) + lastPrice);
+		lastPrice = 0;
+	}
+
 	/// <summary>
 	/// Has the server check a store purchase of productId (by its purchase token). onFinish gets the server's
 	/// verdict, or PENDING when the server could not be asked, so that the check can be made again.
@@ -111,16 +122,5 @@ public static class PurchaseFlow
 				user.Bars = amount;
 				break;
 		}
-	}
-
-	private static PurchaseCurrency lastCurrency;
-	private static int lastPrice;
-
-	/// <summary>Gives back the price of the last purchase that Start took, when what was bought could not be stored.</summary>
-	public static void Cancel()
-	{
-		User user = UserInterface.CurrentUser;
-		SetAmount(user, lastCurrency, GetAmount(user, lastCurrency) + lastPrice);
-		lastPrice = 0;
 	}
 }
