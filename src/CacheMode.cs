@@ -4,5 +4,7 @@
 public enum CacheMode
 {
 	CacheAllOnStart,
-	CacheWhenRequire
+	CacheWhenRequire,
+	/// <summary>Loaded when its owner is initialized, before it is first shown, and kept.</summary>
+	CachePreload
 }

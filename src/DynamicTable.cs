@@ -755,7 +755,9 @@ public class DynamicTable : MenuElement
 	private void PlaceElement(int column, int row)
 	{
 		Vector2 center = GetCellPosition(column, row);
-		cellElements[Index(column, row)].transform.localPosition = new Vector3(center.x, center.y, cellData[Index(column, row)].PositionZ);
+		Vector3 pivot = cellData[Index(column, row)].CellPivot - new Vector3(0.5f, 0.5f, 0f);
+		Vector2 size = GetCellSize(column, row);
+		cellElements[Index(column, row)].transform.localPosition = new Vector3(center.x + pivot.x * size.x, center.y + pivot.y * size.y, cellData[Index(column, row)].PositionZ);
 	}
 
 	private void CancelTarget()

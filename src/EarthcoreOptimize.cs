@@ -16,4 +16,7 @@ public static class EarthcoreOptimize
 		step();
 		profiler.StopTimer(timer);
 	}
+
+	/// <summary>When the player bar's tabs load their prefabs: each time a tab is shown, and freed when it is left.</summary>
+	public static CacheMode CachePlayerBarTabs = CacheMode.CacheWhenRequire;
 }

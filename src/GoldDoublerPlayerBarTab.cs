@@ -118,7 +118,7 @@ public class GoldDoublerPlayerBarTab : PlayerBarTab
 			}
 			// The tap sound plays on release for every element in the panel, whichever branch
 			// above matched.
-			if (evt.Type == MenuEventType.Up)
+			if (evt.Type == MenuEventType.Release)
 			{
 				SoundManager.Instance.PlaySfx("tap_universal_in2");
 			}

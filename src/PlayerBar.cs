@@ -29,9 +29,31 @@ public class PlayerBar : MonoBehaviour
 		}
 	}
 
-	/// <summary>Switches the bar to the named tab.</summary>
+	/// <summary>Switches the bar to the named tab: the tab left frees its content, the tab shown loads and fills it.</summary>
 	public void MoveToTab(string tabName)
 	{
+		if (shownTab != null)
+		{
+			shownTab.ReleaseResources();
+		}
 		CurrentTab = tabName;
+		Transform tab = string.IsNullOrEmpty(tabName) ? null : transform.Find(tabName);
+		shownTab = tab != null ? tab.GetComponent<PlayerBarTab>() : null;
+		if (shownTab != null)
+		{
+			shownTab.LoadResources();
+			shownTab.LoadContent(null);
+		}
+	}
+
+	/// <summary>The tab whose content is loaded, or null.</summary>
+	private PlayerBarTab shownTab;
+
+	void Start()
+	{
+		foreach (PlayerBarTab tab in GetComponentsInChildren<PlayerBarTab>(true))
+		{
+			tab.Initialize();
+		}
 	}
 }
