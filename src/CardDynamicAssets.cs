@@ -17,4 +17,10 @@ public static class CardDynamicAssets
 		return Application.platform == RuntimePlatform.IPhonePlayer && SystemInfo.deviceModel.StartsWith("iPad")
 			&& AssetQualityManager.Instance.Quality == AssetQuality.High;
 	}
+
+	/// <summary>How many times larger the loaded art is than the Low quality art: 2 for High, 1 otherwise.</summary>
+	public static float GetAssetResolutionFactor()
+	{
+		return AssetQualityManager.Instance.Quality == AssetQuality.High ? 2f : 1f;
+	}
 }

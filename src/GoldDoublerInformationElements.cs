@@ -114,7 +114,7 @@ public class GoldDoublerInformationElements : MonoBehaviour
             PositionHelper.Move(gameObject, new Vector3((PositionHelper.GetSize(silverDisc.gameObject).x + iconXOffset.x) * 0.85f, 0, 0), Axis.X);
             
             ST.RecursiveVisibilityTransform fadeIn = new ST.RecursiveVisibilityTransform(0, 1, 0.5f, false, false);
-            TransformManager.Instance.AddTransform(gameObject, (id, obj, transform, t) =>
+            ST.TransformManager.Instance.AddTransform(gameObject, (id, obj, transform, t) =>
             {
                 // Only OnListFinished sets the flag, so the disc starts spinning once the fade
                 // completes.
