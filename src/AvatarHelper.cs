@@ -15,7 +15,7 @@ public static class AvatarHelper
 			&& (!onlyOwned || UserInterface.CurrentUser.OwnedAvatars.Contains(avatar.Id)));
 	}
 
-	/// <summary>The id of the faction's default avatar (its champion), or -1 when it has none.</summary>
+	/// <summary>The id of the faction's default avatar, which every player owns, or -1 when it has none.</summary>
 	public static int GetDefaultAvatarIdForFaction(CardFraction faction)
 	{
 		AvatarData avatar = AvatarInterface.GetAllAvatars().Find(a => a.Faction == faction && a.IsDefault);

@@ -24,6 +24,17 @@ public static class RankingInterface
 		get { return RankingData.League; }
 	}
 
+	/// <summary>The player's division in the league (1 the best).</summary>
+	public static int CurrentDivisionNumber
+	{
+		get { return RankingData.Division; }
+	}
+
+	public static MatchmakingHelper MatchmakingHelper
+	{
+		get { return RankingData.MatchmakingHelper; }
+	}
+
 	/// <summary>The players of a league by division, as ParseLeagueData last stored them.</summary>
 	public static List<List<User>> GetLeagueRankingData(int league)
 	{
