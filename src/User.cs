@@ -141,6 +141,8 @@ public class User
 
 	/// <summary>The player's ranking games and unique heroes, as the statistics tabs show them.</summary>
 	public UserStatistics statistics = new UserStatistics();
+	/// <summary>The gold earned in the current gold-cap window (GoldCapParser).</summary>
+	public UserGoldCap goldCap = new UserGoldCap();
 }
 
 /// <summary>A count for each UserAction; an action never done counts 0.</summary>
