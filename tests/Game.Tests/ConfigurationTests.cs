@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using PelroVo;
 using TequilaUtils;
@@ -107,11 +108,15 @@ public class ConfigurationTests : SceneTest
         Assert.Equal(BalanceHelper.FieldStatus.Incorrect, statuses["WRONG"]);
         Assert.False(statuses.ContainsKey("OTHER"));
 
-        // Balance's default gold exchange: 1, 80, 160 and 320 bars.
-        var exchange = new MathFunction(new List<float> { 1, 80, 160, 320 }, new List<float> { 1, 7000, 10500, 14000 });
-        Assert.Equal(7000f, exchange.GetValue(80));
-        Assert.Equal(8750f, exchange.GetValue(120));
-        Assert.Equal(17500f, exchange.GetValue(480));
+        // Balance's lookups read functions of its points: the built-in gold exchange of 1, 80, 160 and 320 bars, the
+        // cost of fusion level 2 that the configuration gives, the cards required and the cost of skipping 30 minutes.
+        BalanceInterface.Load(new Dictionary<string, object> { { "CRAFTING_GOLD_CRAFTING_COST_LEVEL_2", 500L } });
+        Balance current = BalanceInterface.GetCurrentBalance();
+        Assert.Equal(new[] { 7000, 8750, 17500 }, new[] { 80, 120, 480 }.Select(bars => current.GetForgeExchange(CardFacture.Gold, bars)));
+        Assert.Equal(500f, current.FusionLevelToFusionCost.GetValue(2));
+        Assert.Equal(3000f, current.FusionLevelToFusionCost.GetValue(3));
+        Assert.Equal(4, current.GetRequiredCardsForFusion(new User { FusionLevel = 18 }));
+        Assert.Equal(10, current.GetFusionSpeedupCost(1800));
     }
 
     private static Dictionary<string, object> Card(int id, List<object> slots)
