@@ -29,9 +29,49 @@ public class PlayerBar : MonoBehaviour
 		}
 	}
 
-	/// <summary>Switches the bar to the named tab.</summary>
+	/// <summary>Switches the bar to the named tab: the tab left frees its content, the tab shown loads and fills it.</summary>
 	public void MoveToTab(string tabName)
 	{
+		if (shownTab != null)
+		{
+			shownTab.ReleaseResources();
+		}
 		CurrentTab = tabName;
+		Transform tab = string.IsNullOrEmpty(tabName) ? null : transform.Find(tabName);
+		shownTab = tab != null ? tab.GetComponent<PlayerBarTab>() : null;
+		if (shownTab != null)
+		{
+			shownTab.LoadResources();
+			shownTab.LoadContent(null);
+		}
+	}
+
+	/// <summary>The tab whose content is loaded, or null.</summary>
+	private PlayerBarTab shownTab;
+
+	void Start()
+	{
+		foreach (PlayerBarTab tab in GetComponentsInChildren<PlayerBarTab>(true))
+		{
+			tab.Initialize();
+		}
+	}
+
+	// Area E (card album):
+	/// <summary>Which way the bar's tabs open from the bar.</summary>
+	public enum ExpansionDirection
+	{
+		Up,
+		Down
+	}
+
+	public ExpansionDirection Direction;
+
+	/// <summary>Whether the bar shows its tabs.</summary>
+	public bool TabsVisible;
+
+	public void SetTabs(bool visible)
+	{
+		TabsVisible = visible;
 	}
 }

@@ -16,7 +16,7 @@ public static class PlayerInfoSynchronizer
 	/// <summary>
 	/// The parts of the profile, in the order they are read: the user's own fields first, since the cards are
 	/// valued for the faction. DailyQuestPlayerInfoParser,
-	/// GoldCapParser, SpecialOfferParser and StarterOfferParser join with the classes they need.
+	/// SpecialOfferParser and StarterOfferParser join with the classes they need.
 	/// </summary>
 	private static readonly SubParser[] parsers = new SubParser[]
 	{
@@ -25,6 +25,8 @@ public static class PlayerInfoSynchronizer
 		new ForgeParser(),
 		new CampaignProgressParser(),
 		new AvatarPlayerInfoParser(),
+		new QuestsPlayerInfoParser(),
+		new GoldCapParser(),
 	};
 
 	/// <summary>

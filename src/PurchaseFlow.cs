@@ -44,7 +44,20 @@ public static class PurchaseFlow
 			return;
 		}
 		SetAmount(user, currency, GetAmount(user, currency) - price);
+		lastCurrency = currency;
+		lastPrice = price;
 		onSuccess();
+	}
+
+	private static PurchaseCurrency lastCurrency;
+	private static int lastPrice;
+
+	/// <summary>Gives back the price of the last purchase that Start took, when what was bought could not be stored.</summary>
+	public static void Cancel()
+	{
+		User user = UserInterface.CurrentUser;
+		SetAmount(user, lastCurrency, GetAmount(user, lastCurrency) + lastPrice);
+		lastPrice = 0;
 	}
 
 	/// <summary>
@@ -109,5 +122,12 @@ public static class PurchaseFlow
 				user.Bars = amount;
 				break;
 		}
+	}
+
+	// Area E (card album):
+	/// <summary>Start, with the purchase's analytics values (such as CARD_FACTURE), which the analytics of the item keep.</summary>
+	public static void Start(PurchaseType type, object item, PurchaseCurrency currency, int price, System.Collections.Hashtable analytics, ActionDelegate onSuccess, ActionDelegate onCancel = null)
+	{
+		Start(type, item, currency, price, onSuccess, onCancel);
 	}
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// The player's ranking: league, division and streak, read from PlayerPrefs the first time it is asked for.
 /// </summary>
@@ -31,5 +33,11 @@ public static class RankingInterface
 	public static MatchmakingHelper MatchmakingHelper
 	{
 		get { return RankingData.MatchmakingHelper; }
+	}
+
+	/// <summary>The players of a league by division, as ParseLeagueData last stored them.</summary>
+	public static List<List<User>> GetLeagueRankingData(int league)
+	{
+		return RankingData.LeagueRankingData[league];
 	}
 }
