@@ -32,6 +32,7 @@ public static class StartScene
         new GameObject("StartMenu", typeof(StartMenu));
         new GameObject("SFSAPIBundleDownloader", typeof(SFSAPIBundleDownloader));
         new GameObject("SwrveComponent", typeof(SwrveComponent));
+        new GameObject("BackgroundMusic", typeof(BackgroundMusic));
     }
 
     private static Camera Camera(string name, float depth)

@@ -17,12 +17,23 @@ public class BackgroundManager : MonoBehaviour
 	// Area E (card album):
 	/// <summary>The background shown now: its group and name.</summary>
 	public string ActiveGroup;
-	public string ActiveBackground;
+	/// <summary>The background object shown (its layers are its children), made from the group's prefab.</summary>
+	public GameObject ActiveBackground;
 
 	/// <summary>Shows the background of that name from the asset group behind the menus.</summary>
 	public void SetBackground(string group, string background)
 	{
+		if (ActiveBackground != null && ActiveGroup == group && ActiveBackground.name == background)
+		{
+			return;
+		}
+		if (ActiveBackground != null)
+		{
+			Destroy(ActiveBackground);
+		}
 		ActiveGroup = group;
-		ActiveBackground = background;
+		ActiveBackground = Instantiate(DynamicAssetsManager.Instance.Assets[group].Load<GameObject>(background));
+		ActiveBackground.name = background;
+		ActiveBackground.transform.parent = transform;
 	}
 }

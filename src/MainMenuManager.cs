@@ -118,4 +118,10 @@ public class MainMenuManager : MonoBehaviour
 			debugData.Actions.RemoveAt(0);
 		}
 	}
+
+	/// <summary>As MainManager.CacheDynamicMenu, for the menus, whose MainManager is this.</summary>
+	public void CacheDynamicMenu(string name)
+	{
+		MainManager.CacheDynamicMenu(name);
+	}
 }
