@@ -159,4 +159,41 @@ public class OptionsTests : SceneTest
         Dictionary<string, string> update = Assert.Single(SwrveComponent.Instance.SDK.UserUpdates);
         Assert.Equal(new Dictionary<string, string> { { "level", "4" }, { "faction", "mages" } }, update);
     }
+
+    private static Vector2 OnScreen(Camera camera, GameObject obj)
+    {
+        Vector3 point = camera.WorldToScreenPoint(obj.transform.position);
+        return new Vector2(point.x, point.y);
+    }
+
+    [Fact]
+    public void TheOptionsTabSwitchesTheLanguageAndTheTextsChangeAndTheServerKeepsIt()
+    {
+        StartGame();
+        PlayerBar.Instance.CurrentTab = "Tab2";
+        PlayerBar.Instance.Show(null, null);
+        Engine.Frames(2);
+        OptionsPlayerBarTab tab = PlayerBar.Instance.transform.Find("Tab2").GetComponent<OptionsPlayerBarTab>();
+        OptionsItem options = (OptionsItem)tab.Table.GetCellElement(0, 0);
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        Assert.Equal("Options", options.Texts[0].Text);
+        TextMesh listener = new GameObject("Label", typeof(TextMesh), typeof(LanguageItem3dText)).GetComponent<TextMesh>();
+        listener.GetComponent<LanguageItem3dText>().Sheet = Sheet.Interface;
+        listener.GetComponent<LanguageItem3dText>().id = 437;
+        Engine.Frames(1);
+        Assert.Equal("Language", listener.text);
+
+        GameObject german = options.LanguageOptions.transform.Find(LanguageOptionsItem.langButtonNamePrefix + "German").gameObject;
+        tab.OnMenuEvent(german.GetComponent<MenuElement>(), new MenuEvent { Type = MenuEventType.Special, SpecialValue = (int)ProcedurallyAnimatedButton.ButtonEvents.Press });
+        DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Assert.True(dialog.IsActive);
+        Vector2 yes = OnScreen(MainMenuManager.Instance.MenuCamera, dialog.Buttons[1].gameObject);
+        Input.Tap(yes.x, yes.y);
+        Engine.Frames(10);
+
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        Assert.Equal(Language.German, LanguageManager.Instance.CurrentLanguage);
+        Assert.Equal("Sprache", listener.text);
+        Assert.Equal("de", server.Accounts.Single().Language);
+    }
 }

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+/// <summary>
+/// The player bar's options tab ("Tab2", which QuestHelper.OpenOptionsTab opens): the options panel (OptionsItem,
+/// from the "OptionsTab" asset group) in a single-cell table. The bar hands it the touches of its flag grid.
+/// </summary>
+public class OptionsPlayerBarTab : PlayerBarTab
+{
+	/// <summary>Where the pooled panel waits while the tab is not shown.</summary>
+	public Transform Root;
+
+	private PrefabComponentPool<DynamicTableElement> pool;
+
+	public override void LoadResources()
+	{
+		if (pool == null)
+		{
+			pool = new PrefabComponentPool<DynamicTableElement>(DynamicAssetsManager.Instance.Assets["OptionsTab"].Load<GameObject>("Options"), Root);
+		}
+	}
+
+	public override void LoadContent(object paramater)
+	{
+		Table.InitializeRegularGrid(1, 1, Table.VisiblePartWidth, Table.VisiblePartHeight);
+		Table.SetCellData(0, 0, new DynamicTableElementData { Pool = pool });
+	}
+
+	public override string GetName()
+	{
+		return LanguageManager.Instance.Text[Sheet.Interface, 435];
+	}
+
+	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
+	{
+		OptionsItem options = Table.GetCellElement(0, 0) as OptionsItem;
+		if (options != null)
+		{
+			options.LanguageOptions.OnMenuEvent(element, evt);
+		}
+	}
+}
