@@ -23,6 +23,14 @@ public class OptionsTests : SceneTest
     public OptionsTests()
     {
         BuildConfig.ReadFromFile();
+        // The texts are read again in the language of each test.
+        LanguageManager.Instance.CurrentLanguage = Language.English;
+    }
+
+    public override void Dispose()
+    {
+        LanguageManager.Instance.CurrentLanguage = Language.English;
+        base.Dispose();
     }
 
     private static void StartGame()
