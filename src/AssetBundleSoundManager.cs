@@ -18,4 +18,13 @@ public class AssetBundleSoundManager
 	}
 
 	public RemoteFilesManager RemoteManager { get; set; }
+
+	/// <summary>The names of the sounds that the bundles hold.</summary>
+	public System.Collections.Generic.List<string> Sounds = new System.Collections.Generic.List<string>();
+
+	/// <summary>A copy of the sound names, for the caller to take apart.</summary>
+	public System.Collections.Generic.List<string> GetAllSoundList()
+	{
+		return new System.Collections.Generic.List<string>(Sounds);
+	}
 }

@@ -13,5 +13,6 @@ public enum GameActionType
 	DrawerLightDisable,
 	CompareRisk,
 	DebugText,
-	BlockInput
+	BlockInput,
+	Tutorial
 }

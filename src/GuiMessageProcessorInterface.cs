@@ -14,6 +14,18 @@ public class GuiMessageProcessorInterface : MessageProcessorInterface
 			GameGui.Open(game);
 	}
 
+	public override void OnGameMessage(GameManager game, GameMessage msg)
+	{
+		if (GameGui.Instance != null)
+			GameGui.Instance.Refresh(game);
+	}
+
+	public override void OnGameFinished(GameManager game, GameMessage msg, GameResult result)
+	{
+		if (GameGui.Instance != null)
+			GameGui.Instance.Refresh(game);
+	}
+
 	public override void OnLeaveGame(GameManager game)
 	{
 		if (GameGui.Instance != null)

@@ -57,6 +57,9 @@ public static class MainParser
 		if (configuration.ContainsKey(ChaptersKey))
 		{
 			CampaignInterface.Load((List<object>)configuration[ChaptersKey]);
+		}		if (configuration.ContainsKey("fufMissions"))
+		{
+			new FUFMissionsParser().Parse((List<object>)configuration["fufMissions"]);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +58,82 @@ public class MatchTests : SceneTest
 		Assert.Equal(GameResult.WinPlayer0, game.Data.Result);
 		Assert.True(game.Data.Players[1].HP <= 0 || game.Data.Players[1].CardsStack.Count + game.Data.Players[1].CardsHand.Count == 0);
 		Assert.True(game.Data.TurnCounter >= 1);
+	}
+
+	private static void Tap(GameObject target)
+	{
+		Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
+		Input.Tap(screen.x, screen.y);
+		while (Input.HasQueuedInput)
+			Engine.Frame();
+	}
+
+	/// <summary>Starts the game against the server stand-in, logged in, with the configuration loaded.</summary>
+	private static void StartLoggedIn()
+	{
+		Server.Start();
+		BuildConfig.ReadFromFile();
+		StartScene.Create();
+		Engine.Frames(10);
+	}
+
+	/// <summary>The device player's move by taps: the first hand card into the first free table slot, else the end of the round.</summary>
+	private static void PlayByTaps(GameManager game)
+	{
+		GameGui gui = GameGui.Instance;
+		GameGuiPlayerSlots me = gui.Players[0];
+		GameGuiSlot card = System.Array.Find(me.HandSlots, slot => slot.CardId >= 0);
+		GameGuiSlot free = System.Array.Find(me.TableSlots, slot => slot.CardId < 0);
+		if (card != null && free != null && !game.Data.WasCardPutInThisRound)
+		{
+			Tap(card.gameObject);
+			Tap(free.gameObject);
+		}
+		else
+		{
+			Tap(gui.EndTurnButton.gameObject);
+		}
+	}
+
+	[Fact]
+	public void TheFirstTutorialMissionIsPlayedByTapsAgainstTheComputerToItsResult()
+	{
+		StartLoggedIn();
+		GameOptions options = FUF.CreateFUFMission(0);
+		int puts = 0;
+		options.Components.Add(new PutCounter(() => puts++));
+		GameManager game = new GameManager();
+		game.StartGame(options);
+
+		for (int i = 0; i < 3000 && !game.IsFinished; i++)
+		{
+			Engine.Frame();
+			if (GameGui.Instance.YourTurnMessage.text == "Your turn")
+				PlayByTaps(game);
+		}
+		Engine.Frames(5);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.True(game.IsFinished);
+		Assert.NotEqual(GameResult.NotSpecified, game.Data.Result);
+		Assert.True(puts > 0);
+		Assert.False(MainMenuManager.Instance.Menus[GameGui.MenuName].IsActive);
+	}
+
+	private class PutCounter : GameComponent
+	{
+		private readonly ActionDelegate onPut;
+
+		public PutCounter(ActionDelegate onPut)
+		{
+			this.onPut = onPut;
+		}
+
+		public override void OnGameMessage(GameManager game, GameMessage msg)
+		{
+			if (msg.Type == GameMessageType.CARD_PUT_DONE && msg.Player == 0)
+				onPut();
+		}
 	}
 
 	private class ResultListener : GameComponent
