@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// A skill whose mechanics takes parameters: the ones GameLogicEffect reads (Value, Owner, Scope,
@@ -22,6 +23,34 @@ public abstract class ParameterSkill : Skill
 	protected ParameterSkill(MechanicsId mechanicsId)
 	{
 		MechanicsId = mechanicsId;
+	}
+
+	/// <summary>
+	/// The skill of a configuration entry: the ParameterSkill of its mechanics (KILLER makes a
+	/// KillerSkill) with the parameters the entry gives (value, selfDamage, choose, turnAsh, owner,
+	/// scope, element, elementTarget, comparison, result, random; each optional), or a plain Skill
+	/// for a mechanics without parameters.
+	/// </summary>
+	public static Skill Create(Dictionary<string, object> skillData)
+	{
+		MechanicsId mechanics = (MechanicsId)int.Parse(skillData["mechanicsId"].ToString());
+		string name = string.Concat(mechanics.ToString().Split('_').Select(part => part.Substring(0, 1) + part.Substring(1).ToLower())) + "Skill";
+		System.Type type = System.Type.GetType(name);
+		if (type == null || !typeof(ParameterSkill).IsAssignableFrom(type))
+			return new Skill();
+		ParameterSkill skill = (ParameterSkill)System.Activator.CreateInstance(type);
+		skill.Value = FUF_Parameters.GetParameter<int>(skillData, "value", skill.Value);
+		skill.SelfDamage = FUF_Parameters.GetParameter<int>(skillData, "selfDamage", skill.SelfDamage);
+		skill.TurnAsh = FUF_Parameters.GetParameter<ParameterTurnToAsh>(skillData, "turnAsh", skill.TurnAsh);
+		skill.Owner = FUF_Parameters.GetParameter<ParameterOwner>(skillData, "owner", skill.Owner);
+		skill.Scope = FUF_Parameters.GetParameter<ParameterScope>(skillData, "scope", skill.Scope);
+		skill.Element = FUF_Parameters.GetParameter<ParameterElement>(skillData, "element", skill.Element);
+		skill.ElementTarget = FUF_Parameters.GetParameter<ParameterElement>(skillData, "elementTarget", skill.ElementTarget);
+		skill.Comparison = FUF_Parameters.GetParameter<ParameterComparison>(skillData, "comparison", skill.Comparison);
+		skill.Result = FUF_Parameters.GetParameter<ParameterResult>(skillData, "result", skill.Result);
+		skill.Random = FUF_Parameters.GetParameter<ParameterRandom>(skillData, "random", skill.Random);
+		skill.SetParameters((ParameterActivation)int.Parse(skillData["activation"].ToString()), FUF_Parameters.GetParameter<ParameterChoose>(skillData, "choose", ParameterChoose.False));
+		return skill;
 	}
 
 	/// <summary>Sets the activation and Choose; a skill that chooses has one open choice.</summary>

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// Builds the configuration's skills and registers each with SkillsInterface. Like card ids, the configuration's
+/// Builds the configuration's skills (each of the skill class of its mechanics, ParameterSkill.Create) and registers
+/// each with SkillsInterface. Like card ids, the configuration's
 /// skill ids start at 1 and the game's at 0.
 /// </summary>
 public class SkillsParser
@@ -18,7 +19,7 @@ public class SkillsParser
 
 	private Skill ParseJSONSkill(Dictionary<string, object> skillData)
 	{
-		Skill skill = new Skill();
+		Skill skill = ParameterSkill.Create(skillData);
 		skill.Id = int.Parse(skillData["skillId"].ToString()) - 1;
 		skill.MechanicsId = (MechanicsId)int.Parse(skillData["mechanicsId"].ToString());
 		skill.Activation = (ParameterActivation)int.Parse(skillData["activation"].ToString());

@@ -36,6 +36,7 @@ public class MatchTests : SceneTest
 		options.Randomizer = new StandardLogicRandomizer();
 		options.Processor = new MessageProcessor();
 		options.Order = PlayerOrder.FirstPlayer0;
+		options.ShuffleCards = new[] { false, false };
 		return options;
 	}
 
@@ -58,6 +59,160 @@ public class MatchTests : SceneTest
 		Assert.Equal(GameResult.WinPlayer0, game.Data.Result);
 		Assert.True(game.Data.Players[1].HP <= 0 || game.Data.Players[1].CardsStack.Count + game.Data.Players[1].CardsHand.Count == 0);
 		Assert.True(game.Data.TurnCounter >= 1);
+	}
+
+	/// <summary>A match dealt and waiting for player 0's first move (the computer's choice is not yet due).</summary>
+	private static GameManager Table(CardData[] deck0, CardData[] deck1, int hp)
+	{
+		GameManager game = new GameManager();
+		game.StartGame(AiOptions(deck0, deck1, hp));
+		return game;
+	}
+
+	private static CardData[] Ashes()
+	{
+		return Deck(Card(CardElement.Ash, 1), Card(CardElement.Ash, 1), Card(CardElement.Ash, 1), Card(CardElement.Ash, 1));
+	}
+
+	private static List<GameMessageType> Types(List<GameMessage> messages)
+	{
+		return messages.ConvertAll(m => m.Type);
+	}
+
+	[Fact]
+	public void ATrapFacingTheSlotHitsThePlacerAshesTheTrapAndEndsTheGameWhenLethal()
+	{
+		CardData[] deck0 = Deck(Card(CardElement.Fire, 5), Card(CardElement.Fire, 5), Card(CardElement.Fire, 5), Card(CardElement.Fire, 5));
+		GameManager game = Table(deck0, Ashes(), 8);
+		int trapCard = game.Data.Players[1].CardsHand[0];
+		TrapSkill trap = new TrapSkill { TurnAsh = ParameterTurnToAsh.True };
+		game.Data.GetCardDataForLocalId(trapCard).Skills.Add(trap);
+		GameHelper.MoveCard(game, trapCard, SlotID.Player2_Slot1);
+		int card = game.Data.Players[0].CardsHand[0];
+		GameHelper.MoveCard(game, card, SlotID.Player1_Slot1);
+
+		List<GameMessage> messages = GameLogicEffect.ProcessCard(game, 0, SlotID.Player1_Slot1, card);
+
+		GameMessage hit = messages.Find(m => m.Type == GameMessageType.HIT_FROM_SKILL);
+		Assert.Equal(0, hit.IntParameters[GameMessageParameter.User]);
+		Assert.Equal(5, hit.IntParameters[GameMessageParameter.Power]);
+		Assert.Equal(new[] { trapCard }, messages.Find(m => m.Type == GameMessageType.CHANGE_ELEMENT).IntTableParameters[GameMessageParameter.Cards]);
+		Assert.Equal(GameMessageType.CARD_PUT_DONE, messages[messages.Count - 1].Type);
+
+		game.Data.Players[0].HP = 4;
+		messages = GameLogicEffect.ProcessCard(game, 0, SlotID.Player1_Slot1, card);
+
+		Assert.Equal(4, messages.Find(m => m.Type == GameMessageType.HIT_FROM_SKILL).IntParameters[GameMessageParameter.Power]);
+		Assert.Equal(GameMessageType.GAME_OVER, messages[messages.Count - 1].Type);
+		Assert.Equal(1, messages[messages.Count - 1].IntParameters[GameMessageParameter.User]);
+	}
+
+	[Fact]
+	public void ACardsInstantSkillActsWhenItIsPutAndThePutPlaysItOnTheTable()
+	{
+		StartScene.Create();
+		Engine.Frames(2);
+		CardData hider = CardsInterface.GetCardById(1);
+		Assert.IsType<HideSkill>(hider.GetInstantSkill());
+		GameManager game = Table(Deck(hider.Clone(), hider.Clone(), hider.Clone(), hider.Clone()), Deck(Card(CardElement.Wood, 9), Card(CardElement.Wood, 9), Card(CardElement.Wood, 9), Card(CardElement.Wood, 9)), 8);
+		int opposite = game.Data.Players[1].CardsHand[0];
+		GameHelper.MoveCard(game, opposite, SlotID.Player2_Slot3);
+		int card = game.Data.Players[0].CardsHand[0];
+
+		game.ProcessMessage(new GameMessage(GameMessageType.ON_CARD_PUT, GameMessageParameter.Player, 0, GameMessageParameter.CardId, card, GameMessageParameter.SlotId, (int)SlotID.Player1_Slot3));
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(SlotID.Player1_Slot3, game.Data.GetCardPosition(card));
+		CardData hidden = game.Data.GetCardDataForLocalId(opposite);
+		Assert.Equal(CardsInterface.GetCardById(0).Element, hidden.Element);
+		Assert.NotEqual(9, hidden.Value);
+		Assert.True(game.Data.WasCardPutInThisRound);
+	}
+
+	[Fact]
+	public void TheMultiplierGlowsOnlyWhenAPutCompletesAPairOnItWithAValueOtherThanOne()
+	{
+		GameManager game = Table(Ashes(), Ashes(), 8);
+		int card = game.Data.Players[0].CardsHand[0];
+		GameHelper.MoveCard(game, card, SlotID.Player1_Slot2);
+		game.Data.Multiplier.Position = SlotID.Player1_Slot2;
+
+		Assert.DoesNotContain(GameMessageType.ANIM_MULTIPLIER_GLOW, Types(GameLogicEffect.ProcessCard(game, 0, SlotID.Player1_Slot2, card)));
+
+		GameHelper.MoveCard(game, game.Data.Players[1].CardsHand[0], SlotID.Player2_Slot2);
+		Assert.Contains(GameMessageType.ANIM_MULTIPLIER_GLOW, Types(GameLogicEffect.ProcessCard(game, 0, SlotID.Player1_Slot2, card)));
+
+		game.Data.Multiplier.Value = 1;
+		Assert.DoesNotContain(GameMessageType.ANIM_MULTIPLIER_GLOW, Types(GameLogicEffect.ProcessCard(game, 0, SlotID.Player1_Slot2, card)));
+	}
+
+	[Fact]
+	public void HitPowerAddsSlotAndPledgeClampsAtZeroAndTheMultiplierCountsOnlyOnItsSlot()
+	{
+		GameManager game = Table(Ashes(), Ashes(), 8);
+		int loser = game.Data.Players[1].CardsHand[0], pledge = game.Data.Players[1].CardsHand[1], winner = game.Data.Players[0].CardsHand[0];
+		game.Data.GetCardDataForLocalId(loser).Value = 3;
+		game.Data.GetCardDataForLocalId(pledge).Value = 2;
+		GameHelper.MoveCard(game, pledge, SlotID.Player2_Slot1);
+		GameHelper.PledgeTopCard(game, pledge);
+		GameHelper.MoveCard(game, loser, SlotID.Player2_Slot1);
+		GameHelper.MoveCard(game, winner, SlotID.Player1_Slot1);
+		CardData loserData = game.Data.GetCardDataForLocalId(loser);
+
+		Assert.Equal(5, GameLogicHelper.GetHitPower(game, loserData, true));
+		Assert.Equal(3, GameLogicHelper.GetHitPower(game, loserData, false));
+		game.Data.Players[1].GameSlots[0].Value = -6;
+		Assert.Equal(0, GameLogicHelper.GetHitPower(game, loserData, true));
+
+		game.Data.Multiplier.Position = SlotID.Player1_Slot2;
+		Assert.Equal(1, GameLogicHelper.GetHitMultiplier(game, game.Data.GetCardDataForLocalId(winner)));
+		game.Data.Multiplier.Position = SlotID.Player1_Slot1;
+		Assert.Equal(2, GameLogicHelper.GetHitMultiplier(game, game.Data.GetCardDataForLocalId(winner)));
+	}
+
+	[Fact]
+	public void ScopeQueriesFollowSideAndPositionAndLeaveOutUntargetableCardsWhenChosen()
+	{
+		GameManager game = Table(Ashes(), Ashes(), 8);
+		int[] mine = game.Data.Players[0].CardsHand.ToArray(), theirs = game.Data.Players[1].CardsHand.ToArray();
+		GameHelper.MoveCard(game, mine[0], SlotID.Player1_Slot1);
+		GameHelper.MoveCard(game, mine[1], SlotID.Player1_Slot2);
+		GameHelper.MoveCard(game, theirs[0], SlotID.Player2_Slot1);
+		GameHelper.MoveCard(game, theirs[1], SlotID.Player2_Slot3);
+		Skill untargetable = new Skill { MechanicsId = MechanicsId.UNTARGETABLE, Activation = ParameterActivation.Passive };
+		game.Data.GetCardDataForLocalId(theirs[1]).Skills.Add(untargetable);
+
+		Assert.Equal(new List<int> { mine[0] }, GameLogicHelper.GetCardsInScope(game, mine[1], ParameterScope.Neighbour, ParameterOwner.Player, ParameterElement.Off, ParameterChoose.False));
+		Assert.Equal(new List<int> { theirs[0], theirs[1] }, GameLogicHelper.GetCardsInScope(game, mine[0], ParameterScope.All, ParameterOwner.Enemy, ParameterElement.Ash, ParameterChoose.False));
+		Assert.Equal(new List<int> { theirs[0] }, GameLogicHelper.GetCardsInScope(game, mine[0], ParameterScope.All, ParameterOwner.Enemy, ParameterElement.Off, ParameterChoose.True));
+		Assert.Empty(GameLogicHelper.GetCardsInScope(game, mine[0], ParameterScope.All, ParameterOwner.Enemy, ParameterElement.Fire, ParameterChoose.False));
+		Assert.Equal(534, GameLogicHelper.GetAlertId(game, mine[0], ParameterScope.All, ParameterOwner.Enemy, ParameterElement.Fire));
+		Assert.Equal(ParameterElement.Ash, GameLogicHelper.GetMostCommonElement(game));
+		game.Data.GetCardDataForLocalId(theirs[0]).Element = CardElement.Fire;
+		game.Data.GetCardDataForLocalId(theirs[1]).Element = CardElement.Fire;
+		Assert.Equal(ParameterElement.Off, GameLogicHelper.GetMostCommonElement(game));
+	}
+
+	[Fact]
+	public void TheBattleHitsEachDuelsLoserTimesTheMultiplierOnTheWinnersSlotAndDestroysIt()
+	{
+		GameManager game = Table(Deck(Card(CardElement.Water, 2), Card(CardElement.Fire, 2), Card(CardElement.Ash, 1), Card(CardElement.Ash, 1)),
+			Deck(Card(CardElement.Fire, 4), Card(CardElement.Wood, 3), Card(CardElement.Ash, 1), Card(CardElement.Ash, 1)), 20);
+		int[] mine = game.Data.Players[0].CardsHand.ToArray(), theirs = game.Data.Players[1].CardsHand.ToArray();
+		GameHelper.MoveCard(game, mine[0], SlotID.Player1_Slot1);
+		GameHelper.MoveCard(game, theirs[0], SlotID.Player2_Slot1);
+		GameHelper.MoveCard(game, mine[1], SlotID.Player1_Slot2);
+		GameHelper.MoveCard(game, theirs[1], SlotID.Player2_Slot2);
+		game.Data.Multiplier.Position = SlotID.Player1_Slot1;
+
+		game.ProcessMessage(new GameMessage(GameMessageType.ON_PUT_PHASE_END, GameMessageParameter.Player, 0));
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(20 - 4 * 2 - 3, game.Data.Players[1].HP);
+		Assert.Equal(20, game.Data.Players[0].HP);
+		Assert.Equal(SlotID.None, game.Data.GetCardPosition(theirs[0]));
+		Assert.Equal(SlotID.Player1_Hand, game.Data.GetCardPosition(mine[0]));
+		Assert.Equal(1, game.Data.TurnCounter);
 	}
 
 	private static void Tap(GameObject target)
