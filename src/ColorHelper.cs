@@ -75,7 +75,7 @@ public static class ColorHelper
 		setColor = null;
 	}
 
-	public static Color GetColor(GameObject obj)
+	public static Color GetColor(this GameObject obj)
 	{
 		GetColorDelegate getColor;
 		SetColorDelegate setColor;

@@ -1,6 +1,17 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>A text of the in-match screen and the font that animations write in beside it.</summary>
+public class GameGuiText : MonoBehaviour
+{
+	public Font TextFont;
+
+	public TextMesh Text
+	{
+		get { return GetComponent<TextMesh>(); }
+	}
+}
+
 /// <summary>
 /// The in-match screen, a menu on top of the others while a match is shown: both players' table,
 /// scroll and hand slots, stacks and avatar bars, the multiplier, the "your turn" message and the
@@ -22,7 +33,7 @@ public class GameGui : MenuEventCallback
 	public AvatarPart PlayerAvatar;
 	public AvatarPart OpponentAvatar;
 	public TextMesh Multiplier;
-	public TextMesh YourTurnMessage;
+	public GameGuiText YourTurnMessage;
 	public Button EndTurnButton;
 
 	private GameManager game;
@@ -62,11 +73,14 @@ public class GameGui : MenuEventCallback
 				slots.HandSlots[i] = GameGuiSlot.Create<GameGuiSlot>("Hand" + p + i, transform, new Vector3(-4.5f + 2.5f * i, side * 3.2f, 0f), p == 0 ? SlotID.Player1_Hand : SlotID.Player2_Hand);
 			slots.ScrollSlot = GameGuiSlot.Create<GameGuiSlot>("Scroll" + p, transform, new Vector3(5.2f, side * 1f, 0f), p == 0 ? SlotID.Player1_Scroll : SlotID.Player2_Scroll);
 			slots.StackSlot = GameGuiSlot.Create<GameGuiStackSlot>("Stack" + p, transform, new Vector3(-5.6f, side * 1f, 0f), p == 0 ? SlotID.Player1_Stack : SlotID.Player2_Stack);
-			slots.AvatarBar = AvatarPart.CreateAvatarPart("Avatar" + p, transform, new Vector3(-5f, side * 4.5f, 0f));
+			slots.AvatarBar = AvatarPart.CreateAvatarPart(false, false, 1f, false, AvatarPartBar.ContentType.Nick, AvatarPartBar.ContentType.VirtualGoods);
+			slots.AvatarBar.name = "Avatar" + p;
+			slots.AvatarBar.transform.parent = transform;
+			slots.AvatarBar.transform.localPosition = new Vector3(-4f, side * 4.5f, 0f);
 			Players[p] = slots;
 		}
 		Multiplier = GameGuiSlot.CreateText("Multiplier", transform, Vector3.zero);
-		YourTurnMessage = GameGuiSlot.CreateText("YourTurn", transform, new Vector3(0f, -2f, 0f));
+		YourTurnMessage = GameGuiSlot.CreateText("YourTurn", transform, new Vector3(0f, -2f, 0f)).gameObject.AddComponent<GameGuiText>();
 		EndTurnButton = new GameObject("EndTurn").AddComponent<Button>();
 		EndTurnButton.transform.parent = transform;
 		EndTurnButton.transform.localPosition = new Vector3(5.5f, -3.2f, 0f);
@@ -116,9 +130,9 @@ public class GameGui : MenuEventCallback
 			}
 		}
 		GuiPlayerInterface device = DeviceInterface;
-		YourTurnMessage.text = device != null && device.IsDuringChoose && !game.IsFinished ? "Your turn" : string.Empty;
+		YourTurnMessage.Text.text = device != null && device.IsDuringChoose && !game.IsFinished ? "Your turn" : string.Empty;
 		if (game.IsFinished)
-			YourTurnMessage.text = game.Data.Result == (GameResult)game.Options.DevicePlayer ? "Victory" : game.Data.Result == GameResult.Draw ? "Draw" : "Defeat";
+			YourTurnMessage.Text.text = game.Data.Result == (GameResult)game.Options.DevicePlayer ? "Victory" : game.Data.Result == GameResult.Draw ? "Draw" : "Defeat";
 	}
 
 	/// <summary>Shows an animation message: the screen shows the data, and the message takes AnimationTime.</summary>

@@ -263,7 +263,7 @@ public class MatchTests : SceneTest
 		for (int i = 0; i < 3000 && !game.IsFinished; i++)
 		{
 			Engine.Frame();
-			if (GameGui.Instance.YourTurnMessage.text == "Your turn")
+			if (GameGui.Instance.YourTurnMessage.Text.text == "Your turn")
 				PlayByTaps(game);
 		}
 		Engine.Frames(5);
