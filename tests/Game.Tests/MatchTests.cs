@@ -215,6 +215,39 @@ public class MatchTests : SceneTest
 		Assert.Equal(1, game.Data.TurnCounter);
 	}
 
+	[Fact]
+	public void TheInMatchScreenPutsATappedHandCardIntoATappedSlotAndEndsTheRoundByItsButton()
+	{
+		StartScene.Create();
+		Engine.Frames(2);
+		GameOptions options = AiOptions(Ashes(), Ashes(), 8);
+		options.Interfaces[0] = new GuiPlayerInterface();
+		options.ProcessorInterface = new GuiMessageProcessorInterface();
+		options.CreateGraphic = true;
+		GameManager game = new GameManager();
+		game.StartGame(options);
+		Engine.Frames(30);
+		GameGui gui = GameGui.Instance;
+		Assert.Equal("Your turn", gui.YourTurnMessage.Text.text);
+		int card = gui.Players[0].HandSlots[1].CardId;
+
+		Tap(gui.Players[0].TableSlots[2].gameObject);
+		Tap(gui.Players[0].HandSlots[1].gameObject);
+		Tap(gui.Players[0].TableSlots[2].gameObject);
+		Engine.Frames(30);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(SlotID.Player1_Slot3, game.Data.GetCardPosition(card));
+		Assert.Equal(card, gui.Players[0].TableSlots[2].CardId);
+		Assert.Equal(0, game.Data.RoundCounter);
+
+		Tap(gui.EndTurnButton.gameObject);
+		Engine.Frames(30);
+
+		Assert.Equal(1, game.Data.RoundCounter);
+		Assert.Equal(1, game.Data.ActivePlayer);
+	}
+
 	private static void Tap(GameObject target)
 	{
 		Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
