@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The part of AnimationHelper that the summary animations and other screens call: texts and faders
-/// made for an animation, hiding a player's avatar bar, counting a text to a value, and turning a
-/// card over to its back.
+/// made for an animation, hiding a player's avatar bar, and turning a card over to its back
+/// (AnimationHelper.Text.cs counts texts).
 /// </summary>
 public static partial class AnimationHelper
 {
@@ -51,40 +51,6 @@ public static partial class AnimationHelper
 			slot.gameObject.SetActive(false);
 		if (onFinish != null)
 			onFinish();
-	}
-
-	/// <summary>
-	/// After delay, counts the text's number one by one to value, a step every stepTime seconds,
-	/// with sign before it (when not a space) and the text scaled by scale while it counts; onFinish
-	/// follows the last step. With skipSign a zero shows without the sign.
-	/// </summary>
-	public static void ChangeTextToValue(float delay, float stepTime, int value, TextMeshWrapper text, ActionDelegate onFinish, bool skipSign, char sign, float scale)
-	{
-		int current;
-		int.TryParse(text.Text.TrimStart('-', '+', ' '), out current);
-		Vector3 initialScale = text.transform.localScale;
-		Scheduler.Instance.AddTask(delay, delegate
-		{
-			text.transform.localScale = initialScale * scale;
-			Step(text, current, Mathf.Abs(value), stepTime, skipSign, sign, delegate
-			{
-				text.transform.localScale = initialScale;
-				if (onFinish != null)
-					onFinish();
-			});
-		});
-	}
-
-	private static void Step(TextMeshWrapper text, int current, int value, float stepTime, bool skipSign, char sign, ActionDelegate onFinish)
-	{
-		current += Math.Sign(value - current);
-		text.Text = (sign == ' ' || (skipSign && current == 0) ? string.Empty : sign.ToString()) + current;
-		if (current == value)
-		{
-			onFinish();
-			return;
-		}
-		Scheduler.Instance.AddTask(stepTime, delegate { Step(text, current, value, stepTime, skipSign, sign, onFinish); });
 	}
 
 	/// <summary>

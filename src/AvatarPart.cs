@@ -1,10 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The avatar bar of a player: avatar, level and the bar beside it; in a match also the player's HP
-/// (HealthValueText over HealthBackground) and, on RightBar, the buttons of the player's skills.
+/// The avatar bar of a player: avatar, level and the bar beside it.
 /// </summary>
-public class AvatarPart : MonoBehaviour
+public partial class AvatarPart : MonoBehaviour
 {
 	/// <summary>
 	/// The avatar bar of the current user in the menus; null while the menus have none.
@@ -24,62 +23,75 @@ public class AvatarPart : MonoBehaviour
 		GoldDoublerIcon.SetActive(GoldDoublerItem.GoldDoublerActive);
 	}
 
-	public TextMesh AvatarFire;
-	public TextMesh AvatarImage;
-	public TextMesh LevelText;
-	public AvatarPartBar Bar;
-	public TextMesh HealthValueText;
-	public GameObject HealthBackground;
-	public GameObject RightBar;
-
-	/// <summary>
-	/// Makes an avatar bar: the avatar, the level and beside them the bar showing upper and lower
-	/// content (the nick, the virtual goods). With bigTexts the texts are larger; height is the bar's
-	/// height in world units. The HP and the right bar are shown in a match only.
-	/// </summary>
-	public static AvatarPart CreateAvatarPart(bool withButton, bool bigTexts, float height, bool withGoldDoubler, AvatarPartBar.ContentType upper, AvatarPartBar.ContentType lower)
+	// Area E (card album): the bar's place and forms in the menus.
+	/// <summary>Where a menu puts the bar.</summary>
+	public enum Mode
 	{
-		GameObject go = new GameObject("AvatarPart");
-		AvatarPart avatar = go.AddComponent<AvatarPart>();
-		float textSize = bigTexts ? 0.15f : 0.1f;
-		avatar.AvatarFire = GameGuiSlot.CreateText("AvatarFire", go.transform, Vector3.zero);
-		avatar.AvatarImage = GameGuiSlot.CreateText("AvatarImage", go.transform, Vector3.zero);
-		avatar.LevelText = GameGuiSlot.CreateText("Level", go.transform, new Vector3(0f, -0.4f * height, 0f));
-		avatar.LevelText.characterSize = textSize;
-		avatar.Bar = AvatarPartBar.Create(go.transform, new Vector3(height, 0f, 0f), upper, lower, textSize);
-		avatar.HealthBackground = new GameObject("HealthBackground");
-		avatar.HealthBackground.transform.parent = go.transform;
-		avatar.HealthBackground.transform.localPosition = new Vector3(-height, 0f, 0f);
-		avatar.HealthValueText = GameGuiSlot.CreateText("Health", go.transform, new Vector3(-height, 0f, 0f));
-		avatar.RightBar = new GameObject("RightBar");
-		avatar.RightBar.transform.parent = go.transform;
-		avatar.RightBar.transform.localPosition = new Vector3(3f * height, 0f, 0f);
-		if (withGoldDoubler)
+		MenuBottom
+	}
+
+	/// <summary>The bar's button form (the album's parts show their action on it).</summary>
+	public BigButton MainButton;
+
+	/// <summary>Whose bar this is: the player shown and what the bar beside the avatar holds.</summary>
+	public User User;
+	public AvatarPartBar.ContentType[] Contents;
+
+	/// <summary>The point of the menu camera's view where the bar sits in MenuBottom mode: bottom centre.</summary>
+	public static Vector3 PositionInMenuBottom
+	{
+		get { return PositionHelper.GetPosition(MainMenuManager.Instance.MenuCamera.gameObject, PositionHelper.GetSizeFromCamera, PositionHelper.GetCenterFromPosition, PositionHelper.Bottom); }
+	}
+
+	/// <summary>Creates a bar, with a button form when withButton, showing the contents beside the avatar.</summary>
+	public static AvatarPart CreateAvatarPart(bool withButton, bool withBar, float scale, bool withLevel, params AvatarPartBar.ContentType[] contents)
+	{
+		AvatarPart avatar = new GameObject("AvatarPart").AddComponent<AvatarPart>();
+		avatar.transform.localScale = scale * Vector3.one;
+		avatar.Contents = contents;
+		if (withButton)
 		{
-			avatar.GoldDoublerIcon = new GameObject("GoldDoublerIcon");
-			avatar.GoldDoublerIcon.transform.parent = go.transform;
-			avatar.SetGoldDoublerStatus();
+			avatar.MainButton = BigButton.Create();
+			avatar.MainButton.transform.parent = avatar.transform;
 		}
 		return avatar;
 	}
 
-	/// <summary>The width of the whole bar in world units; setting it scales the bar.</summary>
-	public float Width
+	/// <summary>Shows the current user on the bar.</summary>
+	public void SetCurrentUser()
 	{
-		get { return 4f * transform.localScale.x; }
-		set { transform.localScale = Vector3.one * (value / 4f); }
+		User = UserInterface.CurrentUser;
 	}
 
-	/// <summary>Shows the user's nick, level and goods.</summary>
-	public void SetUser(User user)
+	/// <summary>Places the bar in the menu camera's view as the mode says.</summary>
+	public void FitToResolution(Mode mode)
 	{
-		AvatarImage.text = user != null ? user.AvatarID.ToString() : string.Empty;
-		LevelText.text = user != null ? user.Experience.ToString() : string.Empty;
-		Bar.SetUser(user);
+		transform.position = PositionInMenuBottom.getWithZ(transform.position.z);
 	}
 
-	public void SetHealth(int hp)
+	/// <summary>The bar takes the events of its own button; the avatar's menu hands it every event.</summary>
+	public void ProcessEvent(MenuElement element, MenuEvent evt)
 	{
-		HealthValueText.text = hp.ToString();
 	}
+
+	/// <summary>Turns the avatar into its button form (the menu's main action).</summary>
+	public void ChangeAvatarToButton(bool animate)
+	{
+		if (MainButton != null)
+		{
+			MainButton.gameObject.SetActive(true);
+		}
+	}
+
+	/// <summary>Turns the button form back into the avatar.</summary>
+	public void ChangeButtonToAvatar()
+	{
+		if (MainButton != null)
+		{
+			MainButton.gameObject.SetActive(false);
+		}
+	}
+
+	/// <summary>Whether the bar's buttons take touches.</summary>
+	public bool ButtonsEnabled = true;
 }

@@ -75,6 +75,7 @@ public class GameGui : MenuEventCallback
 			slots.StackSlot = GameGuiSlot.Create<GameGuiStackSlot>("Stack" + p, transform, new Vector3(-5.6f, side * 1f, 0f), p == 0 ? SlotID.Player1_Stack : SlotID.Player2_Stack);
 			slots.AvatarBar = AvatarPart.CreateAvatarPart(false, false, 1f, false, AvatarPartBar.ContentType.Nick, AvatarPartBar.ContentType.VirtualGoods);
 			slots.AvatarBar.name = "Avatar" + p;
+			slots.AvatarBar.CreateMatchParts();
 			slots.AvatarBar.transform.parent = transform;
 			slots.AvatarBar.transform.localPosition = new Vector3(-4f, side * 4.5f, 0f);
 			Players[p] = slots;

@@ -1,5 +1,11 @@
+using System;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading;
 using GameServer;
+using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
 
@@ -108,5 +114,84 @@ public class ServerTests : SceneTest
 
         Assert.Equal(SFSAPIResponses.SFSAPIResponseErrorCode.NOT_CONNECTED, code);
         Assert.Empty(server.Accounts);
+    }
+
+    [Fact]
+    public void ALoginThatListsNewerBundlesDownloadsAndUnpacksThemBeforeTheProfileAndRetriesABadOne()
+    {
+        // Bundle 1026, at first not an archive: then a configuration whose mission 1 has 40 HP, and a small card image.
+        string zip = Path.Combine(DataRoot, "1026.zip"), description = Path.Combine(DataRoot, "1026.txt");
+        File.WriteAllText(zip, "not an archive");
+        File.WriteAllText(description, "configuration.json 1 0 0 0 1026.zip\n1026-card_small_1.png 1 0 0 0 1026.zip\n");
+        SFSObject bundle = new SFSObject();
+        bundle.PutUtfStringArray("b_a", new[] { new Uri(description).AbsoluteUri, new Uri(zip).AbsoluteUri });
+        bundle.PutLong("s_a", 1000);
+        SFSArray bundles = new SFSArray();
+        bundles.AddSFSObject(bundle);
+        server.Bundles = new SFSObject();
+        server.Bundles.PutSFSArray("ba", bundles);
+        server.Bundles.PutInt("v", 1026);
+        DialogBox dialog = null;
+
+        StartScene.Create();
+        RunUntil(() => (dialog = (DialogBox)MainMenuManager.Instance.dialogs[1]).IsActive);
+        Assert.Contains("could not be unpacked", dialog.Message.Text);
+
+        JsonNode configuration = JsonNode.Parse(File.ReadAllText(Path.Combine(Resources.Folder, MainParser.ConfigurationFileName)));
+        configuration["configurationId"] = 1026;
+        configuration["missions"][0]["aiHp"] = 40;
+        File.Delete(zip);
+        using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+        {
+            using (StreamWriter writer = new StreamWriter(archive.CreateEntry(MainParser.ConfigurationFileName).Open())) writer.Write(configuration.ToJsonString());
+            archive.CreateEntry("1026-card_small_1.png");
+        }
+        Vector3 button = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(dialog.Buttons[0].transform.position);
+        Input.Tap(button.x, button.y);
+        RunUntil(() => SFSAPIData.CurrentBundleVersion == 1026 && !Loading.Instance.IsEnabled);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(40, MissionsInterface.GetMissionById(1).OpponentHP);
+        Assert.Equal(Path.Combine(Application.persistentDataPath, "1026-card_small_1.png"),
+            Assert.Single(UnityEngine.Object.FindObjectOfType<CardImageManager>().SmallImageManager.Images));
+        Assert.Equal(server.Accounts[0].Uuid, UserInterface.CurrentUser.UUID);
+    }
+
+    /// <summary>Runs frames, giving the downloads time between them, until done holds.</summary>
+    private static void RunUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 300 && !done(); i++)
+        {
+            Engine.Frame();
+            Thread.Sleep(2);
+        }
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void TheTokenWindowLogsInToAnAccountMadeBeforeAndTellsARefusal()
+    {
+        StartGame();
+        Account account = server.CreateAccount();
+        account.Email = "alice@example.com";
+        account.Password = "secret";
+        TokenWindow window = TokenWindow.Create(null);
+        window.Show();
+
+        window.Name = account.Email;
+        window.Password = "wrong";
+        window.LogIn();
+        Engine.Frames(10);
+        Assert.Contains("LOGIN_WRONG_PASSWORD", ((DialogBox)MainMenuManager.Instance.dialogs[1]).Message.Text);
+        Assert.True(window.IsActive);
+
+        window.Password = "secret";
+        window.LogIn();
+        Engine.Frames(10);
+
+        Assert.True(window == null);
+        Assert.Equal(account.Uuid, UserInterface.CurrentUser.UUID);
+        Assert.False(Loading.Instance.IsEnabled);
+        Assert.Empty(Engine.Exceptions);
     }
 }
