@@ -248,6 +248,48 @@ public class MatchTests : SceneTest
 		Assert.Equal(1, game.Data.ActivePlayer);
 	}
 
+	[Fact]
+	public void AMissionsTriggerRunsItsActionsOnlyForItsSlotAndWhileItsConditionsHold()
+	{
+		GameOptions options = AiOptions(Ashes(), Ashes(), 8);
+		GameTrigger trigger = new GameTrigger(GameTriggerType.AfterCardPut, new Dictionary<string, object> { { "SLOT_ID", (int)SlotID.Player1_Slot2 } });
+		GameCondition firstTurn = new GameCondition { Type = GameConditionType.TurnCounter };
+		firstTurn.Parameters["VALUE"] = 0;
+		GameAction text = new GameAction(GameActionType.DebugText, new Dictionary<string, object> { { "TEXT", "put $TRIGGERED_CARD$" }, { "USE_GAME_MESSAGE", 1 } });
+		options.AddAction(trigger, GameActionData.Parse(firstTurn, text));
+		options.InitializeTriggersAndActions();
+		var texts = new List<string>();
+		options.Components.Add(new TextListener(texts));
+		GameManager game = new GameManager();
+		game.StartGame(options);
+		int[] hand = game.Data.Players[0].CardsHand.ToArray();
+		game.Data.GetCardDataForLocalId(hand[1]).Name = "Ember";
+
+		game.ProcessMessage(new GameMessage(GameMessageType.ON_CARD_PUT, GameMessageParameter.Player, 0, GameMessageParameter.CardId, hand[0], GameMessageParameter.SlotId, (int)SlotID.Player1_Slot1));
+		game.ProcessMessage(new GameMessage(GameMessageType.ON_CARD_PUT, GameMessageParameter.Player, 0, GameMessageParameter.CardId, hand[1], GameMessageParameter.SlotId, (int)SlotID.Player1_Slot2));
+		game.Data.TurnCounter = 1;
+		game.ProcessMessage(new GameMessage(GameMessageType.ON_CARD_PUT, GameMessageParameter.Player, 0, GameMessageParameter.CardId, hand[1], GameMessageParameter.SlotId, (int)SlotID.Player1_Slot2));
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(new[] { "put Ember" }, texts);
+	}
+
+	private class TextListener : GameComponent
+	{
+		private readonly List<string> texts;
+
+		public TextListener(List<string> texts)
+		{
+			this.texts = texts;
+		}
+
+		public override void OnGameMessage(GameManager game, GameMessage msg)
+		{
+			if (msg.Type == GameMessageType.ANIM_DEBUG_TEXT)
+				texts.Add(msg.StringParameters[GameMessageParameter.Text]);
+		}
+	}
+
 	private static void Tap(GameObject target)
 	{
 		Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
