@@ -92,9 +92,10 @@ public class GameData
 		return AllLocalCards.Count - 1;
 	}
 
+	/// <summary>The card of the local id; null for an id of no card (-1, an empty slot).</summary>
 	public CardData GetCardDataForLocalId(int id)
 	{
-		return AllLocalCards[id];
+		return id >= 0 && id < AllLocalCards.Count ? AllLocalCards[id] : null;
 	}
 
 	/// <summary>The local id of a card of the match, or of the CardData it was registered from; -1 for another card.</summary>

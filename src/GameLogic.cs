@@ -6,7 +6,8 @@ using UnityEngine;
 /// the hands (ON_CARDS_RANDOM), then the players take rounds in turn, starting with the active
 /// player; in a round a player may put one card and use skills, and ends it (ON_END_ROUND). After
 /// RoundsInTurn rounds the put phase ends and the battle fights the three pairs of facing slots
-/// one by one (BEFORE_DUEL ... ON_END_DUEL): the duel's loser is destroyed and its player hit by
+/// one by one: before a duel (BEFORE_DUEL) the two cards' passive skills act, then the duel is
+/// fought (ON_END_DUEL): the loser is destroyed and its player hit by
 /// the loser's value with its slot's value and pledge, times the multiplier when the winner lies on
 /// it; winners go back under their stacks. The next turn starts with the other player. A player
 /// whose HP falls to zero, or who has no cards left when the hands are dealt, loses.
@@ -80,7 +81,14 @@ public class GameLogic
 			case GameMessageType.START_BATTLE:
 			case GameMessageType.ON_END_DUEL:
 				if (msg.Type == GameMessageType.ON_END_DUEL)
+				{
+					int fought = msg.IntParameters[GameMessageParameter.Duel];
+					messages.AddRange(CreateDuel(game, fought, game.Data.Players[game.Data.LastTurnStarter].GameSlots[fought].TopCard,
+						game.Data.Players[(game.Data.LastTurnStarter + 1) % 2].GameSlots[fought].TopCard));
+					if (messages.Exists(m => m.IsGameOver))
+						break;
 					messages.Add(new GameMessage(GameMessageType.END_DUEL_DONE, GameMessageParameter.Duel, msg.IntParameters[GameMessageParameter.Duel]));
+				}
 				messages.Add(new GameMessage(GameMessageType.CHANGE_PHASE));
 				int duel = msg.Type == GameMessageType.START_BATTLE ? 0 : msg.IntParameters[GameMessageParameter.Duel] + 1;
 				if (duel < 3)
@@ -91,7 +99,13 @@ public class GameLogic
 					messages.AddRange(CreateBattleEnd(game));
 				break;
 			case GameMessageType.BEFORE_DUEL:
-				messages.AddRange(CreateDuel(game, msg.IntParameters[GameMessageParameter.Duel], msg.IntParameters[GameMessageParameter.CardId0], msg.IntParameters[GameMessageParameter.CardId1]));
+				messages.AddRange(CreatePassiveSkills(game, msg.IntParameters[GameMessageParameter.CardId0], msg.IntParameters[GameMessageParameter.CardId1]));
+				if (IsGameOver >= 0)
+				{
+					messages.Add(new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.User, IsGameOver));
+					break;
+				}
+				messages.Add(new GameMessage(GameMessageType.ON_END_DUEL, GameMessageParameter.Duel, msg.IntParameters[GameMessageParameter.Duel]));
 				break;
 			case GameMessageType.ON_BATTLE_PHASE_END:
 				messages.Add(new GameMessage(GameMessageType.BATTLE_PHASE_END_DONE));
@@ -126,7 +140,24 @@ public class GameLogic
 		return new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.User, hp0 > hp1 ? 0 : hp1 > hp0 ? 1 : 2);
 	}
 
-	/// <summary>The duel of one pair of facing slots; a pair missing a card fights no duel.</summary>
+	/// <summary>Before two cards fight, their passive skills act, the attacker's first.</summary>
+	private List<GameMessage> CreatePassiveSkills(GameManager game, int attacker, int defender)
+	{
+		List<GameMessage> messages = new List<GameMessage>();
+		if (attacker < 0 || defender < 0)
+			return messages;
+		foreach (int card in new[] { attacker, defender })
+		{
+			foreach (Skill skill in game.Data.GetCardDataForLocalId(card).Skills)
+			{
+				if (skill.Activation == ParameterActivation.Passive)
+					messages.AddRange(GameLogicEffect.ProcessSkill(game, card, skill.Id));
+			}
+		}
+		return messages;
+	}
+
+	/// <summary>The fight of one pair of facing slots; a pair missing a card fights none.</summary>
 	private List<GameMessage> CreateDuel(GameManager game, int duel, int attacker, int defender)
 	{
 		List<GameMessage> messages = new List<GameMessage>();
@@ -153,13 +184,9 @@ public class GameLogic
 				messages.Add(new GameMessage(GameMessageType.DESTROY_CARDS, GameMessageParameter.Cards, new int[] { loser }));
 				AddAnimations(new GameMessage(GameMessageType.ANIM_DESTROY_CARDS, GameMessageParameter.Cards, new int[] { loser }), ref messages);
 				if (IsGameOver >= 0)
-				{
 					messages.Add(new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.User, IsGameOver));
-					return messages;
-				}
 			}
 		}
-		messages.Add(new GameMessage(GameMessageType.ON_END_DUEL, GameMessageParameter.Duel, duel));
 		return messages;
 	}
 
@@ -186,7 +213,8 @@ public class GameLogic
 
 /// <summary>
 /// Who wins a duel: the element that beats the other (CardData.WeakerElement: Fire beats Wood,
-/// Water beats Fire, Wood beats Water); otherwise the higher value; else a draw.
+/// Water beats Fire, Wood beats Water; any element beats a card turned to ash); otherwise the
+/// higher value; else a draw.
 /// </summary>
 public static class GameLogicDuel
 {
@@ -199,16 +227,21 @@ public static class GameLogicDuel
 
 	public static DuelResult SimulateDuel(CardData attack, CardData defense)
 	{
-		if (attack.Element != defense.Element)
-		{
-			if (attack.Element != CardElement.Ash && attack.WeakerElement == defense.Element)
-				return DuelResult.Attack;
-			if (defense.Element != CardElement.Ash && defense.WeakerElement == attack.Element)
-				return DuelResult.Defense;
-		}
+		if (Beats(attack, defense))
+			return DuelResult.Attack;
+		if (Beats(defense, attack))
+			return DuelResult.Defense;
 		if (attack.Value != defense.Value)
 			return attack.Value > defense.Value ? DuelResult.Attack : DuelResult.Defense;
 		return DuelResult.Draw;
+	}
+
+	/// <summary>An element beats its weaker element, and a card turned to ash loses to every element.</summary>
+	private static bool Beats(CardData card, CardData other)
+	{
+		if (card.Element == CardElement.Ash)
+			return false;
+		return other.Element == CardElement.Ash || card.WeakerElement == other.Element;
 	}
 }
 

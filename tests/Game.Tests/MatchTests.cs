@@ -290,6 +290,39 @@ public class MatchTests : SceneTest
 		}
 	}
 
+	[Fact]
+	public void APassiveKillerAshesASmallerFacingCardBeforeTheDuelSoItLosesAndSparesALargerOne()
+	{
+		StartScene.Create();
+		Engine.Frames(2);
+		CardData killer = CardsInterface.GetCardById(0);
+		Assert.IsType<KillerSkill>(killer.GetPassiveSkill());
+		foreach (int value in new[] { 2, 5 })
+		{
+			GameManager game = Table(Deck(killer.Clone(), killer.Clone(), killer.Clone(), killer.Clone()),
+				Deck(Card(CardElement.Water, value), Card(CardElement.Water, value), Card(CardElement.Water, value), Card(CardElement.Water, value)), 8);
+			int mine = game.Data.Players[0].CardsHand[0], theirs = game.Data.Players[1].CardsHand[0];
+			GameHelper.MoveCard(game, mine, SlotID.Player1_Slot1);
+			GameHelper.MoveCard(game, theirs, SlotID.Player2_Slot1);
+
+			game.ProcessMessage(new GameMessage(GameMessageType.ON_PUT_PHASE_END, GameMessageParameter.Player, 0));
+
+			Assert.Empty(Engine.Exceptions);
+			if (value == 2)
+			{
+				Assert.Equal(CardElement.Ash, game.Data.GetCardDataForLocalId(theirs).Element);
+				Assert.Equal(8 - 2, game.Data.Players[1].HP);
+				Assert.Equal(8, game.Data.Players[0].HP);
+			}
+			else
+			{
+				Assert.Equal(CardElement.Water, game.Data.GetCardDataForLocalId(theirs).Element);
+				Assert.Equal(8, game.Data.Players[1].HP);
+				Assert.True(game.Data.Players[0].HP < 8);
+			}
+		}
+	}
+
 	private static void Tap(GameObject target)
 	{
 		Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
