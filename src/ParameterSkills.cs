@@ -28,12 +28,34 @@ public abstract class ParameterSkill : Skill
 	/// <summary>
 	/// The skill of a configuration entry: the ParameterSkill of its mechanics (KILLER makes a
 	/// KillerSkill) with the parameters the entry gives (value, selfDamage, choose, turnAsh, owner,
-	/// scope, element, elementTarget, comparison, result, random; each optional), or a plain Skill
-	/// for a mechanics without parameters.
+	/// scope, element, elementTarget, comparison, result, random; each optional), one of the skills
+	/// with their own constructor (BLOCK, CAPTURE, CURSE...), or a plain Skill for a mechanics
+	/// without parameters.
 	/// </summary>
 	public static Skill Create(Dictionary<string, object> skillData)
 	{
 		MechanicsId mechanics = (MechanicsId)int.Parse(skillData["mechanicsId"].ToString());
+		ParameterActivation activation = (ParameterActivation)int.Parse(skillData["activation"].ToString());
+		ParameterChoose choose = FUF_Parameters.GetParameter<ParameterChoose>(skillData, "choose", ParameterChoose.False);
+		ParameterOwner owner = FUF_Parameters.GetParameter<ParameterOwner>(skillData, "owner", ParameterOwner.All);
+		ParameterResult result = FUF_Parameters.GetParameter<ParameterResult>(skillData, "result", ParameterResult.Win);
+		switch (mechanics)
+		{
+			case MechanicsId.BLOCK:
+				return new BlockSkill(activation, result, owner);
+			case MechanicsId.CAPTURE:
+				return new CaptureSkill(activation, choose);
+			case MechanicsId.CURSE:
+				return new CurseSkill(activation, FUF_Parameters.GetParameter<int>(skillData, "value", 0), result, owner);
+			case MechanicsId.CURSED_TOTEM:
+				return new CursedTotemSkill(activation, FUF_Parameters.GetParameter<ParameterElement>(skillData, "element", ParameterElement.Off), owner);
+			case MechanicsId.MESS:
+				return new MessSkill(activation, choose);
+			case MechanicsId.REGENERATE:
+				return new RegenerateSkill(activation, choose, FUF_Parameters.GetParameter<ParameterScope>(skillData, "scope", ParameterScope.All), owner);
+			case MechanicsId.SAP:
+				return new SapSkill(activation, owner);
+		}
 		string name = string.Concat(mechanics.ToString().Split('_').Select(part => part.Substring(0, 1) + part.Substring(1).ToLower())) + "Skill";
 		System.Type type = System.Type.GetType(name);
 		if (type == null || !typeof(ParameterSkill).IsAssignableFrom(type))
@@ -42,14 +64,14 @@ public abstract class ParameterSkill : Skill
 		skill.Value = FUF_Parameters.GetParameter<int>(skillData, "value", skill.Value);
 		skill.SelfDamage = FUF_Parameters.GetParameter<int>(skillData, "selfDamage", skill.SelfDamage);
 		skill.TurnAsh = FUF_Parameters.GetParameter<ParameterTurnToAsh>(skillData, "turnAsh", skill.TurnAsh);
-		skill.Owner = FUF_Parameters.GetParameter<ParameterOwner>(skillData, "owner", skill.Owner);
+		skill.Owner = owner;
 		skill.Scope = FUF_Parameters.GetParameter<ParameterScope>(skillData, "scope", skill.Scope);
 		skill.Element = FUF_Parameters.GetParameter<ParameterElement>(skillData, "element", skill.Element);
 		skill.ElementTarget = FUF_Parameters.GetParameter<ParameterElement>(skillData, "elementTarget", skill.ElementTarget);
 		skill.Comparison = FUF_Parameters.GetParameter<ParameterComparison>(skillData, "comparison", skill.Comparison);
-		skill.Result = FUF_Parameters.GetParameter<ParameterResult>(skillData, "result", skill.Result);
+		skill.Result = result;
 		skill.Random = FUF_Parameters.GetParameter<ParameterRandom>(skillData, "random", skill.Random);
-		skill.SetParameters((ParameterActivation)int.Parse(skillData["activation"].ToString()), FUF_Parameters.GetParameter<ParameterChoose>(skillData, "choose", ParameterChoose.False));
+		skill.SetParameters(activation, choose);
 		return skill;
 	}
 
