@@ -18,4 +18,10 @@ public static class ListHelper
 		builder.Append("]");
 		return builder.ToString();
 	}
+
+	/// <summary>The last item; the list must not be empty.</summary>
+	public static T GetLastElement<T>(this List<T> list)
+	{
+		return list[list.Count - 1];
+	}
 }

@@ -93,43 +93,66 @@ public class OnlineTests : SceneTest
         Assert.Empty(server.Matches.Searches);
     }
 
+    /// <summary>The game's side of the match found by Match: it is player 0; its opponent's messages are kept.</summary>
+    private ServerGameConnection Connect(List<GameMessage> arrived)
+    {
+        ServerGameConnection connection = new ServerGameConnection(0, other.User.Uuid, true);
+        connection.ShouldFlushAfterMessage = msg => msg.Type == GameMessageType.CARD_PUT_DONE;
+        connection.OnMessagesArrived += (c, messages) => arrived.AddRange(messages.Where(m => !m.IsSynchronizeMessage));
+        connection.StartConnection();
+        Engine.Frames(3);
+        return connection;
+    }
+
+    /// <summary>A batch of the second client's messages (it is player 1).</summary>
+    private static string Batch(int id, params GameMessage[] messages)
+    {
+        return id + ":" + StringEncoder.EncodeStringArray(messages.Select(m => m.Serialized()).ToArray());
+    }
+
+    private static GameMessage Put(int player, int card)
+    {
+        return new GameMessage(GameMessageType.ON_CARD_PUT, GameMessageParameter.Player, player, GameMessageParameter.CardId, card, GameMessageParameter.SlotId, 1);
+    }
+
     [Fact]
-    public void TheServerRelaysAMatchsBatchesAndSendsAgainTheOnesASideReportsMissing()
+    public void AMatchsMessagesReachTheOtherSideAndOneThatWentMissingIsSentAgain()
     {
         Match();
-        var pushed = new List<string>();
-        string[] resent = null;
-        SFSAPIResponses.onGameplayMessageReceived = parameters => pushed.Add(parameters.GetUtfString("d"));
+        var arrived = new List<GameMessage>();
+        ServerGameConnection connection = Connect(arrived);
 
-        SFSAPIRequests.GameplaySendMessage(-1, new int[0], 0, "0:mine", null);
+        connection.SendMessage(Put(0, 3));
+        connection.SendMessage(new GameMessage(GameMessageType.CARD_PUT_DONE, GameMessageParameter.Player, 0));
         Engine.Frames(3);
-        for (int id = 0; id < 3; id++)
-            other.Handle("gameplay_send_message", Params("lm", 0, "ml", new int[0], "id", id, "d", id + ":theirs"));
-        Engine.Frames(3);
-        SFSAPIRequests.GameplayCheckMessage(2, new[] { 1 }, true, (type, errorCode, parameters) => resent = parameters.GetUtfStringArray("dl"));
-        Engine.Frames(3);
+        List<GameMessage> relayed = ServerGameConnection.DecodeDataFromServer("", LastPush("gameplay_message").GetUtfString("d"));
+        other.Handle("gameplay_send_message", Params("lm", 0, "ml", new int[0], "id", 0, "d", Batch(0, Put(1, 10))));
+        // The push of batch 1 is lost on its way: the server has it, the game does not.
+        server.Matches.Games[0].Batches[1][1] = Batch(1, Put(1, 11));
+        other.Handle("gameplay_send_message", Params("lm", 0, "ml", new int[0], "id", 2, "d", Batch(2, Put(1, 12))));
+        Engine.Frames(5);
+        connection.FinishConnection(true);
 
-        Assert.Equal("0:mine", LastPush("gameplay_message").GetUtfString("d"));
-        Assert.Equal(new[] { "0:theirs", "1:theirs", "2:theirs" }, pushed);
-        Assert.Equal(new[] { "1:theirs" }, resent);
-        SFSAPIResponses.onGameplayMessageReceived = null;
+        Assert.Equal(new[] { Put(0, 3), new GameMessage(GameMessageType.CARD_PUT_DONE, GameMessageParameter.Player, 0) }, relayed);
+        Assert.Equal(new[] { Put(1, 10), Put(1, 11), Put(1, 12) }, arrived);
     }
 
     [Fact]
     public void TheResultIsRecordedOnceBothSidesReportTheSame()
     {
         Match();
-        var results = new List<SFSObject>();
+        ServerGameConnection connection = Connect(new List<GameMessage>());
+        GameResult? over = null;
+        connection.OnGameOver += (c, result, reason) => over = result;
 
-        SFSAPIRequests.GameplayNotifyGameOver((byte)GameResult.WinPlayer1, (byte)GameResultReason.Normal, -1, new int[0], (type, errorCode, parameters) => results.Add(parameters));
-        Engine.Frames(3);
-        Assert.Null(server.Matches.Games[0].Result);
+        connection.TryGameOver(GameResult.WinPlayer1, GameResultReason.Normal);
+        Engine.Frames(5);
+        Assert.Null(over);
         other.Handle("gameplay_game_over", Params("w", (byte)GameResult.WinPlayer1, "s", (byte)0, "lm", -1, "ml", new int[0]));
-        SFSAPIRequests.GameplayNotifyGameOver((byte)GameResult.WinPlayer1, (byte)GameResultReason.Normal, -1, new int[0], (type, errorCode, parameters) => results.Add(parameters));
-        Engine.Frames(3);
+        Engine.Frames(5);
+        connection.FinishConnection(true);
 
-        Assert.False(results[0].ContainsKey("w"));
-        Assert.Equal((byte)GameResult.WinPlayer1, results[1].GetByte("w"));
+        Assert.Equal(GameResult.WinPlayer1, over);
         Assert.Equal((byte)GameResult.WinPlayer1, LastPush("gameplay_game_over").GetByte("w"));
         Assert.Equal((byte)GameResult.WinPlayer1, server.Matches.Games[0].Result);
     }
