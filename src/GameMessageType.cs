@@ -231,5 +231,7 @@ public enum GameMessageType
 	BLOCK_DAMAGE_DONE,
 	ANIM_REMOVE_AND_REPLACE,
 	ANIM_RESET_RISK_AND_ELEMENT,
-	ANIM_CHANGE_ADDITIONAL_ACTIVATION_ELEMENT
+	ANIM_CHANGE_ADDITIONAL_ACTIVATION_ELEMENT,
+	/// <summary>No message; outside both numbered blocks.</summary>
+	NONE = -1
 }

@@ -158,6 +158,48 @@ public class OnlineTests : SceneTest
     }
 
     [Fact]
+    public void InAMatchWithTheOpponentOnTheServerEachSidesMovesReachTheOtherAndBothRecordTheResult()
+    {
+        Match();
+        CardData[] deck = Enumerable.Range(1, 6).Select(v => new CardData { Test = true, Element = CardElement.Fire, Value = v, CampaignValue = -1 }).ToArray();
+        GameOptions options = new GameOptions { Logic = new GameLogic(), Randomizer = new StandardLogicRandomizer(), Processor = new MessageProcessor(), Order = PlayerOrder.FirstPlayer0 };
+        options.Players[0] = new LocalPlayer();
+        options.Interfaces[0] = new AIInterface();
+        options.Players[1] = new ServerPlayer(found[0].UUID);
+        options.Users[0] = UserInterface.CurrentUser;
+        options.Users[1] = new User();
+        options.Cards[0] = deck;
+        options.Cards[1] = deck.Select(c => c.Clone()).ToArray();
+        options.HP[0] = options.HP[1] = 20;
+        GameManager game = new GameManager();
+
+        game.StartGame(options);
+        Engine.Frames(300);
+        List<GameMessage> fromDevice = otherPushes.Where(p => p.GetUtfString("cmd") == "gameplay_message")
+            .SelectMany(p => ServerGameConnection.DecodeDataFromServer("", p.GetUtfString("d"))).ToList();
+        int card = game.Data.Players[1].CardsHand[0];
+        other.Handle("gameplay_send_message", Params("lm", -1, "ml", new int[0], "id", 0, "d", Batch(0,
+            new GameMessage(GameMessageType.ON_CARD_PUT, GameMessageParameter.Player, 1, GameMessageParameter.CardId, card, GameMessageParameter.SlotId, (int)SlotID.Player2_Slot1),
+            new GameMessage(GameMessageType.CARD_PUT_DONE, GameMessageParameter.Player, 1))));
+        Engine.Frames(30);
+        SlotID put = game.Data.GetCardPosition(card);
+        other.Handle("gameplay_send_message", Params("lm", -1, "ml", new int[0], "id", 1, "d", Batch(1,
+            new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.Player, 1, GameMessageParameter.User, (int)GameResult.WinPlayer0, GameMessageParameter.Surrender, (int)GameResultReason.GaveUpWithButton))));
+        other.Handle("gameplay_game_over", Params("w", (byte)GameResult.WinPlayer0, "s", (byte)GameResultReason.GaveUpWithButton, "lm", -1, "ml", new int[0]));
+        Engine.Frames(30);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Contains(fromDevice, m => m.Type == GameMessageType.ON_CARD_PUT);
+        Assert.Contains(fromDevice, m => m.Type == GameMessageType.END_ROUND_DONE);
+        Assert.All(fromDevice, m => Assert.Equal(0, m.Player));
+        Assert.Equal(1, server.Matches.Games[0].TimerPlayer);
+        Assert.Equal(SlotID.Player2_Slot1, put);
+        Assert.Equal(GameResult.WinPlayer0, game.Data.Result);
+        Assert.Equal((byte)GameResult.WinPlayer0, server.Matches.Games[0].Result);
+        Assert.Null(SFSAPIData.UUIDToRejoin);
+    }
+
+    [Fact]
     public void AWaitingSearchRollsWhenItsTimeIsUpAndTheRollFindsTheOpponent()
     {
         SFSAPIRequests.StartCasualMatchmaking(found.Add, -1);
