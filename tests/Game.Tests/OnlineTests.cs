@@ -200,6 +200,29 @@ public class OnlineTests : SceneTest
     }
 
     [Fact]
+    public void AfterALostConnectionTheMatchIsRejoinedAndCaughtUpOrEndsWhenItsRoomIsGone()
+    {
+        Match();
+        var arrived = new List<GameMessage>();
+        ServerGameConnection connection = Connect(arrived);
+        GameResultReason? ended = null;
+        connection.OnGameOver += (c, result, reason) => ended = reason;
+
+        SFSAPICoreInternal.Instance.SetShouldReconnect("test", true);
+        other.Handle("gameplay_send_message", Params("lm", -1, "ml", new int[0], "id", 0, "d", Batch(0, Put(1, 10))));
+        Engine.Frames(10);
+        Assert.Equal(new[] { Put(1, 10) }, arrived);
+        Assert.Null(ended);
+
+        server.Matches.Games[0].Result = (byte)GameResult.WinPlayer1;
+        SFSAPICoreInternal.Instance.SetShouldReconnect("test", true);
+        Engine.Frames(10);
+        connection.FinishConnection(true);
+
+        Assert.Equal(GameResultReason.RoomError, ended);
+    }
+
+    [Fact]
     public void AWaitingSearchRollsWhenItsTimeIsUpAndTheRollFindsTheOpponent()
     {
         SFSAPIRequests.StartCasualMatchmaking(found.Add, -1);
