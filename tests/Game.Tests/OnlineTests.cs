@@ -223,6 +223,33 @@ public class OnlineTests : SceneTest
     }
 
     [Fact]
+    public void TheFlipOfTheCoinHandsOnBothDecksAndADeckSetTooLateLosesTheMatch()
+    {
+        Match();
+        ServerGameConnection connection = Connect(new List<GameMessage>());
+        CardData[] cards = CardsInterface.GetAllCards().Values.Take(3).ToArray();
+        CardData[] fromOpponent = null;
+        var tries = new List<GameResult>();
+        connection.OnCardsFromOpponentArrived += (c, opponentCards) => fromOpponent = opponentCards;
+
+        connection.SetCards(cards);
+        foreach (int late in new[] { 0, 1000 })
+        {
+            other.Handle("gameplay_set_cards", Params("cd", new GameMessage(GameMessageType.SYNC_FLIPCOIN_SET_CARDS, GameMessageParameter.Player, 1,
+                GameMessageParameter.Cards, PlayerInfoHelper.PackCardList(cards, true),
+                GameMessageParameter.Time, StringEncoder.EncodeDateTime(System.DateTime.UtcNow.AddSeconds(late))).Serialized()));
+            connection.TryGame((c, playerCards, opponentCards, result) => tries.Add(result));
+            Engine.Frames(5);
+        }
+        connection.FinishConnection(true);
+
+        GameMessage sent = GameMessage.Deserialize(LastPush("gameplay_cards").GetUtfString("cd"));
+        Assert.Equal(cards.Select(c => c.Id), PlayerInfoHelper.UnpackCardList(sent.IntTableParameters[GameMessageParameter.Cards]).Select(c => c.Id));
+        Assert.Equal(cards.Select(c => c.Id), fromOpponent.Select(c => c.Id));
+        Assert.Equal(new[] { GameResult.NotSpecified, GameResult.WinPlayer0 }, tries);
+    }
+
+    [Fact]
     public void AWaitingSearchRollsWhenItsTimeIsUpAndTheRollFindsTheOpponent()
     {
         SFSAPIRequests.StartCasualMatchmaking(found.Add, -1);
