@@ -56,7 +56,7 @@ public class DeckMessageHelperForKinesis
 		
 		data ["card_list"] = card_list;
 
-		// A Casual game that has a TemporaryEventGameComponent is reported as an event ("ME").
+		// A Casual game that has a TourmentEventGameComponent is reported as an event ("ME").
 		// Game types not listed here give "unsupported".
 		data ["game_mode"] = translateGameTypeName(game);
 
@@ -117,7 +117,7 @@ public class DeckMessageHelperForKinesis
 	private static string translateGameTypeName(GameManager game){
 		switch (game.Options.CurrentGameType) {
 		case GameType.Casual:
-			if(game.GetComponent<TemporaryEventGameComponent>() != null){
+			if(game.GetComponent<TourmentEventGameComponent>() != null){
 				return GAME_TYPE_EVENT;
 			}else
 				return GAME_TYPE_CASUAL;
