@@ -77,6 +77,15 @@ public class Loading : MonoBehaviour
 		}
 	}
 
+	/// <summary>After a change of language: the executors put their texts in the new language.</summary>
+	public void AfterTranslation(Language language)
+	{
+		foreach (LoadingExecutor executor in new HashSet<LoadingExecutor>(Executors))
+		{
+			executor.AfterTranslation(language);
+		}
+	}
+
 	// Area E (card album):
 	/// <summary>Shows the loading screen in a mode (the executor of that index).</summary>
 	public void Show(object owner, LoadingMode mode)

@@ -66,8 +66,9 @@ public class ProfileTests : SceneTest
         user.RecalculateCardsValues();
         user.CardToForge = cards[2];
         user.CardsToMelt.Add(cards[1]);
+        user.OwnedAvatars.Add(6);
 
-        SubParser[] parsers = { new CardsAlbumParser(), new ForgeParser() };
+        SubParser[] parsers = { new CardsAlbumParser(), new ForgeParser(), new AvatarPlayerInfoParser() };
         SFSObject playerInfo = new SFSObject();
         foreach (SubParser parser in parsers)
         {
@@ -87,6 +88,13 @@ public class ProfileTests : SceneTest
         Assert.Null(read.ForgeCardToClaim);
         Assert.Equal(Describe(new[] { user.CardToForge }), Describe(new[] { read.CardToForge }));
         Assert.Equal(Describe(user.CardsToMelt), Describe(read.CardsToMelt));
+        // Each faction's default avatar joins the owned ones; the factionless default is the avatar of a player
+        // without a faction.
+        Assert.Equal(new[] { 6, 1, 3, 4, 5 }, read.OwnedAvatars);
+        Assert.Equal(0, read.AvatarID);
+        User factionless = new User();
+        new AvatarPlayerInfoParser().Parse(playerInfo, ref factionless, 1);
+        Assert.Equal(1, factionless.AvatarID);
     }
 
     [Fact]
@@ -131,5 +139,27 @@ public class ProfileTests : SceneTest
         Assert.Empty(playerInfo.GetAndDecodeIntArray("e"));
         Assert.Equal(new[] { "a:b", "", "1,2" }, playerInfo.GetAndDecodeStringArray("a"));
         Assert.Null(playerInfo.GetAndDecodeString("missing"));
+    }
+
+    [Fact]
+    public void TheStatisticsCountTheLastGamesLostAndTheDistinctHeroesCraftedFirst()
+    {
+        MainParser.Parse();
+        var statistics = new UserStatistics { WinsInRankingGame = 2, LoosesInRankingGame = 1, LastRankingGameResults = new[] { false, true, false, false } };
+        Assert.Equal(66, (int)statistics.WinLoseRatio);
+        Assert.Equal(new[] { 0, 66, 75, 75 }, new[] { 0, 3, 4, 10 }.Select(statistics.GetLostGamesPercent));
+
+        // Two crafted copies of one hero count once; the base hero is no crafted one.
+        User user = new User();
+        CardData hero = CardsInterface.GetAllCards().Values.First(c => c.Type == CardType.Hero);
+        CardData crafted = hero.Clone();
+        crafted.Id |= 1 << 30;
+        CardData other = crafted.Clone();
+        other.Skills.Clear();
+        user.CardsAlbum.AddRange(new[] { hero.Clone(), crafted, crafted.Clone(), other });
+        statistics.FirstCraftedHeroes.Add(crafted.GetUniqueID());
+
+        Assert.Equal(2, statistics.GetNumberOfFirstCraftedHeroesByAll(user));
+        Assert.Equal(1, statistics.GetNumberOfFirstCraftedHeroesByUser(user));
     }
 }
