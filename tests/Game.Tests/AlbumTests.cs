@@ -7,14 +7,26 @@ using Xunit;
 /// <summary>
 /// The card album's screens from the start: the forge (forge and melt), the decraft and the card choose window.
 /// </summary>
-/// Runs after the other classes: a transform group that the album's screens leave held is not released by Engine.Reset (see the report).
-public class ZAlbumTests : SceneTest
+public class AlbumTests : SceneTest
 {
     private readonly Server server = Server.Start();
 
-    public ZAlbumTests()
+    public AlbumTests()
     {
         BuildConfig.ReadFromFile();
+    }
+
+    /// <summary>
+    /// The big buttons go first: their OnDestroy asks TransformManager.Instance, which Engine.Reset would otherwise
+    /// create anew while it clears the scene, leaving the next test a manager outside the scene.
+    /// </summary>
+    public override void Dispose()
+    {
+        foreach (BigButton button in Object.FindObjectsOfType<BigButton>())
+        {
+            Object.DestroyImmediate(button.gameObject);
+        }
+        base.Dispose();
     }
 
     /// <summary>Starts the game and gives the player bars, gold and a copy of each card (the first of each type asked).</summary>
