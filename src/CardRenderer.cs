@@ -47,9 +47,13 @@ public class CardRenderer : MonoBehaviour
 		return new List<Skill>(card.Skills);
 	}
 
-	/// <summary>Writes the card's name, wrapped or made smaller as NameTextMode says when it is long.</summary>
+	/// <summary>
+	/// Sets the face up for the card: its small image on ImageObject (a screen may swap in the big one) and its name,
+	/// wrapped or made smaller as NameTextMode says when it is long.
+	/// </summary>
 	public void SetName(CardData card)
 	{
+		ImageObject.GetComponent<Renderer>().material.mainTexture = CardManager.Instance.ImageManager.GetSmallTexture(card.ImageId);
 		string name = card.Name;
 		if (name.Length > NameLength && NameTextMode == NameTextWrapMode.Wrap)
 		{

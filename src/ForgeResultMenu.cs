@@ -669,7 +669,7 @@ public class ForgeResultMenu : MenuEventCallback
         ghostCopy.transform.position = cardFrom.transform.position;
         ghostCopy.transform.rotation = cardFrom.transform.rotation;
         ghostCopy.transform.localScale = cardFrom.transform.localScale;
-        ghostCopy.GetComponent<Renderer>().material = Resources.Load(materialPath) as Material;
+        ghostCopy.GetComponent<Renderer>().material = Resources.Load<Material>(materialPath);
         ghostCopy.GetComponent<Renderer>().sharedMaterial.mainTexture = cardFrom.TextureSprite.Texture;
         ghostCopy.GetComponent<MeshFilter>().mesh.uv = cardFrom.TextureSprite.RectUV;
 

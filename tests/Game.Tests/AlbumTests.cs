@@ -78,7 +78,7 @@ public class AlbumTests : SceneTest
     }
 
     [Fact]
-    public void ACardDraggedIntoTheForgeAndConfirmedIsAddedToTheAlbumForItsPriceInBars()
+    public void ACardDraggedIntoTheForgeAndConfirmedCostsItsPriceInBarsAndIsClaimedIntoTheAlbum()
     {
         User user = StartGame(1000, 0, CardType.Mercenary);
         CardData card = user.CardsAlbum[0];
@@ -93,7 +93,16 @@ public class AlbumTests : SceneTest
         Assert.Equal(1000 - price, user.Bars);
         Assert.True(Engine.Exceptions.Count == 0, string.Join("\n----\n", Engine.Exceptions.Select(e => e.ToString())));
         Assert.Equal("ForgeResult", MainMenuManager.Instance.TopMenuName);
+        CardData forged = user.ForgeCardToClaim;
+        Assert.Equal(card.Id, forged.Id);
 
+        Engine.Frames(200);
+        Tap(MainMenuManager.Instance.TopMenu.GetComponentInChildren<RectangleButton>().gameObject);
+        Engine.Frames(10);
+        Assert.Contains(forged, user.CardsAlbum);
+        Assert.Equal(2, user.CardsAlbum.Count);
+        Assert.Null(user.ForgeCardToClaim);
+        Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
         Assert.Empty(Engine.Exceptions);
     }
 }
