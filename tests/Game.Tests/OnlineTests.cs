@@ -93,45 +93,160 @@ public class OnlineTests : SceneTest
         Assert.Empty(server.Matches.Searches);
     }
 
+    /// <summary>The game's side of the match found by Match: it is player 0; its opponent's messages are kept.</summary>
+    private ServerGameConnection Connect(List<GameMessage> arrived)
+    {
+        ServerGameConnection connection = new ServerGameConnection(0, other.User.Uuid, true);
+        connection.ShouldFlushAfterMessage = msg => msg.Type == GameMessageType.CARD_PUT_DONE;
+        connection.OnMessagesArrived += (c, messages) => arrived.AddRange(messages.Where(m => !m.IsSynchronizeMessage));
+        connection.StartConnection();
+        Engine.Frames(3);
+        return connection;
+    }
+
+    /// <summary>A batch of the second client's messages (it is player 1).</summary>
+    private static string Batch(int id, params GameMessage[] messages)
+    {
+        return id + ":" + StringEncoder.EncodeStringArray(messages.Select(m => m.Serialized()).ToArray());
+    }
+
+    private static GameMessage Put(int player, int card)
+    {
+        return new GameMessage(GameMessageType.ON_CARD_PUT, GameMessageParameter.Player, player, GameMessageParameter.CardId, card, GameMessageParameter.SlotId, 1);
+    }
+
     [Fact]
-    public void TheServerRelaysAMatchsBatchesAndSendsAgainTheOnesASideReportsMissing()
+    public void AMatchsMessagesReachTheOtherSideAndOneThatWentMissingIsSentAgain()
     {
         Match();
-        var pushed = new List<string>();
-        string[] resent = null;
-        SFSAPIResponses.onGameplayMessageReceived = parameters => pushed.Add(parameters.GetUtfString("d"));
+        var arrived = new List<GameMessage>();
+        ServerGameConnection connection = Connect(arrived);
 
-        SFSAPIRequests.GameplaySendMessage(-1, new int[0], 0, "0:mine", null);
+        connection.SendMessage(Put(0, 3));
+        connection.SendMessage(new GameMessage(GameMessageType.CARD_PUT_DONE, GameMessageParameter.Player, 0));
         Engine.Frames(3);
-        for (int id = 0; id < 3; id++)
-            other.Handle("gameplay_send_message", Params("lm", 0, "ml", new int[0], "id", id, "d", id + ":theirs"));
-        Engine.Frames(3);
-        SFSAPIRequests.GameplayCheckMessage(2, new[] { 1 }, true, (type, errorCode, parameters) => resent = parameters.GetUtfStringArray("dl"));
-        Engine.Frames(3);
+        List<GameMessage> relayed = ServerGameConnection.DecodeDataFromServer("", LastPush("gameplay_message").GetUtfString("d"));
+        other.Handle("gameplay_send_message", Params("lm", 0, "ml", new int[0], "id", 0, "d", Batch(0, Put(1, 10))));
+        // The push of batch 1 is lost on its way: the server has it, the game does not.
+        server.Matches.Games[0].Batches[1][1] = Batch(1, Put(1, 11));
+        other.Handle("gameplay_send_message", Params("lm", 0, "ml", new int[0], "id", 2, "d", Batch(2, Put(1, 12))));
+        Engine.Frames(5);
+        connection.FinishConnection(true);
 
-        Assert.Equal("0:mine", LastPush("gameplay_message").GetUtfString("d"));
-        Assert.Equal(new[] { "0:theirs", "1:theirs", "2:theirs" }, pushed);
-        Assert.Equal(new[] { "1:theirs" }, resent);
-        SFSAPIResponses.onGameplayMessageReceived = null;
+        Assert.Equal(new[] { Put(0, 3), new GameMessage(GameMessageType.CARD_PUT_DONE, GameMessageParameter.Player, 0) }, relayed);
+        Assert.Equal(new[] { Put(1, 10), Put(1, 11), Put(1, 12) }, arrived);
     }
 
     [Fact]
     public void TheResultIsRecordedOnceBothSidesReportTheSame()
     {
         Match();
-        var results = new List<SFSObject>();
+        ServerGameConnection connection = Connect(new List<GameMessage>());
+        GameResult? over = null;
+        connection.OnGameOver += (c, result, reason) => over = result;
 
-        SFSAPIRequests.GameplayNotifyGameOver((byte)GameResult.WinPlayer1, (byte)GameResultReason.Normal, -1, new int[0], (type, errorCode, parameters) => results.Add(parameters));
-        Engine.Frames(3);
-        Assert.Null(server.Matches.Games[0].Result);
+        connection.TryGameOver(GameResult.WinPlayer1, GameResultReason.Normal);
+        Engine.Frames(5);
+        Assert.Null(over);
         other.Handle("gameplay_game_over", Params("w", (byte)GameResult.WinPlayer1, "s", (byte)0, "lm", -1, "ml", new int[0]));
-        SFSAPIRequests.GameplayNotifyGameOver((byte)GameResult.WinPlayer1, (byte)GameResultReason.Normal, -1, new int[0], (type, errorCode, parameters) => results.Add(parameters));
-        Engine.Frames(3);
+        Engine.Frames(5);
+        connection.FinishConnection(true);
 
-        Assert.False(results[0].ContainsKey("w"));
-        Assert.Equal((byte)GameResult.WinPlayer1, results[1].GetByte("w"));
+        Assert.Equal(GameResult.WinPlayer1, over);
         Assert.Equal((byte)GameResult.WinPlayer1, LastPush("gameplay_game_over").GetByte("w"));
         Assert.Equal((byte)GameResult.WinPlayer1, server.Matches.Games[0].Result);
+    }
+
+    [Fact]
+    public void InAMatchWithTheOpponentOnTheServerEachSidesMovesReachTheOtherAndBothRecordTheResult()
+    {
+        Match();
+        CardData[] deck = Enumerable.Range(1, 6).Select(v => new CardData { Test = true, Element = CardElement.Fire, Value = v, CampaignValue = -1 }).ToArray();
+        GameOptions options = new GameOptions { Logic = new GameLogic(), Randomizer = new StandardLogicRandomizer(), Processor = new MessageProcessor(), Order = PlayerOrder.FirstPlayer0 };
+        options.Players[0] = new LocalPlayer();
+        options.Interfaces[0] = new AIInterface();
+        options.Players[1] = new ServerPlayer(found[0].UUID);
+        options.Users[0] = UserInterface.CurrentUser;
+        options.Users[1] = new User();
+        options.Cards[0] = deck;
+        options.Cards[1] = deck.Select(c => c.Clone()).ToArray();
+        options.HP[0] = options.HP[1] = 20;
+        GameManager game = new GameManager();
+
+        game.StartGame(options);
+        Engine.Frames(300);
+        List<GameMessage> fromDevice = otherPushes.Where(p => p.GetUtfString("cmd") == "gameplay_message")
+            .SelectMany(p => ServerGameConnection.DecodeDataFromServer("", p.GetUtfString("d"))).ToList();
+        int card = game.Data.Players[1].CardsHand[0];
+        other.Handle("gameplay_send_message", Params("lm", -1, "ml", new int[0], "id", 0, "d", Batch(0,
+            new GameMessage(GameMessageType.ON_CARD_PUT, GameMessageParameter.Player, 1, GameMessageParameter.CardId, card, GameMessageParameter.SlotId, (int)SlotID.Player2_Slot1),
+            new GameMessage(GameMessageType.CARD_PUT_DONE, GameMessageParameter.Player, 1))));
+        Engine.Frames(30);
+        SlotID put = game.Data.GetCardPosition(card);
+        other.Handle("gameplay_send_message", Params("lm", -1, "ml", new int[0], "id", 1, "d", Batch(1,
+            new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.Player, 1, GameMessageParameter.User, (int)GameResult.WinPlayer0, GameMessageParameter.Surrender, (int)GameResultReason.GaveUpWithButton))));
+        other.Handle("gameplay_game_over", Params("w", (byte)GameResult.WinPlayer0, "s", (byte)GameResultReason.GaveUpWithButton, "lm", -1, "ml", new int[0]));
+        Engine.Frames(30);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Contains(fromDevice, m => m.Type == GameMessageType.ON_CARD_PUT);
+        Assert.Contains(fromDevice, m => m.Type == GameMessageType.END_ROUND_DONE);
+        Assert.All(fromDevice, m => Assert.Equal(0, m.Player));
+        Assert.Equal(1, server.Matches.Games[0].TimerPlayer);
+        Assert.Equal(SlotID.Player2_Slot1, put);
+        Assert.Equal(GameResult.WinPlayer0, game.Data.Result);
+        Assert.Equal((byte)GameResult.WinPlayer0, server.Matches.Games[0].Result);
+        Assert.Null(SFSAPIData.UUIDToRejoin);
+    }
+
+    [Fact]
+    public void AfterALostConnectionTheMatchIsRejoinedAndCaughtUpOrEndsWhenItsRoomIsGone()
+    {
+        Match();
+        var arrived = new List<GameMessage>();
+        ServerGameConnection connection = Connect(arrived);
+        GameResultReason? ended = null;
+        connection.OnGameOver += (c, result, reason) => ended = reason;
+
+        SFSAPICoreInternal.Instance.SetShouldReconnect("test", true);
+        other.Handle("gameplay_send_message", Params("lm", -1, "ml", new int[0], "id", 0, "d", Batch(0, Put(1, 10))));
+        Engine.Frames(10);
+        Assert.Equal(new[] { Put(1, 10) }, arrived);
+        Assert.Null(ended);
+
+        server.Matches.Games[0].Result = (byte)GameResult.WinPlayer1;
+        SFSAPICoreInternal.Instance.SetShouldReconnect("test", true);
+        Engine.Frames(10);
+        connection.FinishConnection(true);
+
+        Assert.Equal(GameResultReason.RoomError, ended);
+    }
+
+    [Fact]
+    public void TheFlipOfTheCoinHandsOnBothDecksAndADeckSetTooLateLosesTheMatch()
+    {
+        Match();
+        ServerGameConnection connection = Connect(new List<GameMessage>());
+        CardData[] cards = CardsInterface.GetAllCards().Values.Take(3).ToArray();
+        CardData[] fromOpponent = null;
+        var tries = new List<GameResult>();
+        connection.OnCardsFromOpponentArrived += (c, opponentCards) => fromOpponent = opponentCards;
+
+        connection.SetCards(cards);
+        foreach (int late in new[] { 0, 1000 })
+        {
+            other.Handle("gameplay_set_cards", Params("cd", new GameMessage(GameMessageType.SYNC_FLIPCOIN_SET_CARDS, GameMessageParameter.Player, 1,
+                GameMessageParameter.Cards, PlayerInfoHelper.PackCardList(cards, true),
+                GameMessageParameter.Time, StringEncoder.EncodeDateTime(System.DateTime.UtcNow.AddSeconds(late))).Serialized()));
+            connection.TryGame((c, playerCards, opponentCards, result) => tries.Add(result));
+            Engine.Frames(5);
+        }
+        connection.FinishConnection(true);
+
+        GameMessage sent = GameMessage.Deserialize(LastPush("gameplay_cards").GetUtfString("cd"));
+        Assert.Equal(cards.Select(c => c.Id), PlayerInfoHelper.UnpackCardList(sent.IntTableParameters[GameMessageParameter.Cards]).Select(c => c.Id));
+        Assert.Equal(cards.Select(c => c.Id), fromOpponent.Select(c => c.Id));
+        Assert.Equal(new[] { GameResult.NotSpecified, GameResult.WinPlayer0 }, tries);
     }
 
     [Fact]
