@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -9,6 +10,9 @@ public class StartMenu : MonoBehaviour
 {
 	/// <summary>The loading screen's owner while CheckSocialAndLogin runs.</summary>
 	private static readonly object loginLoading = new object();
+
+	/// <summary>The menu of the tutorial book, the first screen of a new player.</summary>
+	private const string TutorialBook = "FUF_BookMenu";
 
 	void Start()
 	{
@@ -51,6 +55,7 @@ public class StartMenu : MonoBehaviour
 					SFSAPIRequests.LoadFriendList(delegate(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode friendsErrorCode, Sfs2X.Entities.Data.SFSObject parameters)
 					{
 						Loading.Instance.Hide(loginLoading);
+						ShowTutorialBookToNewPlayer();
 					});
 				});
 			});
@@ -148,5 +153,29 @@ public class StartMenu : MonoBehaviour
 		{
 			retry();
 		});
+	}
+
+	/// <summary>
+	/// A new player (the first user flow not begun) gets the tutorial book; a player logged in again who has begun it
+	/// leaves the book.
+	/// </summary>
+	private static void ShowTutorialBookToNewPlayer()
+	{
+		FUFStatus fuf = UserInterface.CurrentUser.FUF_Status;
+		bool isNew = !fuf.IsFinished && fuf.NextMission == 0;
+		Dictionary<string, TouchMenuManager> menus = MainMenuManager.Instance.Menus;
+		bool isOpen = menus.ContainsKey(TutorialBook) && menus[TutorialBook].IsActive;
+		if (isNew && !isOpen)
+		{
+			if (!menus.ContainsKey(TutorialBook))
+			{
+				MainMenuManager.Instance.CreateDynamicMenu(TutorialBook);
+			}
+			MainMenuManager.Instance.AddActiveMenu(TutorialBook);
+		}
+		else if (!isNew && isOpen)
+		{
+			MainMenuManager.Instance.CloseMenu(TutorialBook);
+		}
 	}
 }

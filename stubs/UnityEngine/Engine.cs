@@ -46,7 +46,8 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets all state: a fresh scene, for tests.</summary>
         public static void Reset()
         {
-            foreach (GameObject r in roots.ToList()) DestroyNow(r);
+            // Objects that an OnDestroy makes while the scene is cleared (a manager asked for anew) go too.
+            for (int pass = 0; pass < 10 && roots.Count > 0; pass++) foreach (GameObject r in roots.ToList()) DestroyNow(r);
             roots.Clear(); pendingStart.Clear(); coroutines.Clear(); pendingDestroy.Clear(); invocations.Clear(); Exceptions.Clear();
             Time.Reset();
             Input.Reset();

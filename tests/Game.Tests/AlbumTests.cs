@@ -34,6 +34,7 @@ public class AlbumTests : SceneTest
     {
         StartScene.Create();
         Engine.Frames(10);
+        LeaveTutorialBook();
         User user = UserInterface.CurrentUser;
         user.Bars = bars;
         user.Gold = gold;

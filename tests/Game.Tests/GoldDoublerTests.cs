@@ -16,6 +16,7 @@ public class GoldDoublerTests : SceneTest
         StartScene.Create();
         new GameObject("SwrveComponent", typeof(SwrveComponent));
         Engine.Frames(10);
+        LeaveTutorialBook();
         Assert.Empty(Engine.Exceptions);
     }
 

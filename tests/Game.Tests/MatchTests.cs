@@ -219,7 +219,8 @@ public class MatchTests : SceneTest
 	public void TheInMatchScreenPutsATappedHandCardIntoATappedSlotAndEndsTheRoundByItsButton()
 	{
 		StartScene.Create();
-		Engine.Frames(2);
+		Engine.Frames(10);
+		LeaveTutorialBook();
 		GameOptions options = AiOptions(Ashes(), Ashes(), 8);
 		options.Interfaces[0] = new GuiPlayerInterface();
 		options.ProcessorInterface = new GuiMessageProcessorInterface();
@@ -338,6 +339,7 @@ public class MatchTests : SceneTest
 		BuildConfig.ReadFromFile();
 		StartScene.Create();
 		Engine.Frames(10);
+		LeaveTutorialBook();
 	}
 
 	/// <summary>The device player's move by taps: the first hand card into the first free table slot, else the end of the round.</summary>

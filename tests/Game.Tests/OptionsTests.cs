@@ -204,4 +204,22 @@ public class OptionsTests : SceneTest
         Assert.Equal("Sprache", listener.text);
         Assert.Equal("de", server.Accounts.Single().Language);
     }
+
+    [Fact]
+    public void ANewDeviceSeesTheTutorialBookAndTheCardPutOnItStartsMissionZero()
+    {
+        StartGame();
+        Assert.Equal("FUF_BookMenu", MainMenuManager.Instance.TopMenuName);
+        FUF_BookMenu book = (FUF_BookMenu)MainMenuManager.Instance.TopMenu.EventCallback;
+        Engine.Frames(220);
+        Assert.False(Loading.Instance.IsEnabled);
+
+        Input.Drag(OnScreen(book.Camera3D, book.BookCard.AttachedCard.gameObject), OnScreen(book.Camera3D, book.Book.Slot.gameObject), 10);
+        Engine.Frames(400);
+
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        Assert.Contains("fuf.prologue_0.open_book", SwrveComponent.Instance.SDK.NamedEvents);
+        Assert.Equal(0, GameScene.Instance.Game.Options.FUFMissionNumber);
+        Assert.False(MainMenuManager.Instance.Menus["FUF_BookMenu"].IsActive);
+    }
 }

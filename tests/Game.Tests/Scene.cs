@@ -27,4 +27,18 @@ public abstract class SceneTest : IDisposable
         Engine.Reset();
         Directory.Delete(DataRoot, true);
     }
+
+    /// <summary>
+    /// For tests of the screens after the tutorial: the start gives a new device's player the tutorial book
+    /// (FUF_BookMenu), which holds the loading screen through its entry animation. This closes the book and lets the
+    /// loading screen go.
+    /// </summary>
+    protected static void LeaveTutorialBook()
+    {
+        if (MainMenuManager.Instance.Menus.TryGetValue("FUF_BookMenu", out TouchMenuManager book) && book.IsActive)
+        {
+            MainMenuManager.Instance.CloseMenu("FUF_BookMenu");
+            Loading.Instance.Hide(book.EventCallback);
+        }
+    }
 }

@@ -26,6 +26,7 @@ public class ServerTests : SceneTest
     {
         StartScene.Create();
         Engine.Frames(10);
+        LeaveTutorialBook();
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -148,7 +149,8 @@ public class ServerTests : SceneTest
         }
         Vector3 button = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(dialog.Buttons[0].transform.position);
         Input.Tap(button.x, button.y);
-        RunUntil(() => SFSAPIData.CurrentBundleVersion == 1026 && !Loading.Instance.IsEnabled);
+        RunUntil(() => SFSAPIData.CurrentBundleVersion == 1026 && MainMenuManager.Instance.Menus.ContainsKey("FUF_BookMenu"));
+        LeaveTutorialBook();
 
         Assert.Empty(Engine.Exceptions);
         Assert.Equal(40, MissionsInterface.GetMissionById(1).OpponentHP);

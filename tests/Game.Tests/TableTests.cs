@@ -34,6 +34,8 @@ public class TableTests : SceneTest
     private static DynamicTable OpenTable()
     {
         StartScene.Create();
+        Engine.Frames(10);
+        LeaveTutorialBook();
         MainMenuManager.Instance.CreateDynamicMenu("TableTestMenu");
         MainMenuManager.Instance.AddActiveMenu("TableTestMenu");
         return ((TableTestMenu)MainMenuManager.Instance.Menus["TableTestMenu"].EventCallback).Table;
