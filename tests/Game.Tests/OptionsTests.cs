@@ -222,4 +222,50 @@ public class OptionsTests : SceneTest
         Assert.Equal(0, GameScene.Instance.Game.Options.FUFMissionNumber);
         Assert.False(MainMenuManager.Instance.Menus["FUF_BookMenu"].IsActive);
     }
+
+    private static void TapOn(GameObject obj, Vector3 shift)
+    {
+        Vector3 point = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(obj.transform.position + shift);
+        Input.Tap(point.x, point.y);
+        Engine.Frames(10);
+    }
+
+    [Fact]
+    public void TheBooksLoginButtonOpensTheTokenWindowAndItsSocialButtonLogsOutAndInAgain()
+    {
+        StartGame();
+        FUF_BookMenu book = (FUF_BookMenu)MainMenuManager.Instance.TopMenu.EventCallback;
+        string uuid = UserInterface.CurrentUser.UUID;
+
+        TapOn(book.LoginButton.gameObject, new Vector3(0.2f, 0f, 0f));
+        TokenWindow window = UnityEngine.Object.FindObjectOfType<TokenWindow>();
+        Assert.True(window != null && window.IsActive);
+        window.Hide();
+        Engine.Frames(2);
+        TapOn(book.transform.Find("SocialButton").gameObject, Vector3.zero);
+
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        Assert.Equal(2, SwrveComponent.Instance.SDK.UserUpdates.Count); // the profile was loaded again after the new login
+        Assert.NotEqual(uuid, UserInterface.CurrentUser.UUID); // the logout let the device go, so it logged in anew
+        Assert.Equal(2, server.Accounts.Count);
+        Assert.Equal("FUF_BookMenu", MainMenuManager.Instance.TopMenuName);
+    }
+
+    [Fact]
+    public void ACardDroppedAwayFromTheBookFliesBackAndStartsNothing()
+    {
+        StartGame();
+        FUF_BookMenu book = (FUF_BookMenu)MainMenuManager.Instance.TopMenu.EventCallback;
+        Engine.Frames(220);
+        Vector3 start = book.BookCard.AttachedCard.transform.position;
+
+        Vector2 from = OnScreen(book.Camera3D, book.BookCard.AttachedCard.gameObject);
+        Input.Drag(from, from + new Vector2(300f, 0f), 10);
+        Engine.Frames(30);
+
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        Assert.Equal(FUF_BookCard.State.Idle, book.BookCard.CurrentState);
+        Assert.Equal(start, book.BookCard.AttachedCard.transform.position);
+        Assert.DoesNotContain("fuf.prologue_0.open_book", SwrveComponent.Instance.SDK.NamedEvents);
+    }
 }
