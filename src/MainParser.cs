@@ -66,6 +66,10 @@ public static class MainParser
 		{
 			QuestsConfiguration = (Dictionary<string, object>)configuration[QuestsKey];
 		}
+		if (configuration.ContainsKey("avatars"))
+		{
+			AvatarInterface.Load((List<object>)configuration["avatars"]);
+		}
 	}
 
 	private const string AwardsKey = "awards";
