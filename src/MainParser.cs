@@ -58,6 +58,10 @@ public static class MainParser
 		{
 			CampaignInterface.Load((List<object>)configuration[ChaptersKey]);
 		}
+		if (configuration.ContainsKey("avatars"))
+		{
+			AvatarInterface.Load((List<object>)configuration["avatars"]);
+		}
 		if (configuration.ContainsKey(AwardsKey))
 		{
 			AwardsInterface.Load((List<object>)configuration[AwardsKey]);
@@ -65,10 +69,6 @@ public static class MainParser
 		if (configuration.ContainsKey(QuestsKey))
 		{
 			QuestsConfiguration = (Dictionary<string, object>)configuration[QuestsKey];
-		}
-		if (configuration.ContainsKey("avatars"))
-		{
-			AvatarInterface.Load((List<object>)configuration["avatars"]);
 		}
 	}
 
