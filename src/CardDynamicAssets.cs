@@ -23,4 +23,11 @@ public static class CardDynamicAssets
 	{
 		return AssetQualityManager.Instance.Quality == AssetQuality.High ? 2f : 1f;
 	}
+
+	/// <summary>True when the screen's shape is nearer an iPad's 3:4 than a phone's 9:16.</summary>
+	public static bool IsIpadAspect()
+	{
+		float aspect = (float)Mathf.Min(Screen.width, Screen.height) / Mathf.Max(Screen.width, Screen.height);
+		return aspect > 0.5f * (3f / 4f + 9f / 16f);
+	}
 }

@@ -26,4 +26,58 @@ public static class EventInterface
 	{
 		return events.Find(e => e.ID == id);
 	}
+
+	/// <summary>
+	/// Reads the configuration's "events", tournament events each: "eventId", "titleId", "descriptionId", "start" and
+	/// "end" (milliseconds since 1970, UTC), "baseValue", "isSpecial", "useBonusForRanking",
+	/// "useBonusForParticipation", and "participationRewards" and "championRewards" (tier to award ids). An event's
+	/// status is where the synchronized time stands against its start and end. The list read replaces the one before.
+	/// </summary>
+	public static void Load(List<object> entries)
+	{
+		events.Clear();
+		System.DateTime now = SmartfoxScheduler.Instance.GetSynchronizedTime();
+		foreach (Dictionary<string, object> entry in entries)
+		{
+			TourmentEventData data = new TourmentEventData();
+			data.ID = ReadInt(entry, "eventId");
+			data.TitleTextID = ReadInt(entry, "titleId");
+			data.DescriptionTextID = ReadInt(entry, "descriptionId");
+			System.DateTime start = Epoch.AddMilliseconds(ReadLong(entry, "start"));
+			data.EndTime = Epoch.AddMilliseconds(ReadLong(entry, "end"));
+			data.Status = now < start ? EventStatus.Future : (now < data.EndTime ? EventStatus.Present : EventStatus.Past);
+			data.BaseValue = ReadInt(entry, "baseValue");
+			data.IsSpecial = ReadInt(entry, "isSpecial") == 1;
+			data.UseBonusForRanking = ReadInt(entry, "useBonusForRanking") == 1;
+			data.UseBonusForParticipation = ReadInt(entry, "useBonusForParticipation") == 1;
+			data.ParticipationRewards = ReadRewards(entry, "participationRewards");
+			data.ChampionRewards = ReadRewards(entry, "championRewards");
+			events.Add(data);
+		}
+	}
+
+	private static readonly System.DateTime Epoch = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+
+	private static long ReadLong(Dictionary<string, object> entry, string key)
+	{
+		return entry.ContainsKey(key) ? long.Parse(entry[key].ToString()) : 0L;
+	}
+
+	private static int ReadInt(Dictionary<string, object> entry, string key)
+	{
+		return (int)ReadLong(entry, key);
+	}
+
+	private static Dictionary<int, List<int>> ReadRewards(Dictionary<string, object> entry, string key)
+	{
+		Dictionary<int, List<int>> rewards = new Dictionary<int, List<int>>();
+		if (entry.ContainsKey(key))
+		{
+			foreach (KeyValuePair<string, object> tier in (Dictionary<string, object>)entry[key])
+			{
+				rewards[int.Parse(tier.Key)] = ((List<object>)tier.Value).ConvertAll(id => int.Parse(id.ToString()));
+			}
+		}
+		return rewards;
+	}
 }

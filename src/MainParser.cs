@@ -70,6 +70,18 @@ public static class MainParser
 		{
 			QuestsConfiguration = (Dictionary<string, object>)configuration[QuestsKey];
 		}
+		if (configuration.ContainsKey(DailyQuestsKey))
+		{
+			DailyQuestsConfiguration = (Dictionary<string, object>)configuration[DailyQuestsKey];
+		}
+		if (configuration.ContainsKey(DailyTaskCyclesKey))
+		{
+			new DailyQuestsParser().ParseDailyQuestRewards((List<object>)configuration[DailyTaskCyclesKey]);
+		}
+		if (configuration.ContainsKey(EventsKey))
+		{
+			EventInterface.Load((List<object>)configuration[EventsKey]);
+		}
 	}
 
 	private const string AwardsKey = "awards";
@@ -80,4 +92,11 @@ public static class MainParser
 	/// (QuestInterface keeps them per user), so each profile read parses them anew (QuestsPlayerInfoParser).
 	/// </summary>
 	public static Dictionary<string, object> QuestsConfiguration = new Dictionary<string, object>();
+
+	private const string DailyQuestsKey = "dailyQuests";
+	private const string EventsKey = "events";
+	private const string DailyTaskCyclesKey = DailyQuestsParser.JsonKeyCyclesDictionary;
+
+	/// <summary>The configuration's daily quests by DailyQuestType number, read for each profile as the quests are.</summary>
+	public static Dictionary<string, object> DailyQuestsConfiguration = new Dictionary<string, object>();
 }

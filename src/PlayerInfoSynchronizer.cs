@@ -27,6 +27,7 @@ public static class PlayerInfoSynchronizer
 		new AvatarPlayerInfoParser(),
 		new QuestsPlayerInfoParser(),
 		new GoldCapParser(),
+		new DailyQuestPlayerInfoParser(),
 	};
 
 	/// <summary>

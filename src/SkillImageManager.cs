@@ -25,7 +25,7 @@ public class SkillImageManager : MonoBehaviour
 	}
 
 	/// <summary>A new skill icon: an object with a renderer carrying a SkillImageObject.</summary>
-	public ImageObject Pop()
+	public SkillImageObject Pop()
 	{
 		GameObject icon = new GameObject("SkillImage", typeof(MeshRenderer));
 		return icon.AddComponent<SkillImageObject>();

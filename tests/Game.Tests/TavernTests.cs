@@ -62,4 +62,77 @@ public class TavernTests : SceneTest
 		Assert.Equal(new[] { false, true, false }, results);
 		Assert.Equal(gold + 100, UserInterface.CurrentUser.Gold);
 	}
+
+	private void StartDailyQuests()
+	{
+		DailyQuestInterface.InitDailyQuestsFirstTime();
+		Engine.Frames(10);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheDailyCycleOffersAQuestOfEachTypeAndAClaimFillsTheRewardsTrack()
+	{
+		StartDailyQuests();
+		List<DailyQuestData> quests = DailyQuestInterface.GetCurrentDailyQuests();
+		Assert.Equal(new[] { DailyQuestType.Easy, DailyQuestType.Normal, DailyQuestType.Hard }, quests.ConvertAll(q => q.Type).ToArray());
+		DailyQuestData easy = quests[0];
+		int gold = UserInterface.CurrentUser.Gold;
+
+		QuestInterface.IncreaseProgressOfQuest(easy.GetQuestData(), easy.GetMaxProgress());
+		DailyQuestInterface.ClaimDailyQuest(easy);
+		Engine.Frames(5);
+
+		Assert.True(easy.IsClaimed());
+		Assert.Equal(gold + 50, UserInterface.CurrentUser.Gold);
+		Assert.Equal(10, DailyQuestInterface.PointsClaimed);
+		DailyQuestRewardsTier first = DailyQuestInterface.GetCurrentRewardsCycle().OrderedTiers[0];
+		Assert.True(first.CanBeClaimed);
+		Assert.False(DailyQuestInterface.GetCurrentRewardsCycle().OrderedTiers[1].CanBeClaimed);
+
+		DailyQuestInterface.ClaimRewardsTier(first);
+		Engine.Frames(5);
+
+		Assert.Equal(gold + 150, UserInterface.CurrentUser.Gold);
+		Assert.True(first.IsClaimed);
+		Engine.Reset();
+		StartGame();
+		Assert.Equal(10, DailyQuestInterface.PointsClaimed);
+		Assert.True(DailyQuestInterface.GetCurrentDailyQuest(DailyQuestType.Easy).IsClaimed());
+	}
+
+	[Fact]
+	public void AfterTwentyFourHoursTheCycleDrawsNewQuestsOnTheSameGrid()
+	{
+		StartDailyQuests();
+		User user = UserInterface.CurrentUser;
+		int[] before = DailyQuestInterface.GetCurrentDailyQuests().ConvertAll(q => q.GetQuestData().EditorId).ToArray();
+		System.DateTime begin = user.DailyQuestsBeginTime.AddHours(-25);
+		user.DailyQuestsBeginTime = begin;
+		user.HasSeenDailyQuestsToday = true;
+
+		DailyQuestInterface.Reset();
+		Engine.Frames(10);
+
+		Assert.Empty(Engine.Exceptions);
+		int[] after = DailyQuestInterface.GetCurrentDailyQuests().ConvertAll(q => q.GetQuestData().EditorId).ToArray();
+		Assert.All(new[] { 0, 1, 2 }, i => Assert.NotEqual(before[i], after[i]));
+		Assert.Equal(begin.AddHours(24), user.DailyQuestsBeginTime);
+		Assert.False(user.HasSeenDailyQuestsToday);
+	}
+
+	[Fact]
+	public void AnUnfinishedDailyQuestIsNotClaimed()
+	{
+		StartDailyQuests();
+		DailyQuestData easy = DailyQuestInterface.GetCurrentDailyQuest(DailyQuestType.Easy);
+		int gold = UserInterface.CurrentUser.Gold;
+
+		DailyQuestInterface.ClaimDailyQuest(easy);
+		Engine.Frames(5);
+
+		Assert.False(easy.IsClaimed());
+		Assert.Equal(gold, UserInterface.CurrentUser.Gold);
+		Assert.Equal(0, DailyQuestInterface.PointsClaimed);
+	}
 }
