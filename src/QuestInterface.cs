@@ -146,10 +146,23 @@ public static class QuestInterface
 		PlayerInfoSynchronizer.Synchronize(delegate() { onFinish(true); });
 	}
 
-	/// <summary>Stores the profile, with the quests' states, on the server.</summary>
-	public static void Synchronize()
+	/// <summary>Stores the profile, with the quests' states, on the server, then calls onFinish.</summary>
+	public static void Synchronize(ActionDelegate onFinish = null)
 	{
-		PlayerInfoSynchronizer.Synchronize((ActionDelegate)null);
+		PlayerInfoSynchronizer.Synchronize(onFinish);
+	}
+
+	/// <summary>Logs each of the current user's quest collections with its quests (the debug panels).</summary>
+	public static void PrintAllQuests()
+	{
+		foreach (QuestGroup group in Enum.GetValues(typeof(QuestGroup)))
+		{
+			QuestCollection collection = GetQuestCollectionForQuestGroup(group);
+			if (collection != null)
+			{
+				UnityEngine.Debug.Log(group + ": " + string.Join(", ", collection.GetQuestsList().ConvertAll(quest => quest.ToString()).ToArray()));
+			}
+		}
 	}
 
 	/// <summary>The quest's text with its target in place of [X].</summary>

@@ -55,6 +55,173 @@ public class TestDailyQuestsGUI : MonoBehaviour
 	{
 	}
 
+	/// <summary>The panel (from the other copy): a switch at the top, then the cycle's tools, its state and its quests and rewards.</summary>
+	public void OnGUI()
+	{
+
+		if (GUI.Button(new Rect((Screen.width - buttonW) / 2, 0, buttonW, buttonH), "Quests:" + (isGUIVisible ? "ON" : "OFF")))
+		{
+			isGUIVisible = !isGUIVisible;
+		}
+		int offsetY = buttonH;
+		int offsetX = 0;
+		if (isGUIVisible)
+		{
+			string dsplYesNo = string.Empty;
+
+			if (GUI.Button(new Rect(offsetX, offsetY, (int)(buttonW), (int)(buttonH)), "PrintQs"))
+			{
+				QuestInterface.PrintAllQuests();
+			}
+			if (GUI.Button(new Rect(offsetX + buttonW, offsetY, (int)(buttonW), (int)(buttonH)), "Rst qsts"))
+			{
+				DailyQuestInterface.ResetDailyQuestsCycle(null, true);
+			}
+			if (GUI.Button(new Rect(offsetX + buttonW * 2, offsetY, (int)(buttonW), (int)(buttonH)), "Rst rwr"))
+			{
+				DailyQuestInterface.ResetRewardsCycle(null, true);
+			}
+
+			if (GUI.Button(new Rect(offsetX + buttonW * 3, offsetY, (int)(buttonW), (int)(buttonH)), "Init DQsts"))
+			{
+				DailyQuestInterface.InitDailyQuestsFirstTime(null, true);
+			}
+			if (GUI.Button(new Rect(offsetX + buttonW * 4, offsetY, (int)(buttonW), (int)(buttonH)), "GetAwrds"))
+			{
+				DailyQuestInterface.GetAwardDataForClaim(DailyQuestInterface.PointsClaimed);
+			}
+
+			offsetY += buttonH;
+			if (GUI.Button(new Rect(offsetX, offsetY, (int)(buttonW), (int)(buttonH)), "Quest-10s"))
+			{
+				// Shifts the begin time so the quest cycle ends 10 seconds from now. Example: a
+				// 24h cycle gives a span of 23:59:50, and begin = now - 23:59:50, so end = now +
+				// 10s. This assumes the cycle end is derived from DailyQuestsBeginTime plus a
+				// fixed length.
+				TimeSpan timeSpanForNewQuests = (DailyQuestInterface.GetQuestsCycleEndTime() - UserInterface.CurrentUser.DailyQuestsBeginTime)
+					.Subtract(TimeSpan.FromSeconds(10));
+				// Uses the server-synchronized clock rather than the device clock, so the shifted
+				// time lines up with the server's notion of now.
+				UserInterface.CurrentUser.DailyQuestsBeginTime = SmartfoxScheduler.Instance.GetSynchronizedTime() - timeSpanForNewQuests;
+				if (synchronizeEndTime)
+				{
+					// Only pushes the changed begin time to the server when the "synch" toggle is
+					// on; the response code is ignored.
+					PlayerInfoSynchronizer.Synchronize(delegate(SFSAPIResponses.SFSAPIResponseErrorCode errorCode){ });
+				}
+
+				// Reset is called after the begin time changes so that the cycle end time is read
+				// again from the new begin time.
+				DailyQuestInterface.Reset();
+			}
+			if (GUI.Button(new Rect(offsetX + buttonW, offsetY, (int)(buttonW), (int)(buttonH)), "Cykl-10s"))
+			{
+				// The span comes from the reward cycle length, but it is written into both begin
+				// times below, so quests and rewards then share that begin time.
+				TimeSpan timeSpanForNewRewards = (DailyQuestInterface.GetRewardCycleEndTime() - UserInterface.CurrentUser.RewardCycleBeginTime)
+					.Subtract(TimeSpan.FromSeconds(10));
+
+				UserInterface.CurrentUser.DailyQuestsBeginTime = SmartfoxScheduler.Instance.GetSynchronizedTime() - timeSpanForNewRewards;
+				UserInterface.CurrentUser.RewardCycleBeginTime = SmartfoxScheduler.Instance.GetSynchronizedTime() - timeSpanForNewRewards;
+				if (synchronizeEndTime)
+				{
+					PlayerInfoSynchronizer.Synchronize(delegate(SFSAPIResponses.SFSAPIResponseErrorCode errorCode) { });
+				}
+				// Same as above: the cached cycle state is reset after both begin times move.
+				DailyQuestInterface.Reset();
+			}
+
+			if (GUI.Button(new Rect(offsetX + buttonW * 2, offsetY, (int)(buttonW), (int)(buttonH)), "SkonczQuesty"))
+			{
+				// Quests already completed are skipped, so they are not finished a second time.
+				List<DailyQuestData> currentDailyQuests = DailyQuestInterface.GetCurrentDailyQuests();
+				foreach (DailyQuestData currentDailyQuest in currentDailyQuests)
+				{
+					if (!currentDailyQuest.IsCompleted())
+					{
+						// Passes false here and syncs once after the loop, instead of passing true
+						// as the single-quest button does.
+						QuestInterface.FinishQuest(currentDailyQuest.GetQuestData().Type,
+							currentDailyQuest.GetQuestData().Parameters, false);
+					}
+				}
+				QuestInterface.Synchronize(null);
+			}
+
+			if (GUI.Button(new Rect(offsetX + buttonW * 3, offsetY, (int)(buttonW), (int)(buttonH)), "PrintDaily"))
+			{
+
+				DailyQuestInterface.PrintAll();
+			}
+
+			synchronizeEndTime = GUI.Toggle(new Rect(offsetX + buttonW * 4, offsetY, (int)(buttonW), (int)(buttonH)), synchronizeEndTime, "synch");
+
+
+			offsetY += buttonH;
+			int outGold;
+			int outDiamonds;
+			DailyQuestInterface.GetCurrencyToClaim(out outGold, out outDiamonds);
+			GUI.Label(new Rect(offsetX, offsetY, Screen.width, buttonH),
+				"Strtd:" + DailyQuestInterface.IsDailyQuestsStarted +
+				" Pts:" + DailyQuestInterface.PointsClaimed +
+				" Pts2Claim:" + DailyQuestInterface.GetPointsToClaim() +
+				" Gld:" + outGold +
+				" Dmnds:" + outDiamonds +
+				" SpclClmd:" + UserInterface.CurrentUser.HasClaimedSpecialDailyQuestReward +
+				" Rwd2Clm:" + UserInterface.CurrentUser.IsRewardsToClaim +
+				" Cur2Clm:" + UserInterface.CurrentUser.IsCurrencyToClaim +
+				" Cycl:" + UserInterface.CurrentUser.CurrentRewardCycleId +
+				" ClmCy:" + UserInterface.CurrentUser.ClaimRewardCycleId +
+				" AnyQ2Fin:" + (DailyQuestInterface.RemainingQuestsToComplete() > 0)
+				);
+
+			offsetY += buttonH;
+
+			string strTimeLeftDailyQuests = GetTimeLeftString(DailyQuestInterface.GetQuestsCycleEndTime());
+			string strTimeLeftRewards = GetTimeLeftString(DailyQuestInterface.GetRewardCycleEndTime());
+			GUI.Label(new Rect(offsetX, offsetY, Screen.width, buttonH),
+				"New quests in " +
+				strTimeLeftDailyQuests +
+				", new rewards in " + strTimeLeftRewards);
+
+			offsetY += buttonH;
+
+			string usedRewardsIds = "usedRwrd:";
+			UserInterface.CurrentUser.UsedRewardCycleIds.ForEach(delegate(int id) { usedRewardsIds += id+"|"; });
+			GUI.Label(new Rect(offsetX, offsetY, Screen.width, buttonH), usedRewardsIds);
+			offsetY += buttonH;
+
+			string strPicked = "pickd:" + PlayerInfoParser.DailyQuestPlayerInfoParser.SerializeTierPickedCardIds(UserInterface.CurrentUser.TierPickedCardIds);
+			GUI.Label(new Rect(offsetX, offsetY, Screen.width, buttonH), strPicked);
+			offsetY += buttonH;
+			string rewardIdsClaimed = string.Empty;
+			UserInterface.CurrentUser.RewardTiersClaimed.ForEach(delegate(int id) { rewardIdsClaimed += id + "|"; });
+			GUI.Label(new Rect(offsetX, offsetY, Screen.width, buttonH), "tiersClaimd:" + rewardIdsClaimed);
+			// This button is drawn over the same rect as the tiers-claimed label and hides it
+			// while a claim is needed.
+			if (DailyQuestInterface.IsClaimNeeded())
+			{
+				 if (GUI.Button(new Rect(offsetX, offsetY, Screen.width, buttonH), "Claim needed!"))
+				{
+	
+					DailyQuestInterface.ClaimCurrencyAndRewards(null, true);
+				}
+			}
+
+			float rewardsListHeight = 0.3f * Screen.height;
+			if (DailyQuestInterface.GetCurrentRewardsCycle() != null)
+			{
+				// The rewards area covers the bottom 30% of the screen, and the quest buttons take
+				// the 20% just above it.
+				DrawRewards(DailyQuestInterface.GetCurrentRewardsCycle(), 0, (int)(Screen.height - rewardsListHeight), Screen.width, (int)rewardsListHeight);
+
+			}
+			float dailyButtonListHeight = 0.2f * Screen.height;
+			DrawDailyQuestButtons(offsetX, Screen.height - rewardsListHeight - dailyButtonListHeight, (int)(Screen.width), (int)dailyButtonListHeight);
+		}
+
+	}
+
 	public void OnDailyQuestEvent(DailyQuestCycleEvent dailyQuestEvent)
 	{
 		Debug.LogError("-=- OnDailyQuestEvent dailyQuestEvent:" + dailyQuestEvent);		

@@ -24,6 +24,45 @@ public class TavernTests : SceneTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	private static void Tap(GameObject target)
+	{
+		Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
+		Input.Tap(screen.x, screen.y);
+		while (Input.HasQueuedInput) Engine.Frame();
+	}
+
+	private static void EnterTavern(string submenu)
+	{
+		MainMenuManager.Instance.CreateDynamicMenu("Tavern");
+		CardMenuHelper.Tavern.GetSubmenu(submenu).Enter();
+		Engine.Frames(10);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheQuestTabListsTheQuestsInProgressAndATapOnOneClaimsItFromItsPage()
+	{
+		QuestInterface.IncreaseProgressOfQuest(QuestInterface.GetCurrentQuests()[0], 500);
+		int gold = UserInterface.CurrentUser.Gold;
+
+		EnterTavern("QuestMenu");
+		QuestTable table = Object.FindObjectOfType<QuestTable>();
+		List<DynamicTableElement> rows = table.GetCurrentlyCreatedElements();
+		Assert.Equal(new[] { QuestType.EarnXGold, QuestType.ReachLeagueX, QuestType.DealXDamageTotal }, rows.ConvertAll(r => ((QuestTableElement)r).GetQuestData().Type).ToArray());
+		Assert.Equal("500/500", ((QuestTableElement)rows[0]).ProgressBar.ProgressText.Text);
+
+		Tap(rows[0].gameObject);
+		Engine.Frames(20);
+		QuestDetailsPage page = Object.FindObjectOfType<QuestDetailsPage>();
+		Assert.True(page.ClaimButton.gameObject.activeInHierarchy);
+		Tap(page.ClaimButton.gameObject);
+		Engine.Frames(20);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(gold + 100, UserInterface.CurrentUser.Gold);
+		Assert.Equal(new[] { QuestType.ReachLeagueX, QuestType.DealXDamageTotal, QuestType.OwnXCards }, table.GetCurrentlyCreatedElements().ConvertAll(r => ((QuestTableElement)r).GetQuestData().Type).ToArray());
+	}
+
 	[Fact]
 	public void AFinishedQuestIsClaimedForItsAwardAndTheNextQuestOfThePathJoinsAfterARestart()
 	{
