@@ -174,4 +174,59 @@ public class TavernTests : SceneTest
 		Assert.Equal(gold, UserInterface.CurrentUser.Gold);
 		Assert.Equal(0, DailyQuestInterface.PointsClaimed);
 	}
+
+	[Fact]
+	public void TheEventTabSignsUpAndListsTheServersRanking()
+	{
+		Account rival = server.CreateAccount();
+		rival.Nick = "Rival";
+		server.Events[1] = new List<EventEntry> { new EventEntry { Uuid = rival.Uuid, Win = 3, Matches = 4, Ratio = 75, RankingPoints = 40 } };
+
+		EnterTavern("EventsMenu");
+		TourmentEventRankingTab tab = Object.FindObjectOfType<TourmentEventRankingTab>();
+		Assert.Equal(new[] { "Rival" }, EventHelper.Ranking.ConvertAll(u => u.Data.Nick).ToArray());
+		Tap(tab.SignUpButton.gameObject);
+		Engine.Frames(10);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.False(tab.SignUpButton.gameObject.activeSelf);
+		Assert.Equal(TourmentEventState.SignedIn, EventHelper.GetState());
+		Assert.Equal(2, server.Events[1].Count);
+		List<DynamicTableElement> rows = tab.RankingList.GetCurrentlyCreatedElements().FindAll(e => e is TourmentEventRankingElement);
+		Assert.Equal(new[] { "Rival", UserInterface.CurrentUser.Nick }, rows.ConvertAll(r => ((TourmentEventRankingElement)r).NameText.Text).ToArray());
+		Assert.Equal(2, EventHelper.CurrentUser.Position);
+	}
+
+	[Fact]
+	public void RankingRowsTakeTheServersFieldsAndShowHowEachPlaceMovedSinceTheLastView()
+	{
+		Account rival = server.CreateAccount();
+		rival.Nick = "Rival";
+		rival.AvatarId = 4;
+		rival.Faction = 2;
+		rival.Experience = 1234;
+		EventEntry rivalEntry = new EventEntry { Uuid = rival.Uuid, Win = 3, Lost = 1, Matches = 4, Ratio = 75, RankingPoints = 10, ParticipationPoints = 6 };
+		EventEntry ownEntry = new EventEntry { Uuid = UserInterface.CurrentUser.UUID, RankingPoints = 20 };
+		server.Events[1] = new List<EventEntry> { rivalEntry, ownEntry };
+		EnterTavern("EventsMenu");
+
+		TourmentEventUser parsed = EventHelper.Ranking[1];
+		Assert.Same(UserInterface.CurrentUser, EventHelper.Ranking[0].Data);
+		Assert.Equal(new object[] { "Rival", 4, CardFraction.Rogues, 1234L, 3, 1, 4, 75, 10, 6, 2 },
+			new object[] { parsed.Data.Nick, parsed.Data.AvatarID, parsed.Data.Faction, parsed.Data.Experience, parsed.Win, parsed.Lost, parsed.Matches, parsed.Ratio, parsed.RankigPoints, parsed.ParticipationPoints, parsed.Position });
+
+		rivalEntry.RankingPoints = 30;
+		MainMenuManager.Instance.CloseMenu("Tavern");
+		CardMenuHelper.Tavern.GetSubmenu("EventsMenu").Enter();
+		Engine.Frames(10);
+
+		TourmentEventRankingList list = Object.FindObjectOfType<TourmentEventRankingList>();
+		List<DynamicTableElementData> rows = new List<DynamicTableElementData>();
+		for (int row = 0; row < list.RowsCount; row++)
+		{
+			if (list.GetCellData(0, row) is TourmentEventRankingElementData) rows.Add(list.GetCellData(0, row));
+		}
+		Assert.Equal(new[] { TourmentEventRankingElementData.PositionStatus.Up, TourmentEventRankingElementData.PositionStatus.Down },
+			rows.ConvertAll(r => ((TourmentEventRankingElementData)r).Status).ToArray());
+	}
 }

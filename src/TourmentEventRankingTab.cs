@@ -1,0 +1,46 @@
+using UnityEngine;
+
+/// <summary>
+/// The tavern's tab of the tournament event's ranking: on loading it asks the server for the event's ranking
+/// (EventHelper.UpdateDataFromServer) and lists it (TourmentEventRankingList); while the event runs and the player
+/// is not in it, its button signs the player up (EventHelper.SignUp), after which the ranking is asked again.
+/// </summary>
+public class TourmentEventRankingTab : TavernSubmenuTab
+{
+	public TourmentEventRankingList RankingList;
+	public MenuElement SignUpButton;
+
+	public override string GetName()
+	{
+		return LanguageManager.Instance.Text[Sheet.Interface, 694];
+	}
+
+	public override void OnLoad()
+	{
+		SignUpButton.gameObject.SetActive(false);
+		if (EventHelper.GetEventToShow() != null)
+		{
+			EventHelper.UpdateDataFromServer(ShowRanking);
+		}
+	}
+
+	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
+	{
+		if (element == SignUpButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
+		{
+			SignUpButton.gameObject.SetActive(false);
+			EventHelper.SignUp(delegate()
+			{
+				EventHelper.UpdateDataFromServer(ShowRanking);
+			});
+		}
+	}
+
+	/// <summary>Lists the ranking; the sign-up shows for a running event that the player is not in (no place).</summary>
+	private void ShowRanking()
+	{
+		TourmentEventData eventData = EventHelper.GetEventToShow();
+		SignUpButton.gameObject.SetActive(eventData.Status == EventStatus.Present && EventHelper.CurrentUser.Position == 0);
+		RankingList.SetContent(EventHelper.Ranking, true, eventData.IsSpecial);
+	}
+}
