@@ -34,14 +34,6 @@ public partial class AvatarPart
 		RightBar.transform.localPosition = new Vector3(3f, 0f, 0f);
 	}
 
-	/// <summary>Shows the user on the bar.</summary>
-	public void SetUser(User user)
-	{
-		User = user;
-		if (NickText != null)
-			NickText.text = user != null ? user.Nick : string.Empty;
-	}
-
 	public void SetHealth(int hp)
 	{
 		HealthValueText.text = hp.ToString();

@@ -24,6 +24,45 @@ public class TavernTests : SceneTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	private static void Tap(GameObject target)
+	{
+		Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
+		Input.Tap(screen.x, screen.y);
+		while (Input.HasQueuedInput) Engine.Frame();
+	}
+
+	private static void EnterTavern(string submenu)
+	{
+		MainMenuManager.Instance.CreateDynamicMenu("Tavern");
+		CardMenuHelper.Tavern.GetSubmenu(submenu).Enter();
+		Engine.Frames(10);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheQuestTabListsTheQuestsInProgressAndATapOnOneClaimsItFromItsPage()
+	{
+		QuestInterface.IncreaseProgressOfQuest(QuestInterface.GetCurrentQuests()[0], 500);
+		int gold = UserInterface.CurrentUser.Gold;
+
+		EnterTavern("QuestMenu");
+		QuestTable table = Object.FindObjectOfType<QuestTable>();
+		List<DynamicTableElement> rows = table.GetCurrentlyCreatedElements();
+		Assert.Equal(new[] { QuestType.EarnXGold, QuestType.ReachLeagueX, QuestType.DealXDamageTotal }, rows.ConvertAll(r => ((QuestTableElement)r).GetQuestData().Type).ToArray());
+		Assert.Equal("500/500", ((QuestTableElement)rows[0]).ProgressBar.ProgressText.Text);
+
+		Tap(rows[0].gameObject);
+		Engine.Frames(20);
+		QuestDetailsPage page = Object.FindObjectOfType<QuestDetailsPage>();
+		Assert.True(page.ClaimButton.gameObject.activeInHierarchy);
+		Tap(page.ClaimButton.gameObject);
+		Engine.Frames(20);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(gold + 100, UserInterface.CurrentUser.Gold);
+		Assert.Equal(new[] { QuestType.ReachLeagueX, QuestType.DealXDamageTotal, QuestType.OwnXCards }, table.GetCurrentlyCreatedElements().ConvertAll(r => ((QuestTableElement)r).GetQuestData().Type).ToArray());
+	}
+
 	[Fact]
 	public void AFinishedQuestIsClaimedForItsAwardAndTheNextQuestOfThePathJoinsAfterARestart()
 	{
@@ -61,5 +100,133 @@ public class TavernTests : SceneTest
 
 		Assert.Equal(new[] { false, true, false }, results);
 		Assert.Equal(gold + 100, UserInterface.CurrentUser.Gold);
+	}
+
+	private void StartDailyQuests()
+	{
+		DailyQuestInterface.InitDailyQuestsFirstTime();
+		Engine.Frames(10);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheDailyCycleOffersAQuestOfEachTypeAndAClaimFillsTheRewardsTrack()
+	{
+		StartDailyQuests();
+		List<DailyQuestData> quests = DailyQuestInterface.GetCurrentDailyQuests();
+		Assert.Equal(new[] { DailyQuestType.Easy, DailyQuestType.Normal, DailyQuestType.Hard }, quests.ConvertAll(q => q.Type).ToArray());
+		DailyQuestData easy = quests[0];
+		int gold = UserInterface.CurrentUser.Gold;
+
+		QuestInterface.IncreaseProgressOfQuest(easy.GetQuestData(), easy.GetMaxProgress());
+		DailyQuestInterface.ClaimDailyQuest(easy);
+		Engine.Frames(5);
+
+		Assert.True(easy.IsClaimed());
+		Assert.Equal(gold + 50, UserInterface.CurrentUser.Gold);
+		Assert.Equal(10, DailyQuestInterface.PointsClaimed);
+		DailyQuestRewardsTier first = DailyQuestInterface.GetCurrentRewardsCycle().OrderedTiers[0];
+		Assert.True(first.CanBeClaimed);
+		Assert.False(DailyQuestInterface.GetCurrentRewardsCycle().OrderedTiers[1].CanBeClaimed);
+
+		DailyQuestInterface.ClaimRewardsTier(first);
+		Engine.Frames(5);
+
+		Assert.Equal(gold + 150, UserInterface.CurrentUser.Gold);
+		Assert.True(first.IsClaimed);
+		Engine.Reset();
+		StartGame();
+		Assert.Equal(10, DailyQuestInterface.PointsClaimed);
+		Assert.True(DailyQuestInterface.GetCurrentDailyQuest(DailyQuestType.Easy).IsClaimed());
+	}
+
+	[Fact]
+	public void AfterTwentyFourHoursTheCycleDrawsNewQuestsOnTheSameGrid()
+	{
+		StartDailyQuests();
+		User user = UserInterface.CurrentUser;
+		int[] before = DailyQuestInterface.GetCurrentDailyQuests().ConvertAll(q => q.GetQuestData().EditorId).ToArray();
+		System.DateTime begin = user.DailyQuestsBeginTime.AddHours(-25);
+		user.DailyQuestsBeginTime = begin;
+		user.HasSeenDailyQuestsToday = true;
+
+		DailyQuestInterface.Reset();
+		Engine.Frames(10);
+
+		Assert.Empty(Engine.Exceptions);
+		int[] after = DailyQuestInterface.GetCurrentDailyQuests().ConvertAll(q => q.GetQuestData().EditorId).ToArray();
+		Assert.All(new[] { 0, 1, 2 }, i => Assert.NotEqual(before[i], after[i]));
+		Assert.Equal(begin.AddHours(24), user.DailyQuestsBeginTime);
+		Assert.False(user.HasSeenDailyQuestsToday);
+	}
+
+	[Fact]
+	public void AnUnfinishedDailyQuestIsNotClaimed()
+	{
+		StartDailyQuests();
+		DailyQuestData easy = DailyQuestInterface.GetCurrentDailyQuest(DailyQuestType.Easy);
+		int gold = UserInterface.CurrentUser.Gold;
+
+		DailyQuestInterface.ClaimDailyQuest(easy);
+		Engine.Frames(5);
+
+		Assert.False(easy.IsClaimed());
+		Assert.Equal(gold, UserInterface.CurrentUser.Gold);
+		Assert.Equal(0, DailyQuestInterface.PointsClaimed);
+	}
+
+	[Fact]
+	public void TheEventTabSignsUpAndListsTheServersRanking()
+	{
+		Account rival = server.CreateAccount();
+		rival.Nick = "Rival";
+		server.Events[1] = new List<EventEntry> { new EventEntry { Uuid = rival.Uuid, Win = 3, Matches = 4, Ratio = 75, RankingPoints = 40 } };
+
+		EnterTavern("EventsMenu");
+		TourmentEventRankingTab tab = Object.FindObjectOfType<TourmentEventRankingTab>();
+		Assert.Equal(new[] { "Rival" }, EventHelper.Ranking.ConvertAll(u => u.Data.Nick).ToArray());
+		Tap(tab.SignUpButton.gameObject);
+		Engine.Frames(10);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.False(tab.SignUpButton.gameObject.activeSelf);
+		Assert.Equal(TourmentEventState.SignedIn, EventHelper.GetState());
+		Assert.Equal(2, server.Events[1].Count);
+		List<DynamicTableElement> rows = tab.RankingList.GetCurrentlyCreatedElements().FindAll(e => e is TourmentEventRankingElement);
+		Assert.Equal(new[] { "Rival", UserInterface.CurrentUser.Nick }, rows.ConvertAll(r => ((TourmentEventRankingElement)r).NameText.Text).ToArray());
+		Assert.Equal(2, EventHelper.CurrentUser.Position);
+	}
+
+	[Fact]
+	public void RankingRowsTakeTheServersFieldsAndShowHowEachPlaceMovedSinceTheLastView()
+	{
+		Account rival = server.CreateAccount();
+		rival.Nick = "Rival";
+		rival.AvatarId = 4;
+		rival.Faction = 2;
+		rival.Experience = 1234;
+		EventEntry rivalEntry = new EventEntry { Uuid = rival.Uuid, Win = 3, Lost = 1, Matches = 4, Ratio = 75, RankingPoints = 10, ParticipationPoints = 6 };
+		EventEntry ownEntry = new EventEntry { Uuid = UserInterface.CurrentUser.UUID, RankingPoints = 20 };
+		server.Events[1] = new List<EventEntry> { rivalEntry, ownEntry };
+		EnterTavern("EventsMenu");
+
+		TourmentEventUser parsed = EventHelper.Ranking[1];
+		Assert.Same(UserInterface.CurrentUser, EventHelper.Ranking[0].Data);
+		Assert.Equal(new object[] { "Rival", 4, CardFraction.Rogues, 1234L, 3, 1, 4, 75, 10, 6, 2 },
+			new object[] { parsed.Data.Nick, parsed.Data.AvatarID, parsed.Data.Faction, parsed.Data.Experience, parsed.Win, parsed.Lost, parsed.Matches, parsed.Ratio, parsed.RankigPoints, parsed.ParticipationPoints, parsed.Position });
+
+		rivalEntry.RankingPoints = 30;
+		MainMenuManager.Instance.CloseMenu("Tavern");
+		CardMenuHelper.Tavern.GetSubmenu("EventsMenu").Enter();
+		Engine.Frames(10);
+
+		TourmentEventRankingList list = Object.FindObjectOfType<TourmentEventRankingList>();
+		List<DynamicTableElementData> rows = new List<DynamicTableElementData>();
+		for (int row = 0; row < list.RowsCount; row++)
+		{
+			if (list.GetCellData(0, row) is TourmentEventRankingElementData) rows.Add(list.GetCellData(0, row));
+		}
+		Assert.Equal(new[] { TourmentEventRankingElementData.PositionStatus.Up, TourmentEventRankingElementData.PositionStatus.Down },
+			rows.ConvertAll(r => ((TourmentEventRankingElementData)r).Status).ToArray());
 	}
 }
