@@ -365,8 +365,8 @@ public class MatchTests : SceneTest
 		GameOptions options = FUF.CreateFUFMission(0);
 		int puts = 0;
 		options.Components.Add(new PutCounter(() => puts++));
-		GameManager game = new GameManager();
-		game.StartGame(options);
+		GameScene.Instance.StartGame(options, false, true);
+		GameManager game = GameScene.Instance.Game;
 
 		for (int i = 0; i < 3000 && !game.IsFinished; i++)
 		{
