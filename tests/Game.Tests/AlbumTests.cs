@@ -17,14 +17,14 @@ public class AlbumTests : SceneTest
     }
 
     /// <summary>
-    /// The big buttons go first: their OnDestroy asks TransformManager.Instance, which Engine.Reset would otherwise
-    /// create anew while it clears the scene, leaving the next test a manager outside the scene.
+    /// The TransformManager goes last: the buttons' OnDestroy asks TransformManager.Instance, which Engine.Reset would
+    /// otherwise create anew while it clears the scene, leaving the next test a manager outside the scene.
     /// </summary>
     public override void Dispose()
     {
-        foreach (BigButton button in Object.FindObjectsOfType<BigButton>())
+        foreach (GameObject root in Engine.Roots().Where(r => r.GetComponent<ST.TransformManager>() == null).ToList())
         {
-            Object.DestroyImmediate(button.gameObject);
+            Object.DestroyImmediate(root);
         }
         base.Dispose();
     }
