@@ -52,6 +52,12 @@ public class LotteryCardSlot : MonoBehaviour
 		{
 			card.gameObject.AddComponent<CardBehavior>();
 		}
+		// The card came from nearer the camera (the gallery): the slot's own buttons are in front of it now.
+		TouchMenuManager menu = gameObject.GetComponentInAncestor<TouchMenuManager>();
+		if (menu != null)
+		{
+			menu.SortElements();
+		}
 	}
 
 	/// <summary>The slot gives up its card (the caller puts it elsewhere).</summary>

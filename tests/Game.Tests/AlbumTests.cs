@@ -32,6 +32,11 @@ public class AlbumTests : SceneTest
     /// <summary>Starts the game and gives the player bars, gold and a copy of each card (the first of each type asked).</summary>
     private static User StartGame(int bars, int gold, params CardType[] cards)
     {
+        return StartGame(bars, gold, 1, cards);
+    }
+
+    private static User StartGame(int bars, int gold, int copies, params CardType[] cards)
+    {
         StartScene.Create();
         Engine.Frames(10);
         User user = UserInterface.CurrentUser;
@@ -39,7 +44,10 @@ public class AlbumTests : SceneTest
         user.Gold = gold;
         foreach (CardType type in cards)
         {
-            user.AddCardToAlbum(CardsInterface.GetAllCards().Values.First(c => c.Type == type).Clone());
+            for (int i = 0; i < copies; i++)
+            {
+                user.AddCardToAlbum(CardsInterface.GetAllCards().Values.First(c => c.Type == type).Clone());
+            }
         }
         return user;
     }
@@ -103,6 +111,27 @@ public class AlbumTests : SceneTest
         Assert.Equal(2, user.CardsAlbum.Count);
         Assert.Null(user.ForgeCardToClaim);
         Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void CardsMeltedAfterTheConfirmationLeaveTheAlbumAndRaiseTheBarsByTheirValue()
+    {
+        int deck = BalanceInterface.GetCurrentBalance().CardsCountInDeck;
+        User user = StartGame(10, 0, deck + 1, CardType.Mercenary);
+        CardData card = user.CardsAlbum[0];
+        ForgeMenu forge = OpenForge();
+
+        Drag(GalleryCard(forge, card.Id).gameObject, forge.MeltSlot.gameObject);
+        Assert.Single(user.CardsToMelt);
+        Tap(forge.MeltButton.gameObject);
+        DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Tap(dialog.Buttons[1].gameObject);
+        Engine.Frames(10);
+
+        Assert.Equal(10 + BalanceInterface.GetCurrentBalance().GetForgeValue(card), user.Bars);
+        Assert.Equal(deck, user.CardsAlbum.Count);
+        Assert.Empty(user.CardsToMelt);
         Assert.Empty(Engine.Exceptions);
     }
 }
