@@ -44,6 +44,11 @@ public class CardAlbumMenu : MenuEventCallback
 		{
 			part.Initialize();
 		}
+		// The decraft of the album's cards (DecraftMenu.ShowDecraftMenu) opens over the album.
+		if (DecraftMenu.Instance == null)
+		{
+			MainManager.CreateDynamicMenu("DecraftMenu");
+		}
 	}
 
 	public override void FitToResolution(bool firstTime)

@@ -24,10 +24,11 @@ public class SkillImageManager : MonoBehaviour
 		Instance = this;
 	}
 
-	/// <summary>A new skill icon: an object with a renderer carrying a SkillImageObject.</summary>
+	/// <summary>A new skill icon: a unit quad carrying a SkillImageObject.</summary>
 	public ImageObject Pop()
 	{
-		GameObject icon = new GameObject("SkillImage", typeof(MeshRenderer));
+		GameObject icon = GameObject.CreatePrimitive(PrimitiveType.Quad);
+		icon.name = "SkillImage";
 		return icon.AddComponent<SkillImageObject>();
 	}
 }

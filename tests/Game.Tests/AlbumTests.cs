@@ -134,4 +134,60 @@ public class AlbumTests : SceneTest
         Assert.Empty(user.CardsToMelt);
         Assert.Empty(Engine.Exceptions);
     }
+
+    private static DecraftSkillWrapper ShowDecraft(CardData card, DecraftMenu.FinishDelegate onFinish)
+    {
+        OpenForge();
+        DecraftMenu.Instance.ShowDecraftMenu(Object.FindObjectOfType<CardAlbumMenu>().Avatar, card, onFinish);
+        Engine.Frames(30);
+        return DecraftMenu.Instance.SkillWrappers[0];
+    }
+
+    private static void DragVertically(GameObject target, float pixels)
+    {
+        Vector2 from = Screen(target);
+        Input.Drag(from, from + new Vector2(0, pixels), 5);
+        while (Input.HasQueuedInput) Engine.Frame();
+        Engine.Frames(5);
+    }
+
+    /// <summary>A copy of a card with one skill of its own and, added, the skill of another card.</summary>
+    private static CardData CardWithAnAddedSkill(User user)
+    {
+        CardData[] withSkill = CardsInterface.GetAllCards().Values.Where(c => c.Skills.Count == 1).ToArray();
+        CardData card = withSkill[0].Clone();
+        card.Skills.Add(withSkill.First(c => c.Skills[0].Id != card.Skills[0].Id).Skills[0].Clone());
+        user.AddCardToAlbum(card);
+        return card;
+    }
+
+    [Fact]
+    public void ADecraftRemovesTheMarkedSkillAndChargesItsGold()
+    {
+        User user = StartGame(0, 1000);
+        CardData card = CardWithAnAddedSkill(user);
+        CardData before = null, after = null;
+        DecraftSkillWrapper own = ShowDecraft(card, (defused, b, a) => { before = b; after = a; });
+        Assert.Equal("DecraftMenu", MainMenuManager.Instance.TopMenuName);
+        Assert.Equal(DecraftSkillWrapper.State.Choosen, own.CurrentState);
+        Assert.Equal(DecraftSkillWrapper.State.Blocked, DecraftMenu.Instance.SkillWrappers[1].CurrentState);
+
+        DragVertically(own.SkillObject.Icon.gameObject, -100);
+        Assert.Equal(DecraftSkillWrapper.State.Normal, own.CurrentState);
+        Assert.Equal(ButtonState.Nonactive, DecraftMenu.Instance.DecraftButton.state);
+        DragVertically(own.SkillObject.Icon.gameObject, 100);
+        Assert.Equal(DecraftSkillWrapper.State.Choosen, own.CurrentState);
+
+        Tap(DecraftMenu.Instance.DecraftButton.gameObject);
+        PurchaseDialog dialog = (PurchaseDialog)MainMenuManager.Instance.dialogs[(int)DialogMenuManager.Type.DEFUSION];
+        Tap(dialog.Buttons[1].gameObject);
+        Engine.Frames(30);
+
+        Assert.Equal(1000 - BalanceInterface.GetCurrentBalance().DefusionCostOneSkill, user.Gold);
+        Assert.Same(card, before);
+        Assert.Equal(new[] { card.Skills[1].Id }, after.Skills.Select(s => s.Id));
+        Assert.Contains(after, user.CardsAlbum);
+        Assert.DoesNotContain(card, user.CardsAlbum);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
