@@ -1,7 +1,9 @@
+using UnityEngine;
+
 /// <summary>
-/// The bar beside a player's avatar.
+/// The bar beside a player's avatar, with the divider between the currencies it shows.
 /// </summary>
-public class AvatarPartBar
+public class AvatarPartBar : MonoBehaviour
 {
 	/// <summary>What the bar shows: the player's nick or the player's currencies.</summary>
 	public enum ContentType
@@ -9,4 +11,6 @@ public class AvatarPartBar
 		Nick,
 		VirtualGoods
 	}
+
+	public GameObject CurrencyDivider;
 }

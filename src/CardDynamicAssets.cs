@@ -11,8 +11,14 @@ public static class CardDynamicAssets
 		return Application.platform == RuntimePlatform.IPhonePlayer && SystemInfo.deviceModel.StartsWith("iPhone");
 	}
 
-	// Area E (card album):
-	/// <summary>How many times larger the loaded art is than the layouts' unit: 2 for the High quality assets, 1 for Low.</summary>
+	/// <summary>True on an iPad given the High quality art.</summary>
+	public static bool AreIpadRetinaAssetsLoaded()
+	{
+		return Application.platform == RuntimePlatform.IPhonePlayer && SystemInfo.deviceModel.StartsWith("iPad")
+			&& AssetQualityManager.Instance.Quality == AssetQuality.High;
+	}
+
+	/// <summary>How many times larger the loaded art is than the Low quality art: 2 for High, 1 otherwise.</summary>
 	public static float GetAssetResolutionFactor()
 	{
 		return AssetQualityManager.Instance.Quality == AssetQuality.High ? 2f : 1f;

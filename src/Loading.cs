@@ -86,7 +86,6 @@ public class Loading : MonoBehaviour
 		}
 	}
 
-	// Area E (card album):
 	/// <summary>Shows the loading screen in a mode (the executor of that index).</summary>
 	public void Show(object owner, LoadingMode mode)
 	{

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+/// <summary>
+/// The avatar bar in a match: the player's nick and HP (HealthValueText over HealthBackground) and,
+/// on RightBar, the buttons of the player's skills; Width sizes the whole bar.
+/// </summary>
+public partial class AvatarPart
+{
+	public TextMesh NickText;
+	public TextMesh HealthValueText;
+	public GameObject HealthBackground;
+	public GameObject RightBar;
+
+	/// <summary>The bar's width in world units at scale 1.</summary>
+	public const float BaseWidth = 4f;
+
+	/// <summary>The width of the whole bar in world units; setting it scales the bar.</summary>
+	public float Width
+	{
+		get { return BaseWidth * transform.localScale.x; }
+		set { transform.localScale = Vector3.one * (value / BaseWidth); }
+	}
+
+	/// <summary>Adds the nick, the HP and the right bar that a match shows.</summary>
+	public void CreateMatchParts()
+	{
+		NickText = GameGuiSlot.CreateText("Nick", transform, Vector3.zero);
+		HealthBackground = new GameObject("HealthBackground");
+		HealthBackground.transform.parent = transform;
+		HealthBackground.transform.localPosition = new Vector3(2f, 0f, 0f);
+		HealthValueText = GameGuiSlot.CreateText("Health", transform, new Vector3(2f, 0f, 0f));
+		RightBar = new GameObject("RightBar");
+		RightBar.transform.parent = transform;
+		RightBar.transform.localPosition = new Vector3(3f, 0f, 0f);
+	}
+
+	/// <summary>Shows the user on the bar.</summary>
+	public void SetUser(User user)
+	{
+		User = user;
+		if (NickText != null)
+			NickText.text = user != null ? user.Nick : string.Empty;
+	}
+
+	public void SetHealth(int hp)
+	{
+		HealthValueText.text = hp.ToString();
+	}
+}
