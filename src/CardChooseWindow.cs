@@ -574,11 +574,12 @@ public class CardChooseWindow : MenuEventCallback {
 	}
 
 	/// <summary>
-	/// OK and Claim both hand back the centred card, while Close hands back null. All three react
-	/// only to special value 2.
+	/// The card list hears of its cards' taps (it zooms them). OK and Claim both hand back the centred card, while
+	/// Close hands back null. All three react only to special value 2.
 	/// </summary>
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
 	{
+		this.CardSet.OnMenuEvent(element, evt);
 		if (element == this.OkButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2)
 		{
 			this.Hide(this.GetChoosenCard());

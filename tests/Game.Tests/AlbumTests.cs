@@ -190,4 +190,32 @@ public class AlbumTests : SceneTest
         Assert.DoesNotContain(card, user.CardsAlbum);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void TheCardChooseWindowZoomsATappedCardAndHandsBackTheCardScrolledToItsMiddle()
+    {
+        StartGame(0, 0);
+        List<CardData> cards = CardsInterface.GetAllCards().Values.Take(5).ToList();
+        var picked = new List<CardData>();
+
+        CardChooseWindow.ShowForDailyTask(cards, CardChooseWindow.ButtonMode.Choose, 1, 50, picked.Add);
+        Engine.Frames(20);
+        CardChooseWindow window = (CardChooseWindow)MainMenuManager.Instance.TopMenu.EventCallback;
+        Tap(window.CardSet.GetCellElement(1, 0).gameObject);
+        Engine.Frames(5);
+        Assert.Same(cards[1], ZoomMenu.Instance.Card);
+        Tap(window.gameObject);
+        Assert.Equal("CardChooseWindow", MainMenuManager.Instance.TopMenuName);
+
+        // A slow swipe between the cards by one card to the left centres the next card.
+        Vector2 between = (Screen(window.CardSet.GetCellElement(1, 0).gameObject) + Screen(window.CardSet.GetCellElement(2, 0).gameObject)) / 2;
+        Vector2 cell = Screen(window.CardSet.GetCellElement(2, 0).gameObject) - Screen(window.CardSet.GetCellElement(1, 0).gameObject);
+        Input.Drag(between, between - cell, 60);
+        while (Input.HasQueuedInput) Engine.Frame();
+        Engine.Frames(20);
+        Tap(window.OkButton.gameObject);
+        Engine.Frames(20);
+        Assert.Equal(new[] { cards[2] }, picked);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
