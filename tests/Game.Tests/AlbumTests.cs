@@ -17,20 +17,25 @@ public class AlbumTests : SceneTest
     }
 
     /// <summary>
-    /// The big buttons go first: their OnDestroy asks TransformManager.Instance, which Engine.Reset would otherwise
-    /// create anew while it clears the scene, leaving the next test a manager outside the scene.
+    /// The TransformManager goes last: the buttons' OnDestroy asks TransformManager.Instance, which Engine.Reset would
+    /// otherwise create anew while it clears the scene, leaving the next test a manager outside the scene.
     /// </summary>
     public override void Dispose()
     {
-        foreach (BigButton button in Object.FindObjectsOfType<BigButton>())
+        foreach (GameObject root in Engine.Roots().Where(r => r.GetComponent<ST.TransformManager>() == null).ToList())
         {
-            Object.DestroyImmediate(button.gameObject);
+            Object.DestroyImmediate(root);
         }
         base.Dispose();
     }
 
     /// <summary>Starts the game and gives the player bars, gold and a copy of each card (the first of each type asked).</summary>
     private static User StartGame(int bars, int gold, params CardType[] cards)
+    {
+        return StartGame(bars, gold, 1, cards);
+    }
+
+    private static User StartGame(int bars, int gold, int copies, params CardType[] cards)
     {
         StartScene.Create();
         Engine.Frames(10);
@@ -39,7 +44,10 @@ public class AlbumTests : SceneTest
         user.Gold = gold;
         foreach (CardType type in cards)
         {
-            user.AddCardToAlbum(CardsInterface.GetAllCards().Values.First(c => c.Type == type).Clone());
+            for (int i = 0; i < copies; i++)
+            {
+                user.AddCardToAlbum(CardsInterface.GetAllCards().Values.First(c => c.Type == type).Clone());
+            }
         }
         return user;
     }
@@ -103,6 +111,111 @@ public class AlbumTests : SceneTest
         Assert.Equal(2, user.CardsAlbum.Count);
         Assert.Null(user.ForgeCardToClaim);
         Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void CardsMeltedAfterTheConfirmationLeaveTheAlbumAndRaiseTheBarsByTheirValue()
+    {
+        int deck = BalanceInterface.GetCurrentBalance().CardsCountInDeck;
+        User user = StartGame(10, 0, deck + 1, CardType.Mercenary);
+        CardData card = user.CardsAlbum[0];
+        ForgeMenu forge = OpenForge();
+
+        Drag(GalleryCard(forge, card.Id).gameObject, forge.MeltSlot.gameObject);
+        Assert.Single(user.CardsToMelt);
+        Tap(forge.MeltButton.gameObject);
+        DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Tap(dialog.Buttons[1].gameObject);
+        Engine.Frames(10);
+
+        Assert.Equal(10 + BalanceInterface.GetCurrentBalance().GetForgeValue(card), user.Bars);
+        Assert.Equal(deck, user.CardsAlbum.Count);
+        Assert.Empty(user.CardsToMelt);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    private static DecraftSkillWrapper ShowDecraft(CardData card, DecraftMenu.FinishDelegate onFinish)
+    {
+        OpenForge();
+        DecraftMenu.Instance.ShowDecraftMenu(Object.FindObjectOfType<CardAlbumMenu>().Avatar, card, onFinish);
+        Engine.Frames(30);
+        return DecraftMenu.Instance.SkillWrappers[0];
+    }
+
+    private static void DragVertically(GameObject target, float pixels)
+    {
+        Vector2 from = Screen(target);
+        Input.Drag(from, from + new Vector2(0, pixels), 5);
+        while (Input.HasQueuedInput) Engine.Frame();
+        Engine.Frames(5);
+    }
+
+    /// <summary>A copy of a card with one skill of its own and, added, the skill of another card.</summary>
+    private static CardData CardWithAnAddedSkill(User user)
+    {
+        CardData[] withSkill = CardsInterface.GetAllCards().Values.Where(c => c.Skills.Count == 1).ToArray();
+        CardData card = withSkill[0].Clone();
+        card.Skills.Add(withSkill.First(c => c.Skills[0].Id != card.Skills[0].Id).Skills[0].Clone());
+        user.AddCardToAlbum(card);
+        return card;
+    }
+
+    [Fact]
+    public void ADecraftRemovesTheMarkedSkillAndChargesItsGold()
+    {
+        User user = StartGame(0, 1000);
+        CardData card = CardWithAnAddedSkill(user);
+        CardData before = null, after = null;
+        DecraftSkillWrapper own = ShowDecraft(card, (defused, b, a) => { before = b; after = a; });
+        Assert.Equal("DecraftMenu", MainMenuManager.Instance.TopMenuName);
+        Assert.Equal(DecraftSkillWrapper.State.Choosen, own.CurrentState);
+        Assert.Equal(DecraftSkillWrapper.State.Blocked, DecraftMenu.Instance.SkillWrappers[1].CurrentState);
+
+        DragVertically(own.SkillObject.Icon.gameObject, -100);
+        Assert.Equal(DecraftSkillWrapper.State.Normal, own.CurrentState);
+        Assert.Equal(ButtonState.Nonactive, DecraftMenu.Instance.DecraftButton.state);
+        DragVertically(own.SkillObject.Icon.gameObject, 100);
+        Assert.Equal(DecraftSkillWrapper.State.Choosen, own.CurrentState);
+
+        Tap(DecraftMenu.Instance.DecraftButton.gameObject);
+        PurchaseDialog dialog = (PurchaseDialog)MainMenuManager.Instance.dialogs[(int)DialogMenuManager.Type.DEFUSION];
+        Tap(dialog.Buttons[1].gameObject);
+        Engine.Frames(30);
+
+        Assert.Equal(1000 - BalanceInterface.GetCurrentBalance().DefusionCostOneSkill, user.Gold);
+        Assert.Same(card, before);
+        Assert.Equal(new[] { card.Skills[1].Id }, after.Skills.Select(s => s.Id));
+        Assert.Contains(after, user.CardsAlbum);
+        Assert.DoesNotContain(card, user.CardsAlbum);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheCardChooseWindowZoomsATappedCardAndHandsBackTheCardScrolledToItsMiddle()
+    {
+        StartGame(0, 0);
+        List<CardData> cards = CardsInterface.GetAllCards().Values.Take(5).ToList();
+        var picked = new List<CardData>();
+
+        CardChooseWindow.ShowForDailyTask(cards, CardChooseWindow.ButtonMode.Choose, 1, 50, picked.Add);
+        Engine.Frames(20);
+        CardChooseWindow window = (CardChooseWindow)MainMenuManager.Instance.TopMenu.EventCallback;
+        Tap(window.CardSet.GetCellElement(1, 0).gameObject);
+        Engine.Frames(5);
+        Assert.Same(cards[1], ZoomMenu.Instance.Card);
+        Tap(window.gameObject);
+        Assert.Equal("CardChooseWindow", MainMenuManager.Instance.TopMenuName);
+
+        // A slow swipe between the cards by one card to the left centres the next card.
+        Vector2 between = (Screen(window.CardSet.GetCellElement(1, 0).gameObject) + Screen(window.CardSet.GetCellElement(2, 0).gameObject)) / 2;
+        Vector2 cell = Screen(window.CardSet.GetCellElement(2, 0).gameObject) - Screen(window.CardSet.GetCellElement(1, 0).gameObject);
+        Input.Drag(between, between - cell, 60);
+        while (Input.HasQueuedInput) Engine.Frame();
+        Engine.Frames(20);
+        Tap(window.OkButton.gameObject);
+        Engine.Frames(20);
+        Assert.Equal(new[] { cards[2] }, picked);
         Assert.Empty(Engine.Exceptions);
     }
 }
