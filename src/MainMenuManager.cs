@@ -82,16 +82,17 @@ public class MainMenuManager : MonoBehaviour
 		menu.Load();
 	}
 
-	/// <summary>Takes the menu of that name off the active menus and unloads it.</summary>
+	/// <summary>Unloads the menu of that name and takes it off the active menus; it is still active while it unloads.</summary>
 	public void CloseMenu(string name)
 	{
 		TouchMenuManager menu = menus[name];
-		if (!activeMenus.Remove(menu))
+		if (!activeMenus.Contains(menu))
 		{
 			return;
 		}
 		AddDebugAction("close " + name);
 		menu.Unload();
+		activeMenus.Remove(menu);
 	}
 
 	/// <summary>Closes the menu if it is active, forgets it and destroys it.</summary>

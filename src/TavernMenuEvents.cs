@@ -1,13 +1,15 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The tavern's MenuEventCallback: it sets each tab's ParentMenu to the submenu above it and hands the menu's
-/// calls to the tabs; the menu's events go to the tabs of the submenu that is shown.
+/// The tavern's MenuEventCallback: it sets each tab's ParentMenu to the submenu above it, initializes and fits every
+/// tab, and hands the rest to the tabs of the submenu shown: loading and unloading (also when another submenu is
+/// entered while the tavern is open, which then gets SwitchTo), the menu's events and a change of language.
 /// </summary>
 public class TavernMenuEvents : MenuEventCallback
 {
 	private TavernSubmenuTab[] tabs;
-	private TavernSubmenuTab shownTab;
+	private List<TavernSubmenuTab> shownTabs = new List<TavernSubmenuTab>();
 
 	public override void Initialize()
 	{
@@ -27,49 +29,54 @@ public class TavernMenuEvents : MenuEventCallback
 		}
 	}
 
+	/// <summary>The shown tabs retranslate after a change of language; the first translation comes before they are loaded.</summary>
 	public override void AfterTranslation(Language language, bool firstTime)
 	{
-		foreach (TavernSubmenuTab tab in tabs)
+		if (!firstTime)
 		{
-			tab.AfterTranslation();
+			shownTabs.ForEach(tab => tab.AfterTranslation());
 		}
 	}
 
 	public override void OnLoad()
 	{
-		foreach (TavernSubmenuTab tab in tabs)
-		{
-			tab.OnLoad();
-		}
+		shownTabs = ShownTabs();
+		shownTabs.ForEach(tab => tab.OnLoad());
 	}
 
 	public override void OnUnload()
 	{
-		foreach (TavernSubmenuTab tab in tabs)
-		{
-			tab.OnUnload();
-		}
+		shownTabs.ForEach(tab => tab.OnUnload());
+		shownTabs.Clear();
 	}
 
-	/// <summary>Calls SwitchTo on a tab when its submenu becomes the one shown.</summary>
+	/// <summary>When another submenu is entered while the tavern is open, its tabs are loaded in place of the others.</summary>
 	void Update()
 	{
-		TavernSubmenuTab shown = System.Array.Find(tabs ?? new TavernSubmenuTab[0], tab => tab.gameObject.activeInHierarchy);
-		if (shown != shownTab && shown != null)
+		if (tabs == null || !GetComponent<TouchMenuManager>().IsActive)
 		{
-			shown.SwitchTo();
+			return;
 		}
-		shownTab = shown;
+		List<TavernSubmenuTab> shown = ShownTabs();
+		if (shown.Count > 0 && !shown.TrueForAll(shownTabs.Contains))
+		{
+			OnUnload();
+			shownTabs = shown;
+			shownTabs.ForEach(tab => tab.OnLoad());
+			shownTabs.ForEach(tab => tab.SwitchTo());
+		}
 	}
 
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
 	{
-		foreach (TavernSubmenuTab tab in tabs)
+		foreach (TavernSubmenuTab tab in shownTabs.ToArray())
 		{
-			if (tab.gameObject.activeInHierarchy)
-			{
-				tab.OnMenuEvent(element, evt);
-			}
+			tab.OnMenuEvent(element, evt);
 		}
+	}
+
+	private List<TavernSubmenuTab> ShownTabs()
+	{
+		return new List<TavernSubmenuTab>(System.Array.FindAll(tabs, tab => tab.gameObject.activeInHierarchy));
 	}
 }

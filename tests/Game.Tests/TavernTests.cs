@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -110,7 +111,7 @@ public class TavernTests : SceneTest
 	}
 
 	[Fact]
-	public void TheDailyCycleOffersAQuestOfEachTypeAndAClaimFillsTheRewardsTrack()
+	public void AReachedTierPaysItsAwardAndTheDailyStateSurvivesARestart()
 	{
 		StartDailyQuests();
 		List<DailyQuestData> quests = DailyQuestInterface.GetCurrentDailyQuests();
@@ -228,5 +229,27 @@ public class TavernTests : SceneTest
 		}
 		Assert.Equal(new[] { TourmentEventRankingElementData.PositionStatus.Up, TourmentEventRankingElementData.PositionStatus.Down },
 			rows.ConvertAll(r => ((TourmentEventRankingElementData)r).Status).ToArray());
+	}
+
+	[Fact]
+	public void TheDailyTabShowsTheCyclesQuestsAndAClaimedOneFillsTheRewardsTrack()
+	{
+		StartDailyQuests();
+		DailyQuestData normal = DailyQuestInterface.GetCurrentDailyQuest(DailyQuestType.Normal);
+		QuestInterface.IncreaseProgressOfQuest(normal.GetQuestData(), normal.GetMaxProgress());
+
+		EnterTavern("QuestMenu");
+		DailyQuestTab tab = Object.FindObjectOfType<DailyQuestTab>();
+		DynamicTable carousel = Object.FindObjectOfType<DailyTaskScroll>().GetComponent<DynamicTable>();
+		Assert.Equal(DailyQuestInterface.GetCurrentDailyQuests(), new[] { 0, 1, 2 }.Select(i => ((DailyQuestTableElementData)carousel.GetCellData(i, 0)).dailyQuestData));
+		DailyQuestElement element = (DailyQuestElement)carousel.GetCellElement(1, 0);
+		Tap(element.GetComponentInChildren<RectangleButton>().gameObject);
+		Engine.Frames(10);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.True(normal.IsClaimed());
+		Assert.Equal(20, DailyQuestInterface.PointsClaimed);
+		Assert.Equal("20", tab.transform.Find("Counter/CounterText").GetComponent<TextMeshWrapper>().Text);
+		Assert.True(DailyQuestInterface.GetCurrentRewardsCycle().OrderedTiers[0].CanBeClaimed);
 	}
 }
