@@ -50,4 +50,7 @@ public static class SwrveEventsDictionary
 	public static readonly EVENT TAVERN_CARD_PICKER_CHOOSE_CARD = new EVENT("tavern.card_picker.choose_card");
 
 	public static readonly EVENT ARMORY_FACTIONS_ENSIGN_CANCEL = new EVENT("armory.factions.ensign_cancel");
+	// Area H: the tutorial book.
+	public static readonly EVENT FUF_PROLOGUE_0_START = new EVENT("fuf.prologue_0.start");
+	public static readonly EVENT FUF_PROLOGUE_0_OPEN_BOOK = new EVENT("fuf.prologue_0.open_book");
 }
