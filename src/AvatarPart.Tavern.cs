@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The avatar bar in a row of the tavern's ranking: the player it shows, with the fire behind the avatar and the
-/// level text, made as children of the bar when the bar is made without them.
+/// The avatar bar in a row of the tavern's ranking: the fire behind the avatar and the level text, made as children
+/// of the bar when the bar is made without them.
 /// </summary>
 public partial class AvatarPart
 {
