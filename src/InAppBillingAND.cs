@@ -55,6 +55,12 @@ public class InAppBillingAND
 		return info;
 	}
 
+	/// <summary>The product's price as the store shows it, with its currency, e.g. "5.99 USD".</summary>
+	public string GetPrice(string productId)
+	{
+		return GetInfoById(productId).price;
+	}
+
 	/// <summary>The product's price in its currency, e.g. 5.99.</summary>
 	public double GetPriceDouble(string productId)
 	{

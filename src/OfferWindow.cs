@@ -86,6 +86,12 @@ public class OfferWindow : MenuEventCallback
 		}
 	}
 
+	/// <summary>Whether the store sells the starter offer's product (its details have come from the store).</summary>
+	public static bool IsThereProductToSell()
+	{
+		return InAppBillingAND.Instance.GetInfoById(UserStarterOffer.IAP_STARTER_OFFFER) != null;
+	}
+
 	private static OfferWindow TrueCreate(Transform parent, SpecialOfferData offerData)
 	{
 		// Loads the "StarterOfferWindow" prefab from the "Components" asset group and clones it;
@@ -546,8 +552,8 @@ public class OfferWindow : MenuEventCallback
 	}
 	
 	/// <summary>
-	/// The gold doubler is granted in Hide's onFinish, after the closing animation. Static awards
-	/// are granted right after Hide starts. Other award types only close the window.
+	/// The gold doubler is granted in Hide's onFinish, after the closing animation. Awards from the
+	/// award list are granted right after Hide starts. Other award types only close the window.
 	/// </summary>
 	private void AddAwardAndHide()
 	{
@@ -555,7 +561,7 @@ public class OfferWindow : MenuEventCallback
 		{
 			Hide(delegate() {PurchaseFlow.AddGoldDoublerUnlimited();});
 		}
-		else if (SpecialOffer.AwardType == SpecialOfferData.OfferAwardType.Static)
+		else if (SpecialOffer.AwardType == SpecialOfferData.OfferAwardType.FromAwardList)
 		{
 			Hide();
 			RewardGiver.AddAwardsToPlayerInfo(new AwardData(SpecialOffer.AwardIds), false, true);

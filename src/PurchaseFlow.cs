@@ -60,6 +60,27 @@ public static class PurchaseFlow
 		lastPrice = 0;
 	}
 
+	/// <summary>PlayerPrefs key of the special offer whose store payment the server has not confirmed yet.</summary>
+	private const string PendingOfferIdKey = "pending_offer_id";
+
+	/// <summary>Keeps the id of a special offer whose payment is waiting for the server's check.</summary>
+	public static void SaveOfferID(string offerId)
+	{
+		UnityEngine.PlayerPrefs.SetString(PendingOfferIdKey, offerId);
+		UnityEngine.PlayerPrefs.Save();
+	}
+
+	/// <summary>Gives the player the permanent gold doubler and stores the profile.</summary>
+	public static void AddGoldDoublerUnlimited()
+	{
+		UserInterface.CurrentUser.GoldDoublerUnlimited = true;
+		if (AvatarPart.MainAvatar != null)
+		{
+			AvatarPart.MainAvatar.SetGoldDoublerStatus();
+		}
+		PlayerInfoSynchronizer.Synchronize(delegate() { });
+	}
+
 	/// <summary>
 	/// Has the server check a store purchase of productId (by its purchase token). onFinish gets the server's
 	/// verdict, or PENDING when the server could not be asked, so that the check can be made again.

@@ -91,7 +91,7 @@ public class SpecialOfferTimer : MonoBehaviour
 		text.DefinedColor =  TextMeshWrapper.ColorTable.Brown;
 
 		if (timer == null) {
-			timer = TimerComponent.Create (null, ConvertHelper.LerpBetween (2.1f, 2.3f, ConvertHelper.AspectRatio.ar3_4, ConvertHelper.AspectRatio.ar9_16), time.UnixTimestampFromDateTime ());
+			timer = TimerComponent.Create (null, ConvertHelper.LerpBetween (2.1f, 2.3f, ConvertHelper.AspectRatio.ar3_4, ConvertHelper.AspectRatio.ar9_16), time);
 		}
 		timer.transform.parent = Background.transform;
 
@@ -202,7 +202,7 @@ public class SpecialOfferTimer : MonoBehaviour
 		// corrected on the first timer tick.
 		SetAnimationFillObject (0f,animStepOneEnd);
 
-		TransformManager.Instance.AddTransform(Background,zoomLinear);
+		ST.TransformManager.Instance.AddTransform(Background,zoomLinear);
 			
 		Background.GetComponent<ProcedurallyAnimatedButton>().TouchBoxWidth = Background.GetSize().x;
 		Background.GetComponent<ProcedurallyAnimatedButton>().TouchBoxHeight = Background.GetSize().y * 1.55f;		

@@ -38,4 +38,8 @@ public static class SwrveEventsDictionary
 	public static readonly EVENT MONETIZATION_STORE_PURCHASE_VERIFICATION_FAILED = new EVENT("monetization.store.purchase_verification_failed");
 
 	public static readonly EVENT ARMORY_FACTIONS_ENSIGN_CANCEL = new EVENT("armory.factions.ensign_cancel");
+	public static readonly EVENT SPECIAL_OFFER_DECLINE = new EVENT("monetization.special_offer.decline");
+	public static readonly EVENT SPECIAL_OFFER_START_PURCHASE = new EVENT("monetization.special_offer.start_purchase");
+	public static readonly EVENT SPECIAL_OFFER_COMPLETE_PURCHASE = new EVENT("monetization.special_offer.complete_purchase");
+	public static readonly EVENT SPECIAL_OFFER_CANCEL_PURCHASE = new EVENT("monetization.special_offer.cancel_purchase");
 }

@@ -27,4 +27,10 @@ public class SwrveWrapper : GameComponent
 	{
 		swrveEvent.post(new Tuple<string, string>("faction", _translateFactionName(faction)));
 	}
+
+	/// <summary>Reports a step of a special offer: its window declined, its purchase started, completed or cancelled.</summary>
+	public static void sendSpecialOfferEvent(SwrveEventsDictionary.EVENT swrveEvent, SpecialOfferData offer)
+	{
+		swrveEvent.post(new Tuple<string, string>("offer_id", offer.Id.ToString()), new Tuple<string, string>("offer_name", offer.OfferName));
+	}
 }

@@ -21,4 +21,5 @@ public enum UserAction
 	WatchDiamondMovie,
 	InviteFriend,
 	OpenRulebook,
+	PurchaseInApp,
 }

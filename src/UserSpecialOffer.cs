@@ -286,7 +286,7 @@ public class UserSpecialOffer
                     onOfferFinished.Invoke();
                 }
                 
-                SetNextAvailableOffer(null);
+                SetNextAvailableOffer();
                 
             });
 

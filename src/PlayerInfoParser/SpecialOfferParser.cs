@@ -79,7 +79,7 @@ namespace PlayerInfoParser
         {
             if (isMainUser)
             {
-                user.SpecialOffer.SetNextAvailableOffer(null);
+                user.SpecialOffer.SetNextAvailableOffer();
             }
         }
     }

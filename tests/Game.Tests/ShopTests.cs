@@ -75,4 +75,93 @@ public class ShopTests : SceneTest
         Assert.Equal(CardFraction.Warriors, user.Faction);
         Assert.Equal(0, user.Shards);
     }
+
+    [Fact]
+    public void TheGoldCapStopsEarningAtCapXAndAWatchedVideoRaisesItToCapY()
+    {
+        Balance balance = BalanceInterface.GetCurrentBalance();
+        UserGoldCap cap = UserInterface.CurrentUser.goldCap;
+
+        Assert.True(cap.AddEarnedGold(balance.LimitedGoldCapX - 1));
+        Assert.True(cap.AddEarnedGold(100));
+        Assert.False(cap.AddEarnedGold(100));
+        Assert.Equal(balance.LimitedGoldCapX + 99, cap.GoldEarned);
+        Assert.True(cap.HasReachedLimitedGoldCap());
+        Assert.False(cap.IsVideoAdLoaded());
+
+        SponsorPayInitializer.isLoaded = true;
+        Assert.True(cap.IsVideoAdLoaded());
+        cap.PlayVideo();
+        Assert.False(cap.HasReachedLimitedGoldCap());
+        Assert.Equal(balance.LimitedGoldCapY - cap.GoldEarned, cap.GoldLeftToCapX());
+        Assert.True(cap.AddEarnedGold(balance.LimitedGoldCapY));
+        Assert.False(cap.AddEarnedGold(1));
+        Assert.Equal(0, cap.GoldLeftToCapX());
+    }
+
+    [Fact]
+    public void TheGoldCapsWindowEndsOnTheServersClockAndStartsAFreshOne()
+    {
+        UserGoldCap cap = UserInterface.CurrentUser.goldCap;
+        cap.ExpirationTime = StringEncoder.EncodeDateTime(SFSAPIData.ServerTime.AddSeconds(2));
+        cap.AddEarnedGold(500);
+
+        cap.SetLimitedGoldExpirationTime(null);
+        Engine.Frames(30);
+        Assert.Equal(500, cap.GoldEarned);
+        Engine.Frames(60);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(0, cap.GoldEarned);
+        double hours = (StringEncoder.DecodeDateTime(cap.ExpirationTime) - SFSAPIData.ServerTime).TotalHours;
+        Assert.InRange(hours, BalanceInterface.GetCurrentBalance().LimitedGoldTimeHours - 0.01, BalanceInterface.GetCurrentBalance().LimitedGoldTimeHours);
+    }
+
+    [Fact]
+    public void TheTimedDoublerLastsLongerWithEachRenewalAndEndsAtItsExpiry()
+    {
+        Balance balance = BalanceInterface.GetCurrentBalance();
+        float start = (balance.GoldDoublerStartTimeH * 60 + balance.GoldDoublerStartTimeM) * 60f;
+        float step = (balance.GoldDoublerStepTimeH * 60 + balance.GoldDoublerStepTimeM) * 60f;
+        Assert.Equal(new[] { start, start + 2 * step }, new[] { GoldDoublerItem.GetNewExpirationDateIntervalSeconds(0), GoldDoublerItem.GetNewExpirationDateIntervalSeconds(2) });
+
+        User user = UserInterface.CurrentUser;
+        user.GoldDoublerNumRefreshes = 2;
+        user.GoldDoublerExpirationDate = StringEncoder.EncodeDateTime(SFSAPIData.ServerTime.AddSeconds(2));
+        GoldDoublerItem.SetGoldDoublerTimer();
+        Engine.Frames(30);
+        Assert.True(GoldDoublerItem.GoldDoublerActive);
+        Engine.Frames(60);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.False(GoldDoublerItem.GoldDoublerActive);
+        Assert.Equal(0, user.GoldDoublerNumRefreshes);
+    }
+
+    [Fact]
+    public void AnOffersTriggerHoldsOnlyWhenTheWholeConditionIsMet()
+    {
+        User user = UserInterface.CurrentUser;
+        SpecialOfferTrigger level = new SpecialOfferTrigger();
+        level.Conditions.Add(SpecialOfferTrigger.ConditionType.ExpLevelReached, 5L);
+        SpecialOfferTrigger lost = new SpecialOfferTrigger();
+        lost.Conditions.Add(SpecialOfferTrigger.ConditionType.XPercentMultiGamesConsidered, 4);
+        lost.Conditions.Add(SpecialOfferTrigger.ConditionType.XPercentMultiGamesLost, 50);
+        SpecialOfferTrigger streak = new SpecialOfferTrigger();
+        streak.Conditions.Add(SpecialOfferTrigger.ConditionType.XMultiGamesLosingStreak, 3);
+
+        user.Level = 4;
+        user.statistics.LastRankingGameResults = new[] { true, true, false };
+        RankingInterface.RankingData.WinningStreak = -2;
+        Assert.Empty(SpecialOfferTrigger.ConditionExpLevelReached()(level));
+        Assert.Empty(SpecialOfferTrigger.ConditionLostGamesPercent()(lost));
+        Assert.Empty(SpecialOfferTrigger.ConditionLosingStreak()(streak));
+
+        user.Level = 5;
+        user.statistics.LastRankingGameResults = new[] { true, true, false, false, true, false };
+        RankingInterface.RankingData.WinningStreak = -3;
+        Assert.Single(SpecialOfferTrigger.ConditionExpLevelReached()(level));
+        Assert.Equal(2, SpecialOfferTrigger.ConditionLostGamesPercent()(lost).Count);
+        Assert.Single(SpecialOfferTrigger.ConditionLosingStreak()(streak));
+    }
 }
