@@ -85,4 +85,10 @@ public class Loading : MonoBehaviour
 			executor.AfterTranslation(language);
 		}
 	}
+
+	/// <summary>Shows the loading screen in a mode (the executor of that index).</summary>
+	public void Show(object owner, LoadingMode mode)
+	{
+		Show(owner, (int)mode, null);
+	}
 }

@@ -25,6 +25,7 @@ public static class PlayerInfoSynchronizer
 		new ForgeParser(),
 		new CampaignProgressParser(),
 		new AvatarPlayerInfoParser(),
+		new QuestsPlayerInfoParser(),
 		new GoldCapParser(),
 	};
 

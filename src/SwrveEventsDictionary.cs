@@ -36,6 +36,18 @@ public static class SwrveEventsDictionary
 	public static readonly EVENT MONETIZATION_STORE_GOLD_DOUBLER_CLAIM_GOLD = new EVENT("monetization.store.gold_doubler.claim_gold");
 	/// <summary>A store purchase that the server did not confirm; posted with product_type and product_name.</summary>
 	public static readonly EVENT MONETIZATION_STORE_PURCHASE_VERIFICATION_FAILED = new EVENT("monetization.store.purchase_verification_failed");
+	// Area E (card album): the forge.
+	public static readonly EVENT CARD_COLLECTION_FORGE_MELT = new EVENT("card_collection.forge.melt");
+	public static readonly EVENT CARD_COLLECTION_FORGE_FORGE_CARD = new EVENT("card_collection.forge.forge_card");
+	public static readonly EVENT CARD_COLLECTION_FORGE_FORGE_HERO = new EVENT("card_collection.forge.forge_hero");
+	public static readonly EVENT CARD_COLLECTION_FORGE_CLAIM = new EVENT("card_collection.forge.claim");
+	/// <summary>The tavern's daily quests: a quest's "go", a claimed quest, a tier of the rewards track reached and claimed.</summary>
+	public static readonly EVENT TAVERN_DAILY_QUESTS_GO_TO = new EVENT("tavern.daily_quests.go_to");
+	public static readonly EVENT TAVERN_DAILY_QUESTS_TASK_CLAIMED = new EVENT("tavern.daily_quests.task_claimed");
+	public static readonly EVENT TAVERN_DAILY_QUESTS_MILESTONE_REACHED = new EVENT("tavern.daily_quests.milestone_reached");
+	public static readonly EVENT TAVERN_DAILY_QUESTS_MILESTONE_CLAIMED = new EVENT("tavern.daily_quests.milestone_claimed");
+	/// <summary>A card picked for a reward tier of the daily quests.</summary>
+	public static readonly EVENT TAVERN_CARD_PICKER_CHOOSE_CARD = new EVENT("tavern.card_picker.choose_card");
 
 	public static readonly EVENT ARMORY_FACTIONS_ENSIGN_CANCEL = new EVENT("armory.factions.ensign_cancel");
 	public static readonly EVENT SPECIAL_OFFER_DECLINE = new EVENT("monetization.special_offer.decline");
