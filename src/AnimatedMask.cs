@@ -9,8 +9,6 @@ public class AnimatedMask : MonoBehaviour
 	public bool AnimateColor = true;
 	public bool AnimateOffset = true;
 	public bool AnimateAlpha;
-	/// <summary>Starts the colour from transparent instead of InitColor.</summary>
-	public bool AnimateFromTransparent;
 
 	public Color InitColor = Color.white;
 	public Color TargetColor = Color.white;
@@ -24,16 +22,41 @@ public class AnimatedMask : MonoBehaviour
 
 	private float time;
 
+	/// <summary>The fade in from transparent that AnimateFromTransparent starts: its delay, its length (negative when none runs) and the time since it started.</summary>
+	private float fadeDelay;
+	private float fadeTime = -1f;
+	private float fadeElapsed;
+
 	void Start()
 	{
 		Material material = GetComponent<Renderer>().material;
-		material.SetColor("_Color", AnimateFromTransparent ? new Color(InitColor.r, InitColor.g, InitColor.b, 0f) : InitColor);
+		material.SetColor("_Color", fadeTime >= 0f ? new Color(InitColor.r, InitColor.g, InitColor.b, 0f) : InitColor);
+	}
+
+	/// <summary>Makes the mask transparent, then fades it in to InitColor over time seconds, after delay seconds.</summary>
+	public void AnimateFromTransparent(float delay, float time)
+	{
+		fadeDelay = delay;
+		fadeTime = time;
+		fadeElapsed = 0f;
+		GetComponent<Renderer>().material.SetColor("_Color", new Color(InitColor.r, InitColor.g, InitColor.b, 0f));
 	}
 
 	void Update()
 	{
 		time += Time.deltaTime;
 		Material material = GetComponent<Renderer>().material;
+		if (fadeTime >= 0f)
+		{
+			fadeElapsed += Time.deltaTime;
+			float alpha = fadeTime > 0f ? Mathf.Clamp01((fadeElapsed - fadeDelay) / fadeTime) : 1f;
+			material.SetColor("_Color", new Color(InitColor.r, InitColor.g, InitColor.b, alpha * InitColor.a));
+			if (alpha >= 1f)
+			{
+				fadeTime = -1f;
+			}
+			return;
+		}
 		if (AnimateOffset)
 		{
 			material.SetTextureOffset("_MainTex", Direction * Velocity * time);

@@ -62,4 +62,10 @@ public class ZoomMenu : MenuEventCallback
 			MainManager.CloseMenu(name);
 		}
 	}
+
+	/// <summary>Opens the zoom on card among the cards shown; the tavern's and the offers' calls pass no handlers.</summary>
+	public void StartZoom(string title, Card[] cards, Card card, CardSpecialAction action, params ActionDelegate[] handlers)
+	{
+		StartZoom(title, System.Array.ConvertAll(cards, c => c.Data), System.Array.IndexOf(cards, card), action);
+	}
 }
