@@ -1,21 +1,35 @@
 using UnityEngine;
 
 /// <summary>
-/// The effects played as a booster's cards are shown: one for all the cards at once and one for each facture of a
-/// card shown alone. Each is a prefab carrying an OpenBoosterShowCardEffect.
+/// The effects played as a booster's cards are shown, prefabs of the "Particles" asset group carrying an
+/// OpenBoosterShowCardEffect: one for all the cards at once and one for each facture of a card shown alone.
 /// </summary>
-public class OpenBoosterParticles : MonoBehaviour
+public class OpenBoosterParticles
 {
-	public static OpenBoosterParticles Instance { get; private set; }
+	private const string Group = "Particles";
 
-	public GameObject OpenBoosterShowAllCards;
-	public GameObject OpenBoosterShowBronzeCard;
-	public GameObject OpenBoosterShowSilverCard;
-	public GameObject OpenBoosterShowGoldCard;
-	public GameObject OpenBoosterShowHeroCard;
+	private static OpenBoosterParticles instance;
 
-	void Awake()
+	public static OpenBoosterParticles Instance
 	{
-		Instance = this;
+		get
+		{
+			if (instance == null)
+			{
+				instance = new OpenBoosterParticles();
+			}
+			return instance;
+		}
+	}
+
+	public GameObject OpenBoosterShowAllCards { get { return Prefab("OpenBoosterShowAllCards"); } }
+	public GameObject OpenBoosterShowBronzeCard { get { return Prefab("OpenBoosterShowBronzeCard"); } }
+	public GameObject OpenBoosterShowSilverCard { get { return Prefab("OpenBoosterShowSilverCard"); } }
+	public GameObject OpenBoosterShowGoldCard { get { return Prefab("OpenBoosterShowGoldCard"); } }
+	public GameObject OpenBoosterShowHeroCard { get { return Prefab("OpenBoosterShowHeroCard"); } }
+
+	private static GameObject Prefab(string name)
+	{
+		return DynamicAssetsManager.Instance.Assets[Group].Load<GameObject>(name);
 	}
 }

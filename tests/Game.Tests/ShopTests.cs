@@ -164,4 +164,43 @@ public class ShopTests : SceneTest
         Assert.Equal(2, SpecialOfferTrigger.ConditionLostGamesPercent()(lost).Count);
         Assert.Single(SpecialOfferTrigger.ConditionLosingStreak()(streak));
     }
+
+    [Fact]
+    public void AnOpenedBoosterTurnsAllItsCardsFaceUpAndMarksTheNewOnes()
+    {
+        MainParser.Parse();
+        DynamicTable table = new GameObject("BoosterTable").AddComponent<DynamicTable>();
+        table.DisableManageElements = true;
+        AbstractPool<DynamicTableElement> pool = new PrefabComponentPool<DynamicTableElement>(DynamicAssetsManager.Instance.Assets["Components"].Load<GameObject>("OpenBoosterCardElement"), table.transform);
+        table.StartModify();
+        table.InitializeRegularGrid(3, 1, 1.8f, 2.4f);
+        for (int i = 0; i < 3; i++)
+        {
+            table.SetCellData(i, 0, new DynamicTableElementData { Pool = pool });
+        }
+        table.EndModify();
+        for (int i = 0; i < 3; i++)
+        {
+            OpenBoosterCardElement element = (OpenBoosterCardElement)table.GetCellElement(i, 0);
+            element.AttachedCard = CardManager.Instance.PopCard();
+            element.AttachedCard.Initialize(CardsInterface.GetCardById(i + 1));
+            element.AttachedCard.transform.parent = element.transform;
+            element.Glow.transform.parent = element.AttachedCard.transform;
+            element.Flame.transform.parent = element.AttachedCard.transform;
+            element.IsCardNew = i == 1;
+        }
+        OpenBoosterCardAnimation booster = new GameObject("OpenBooster").AddComponent<OpenBoosterCardAnimation>();
+        booster.BackColors = booster.gameObject.AddComponent<OpenBoosterPerCardColors>();
+        booster.Init(table);
+        int finished = 0;
+
+        booster.ShowAllCards(MainMenuManager.Instance.MenuCamera, null, () => finished++);
+        Engine.Frames(120);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(3, finished);
+        OpenBoosterCardElement[] cards = table.GetComponentsInChildren<OpenBoosterCardElement>();
+        Assert.All(cards, card => Assert.True(card.IsShown));
+        Assert.Equal(new[] { false, true, false }, System.Array.ConvertAll(cards, card => card.NewCardFrame.activeSelf));
+    }
 }
