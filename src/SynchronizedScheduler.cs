@@ -64,11 +64,14 @@ public abstract class SynchronizedScheduler : MonoBehaviour
 		tasks[id] = new ScheduledTask(this, id, runTime, task, period, onCancel);
 	}
 
-	/// <summary>The pending task with this id, or null.</summary>
+	/// <summary>The pending task with this id; for an id with none pending, a task due now that is not scheduled.</summary>
 	public ScheduledTask GetTask(string id)
 	{
 		ScheduledTask task;
-		tasks.TryGetValue(id, out task);
+		if (!tasks.TryGetValue(id, out task))
+		{
+			task = new ScheduledTask(this, id, GetSynchronizedTime(), null, null, null);
+		}
 		return task;
 	}
 

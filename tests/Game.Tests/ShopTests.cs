@@ -203,4 +203,25 @@ public class ShopTests : SceneTest
         Assert.All(cards, card => Assert.True(card.IsShown));
         Assert.Equal(new[] { false, true, false }, System.Array.ConvertAll(cards, card => card.NewCardFrame.activeSelf));
     }
+
+    [Fact]
+    public void TheGoldDoublerTabShowsTheOfferAndItsPurchaseStaysUnboughtWhenTheStoreDoesNotCharge()
+    {
+        PlayerBar.Instance.CurrentTab = "Tab3";
+        PlayerBar.Instance.Show(AvatarPart.MainAvatar, null);
+        Engine.Frames(5);
+        GoldDoublerPlayerBarTab tab = PlayerBar.Instance.GetComponentInChildren<GoldDoublerPlayerBarTab>();
+        GoldDoublerItem panel = (GoldDoublerItem)tab.Table.GetCellElement(0, 0);
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(panel.BuyGoldDoublerButton.gameObject.activeSelf);
+        Assert.False(panel.RefreshButton.gameObject.activeSelf);
+
+        tab.OnMenuEvent(panel.BuyGoldDoublerButton, new MenuEvent { Type = MenuEventType.Special, SpecialValue = 2 });
+        Engine.Frames(10);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(MessageDialog.IsActive);
+        Assert.False(GoldDoublerItem.GoldDoublerActive);
+        Assert.True(panel.BuyGoldDoublerButton.gameObject.activeSelf);
+    }
 }
