@@ -1,17 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// The bar beside a player's avatar.
+/// The bar beside a player's avatar, with the divider between the currencies it shows.
 /// </summary>
 public class AvatarPartBar : MonoBehaviour
 {
-	/// <summary>The divider between the bar's currencies, which other bars (the special offer's timer) line up with.</summary>
-	public tk2dSprite CurrencyDivider;
-
 	/// <summary>What the bar shows: the player's nick or the player's currencies.</summary>
 	public enum ContentType
 	{
 		Nick,
 		VirtualGoods
 	}
+
+	public GameObject CurrencyDivider;
 }

@@ -54,4 +54,7 @@ public static class SwrveEventsDictionary
 	public static readonly EVENT SPECIAL_OFFER_START_PURCHASE = new EVENT("monetization.special_offer.start_purchase");
 	public static readonly EVENT SPECIAL_OFFER_COMPLETE_PURCHASE = new EVENT("monetization.special_offer.complete_purchase");
 	public static readonly EVENT SPECIAL_OFFER_CANCEL_PURCHASE = new EVENT("monetization.special_offer.cancel_purchase");
+	// Area H: the tutorial book.
+	public static readonly EVENT FUF_PROLOGUE_0_START = new EVENT("fuf.prologue_0.start");
+	public static readonly EVENT FUF_PROLOGUE_0_OPEN_BOOK = new EVENT("fuf.prologue_0.open_book");
 }
