@@ -35,6 +35,7 @@ public static class StartScene
 
         // The notification banner's camera, whose camera the card album's decraft leaves out of its zoom.
         Object.Instantiate(DynamicAssetsManager.Instance.Assets["Components"].Load<GameObject>("NotificationCamera")).name = "NotificationCamera";
+        new GameObject("BackgroundMusic", typeof(BackgroundMusic));
     }
 
     private static Camera Camera(string name, float depth)
