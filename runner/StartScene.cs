@@ -32,9 +32,6 @@ public static class StartScene
         new GameObject("StartMenu", typeof(StartMenu));
         new GameObject("SFSAPIBundleDownloader", typeof(SFSAPIBundleDownloader));
         new GameObject("SwrveComponent", typeof(SwrveComponent));
-
-        // The notification banner's camera, whose camera the card album's decraft leaves out of its zoom.
-        Object.Instantiate(DynamicAssetsManager.Instance.Assets["Components"].Load<GameObject>("NotificationCamera")).name = "NotificationCamera";
         new GameObject("BackgroundMusic", typeof(BackgroundMusic));
     }
 
