@@ -16,7 +16,7 @@ public class SkillImageManager : MonoBehaviour
 		});
 	}
 
-	// Area E (card album): the shared instance and the skill icons that the zoom views borrow.
+	/// <summary>The shared instance, which lends the skill icons that the views show.</summary>
 	public static SkillImageManager Instance { get; private set; }
 
 	void Awake()
@@ -24,10 +24,11 @@ public class SkillImageManager : MonoBehaviour
 		Instance = this;
 	}
 
-	/// <summary>A new skill icon: an object with a renderer carrying a SkillImageObject.</summary>
-	public ImageObject Pop()
+	/// <summary>A new skill icon: a unit quad carrying a SkillImageObject.</summary>
+	public SkillImageObject Pop()
 	{
-		GameObject icon = new GameObject("SkillImage", typeof(MeshRenderer));
+		GameObject icon = GameObject.CreatePrimitive(PrimitiveType.Quad);
+		icon.name = "SkillImage";
 		return icon.AddComponent<SkillImageObject>();
 	}
 }

@@ -46,8 +46,8 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets all state: a fresh scene, for tests.</summary>
         public static void Reset()
         {
-            // Objects that an OnDestroy makes while the scene is cleared (a manager asked for anew) go too.
-            for (int pass = 0; pass < 10 && roots.Count > 0; pass++) foreach (GameObject r in roots.ToList()) DestroyNow(r);
+            // OnDestroy handlers may create objects (a manager asked for again): those go too.
+            while (roots.Count > 0) foreach (GameObject r in roots.ToList()) DestroyNow(r);
             roots.Clear(); pendingStart.Clear(); coroutines.Clear(); pendingDestroy.Clear(); invocations.Clear(); Exceptions.Clear();
             Time.Reset();
             Input.Reset();
