@@ -86,7 +86,12 @@ public class InAppBillingAND
 	private void OnBillingSupported()
 	{
 		Balance balance = BalanceInterface.GetCurrentBalance();
-		productIds = new string[] { balance.GoldDoublerInAppID, balance.GoldDoublerUnlimitedInAppID };
+		List<string> ids = new List<string> { balance.GoldDoublerInAppID, balance.GoldDoublerUnlimitedInAppID, balance.GoldDoublerUnlimitedInAppIDPromo, UserStarterOffer.IAP_STARTER_OFFFER };
+		foreach (SpecialOfferData offer in SpecialOfferInterface.GetAllSpecialOffers())
+		{
+			ids.Add(offer.InAppId);
+		}
+		productIds = ids.ToArray();
 		GoogleIAB.queryInventory(productIds);
 	}
 

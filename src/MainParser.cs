@@ -85,6 +85,18 @@ public static class MainParser
 		{
 			EventInterface.Load((List<object>)configuration[EventsKey]);
 		}
+		if (configuration.ContainsKey(SpecialOffersKey))
+		{
+			new SpecialOfferConfigurationParser().Parse((List<object>)configuration[SpecialOffersKey]);
+		}
+		if (configuration.ContainsKey(StarterOfferKey))
+		{
+			new StarterOfferConfigurationParser().Parse((Dictionary<string, object>)configuration[StarterOfferKey]);
+		}
+		if (configuration.ContainsKey(CurrencyShopKey))
+		{
+			CurrencyShopInterface.Load((List<object>)configuration[CurrencyShopKey]);
+		}
 	}
 
 	private const string AwardsKey = "awards";
@@ -102,4 +114,8 @@ public static class MainParser
 
 	/// <summary>The configuration's daily quests by DailyQuestType number, read for each profile as the quests are.</summary>
 	public static Dictionary<string, object> DailyQuestsConfiguration = new Dictionary<string, object>();
+
+	private const string SpecialOffersKey = "specialOffers";
+	private const string StarterOfferKey = "starterOffer";
+	private const string CurrencyShopKey = "currencyShop";
 }

@@ -7,6 +7,7 @@ using UnityEngine;
 public class MarketplaceMenu : MenuEventCallback
 {
 	public AvatarPart Avatar;
+	/// <summary>The menu's header, made from its prefab with the menu.</summary>
 	public MenuHeader Header;
 	public GameObject Tabs;
 
@@ -15,6 +16,8 @@ public class MarketplaceMenu : MenuEventCallback
 
 	public override void Initialize()
 	{
+		Header = MenuHeader.Create();
+		Header.transform.parent = transform;
 		parts = GetComponentsInChildren<ShopPart>(true);
 		foreach (ShopPart part in parts)
 		{

@@ -15,8 +15,7 @@ public static class PlayerInfoSynchronizer
 
 	/// <summary>
 	/// The parts of the profile, in the order they are read: the user's own fields first, since the cards are
-	/// valued for the faction. DailyQuestPlayerInfoParser,
-	/// SpecialOfferParser and StarterOfferParser join with the classes they need.
+	/// valued for the faction.
 	/// </summary>
 	private static readonly SubParser[] parsers = new SubParser[]
 	{
@@ -28,6 +27,8 @@ public static class PlayerInfoSynchronizer
 		new QuestsPlayerInfoParser(),
 		new GoldCapParser(),
 		new DailyQuestPlayerInfoParser(),
+		new SpecialOfferParser(),
+		new StarterOfferParser(),
 	};
 
 	/// <summary>

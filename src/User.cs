@@ -143,6 +143,10 @@ public class User
 	public UserStatistics statistics = new UserStatistics();
 	/// <summary>The gold earned in the current gold-cap window (GoldCapParser).</summary>
 	public UserGoldCap goldCap = new UserGoldCap();
+	/// <summary>The special offers: the current one, its times, the ones used (SpecialOfferParser).</summary>
+	public UserSpecialOffer SpecialOffer = new UserSpecialOffer();
+	/// <summary>The starter offer's state (StarterOfferParser).</summary>
+	public UserStarterOffer starterOffer;
 }
 
 /// <summary>A count for each UserAction; an action never done counts 0.</summary>

@@ -224,4 +224,25 @@ public class ShopTests : SceneTest
         Assert.False(GoldDoublerItem.GoldDoublerActive);
         Assert.True(panel.BuyGoldDoublerButton.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void AtLoginTheOfferWhoseTriggerHoldsIsChosenAndItsWindowOpensWithItsRewards()
+    {
+        UserSpecialOffer offers = UserInterface.CurrentUser.SpecialOffer;
+        SpecialOfferData offer = offers.GetCurrentSpecialOffer();
+        Assert.Equal("downsell", offer.OfferName);
+        Assert.True(offers.IsOfferActive());
+        Assert.Equal(offer.Duration.TotalSeconds, offers.GetRemainingTime().TotalSeconds, 0);
+
+        GoogleIAB.Products.Add(new GoogleSkuInfo { productId = offer.InAppId, price = "2.99 USD", priceCurrencyCode = "USD", priceAmountMicros = 2990000 });
+        GoogleIAB.init(string.Empty); // the store connects again and gives the offer's details
+        OpenFactionShop();
+        offers.ShowOfferWindow(offer);
+        Engine.Frames(30);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(OfferWindow.OfferWindowName, MainMenuManager.Instance.TopMenuName);
+        OfferWindow window = (OfferWindow)MainMenuManager.Instance.TopMenu.EventCallback;
+        Assert.Equal(offer.AwardIds.Count, window.GetComponentsInChildren<CarouselAwardDancing>().Length);
+    }
 }
