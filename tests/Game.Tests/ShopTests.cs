@@ -244,5 +244,54 @@ public class ShopTests : SceneTest
         Assert.Equal(OfferWindow.OfferWindowName, MainMenuManager.Instance.TopMenuName);
         OfferWindow window = (OfferWindow)MainMenuManager.Instance.TopMenu.EventCallback;
         Assert.Equal(offer.AwardIds.Count, window.GetComponentsInChildren<CarouselAwardDancing>().Length);
+
+        int diamonds = UserInterface.CurrentUser.Shards;
+        Tap(window.GetComponentInChildren<RectangleButton>().gameObject);
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(MessageDialog.IsActive);
+        Assert.Same(offer, offers.GetCurrentSpecialOffer());
+        Assert.Equal(diamonds, UserInterface.CurrentUser.Shards);
+    }
+
+    [Fact]
+    public void TheNextOfferIsTheUnseenStarterThenAnUpSellForPayersOrADownSellForOthersThenAnyOther()
+    {
+        UserSpecialOffer offers = new UserSpecialOffer();
+        SpecialOfferData starter = new SpecialOfferData(1, SpecialOfferData.OfferType.Starter);
+        SpecialOfferData upSell = new SpecialOfferData(2, SpecialOfferData.OfferType.UpSell);
+        SpecialOfferData downSell = new SpecialOfferData(3, SpecialOfferData.OfferType.DownSell);
+        SpecialOfferData other = new SpecialOfferData(4, SpecialOfferData.OfferType.Other);
+        var all = new System.Collections.Generic.List<SpecialOfferData> { other, downSell, upSell, starter };
+
+        Assert.Same(starter, offers.GetNextAvailableOffer(all));
+        offers.IsStarterOfferSeen = true;
+        Assert.Same(downSell, offers.GetNextAvailableOffer(all));
+        UserInterface.CurrentUser.Actions[UserAction.PurchaseInApp] = 1;
+        Assert.Same(upSell, offers.GetNextAvailableOffer(all));
+        offers.UsedOffersIds.Add(upSell.Id);
+        Assert.Same(other, offers.GetNextAvailableOffer(all));
+        offers.UsedOffersIds.Add(other.Id);
+        Assert.Null(offers.GetNextAvailableOffer(all));
+    }
+
+    [Fact]
+    public void AStarterOfferStartsAtLoginOnceThePlayerHasTheLevelAndLastsTheConfiguredTime()
+    {
+        Assert.False(UserInterface.CurrentUser.starterOffer.OfferInitialized);
+        UserInterface.CurrentUser.Level = 3;
+        PlayerInfoSynchronizer.Synchronize(delegate() { });
+        Engine.Frames(5);
+        Engine.Reset();
+        StartScene.Create();
+        Engine.Frames(10);
+
+        UserStarterOffer starter = UserInterface.CurrentUser.starterOffer;
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(starter.OfferInitialized && starter.OfferAvailable);
+        Assert.Equal(UserStarterOffer.OFFER_TIME_HOURS, starter.TimeRemaining().TotalHours, 2);
+        Assert.False(starter.IsOfferAvailable());
+        GoogleIAB.Products.Add(new GoogleSkuInfo { productId = UserStarterOffer.IAP_STARTER_OFFFER, price = "0.99 USD", priceCurrencyCode = "USD", priceAmountMicros = 990000 });
+        GoogleIAB.init(string.Empty); // the store connects again and gives the starter offer's details
+        Assert.True(starter.IsOfferAvailable());
     }
 }
