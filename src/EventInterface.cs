@@ -31,10 +31,12 @@ public static class EventInterface
 	/// Reads the configuration's "events", tournament events each: "eventId", "titleId", "descriptionId", "start" and
 	/// "end" (milliseconds since 1970, UTC), "baseValue", "isSpecial", "useBonusForRanking",
 	/// "useBonusForParticipation", and "participationRewards" and "championRewards" (tier to award ids). An event's
-	/// status is where the synchronized time stands against its start and end. The list read replaces the one before.
+	/// status is where the synchronized time stands against its start and end, and the scheduler moves it on at the
+	/// start and the end, telling OnAction (whose notices EventHelper.Init gives). The list read replaces the one before.
 	/// </summary>
 	public static void Load(List<object> entries)
 	{
+		EventHelper.Init();
 		events.Clear();
 		System.DateTime now = SmartfoxScheduler.Instance.GetSynchronizedTime();
 		foreach (Dictionary<string, object> entry in entries)
@@ -53,7 +55,26 @@ public static class EventInterface
 			data.ParticipationRewards = ReadRewards(entry, "participationRewards");
 			data.ChampionRewards = ReadRewards(entry, "championRewards");
 			events.Add(data);
+			ScheduleStatus(data, start, EventStatus.Present, EventManageAction.EventStarted);
+			ScheduleStatus(data, data.EndTime, EventStatus.Past, EventManageAction.EventEnded);
 		}
+	}
+
+	/// <summary>At time, an event that has not reached that status (nor ended) takes it and OnAction is told.</summary>
+	private static void ScheduleStatus(EventData data, System.DateTime time, EventStatus status, EventManageAction action)
+	{
+		if (data.Status == status || data.Status == EventStatus.Past)
+		{
+			return;
+		}
+		SmartfoxScheduler.Instance.AddTask("event_" + action + "_" + data.ID, time, delegate()
+		{
+			data.Status = status;
+			if (OnAction != null)
+			{
+				OnAction(action, data.ID);
+			}
+		});
 	}
 
 	private static readonly System.DateTime Epoch = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);

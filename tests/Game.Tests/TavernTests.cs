@@ -252,4 +252,23 @@ public class TavernTests : SceneTest
 		Assert.Equal("20", tab.transform.Find("Counter/CounterText").GetComponent<TextMeshWrapper>().Text);
 		Assert.True(DailyQuestInterface.GetCurrentRewardsCycle().OrderedTiers[0].CanBeClaimed);
 	}
+
+	[Fact]
+	public void AnEventStartsAndEndsOnTimeWithANoticeOnTheTavernsEventsMenu()
+	{
+		MainMenuManager.Instance.CreateDynamicMenu("Tavern");
+		UserInterface.CurrentUser.FUF_Status.IsFinished = true;
+		long now = (long)(SmartfoxScheduler.Instance.GetSynchronizedTime() - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
+		EventInterface.Load(new List<object> { new Dictionary<string, object> { { "eventId", 7 }, { "start", now + 1000 }, { "end", now + 3000 } } });
+		EventData data = EventInterface.GetEventByID(7);
+		Assert.Equal(EventStatus.Future, data.Status);
+
+		Engine.Frames(45);
+		Assert.Equal(EventStatus.Present, data.Status);
+		Assert.Equal(1, CardMenuHelper.Tavern.GetSubmenu("EventsMenu").Notifications);
+		Engine.Frames(60);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(EventStatus.Past, data.Status);
+	}
 }
