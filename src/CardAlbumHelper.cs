@@ -89,16 +89,10 @@ public static class CardAlbumHelper
 		}
 	}
 
-	/// <summary>
-	/// A new card forged from the card: a copy of its kind as the card list defines it; a hero becomes its first
-	/// clone that the album does not hold yet.
-	/// </summary>
+	/// <summary>A new card forged from the card: a copy of its kind as the card list defines it.</summary>
 	public static CardData ForgeCard(CardData card, User user)
 	{
-		int id = card.Type == CardType.Hero ? card.GetAllClonesID().Find(clone => !user.CardsAlbum.Exists(owned => owned.Id == clone)) : card.Id;
-		CardData forged = (CardsInterface.GetCardById(id) ?? card).Clone();
-		forged.Id = id;
-		return forged;
+		return CardsInterface.GetCardById(card.Id).Clone();
 	}
 
 	/// <summary>Takes the skills off the album's card (and the decks' copies of it); gives the changed card.</summary>

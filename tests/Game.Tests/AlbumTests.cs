@@ -218,4 +218,70 @@ public class AlbumTests : SceneTest
         Assert.Equal(new[] { cards[2] }, picked);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void ForgePricesAndMeltValuesFollowTheFactureAndAHeroIsPricedByItsOwnPrice()
+    {
+        StartGame(0, 0);
+        Balance balance = BalanceInterface.GetCurrentBalance();
+        CardData card = CardsInterface.GetAllCards().Values.First(c => c.Type == CardType.Mercenary).Clone();
+        var prices = new List<int>();
+        var values = new List<int>();
+        foreach (CardRarity rarity in new[] { CardRarity.Base, CardRarity.Common, CardRarity.Uncommon, CardRarity.Rare })
+        {
+            card.Rarity = rarity;
+            prices.Add(balance.GetForgePrice(card));
+            values.Add(balance.GetForgeValue(card));
+        }
+        Assert.Equal(new[] { 4, 16, 64, 256 }, prices);
+        Assert.Equal(new[] { 1, 4, 16, 64 }, values);
+
+        card.Type = CardType.Hero;
+        card.ForgePrice = 123;
+        Assert.Equal(123, balance.GetForgePrice(card));
+        Assert.Equal(0, balance.GetForgeValue(card));
+    }
+
+    [Fact]
+    public void AHeroDroppedOnTheMeltSlotIsRefusedAndGoesBackToTheGallery()
+    {
+        User user = StartGame(0, 0, CardType.Hero);
+        CardData hero = user.CardsAlbum[0];
+        ForgeMenu forge = OpenForge();
+
+        Card dragged = GalleryCard(forge, hero.Id);
+        Drag(dragged.gameObject, forge.MeltSlot.gameObject);
+        Assert.Empty(user.CardsToMelt);
+        Assert.True(forge.MeltSlot.isEmpty());
+        Assert.NotNull(dragged.transform.parent.GetComponent<CardAlbumElement>());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void APlayerWhoCannotPayIsRefusedTheForgeAndTheDecraft()
+    {
+        User user = StartGame(0, 0, CardType.Mercenary);
+        CardData card = user.CardsAlbum[0];
+        ForgeMenu forge = OpenForge();
+        Drag(GalleryCard(forge, card.Id).gameObject, forge.ForgeSlot.gameObject);
+        Tap(forge.Button.gameObject);
+        Engine.Frames(10);
+        Assert.Equal(0, user.Bars);
+        Assert.Null(user.ForgeCardToClaim);
+        Assert.Same(card, user.CardToForge);
+        Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
+        Assert.False(MainMenuManager.Instance.TopMenu.BlockInput);
+
+        CardData skilled = CardWithAnAddedSkill(user);
+        bool finished = false;
+        ShowDecraft(skilled, (defused, b, a) => finished = true);
+        Tap(DecraftMenu.Instance.DecraftButton.gameObject);
+        Tap(((PurchaseDialog)MainMenuManager.Instance.dialogs[(int)DialogMenuManager.Type.DEFUSION]).Buttons[1].gameObject);
+        Engine.Frames(30);
+        Assert.False(finished);
+        Assert.Equal(2, skilled.Skills.Count);
+        Assert.Contains(skilled, user.CardsAlbum);
+        Assert.Equal("DecraftMenu", MainMenuManager.Instance.TopMenuName);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
