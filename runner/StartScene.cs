@@ -33,8 +33,12 @@ public static class StartScene
         new GameObject("SFSAPIBundleDownloader", typeof(SFSAPIBundleDownloader));
         new GameObject("SwrveComponent", typeof(SwrveComponent));
 
-        // The notification banner's camera, whose camera the card album's decraft leaves out of its zoom.
-        Object.Instantiate(DynamicAssetsManager.Instance.Assets["Components"].Load<GameObject>("NotificationCamera")).name = "NotificationCamera";
+        // The notification banner's camera, whose camera the card album's decraft leaves out of its zoom. Its sprites
+        // are drawn before its NotificationManager wakes and measures them.
+        GameObject notifications = Object.Instantiate(DynamicAssetsManager.Instance.Assets["Components"].Load<GameObject>("NotificationCamera"));
+        notifications.name = "NotificationCamera";
+        foreach (tk2dBaseSprite sprite in notifications.GetComponentsInChildren<tk2dBaseSprite>(true)) sprite.Build();
+        notifications.SetActive(true);
     }
 
     private static Camera Camera(string name, float depth)
