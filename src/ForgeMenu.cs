@@ -387,7 +387,7 @@ public class ForgeMenu : CardAlbumPart
 		}
 		else if (element == Button && evt.Type == MenuEventType.Special && evt.SpecialValue == 2 && Button.State == ButtonState.Active)
 		{
-			// Forging runs only while the forge button is in its Normal state, which
+			// Forging runs only while the forge button is in its Active state, which
 			// UpdateInterface grants only when the forge price is above zero.
 			Forge();
 		}
