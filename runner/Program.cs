@@ -7,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// Starts the game from its first scene, then reads commands from standard input until it ends:
 /// "frames N" runs N frames, "tap X Y" touches the screen at pixels X, Y (origin at the bottom left) and runs the
-/// frames the touch takes, "show" prints the active objects (name, screen rectangle, text). Lines starting with #
+/// frames the touch takes, "drag X1 Y1 X2 Y2" moves a touch from one point to the other over 10 frames, "show" prints the active objects (name, screen rectangle, text). Lines starting with #
 /// are skipped. Options: --data DIR keeps the game's files (PlayerPrefs, downloads) there; --screen WxH.
 /// </summary>
 public static class Program
@@ -46,6 +46,11 @@ public static class Program
                     Input.Tap(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
                     while (Input.HasQueuedInput) Engine.Frame();
                     break;
+                case "drag":
+                    float[] at = words.Skip(1).Take(4).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+                    Input.Drag(new Vector2(at[0], at[1]), new Vector2(at[2], at[3]), 10);
+                    while (Input.HasQueuedInput) Engine.Frame();
+                    break;
                 case "show":
                     Show();
                     break;
@@ -73,12 +78,16 @@ public static class Program
         if (!g.activeInHierarchy) return;
         string line = new string(' ', depth * 2) + g.name;
         Renderer renderer = g.GetComponent<Renderer>();
-        Camera camera = Camera.allCameras.OrderByDescending(c => c.depth).FirstOrDefault(c => (c.cullingMask & (1 << g.layer)) != 0);
-        if (renderer != null && renderer.enabled && camera != null)
+        if (renderer != null && renderer.enabled)
         {
             Bounds b = renderer.bounds;
-            Vector3 min = camera.WorldToScreenPoint(b.min), max = camera.WorldToScreenPoint(b.max);
-            line += string.Format(CultureInfo.InvariantCulture, " [{0:0},{1:0} {2:0}x{3:0}]", min.x, min.y, max.x - min.x, max.y - min.y);
+            // The camera that draws the layer and sees the object, the one drawing the fewest layers first (every camera
+            // draws every layer unless a view says otherwise), then the one drawn last.
+            Camera[] cameras = Camera.allCameras.Where(c => (c.cullingMask & (1 << g.layer)) != 0)
+                .OrderBy(c => System.Numerics.BitOperations.PopCount((uint)c.cullingMask)).ThenByDescending(c => c.depth).ToArray();
+            Camera camera = cameras.FirstOrDefault(c => Sees(c, b.center)) ?? cameras.FirstOrDefault();
+            Vector3 min = camera == null ? Vector3.zero : camera.WorldToScreenPoint(b.min), max = camera == null ? Vector3.zero : camera.WorldToScreenPoint(b.max);
+            if (camera != null) line += string.Format(CultureInfo.InvariantCulture, " [{0:0},{1:0} {2:0}x{3:0}]", min.x, min.y, max.x - min.x, max.y - min.y);
         }
         TextMesh text = g.GetComponent<TextMesh>();
         if (text != null && text.text.Length > 0) line += " \"" + text.text.Replace("\n", "\\n") + "\"";
@@ -86,5 +95,11 @@ public static class Program
         if (tk2dText != null && tk2dText.text.Length > 0) line += " \"" + tk2dText.text.Replace("\n", "\\n") + "\"";
         Console.WriteLine(line);
         foreach (Transform child in g.transform) Show(child.gameObject, depth + 1);
+    }
+
+    private static bool Sees(Camera camera, Vector3 point)
+    {
+        Vector3 screen = camera.WorldToScreenPoint(point);
+        return screen.z > 0 && screen.x >= 0 && screen.y >= 0 && screen.x <= Screen.width && screen.y <= Screen.height;
     }
 }

@@ -16,6 +16,8 @@ public static class StartScene
         new GameObject("AssetQualityManager", typeof(AssetQualityInitializer), typeof(AssetQualityManager));
 
         Camera menuCamera = Camera("MenuCamera", 10);
+        // The Game layer is drawn by the 3D cameras of the screens that have one (the tutorial book's Camera3D).
+        menuCamera.cullingMask = ~LayerMask.GetMask("Game");
         new GameObject("MainMenuManager", typeof(MainMenuManager)).GetComponent<MainMenuManager>().MenuCamera = menuCamera;
         new GameObject("InputManager", typeof(InputManager));
 
