@@ -268,4 +268,21 @@ public class OptionsTests : SceneTest
         Assert.Equal(start, book.BookCard.AttachedCard.transform.position);
         Assert.DoesNotContain("fuf.prologue_0.open_book", SwrveComponent.Instance.SDK.NamedEvents);
     }
+
+    [Fact]
+    public void ACardPutOnTheBookByAClientNewerThanTheServerShowsTheUpdateDialogAndStartsNothing()
+    {
+        server.ClientVersion = "0.0.1";
+        StartGame();
+        Assert.Equal(SFSAPIUtils.VersionCompare.ClientVersionNewer, SFSAPIUtils.VersionStatus);
+        FUF_BookMenu book = (FUF_BookMenu)MainMenuManager.Instance.TopMenu.EventCallback;
+        Engine.Frames(220);
+
+        Input.Drag(OnScreen(book.Camera3D, book.BookCard.AttachedCard.gameObject), OnScreen(book.Camera3D, book.Book.Slot.gameObject), 10);
+        Engine.Frames(30);
+
+        Assert.True(((DialogBox)MainMenuManager.Instance.dialogs[1]).IsActive);
+        Assert.DoesNotContain("fuf.prologue_0.open_book", SwrveComponent.Instance.SDK.NamedEvents);
+        Assert.NotNull(book.BookCard.AttachedCard);
+    }
 }
