@@ -188,8 +188,12 @@ public class OptionsTests : SceneTest
         TextMesh listener = new GameObject("Label", typeof(TextMesh), typeof(LanguageItem3dText)).GetComponent<TextMesh>();
         listener.GetComponent<LanguageItem3dText>().Sheet = Sheet.Interface;
         listener.GetComponent<LanguageItem3dText>().id = 437;
+        tk2dTextMesh label = new GameObject("Label2d", typeof(tk2dTextMesh), typeof(LanguageItem2dToolkit)).GetComponent<tk2dTextMesh>();
+        label.GetComponent<LanguageItem2dToolkit>().Sheet = Sheet.Interface;
+        label.GetComponent<LanguageItem2dToolkit>().id = 435;
         Engine.Frames(1);
         Assert.Equal("Language", listener.text);
+        Assert.Equal("Options", label.text);
 
         GameObject german = options.LanguageOptions.transform.Find(LanguageOptionsItem.langButtonNamePrefix + "German").gameObject;
         tab.OnMenuEvent(german.GetComponent<MenuElement>(), new MenuEvent { Type = MenuEventType.Special, SpecialValue = (int)ProcedurallyAnimatedButton.ButtonEvents.Press });
@@ -202,6 +206,7 @@ public class OptionsTests : SceneTest
         Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
         Assert.Equal(Language.German, LanguageManager.Instance.CurrentLanguage);
         Assert.Equal("Sprache", listener.text);
+        Assert.Equal("Optionen", label.text);
         Assert.Equal("de", server.Accounts.Single().Language);
     }
 
