@@ -31,27 +31,27 @@ public class CardAlbumGallery : DynamicTable
 	/// </summary>
 	public void SetForgeContent(List<CardData> cards, List<CardData> usedCards)
 	{
+		List<CardData> kinds = new List<CardData>();
 		List<CardAlbumElementData> cells = new List<CardAlbumElementData>();
 		foreach (CardData card in cards)
 		{
-			CardAlbumElementData cell = cells.Find(c => c.Data.IsTheSameCardInCardsAlbum(card));
-			if (cell == null)
+			int kind = kinds.FindIndex(k => k.IsTheSameCardInCardsAlbum(card));
+			if (kind < 0)
 			{
-				cell = new CardAlbumElementData();
-				cell.Status = CardAlbumElementData.CardVisibilityStatus.Own;
-				cell.Scale = CardScale;
-				cell.Pool = pool;
-				cells.Add(cell);
+				kind = kinds.Count;
+				kinds.Add(card);
+				CardAlbumElementData added = new CardAlbumElementData();
+				added.Status = CardAlbumElementData.CardVisibilityStatus.Own;
+				added.Scale = CardScale;
+				added.Pool = pool;
+				cells.Add(added);
 			}
+			CardAlbumElementData cell = cells[kind];
 			cell.FullCount++;
 			if (!usedCards.Contains(card))
 			{
-				cell.Data = cell.Count == 0 ? card : cell.Data;
+				cell.Data = cell.Data ?? card;
 				cell.Count++;
-			}
-			else if (cell.Data == null)
-			{
-				cell.Data = card;
 			}
 		}
 		cells.RemoveAll(c => c.Count == 0);
