@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using GameServer;
+using PlayerInfoParser;
 using UnityEngine;
 using Xunit;
 
@@ -111,6 +112,16 @@ public class AlbumTests : SceneTest
         Assert.Equal(2, user.CardsAlbum.Count);
         Assert.Null(user.ForgeCardToClaim);
         Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
+
+        // The server keeps the profile as synchronized: the bars paid and the album with the forged card.
+        User stored = new User();
+        foreach (SubParser parser in new SubParser[] { new CardsAlbumParser(), new ForgeParser() })
+        {
+            parser.Clear(ref stored);
+            parser.Parse(server.Accounts[0].Profile, ref stored, 1);
+        }
+        Assert.Equal(1000 - price, stored.Bars);
+        Assert.Equal(2, stored.CardsAlbum.Count);
         Assert.Empty(Engine.Exceptions);
     }
 
