@@ -55,6 +55,12 @@ public class InAppBillingAND
 		return info;
 	}
 
+	/// <summary>The product's price as the store shows it, with its currency, e.g. "5.99 USD".</summary>
+	public string GetPrice(string productId)
+	{
+		return GetInfoById(productId).price;
+	}
+
 	/// <summary>The product's price in its currency, e.g. 5.99.</summary>
 	public double GetPriceDouble(string productId)
 	{
@@ -80,7 +86,12 @@ public class InAppBillingAND
 	private void OnBillingSupported()
 	{
 		Balance balance = BalanceInterface.GetCurrentBalance();
-		productIds = new string[] { balance.GoldDoublerInAppID, balance.GoldDoublerUnlimitedInAppID };
+		List<string> ids = new List<string> { balance.GoldDoublerInAppID, balance.GoldDoublerUnlimitedInAppID, balance.GoldDoublerUnlimitedInAppIDPromo, UserStarterOffer.IAP_STARTER_OFFFER };
+		foreach (SpecialOfferData offer in SpecialOfferInterface.GetAllSpecialOffers())
+		{
+			ids.Add(offer.InAppId);
+		}
+		productIds = ids.ToArray();
 		GoogleIAB.queryInventory(productIds);
 	}
 

@@ -16,7 +16,7 @@ public class SkillImageManager : MonoBehaviour
 		});
 	}
 
-	// Area E (card album): the shared instance and the skill icons that the zoom views borrow.
+	/// <summary>The shared instance, which lends the skill icons that the views show.</summary>
 	public static SkillImageManager Instance { get; private set; }
 
 	void Awake()
@@ -25,7 +25,7 @@ public class SkillImageManager : MonoBehaviour
 	}
 
 	/// <summary>A new skill icon: a unit quad carrying a SkillImageObject.</summary>
-	public ImageObject Pop()
+	public SkillImageObject Pop()
 	{
 		GameObject icon = GameObject.CreatePrimitive(PrimitiveType.Quad);
 		icon.name = "SkillImage";

@@ -219,7 +219,8 @@ public class MatchTests : SceneTest
 	public void TheInMatchScreenPutsATappedHandCardIntoATappedSlotAndEndsTheRoundByItsButton()
 	{
 		StartScene.Create();
-		Engine.Frames(2);
+		Engine.Frames(10);
+		LeaveTutorialBook();
 		GameOptions options = AiOptions(Ashes(), Ashes(), 8);
 		options.Interfaces[0] = new GuiPlayerInterface();
 		options.ProcessorInterface = new GuiMessageProcessorInterface();
@@ -338,6 +339,7 @@ public class MatchTests : SceneTest
 		BuildConfig.ReadFromFile();
 		StartScene.Create();
 		Engine.Frames(10);
+		LeaveTutorialBook();
 	}
 
 	/// <summary>The device player's move by taps: the first hand card into the first free table slot, else the end of the round.</summary>
@@ -365,8 +367,8 @@ public class MatchTests : SceneTest
 		GameOptions options = FUF.CreateFUFMission(0);
 		int puts = 0;
 		options.Components.Add(new PutCounter(() => puts++));
-		GameManager game = new GameManager();
-		game.StartGame(options);
+		GameScene.Instance.StartGame(options, false, true);
+		GameManager game = GameScene.Instance.Game;
 
 		for (int i = 0; i < 3000 && !game.IsFinished; i++)
 		{

@@ -23,6 +23,14 @@ public class OptionsTests : SceneTest
     public OptionsTests()
     {
         BuildConfig.ReadFromFile();
+        // The texts are read again in the language of each test.
+        LanguageManager.Instance.CurrentLanguage = Language.English;
+    }
+
+    public override void Dispose()
+    {
+        LanguageManager.Instance.CurrentLanguage = Language.English;
+        base.Dispose();
     }
 
     private static void StartGame()
@@ -158,5 +166,106 @@ public class OptionsTests : SceneTest
 
         Dictionary<string, string> update = Assert.Single(SwrveComponent.Instance.SDK.UserUpdates);
         Assert.Equal(new Dictionary<string, string> { { "level", "4" }, { "faction", "mages" } }, update);
+    }
+
+    private static Vector2 OnScreen(Camera camera, GameObject obj)
+    {
+        Vector3 point = camera.WorldToScreenPoint(obj.transform.position);
+        return new Vector2(point.x, point.y);
+    }
+
+    [Fact]
+    public void TheOptionsTabSwitchesTheLanguageAndTheTextsChangeAndTheServerKeepsIt()
+    {
+        StartGame();
+        PlayerBar.Instance.CurrentTab = "Tab2";
+        PlayerBar.Instance.Show(null, null);
+        Engine.Frames(2);
+        OptionsPlayerBarTab tab = PlayerBar.Instance.transform.Find("Tab2").GetComponent<OptionsPlayerBarTab>();
+        OptionsItem options = (OptionsItem)tab.Table.GetCellElement(0, 0);
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        Assert.Equal("Options", options.Texts[0].Text);
+        TextMesh listener = new GameObject("Label", typeof(TextMesh), typeof(LanguageItem3dText)).GetComponent<TextMesh>();
+        listener.GetComponent<LanguageItem3dText>().Sheet = Sheet.Interface;
+        listener.GetComponent<LanguageItem3dText>().id = 437;
+        Engine.Frames(1);
+        Assert.Equal("Language", listener.text);
+
+        GameObject german = options.LanguageOptions.transform.Find(LanguageOptionsItem.langButtonNamePrefix + "German").gameObject;
+        tab.OnMenuEvent(german.GetComponent<MenuElement>(), new MenuEvent { Type = MenuEventType.Special, SpecialValue = (int)ProcedurallyAnimatedButton.ButtonEvents.Press });
+        DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Assert.True(dialog.IsActive);
+        Vector2 yes = OnScreen(MainMenuManager.Instance.MenuCamera, dialog.Buttons[1].gameObject);
+        Input.Tap(yes.x, yes.y);
+        Engine.Frames(10);
+
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        Assert.Equal(Language.German, LanguageManager.Instance.CurrentLanguage);
+        Assert.Equal("Sprache", listener.text);
+        Assert.Equal("de", server.Accounts.Single().Language);
+    }
+
+    [Fact]
+    public void ANewDeviceSeesTheTutorialBookAndTheCardPutOnItStartsMissionZero()
+    {
+        StartGame();
+        Assert.Equal("FUF_BookMenu", MainMenuManager.Instance.TopMenuName);
+        FUF_BookMenu book = (FUF_BookMenu)MainMenuManager.Instance.TopMenu.EventCallback;
+        Engine.Frames(220);
+        Assert.False(Loading.Instance.IsEnabled);
+
+        Input.Drag(OnScreen(book.Camera3D, book.BookCard.AttachedCard.gameObject), OnScreen(book.Camera3D, book.Book.Slot.gameObject), 10);
+        Engine.Frames(400);
+
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        Assert.Contains("fuf.prologue_0.open_book", SwrveComponent.Instance.SDK.NamedEvents);
+        Assert.Equal(0, GameScene.Instance.Game.Options.FUFMissionNumber);
+        Assert.False(MainMenuManager.Instance.Menus["FUF_BookMenu"].IsActive);
+    }
+
+    private static void TapOn(GameObject obj, Vector3 shift)
+    {
+        Vector3 point = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(obj.transform.position + shift);
+        Input.Tap(point.x, point.y);
+        Engine.Frames(10);
+    }
+
+    [Fact]
+    public void TheBooksLoginButtonOpensTheTokenWindowAndItsSocialButtonLogsOutAndInAgain()
+    {
+        StartGame();
+        FUF_BookMenu book = (FUF_BookMenu)MainMenuManager.Instance.TopMenu.EventCallback;
+        string uuid = UserInterface.CurrentUser.UUID;
+
+        TapOn(book.LoginButton.gameObject, new Vector3(0.2f, 0f, 0f));
+        TokenWindow window = UnityEngine.Object.FindObjectOfType<TokenWindow>();
+        Assert.True(window != null && window.IsActive);
+        window.Hide();
+        Engine.Frames(2);
+        TapOn(book.transform.Find("SocialButton").gameObject, Vector3.zero);
+
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        Assert.Equal(2, SwrveComponent.Instance.SDK.UserUpdates.Count); // the profile was loaded again after the new login
+        Assert.NotEqual(uuid, UserInterface.CurrentUser.UUID); // the logout let the device go, so it logged in anew
+        Assert.Equal(2, server.Accounts.Count);
+        Assert.Equal("FUF_BookMenu", MainMenuManager.Instance.TopMenuName);
+    }
+
+    [Fact]
+    public void ACardDroppedAwayFromTheBookFliesBackAndStartsNothing()
+    {
+        StartGame();
+        FUF_BookMenu book = (FUF_BookMenu)MainMenuManager.Instance.TopMenu.EventCallback;
+        Engine.Frames(220);
+        Vector3 start = book.BookCard.AttachedCard.transform.position;
+
+        Vector2 from = OnScreen(book.Camera3D, book.BookCard.AttachedCard.gameObject);
+        Input.Drag(from, from + new Vector2(300f, 0f), 10);
+        Engine.Frames(30);
+
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        Assert.Equal(FUF_BookCard.State.Idle, book.BookCard.CurrentState);
+        Assert.Equal(start, book.BookCard.AttachedCard.transform.position);
+        Assert.DoesNotContain("fuf.prologue_0.open_book", SwrveComponent.Instance.SDK.NamedEvents);
     }
 }

@@ -75,4 +75,223 @@ public class ShopTests : SceneTest
         Assert.Equal(CardFraction.Warriors, user.Faction);
         Assert.Equal(0, user.Shards);
     }
+
+    [Fact]
+    public void TheGoldCapStopsEarningAtCapXAndAWatchedVideoRaisesItToCapY()
+    {
+        Balance balance = BalanceInterface.GetCurrentBalance();
+        UserGoldCap cap = UserInterface.CurrentUser.goldCap;
+
+        Assert.True(cap.AddEarnedGold(balance.LimitedGoldCapX - 1));
+        Assert.True(cap.AddEarnedGold(100));
+        Assert.False(cap.AddEarnedGold(100));
+        Assert.Equal(balance.LimitedGoldCapX + 99, cap.GoldEarned);
+        Assert.True(cap.HasReachedLimitedGoldCap());
+        Assert.False(cap.IsVideoAdLoaded());
+
+        SponsorPayInitializer.isLoaded = true;
+        Assert.True(cap.IsVideoAdLoaded());
+        cap.PlayVideo();
+        Assert.False(cap.HasReachedLimitedGoldCap());
+        Assert.Equal(balance.LimitedGoldCapY - cap.GoldEarned, cap.GoldLeftToCapX());
+        Assert.True(cap.AddEarnedGold(balance.LimitedGoldCapY));
+        Assert.False(cap.AddEarnedGold(1));
+        Assert.Equal(0, cap.GoldLeftToCapX());
+    }
+
+    [Fact]
+    public void TheGoldCapsWindowEndsOnTheServersClockAndStartsAFreshOne()
+    {
+        UserGoldCap cap = UserInterface.CurrentUser.goldCap;
+        cap.ExpirationTime = StringEncoder.EncodeDateTime(SFSAPIData.ServerTime.AddSeconds(2));
+        cap.AddEarnedGold(500);
+
+        cap.SetLimitedGoldExpirationTime(null);
+        Engine.Frames(30);
+        Assert.Equal(500, cap.GoldEarned);
+        Engine.Frames(60);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(0, cap.GoldEarned);
+        double hours = (StringEncoder.DecodeDateTime(cap.ExpirationTime) - SFSAPIData.ServerTime).TotalHours;
+        Assert.InRange(hours, BalanceInterface.GetCurrentBalance().LimitedGoldTimeHours - 0.01, BalanceInterface.GetCurrentBalance().LimitedGoldTimeHours);
+    }
+
+    [Fact]
+    public void TheTimedDoublerLastsLongerWithEachRenewalAndEndsAtItsExpiry()
+    {
+        Balance balance = BalanceInterface.GetCurrentBalance();
+        float start = (balance.GoldDoublerStartTimeH * 60 + balance.GoldDoublerStartTimeM) * 60f;
+        float step = (balance.GoldDoublerStepTimeH * 60 + balance.GoldDoublerStepTimeM) * 60f;
+        Assert.Equal(new[] { start, start + 2 * step }, new[] { GoldDoublerItem.GetNewExpirationDateIntervalSeconds(0), GoldDoublerItem.GetNewExpirationDateIntervalSeconds(2) });
+
+        User user = UserInterface.CurrentUser;
+        user.GoldDoublerNumRefreshes = 2;
+        user.GoldDoublerExpirationDate = StringEncoder.EncodeDateTime(SFSAPIData.ServerTime.AddSeconds(2));
+        GoldDoublerItem.SetGoldDoublerTimer();
+        Engine.Frames(30);
+        Assert.True(GoldDoublerItem.GoldDoublerActive);
+        Engine.Frames(60);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.False(GoldDoublerItem.GoldDoublerActive);
+        Assert.Equal(0, user.GoldDoublerNumRefreshes);
+    }
+
+    [Fact]
+    public void AnOffersTriggerHoldsOnlyWhenTheWholeConditionIsMet()
+    {
+        User user = UserInterface.CurrentUser;
+        SpecialOfferTrigger level = new SpecialOfferTrigger();
+        level.Conditions.Add(SpecialOfferTrigger.ConditionType.ExpLevelReached, 5L);
+        SpecialOfferTrigger lost = new SpecialOfferTrigger();
+        lost.Conditions.Add(SpecialOfferTrigger.ConditionType.XPercentMultiGamesConsidered, 4);
+        lost.Conditions.Add(SpecialOfferTrigger.ConditionType.XPercentMultiGamesLost, 50);
+        SpecialOfferTrigger streak = new SpecialOfferTrigger();
+        streak.Conditions.Add(SpecialOfferTrigger.ConditionType.XMultiGamesLosingStreak, 3);
+
+        user.Level = 4;
+        user.statistics.LastRankingGameResults = new[] { true, true, false };
+        RankingInterface.RankingData.WinningStreak = -2;
+        Assert.Empty(SpecialOfferTrigger.ConditionExpLevelReached()(level));
+        Assert.Empty(SpecialOfferTrigger.ConditionLostGamesPercent()(lost));
+        Assert.Empty(SpecialOfferTrigger.ConditionLosingStreak()(streak));
+
+        user.Level = 5;
+        user.statistics.LastRankingGameResults = new[] { true, true, false, false, true, false };
+        RankingInterface.RankingData.WinningStreak = -3;
+        Assert.Single(SpecialOfferTrigger.ConditionExpLevelReached()(level));
+        Assert.Equal(2, SpecialOfferTrigger.ConditionLostGamesPercent()(lost).Count);
+        Assert.Single(SpecialOfferTrigger.ConditionLosingStreak()(streak));
+    }
+
+    [Fact]
+    public void AnOpenedBoosterTurnsAllItsCardsFaceUpAndMarksTheNewOnes()
+    {
+        MainParser.Parse();
+        DynamicTable table = new GameObject("BoosterTable").AddComponent<DynamicTable>();
+        table.DisableManageElements = true;
+        AbstractPool<DynamicTableElement> pool = new PrefabComponentPool<DynamicTableElement>(DynamicAssetsManager.Instance.Assets["Components"].Load<GameObject>("OpenBoosterCardElement"), table.transform);
+        table.StartModify();
+        table.InitializeRegularGrid(3, 1, 1.8f, 2.4f);
+        for (int i = 0; i < 3; i++)
+        {
+            table.SetCellData(i, 0, new DynamicTableElementData { Pool = pool });
+        }
+        table.EndModify();
+        for (int i = 0; i < 3; i++)
+        {
+            OpenBoosterCardElement element = (OpenBoosterCardElement)table.GetCellElement(i, 0);
+            element.AttachedCard = CardManager.Instance.PopCard();
+            element.AttachedCard.Initialize(CardsInterface.GetCardById(i + 1));
+            element.AttachedCard.transform.parent = element.transform;
+            element.Glow.transform.parent = element.AttachedCard.transform;
+            element.Flame.transform.parent = element.AttachedCard.transform;
+            element.IsCardNew = i == 1;
+        }
+        OpenBoosterCardAnimation booster = new GameObject("OpenBooster").AddComponent<OpenBoosterCardAnimation>();
+        booster.BackColors = booster.gameObject.AddComponent<OpenBoosterPerCardColors>();
+        booster.Init(table);
+        int finished = 0;
+
+        booster.ShowAllCards(MainMenuManager.Instance.MenuCamera, null, () => finished++);
+        Engine.Frames(120);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(3, finished);
+        OpenBoosterCardElement[] cards = table.GetComponentsInChildren<OpenBoosterCardElement>();
+        Assert.All(cards, card => Assert.True(card.IsShown));
+        Assert.Equal(new[] { false, true, false }, System.Array.ConvertAll(cards, card => card.NewCardFrame.activeSelf));
+    }
+
+    [Fact]
+    public void TheGoldDoublerTabShowsTheOfferAndItsPurchaseStaysUnboughtWhenTheStoreDoesNotCharge()
+    {
+        PlayerBar.Instance.CurrentTab = "Tab3";
+        PlayerBar.Instance.Show(AvatarPart.MainAvatar, null);
+        Engine.Frames(5);
+        GoldDoublerPlayerBarTab tab = PlayerBar.Instance.GetComponentInChildren<GoldDoublerPlayerBarTab>();
+        GoldDoublerItem panel = (GoldDoublerItem)tab.Table.GetCellElement(0, 0);
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(panel.BuyGoldDoublerButton.gameObject.activeSelf);
+        Assert.False(panel.RefreshButton.gameObject.activeSelf);
+
+        tab.OnMenuEvent(panel.BuyGoldDoublerButton, new MenuEvent { Type = MenuEventType.Special, SpecialValue = 2 });
+        Engine.Frames(10);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(MessageDialog.IsActive);
+        Assert.False(GoldDoublerItem.GoldDoublerActive);
+        Assert.True(panel.BuyGoldDoublerButton.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AtLoginTheOfferWhoseTriggerHoldsIsChosenAndItsWindowOpensWithItsRewards()
+    {
+        UserSpecialOffer offers = UserInterface.CurrentUser.SpecialOffer;
+        SpecialOfferData offer = offers.GetCurrentSpecialOffer();
+        Assert.Equal("downsell", offer.OfferName);
+        Assert.True(offers.IsOfferActive());
+        Assert.Equal(offer.Duration.TotalSeconds, offers.GetRemainingTime().TotalSeconds, 0);
+
+        GoogleIAB.Products.Add(new GoogleSkuInfo { productId = offer.InAppId, price = "2.99 USD", priceCurrencyCode = "USD", priceAmountMicros = 2990000 });
+        GoogleIAB.init(string.Empty); // the store connects again and gives the offer's details
+        OpenFactionShop();
+        offers.ShowOfferWindow(offer);
+        Engine.Frames(30);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(OfferWindow.OfferWindowName, MainMenuManager.Instance.TopMenuName);
+        OfferWindow window = (OfferWindow)MainMenuManager.Instance.TopMenu.EventCallback;
+        Assert.Equal(offer.AwardIds.Count, window.GetComponentsInChildren<CarouselAwardDancing>().Length);
+
+        int diamonds = UserInterface.CurrentUser.Shards;
+        Tap(window.GetComponentInChildren<RectangleButton>().gameObject);
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(MessageDialog.IsActive);
+        Assert.Same(offer, offers.GetCurrentSpecialOffer());
+        Assert.Equal(diamonds, UserInterface.CurrentUser.Shards);
+    }
+
+    [Fact]
+    public void TheNextOfferIsTheUnseenStarterThenAnUpSellForPayersOrADownSellForOthersThenAnyOther()
+    {
+        UserSpecialOffer offers = new UserSpecialOffer();
+        SpecialOfferData starter = new SpecialOfferData(1, SpecialOfferData.OfferType.Starter);
+        SpecialOfferData upSell = new SpecialOfferData(2, SpecialOfferData.OfferType.UpSell);
+        SpecialOfferData downSell = new SpecialOfferData(3, SpecialOfferData.OfferType.DownSell);
+        SpecialOfferData other = new SpecialOfferData(4, SpecialOfferData.OfferType.Other);
+        var all = new System.Collections.Generic.List<SpecialOfferData> { other, downSell, upSell, starter };
+
+        Assert.Same(starter, offers.GetNextAvailableOffer(all));
+        offers.IsStarterOfferSeen = true;
+        Assert.Same(downSell, offers.GetNextAvailableOffer(all));
+        UserInterface.CurrentUser.Actions[UserAction.PurchaseInApp] = 1;
+        Assert.Same(upSell, offers.GetNextAvailableOffer(all));
+        offers.UsedOffersIds.Add(upSell.Id);
+        Assert.Same(other, offers.GetNextAvailableOffer(all));
+        offers.UsedOffersIds.Add(other.Id);
+        Assert.Null(offers.GetNextAvailableOffer(all));
+    }
+
+    [Fact]
+    public void AStarterOfferStartsAtLoginOnceThePlayerHasTheLevelAndLastsTheConfiguredTime()
+    {
+        Assert.False(UserInterface.CurrentUser.starterOffer.OfferInitialized);
+        UserInterface.CurrentUser.Level = 3;
+        PlayerInfoSynchronizer.Synchronize(delegate() { });
+        Engine.Frames(5);
+        Engine.Reset();
+        StartScene.Create();
+        Engine.Frames(10);
+
+        UserStarterOffer starter = UserInterface.CurrentUser.starterOffer;
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(starter.OfferInitialized && starter.OfferAvailable);
+        Assert.Equal(UserStarterOffer.OFFER_TIME_HOURS, starter.TimeRemaining().TotalHours, 2);
+        Assert.False(starter.IsOfferAvailable());
+        GoogleIAB.Products.Add(new GoogleSkuInfo { productId = UserStarterOffer.IAP_STARTER_OFFFER, price = "0.99 USD", priceCurrencyCode = "USD", priceAmountMicros = 990000 });
+        GoogleIAB.init(string.Empty); // the store connects again and gives the starter offer's details
+        Assert.True(starter.IsOfferAvailable());
+    }
 }
