@@ -294,4 +294,25 @@ public class ShopTests : SceneTest
         GoogleIAB.init(string.Empty); // the store connects again and gives the starter offer's details
         Assert.True(starter.IsOfferAvailable());
     }
+
+    [Fact]
+    public void SwrvesUserResourcesReplaceAnOffersProductTimeAndTriggerTheStarterPackAndTheShopsItems()
+    {
+        var resources = SwrveComponent.Instance.SDK.ResourceManager.UserResources;
+        resources["special_offer.2"] = new Swrve.ResourceManager.SwrveResource(new System.Collections.Generic.Dictionary<string, string> { { "sku", "com.offer.other" }, { "time", "90" }, { "player_level", "7" } });
+        resources[StarterPackResource.STARTER_PACK_RESOURCE_UID] = new Swrve.ResourceManager.SwrveResource(new System.Collections.Generic.Dictionary<string, string> { { "rewards_id", "3,,1" }, { "time", "90" } });
+        resources["currency_store_config.1"] = new Swrve.ResourceManager.SwrveResource(new System.Collections.Generic.Dictionary<string, string> { { "config", "5, 6" } });
+
+        SpecialOfferResource.ProcessSpecialOffers();
+        StarterPackResource.processStarterPack();
+        CurrencyConfigurationResource.process();
+
+        SpecialOfferData offer = SpecialOfferInterface.GetSpecialOfferById(2);
+        Assert.Equal("com.offer.other", offer.InAppId);
+        Assert.Equal(90, offer.Duration.TotalMinutes);
+        Assert.Equal(7L, Assert.Single(offer.Trigger.Conditions).Value);
+        Assert.Equal(new[] { 3, 1 }, UserStarterOffer.REWARDS_TO_PURHASE_IDS);
+        Assert.Equal(1.5f, UserStarterOffer.OFFER_TIME_HOURS);
+        Assert.Equal(new[] { 5, 6 }, CurrencyShopInterface.GetAllConfigurations()[0].ItemsID);
+    }
 }
