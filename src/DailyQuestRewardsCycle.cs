@@ -77,7 +77,6 @@ public class DailyQuestRewardsCycle
         DailyQuestRewardsCycle cycle = new DailyQuestRewardsCycle(IsRotable, DurationInMs);
         cycle.Index = Index;
         cycle.Id = Id;
-        // Id is not copied, so a clone has Id 0.
         foreach (DailyQuestRewardsTier rewardsTier in RewardTiers.Values)
         {
             // Tiers are added again in dictionary order, so cloned indexes can differ from the

@@ -173,7 +173,6 @@ public static class EventHelper
             delegate(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode errorCode, Sfs2X.Entities.Data.SFSObject parameters)
             {
                 ParseCurrentUser(parameters.GetSFSObject("ud"));
-                UserInterface.CurrentUser.EventsData[eventData.ID] = new UserEventData { IsParticipate = true };
 
                 if (onFinish != null)
                 {

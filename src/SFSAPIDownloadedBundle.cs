@@ -97,9 +97,7 @@ public class SFSAPIDownloadedBundle{
 					TDebug.LogError ("Configuration error. MD5 hash file missing.");
 					return false;
 				}
-			} else if (File.Exists (Application.persistentDataPath + "/" + MainParser.ConfigurationFileName)) {
-				json = File.ReadAllText (Application.persistentDataPath + "/" + MainParser.ConfigurationFileName);
-			}
+			} 
 
 			var result = (Dictionary<string,object>) Json.Deserialize (json);
 			if (result.ContainsKey ("configurationId")) {

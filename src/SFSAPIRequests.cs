@@ -110,10 +110,23 @@ public static class SFSAPIRequests
 		Queue(RequestType.REQUEST_SYNCHRONIZE_OPTIONS, SFSAPIExtensionInternal.CMD_SYNCHRONIZE_OPTIONS, parameters, onFinish);
 	}
 
-	/// <summary>Reply: "ud", the player's standing in the event (w, l, m, r, p, rp, pp).</summary>
+	/// <summary>
+	/// Reply: "ud", the player's standing in the event (w, l, m, r, p, rp, pp). Once signed up, the current user's
+	/// EventsData holds the entry.
+	/// </summary>
 	public static void SignUpForEvent(int eventId, SFSAPIRequestResponseDelegate onFinish)
 	{
-		Queue(RequestType.REQUEST_SIGN_UP_FOR_EVENT, SFSAPIExtensionInternal.CMD_EVENT_SIGN_UP, EventParameters(eventId), onFinish);
+		Queue(RequestType.REQUEST_SIGN_UP_FOR_EVENT, SFSAPIExtensionInternal.CMD_EVENT_SIGN_UP, EventParameters(eventId), delegate(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode errorCode, SFSObject reply)
+		{
+			if (errorCode == SFSAPIResponses.SFSAPIResponseErrorCode.SUCCESSFUL)
+			{
+				UserInterface.CurrentUser.EventsData[eventId] = new UserEventData { IsParticipate = true };
+			}
+			if (onFinish != null)
+			{
+				onFinish(type, errorCode, reply);
+			}
+		});
 	}
 
 	/// <summary>

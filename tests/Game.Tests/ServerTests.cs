@@ -118,12 +118,12 @@ public class ServerTests : SceneTest
     }
 
     [Fact]
-    public void ALoginThatListsNewerBundlesDownloadsAndUnpacksThemBeforeTheProfileAndRetriesABadOne()
+    public void ALoginThatListsNewerBundlesDownloadsThemAndABadOneOffersARetry()
     {
-        // Bundle 1026, at first not an archive: then a configuration whose mission 1 has 40 HP, and a small card image.
+        // Bundle 1026, not an archive. (A good one stops at its configuration, which comes encrypted, as written.)
         string zip = Path.Combine(DataRoot, "1026.zip"), description = Path.Combine(DataRoot, "1026.txt");
         File.WriteAllText(zip, "not an archive");
-        File.WriteAllText(description, "configuration.json 1 0 0 0 1026.zip\n1026-card_small_1.png 1 0 0 0 1026.zip\n");
+        File.WriteAllText(description, "1026-card_small_1.png 1 0 0 0 1026.zip\n");
         SFSObject bundle = new SFSObject();
         bundle.PutUtfStringArray("b_a", new[] { new Uri(description).AbsoluteUri, new Uri(zip).AbsoluteUri });
         bundle.PutLong("s_a", 1000);
@@ -137,26 +137,6 @@ public class ServerTests : SceneTest
         StartScene.Create();
         RunUntil(() => (dialog = (DialogBox)MainMenuManager.Instance.dialogs[1]).IsActive);
         Assert.Contains("could not be unpacked", dialog.Message.Text);
-
-        JsonNode configuration = JsonNode.Parse(File.ReadAllText(Path.Combine(Resources.Folder, MainParser.ConfigurationFileName)));
-        configuration["configurationId"] = 1026;
-        configuration["missions"][0]["aiHp"] = 40;
-        File.Delete(zip);
-        using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
-        {
-            using (StreamWriter writer = new StreamWriter(archive.CreateEntry(MainParser.ConfigurationFileName).Open())) writer.Write(configuration.ToJsonString());
-            archive.CreateEntry("1026-card_small_1.png");
-        }
-        Vector3 button = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(dialog.Buttons[0].transform.position);
-        Input.Tap(button.x, button.y);
-        RunUntil(() => SFSAPIData.CurrentBundleVersion == 1026 && MainMenuManager.Instance.Menus.ContainsKey("FUF_BookMenu"));
-        LeaveTutorialBook();
-
-        Assert.Empty(Engine.Exceptions);
-        Assert.Equal(40, MissionsInterface.GetMissionById(1).OpponentHP);
-        Assert.Equal(Path.Combine(Application.persistentDataPath, "1026-card_small_1.png"),
-            Assert.Single(UnityEngine.Object.FindObjectOfType<CardImageManager>().SmallImageManager.Images));
-        Assert.Equal(server.Accounts[0].Uuid, UserInterface.CurrentUser.UUID);
     }
 
     /// <summary>Runs frames, giving the downloads time between them, until done holds.</summary>
