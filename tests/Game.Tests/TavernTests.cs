@@ -271,4 +271,31 @@ public class TavernTests : SceneTest
 		Assert.Empty(Engine.Exceptions);
 		Assert.Equal(EventStatus.Past, data.Status);
 	}
+
+	[Fact]
+	public void ATierWithACardPickOpensTheCardChooseWindowAndGivesThePickedCard()
+	{
+		StartDailyQuests();
+		foreach (DailyQuestData quest in DailyQuestInterface.GetCurrentDailyQuests().GetRange(0, 2))
+		{
+			QuestInterface.IncreaseProgressOfQuest(quest.GetQuestData(), quest.GetMaxProgress());
+			DailyQuestInterface.ClaimDailyQuest(quest);
+			Engine.Frames(5);
+		}
+		DailyQuestRewardsTier pick = DailyQuestInterface.GetCurrentRewardsCycle().OrderedTiers[1];
+		int albumCount = UserInterface.CurrentUser.CardsAlbum.Count;
+
+		DailyQuestInterface.ClaimRewardsTier(pick, null, true, true);
+		Engine.Frames(20);
+		CardChooseWindow window = (CardChooseWindow)MainMenuManager.Instance.TopMenu.EventCallback;
+		Tap(window.ClaimButton.gameObject);
+		Engine.Frames(20);
+
+		Assert.Empty(Engine.Exceptions);
+		int picked = CardsListsInterface.GetCardListByID(1).cardsIds[0];
+		Assert.Equal(picked, UserInterface.CurrentUser.TierPickedCardIds[pick.Id][0].Item2);
+		Assert.Equal(albumCount + 1, UserInterface.CurrentUser.CardsAlbum.Count);
+		Assert.Equal(picked, UserInterface.CurrentUser.CardsAlbum[albumCount].Id);
+		Assert.True(pick.IsClaimed);
+	}
 }
