@@ -5,8 +5,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The tavern's systems from the start against the server stand-in: the configuration's quests, their progress and
-/// claim, and their state in the profile.
+/// The tavern from the start against the server stand-in: the quest tab (the configuration's quests, their claims
+/// and their state in the profile), the daily quests (the tab, the 24-hour cycle, the rewards track and its card
+/// pick) and the tournament event (sign-up, the server's ranking, start and end).
 /// </summary>
 public class TavernTests : SceneTest
 {
