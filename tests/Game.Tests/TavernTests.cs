@@ -5,8 +5,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The tavern's systems from the start against the server stand-in: the configuration's quests, their progress and
-/// claim, and their state in the profile.
+/// The tavern from the start against the server stand-in: the quest tab (the configuration's quests, their claims
+/// and their state in the profile), the daily quests (the tab, the 24-hour cycle, the rewards track and its card
+/// pick) and the tournament event (sign-up, the server's ranking, start and end).
 /// </summary>
 public class TavernTests : SceneTest
 {
@@ -270,5 +271,32 @@ public class TavernTests : SceneTest
 
 		Assert.Empty(Engine.Exceptions);
 		Assert.Equal(EventStatus.Past, data.Status);
+	}
+
+	[Fact]
+	public void ATierWithACardPickOpensTheCardChooseWindowAndGivesThePickedCard()
+	{
+		StartDailyQuests();
+		foreach (DailyQuestData quest in DailyQuestInterface.GetCurrentDailyQuests().GetRange(0, 2))
+		{
+			QuestInterface.IncreaseProgressOfQuest(quest.GetQuestData(), quest.GetMaxProgress());
+			DailyQuestInterface.ClaimDailyQuest(quest);
+			Engine.Frames(5);
+		}
+		DailyQuestRewardsTier pick = DailyQuestInterface.GetCurrentRewardsCycle().OrderedTiers[1];
+		int albumCount = UserInterface.CurrentUser.CardsAlbum.Count;
+
+		DailyQuestInterface.ClaimRewardsTier(pick, null, true, true);
+		Engine.Frames(20);
+		CardChooseWindow window = (CardChooseWindow)MainMenuManager.Instance.TopMenu.EventCallback;
+		Tap(window.ClaimButton.gameObject);
+		Engine.Frames(20);
+
+		Assert.Empty(Engine.Exceptions);
+		int picked = CardsListsInterface.GetCardListByID(1).cardsIds[0];
+		Assert.Equal(picked, UserInterface.CurrentUser.TierPickedCardIds[pick.Id][0].Item2);
+		Assert.Equal(albumCount + 1, UserInterface.CurrentUser.CardsAlbum.Count);
+		Assert.Equal(picked, UserInterface.CurrentUser.CardsAlbum[albumCount].Id);
+		Assert.True(pick.IsClaimed);
 	}
 }
