@@ -315,4 +315,28 @@ public class ShopTests : SceneTest
         Assert.Equal(1.5f, UserStarterOffer.OFFER_TIME_HOURS);
         Assert.Equal(new[] { 5, 6 }, CurrencyShopInterface.GetAllConfigurations()[0].ItemsID);
     }
+
+    [Fact]
+    public void TheGoldCapsPanelOffersTheVideoAtCapXThenShowsTheGoldItAdds()
+    {
+        GameObject box = new GameObject("Box", typeof(tk2dSprite));
+        box.GetComponent<tk2dSprite>().dimensions = new Vector2(8f, 6f);
+        GoldLimitElements panel = Object.Instantiate(DynamicAssetsManager.Instance.Assets["Components"].Load<GameObject>("GoldLimitElements")).GetComponent<GoldLimitElements>();
+        GameRewardsCreator rewards = Object.Instantiate(DynamicAssetsManager.Instance.Assets["Rewards"].Load<GameObject>()).GetComponent<GameRewardsCreator>();
+        UserInterface.CurrentUser.goldCap.ExpirationTime = StringEncoder.EncodeDateTime(SFSAPIData.ServerTime.AddHours(2));
+
+        panel.SetUp(rewards);
+        panel.FitToBox(GoldLimitElements.State.GoldLimitX, box);
+        Engine.Frames(30);
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(panel.GetComponentInChildren<RectangleButton>().gameObject.activeSelf);
+        Assert.False(panel.increaseGain.gameObject.activeSelf);
+        Assert.Equal((BalanceInterface.GetCurrentBalance().LimitedGoldCapY - BalanceInterface.GetCurrentBalance().LimitedGoldCapX).ToString(), panel.increaseGain.Text);
+
+        panel.HideLastAndShowNext(GoldLimitElements.State.Increase, box);
+        Engine.Frames(60);
+        Assert.Empty(Engine.Exceptions);
+        Assert.False(panel.GetComponentInChildren<RectangleButton>(true).gameObject.activeSelf);
+        Assert.True(panel.increaseGain.gameObject.activeSelf);
+    }
 }
