@@ -69,6 +69,7 @@ public class ShopTests : SceneTest
         Assert.Empty(Engine.Exceptions);
         Assert.Equal(CardFraction.Warriors, user.Faction);
         Assert.Equal(0, user.Shards);
+        Assert.Equal((int)CardFraction.Warriors, Assert.Single(server.Accounts).Faction);
 
         BuyFaction(shop, CardFraction.Rogues);
         Assert.Empty(Engine.Exceptions);
