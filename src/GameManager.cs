@@ -6,6 +6,9 @@ using UnityEngine;
 /// one: the Processor applies a message to Data and shows its animations, then the Logic adds the
 /// messages that follow from it and every listener hears it. Messages made while a message is being
 /// played follow it at once; messages from outside (a player's choice, a timer) join the end.
+/// In an online match each device makes the messages of its own seat: of the messages that follow,
+/// those of the seat played elsewhere (ServerPlayer's) arrive from the server instead, and one of
+/// this device's seat that follows such a message waits until that message has arrived.
 /// </summary>
 public class GameManager
 {
@@ -15,8 +18,15 @@ public class GameManager
 		public bool Created;
 	}
 
+	private class HeldMessage
+	{
+		public GameMessage After;
+		public GameMessage Message;
+	}
+
 	private List<GameListener> listeners = new List<GameListener>();
 	private List<QueuedMessage> queue = new List<QueuedMessage>();
+	private List<HeldMessage> held = new List<HeldMessage>();
 	private int insertIndex;
 	private bool isProcessing;
 	private bool isInside;
@@ -103,15 +113,17 @@ public class GameManager
 		if (initialMessages != null)
 		{
 			foreach (GameMessage msg in initialMessages)
-				ProcessMessage(msg);
+			{
+				if (!IsPlayedElsewhere(msg))
+					ProcessMessage(msg);
+			}
 		}
 	}
 
 	/// <summary>
 	/// Plays a message in the match. A message made on this device (created) is announced to the
 	/// listeners' OnGameMessageCreated, one that came from elsewhere (a server) to
-	/// OnNonprocesedGameMessageCreated; only a created one has the Logic add what follows from it.
-	/// A message without a Player is the active player's.
+	/// OnNonprocesedGameMessageCreated. A message without a Player is the active player's.
 	/// </summary>
 	public void ProcessMessage(GameMessage msg, bool created = true)
 	{
@@ -188,14 +200,28 @@ public class GameManager
 		GameMessage msg = queued.Message;
 		isInside = true;
 		insertIndex = 0;
-		if (queued.Created && Options.Logic != null)
+		if (Options.Logic != null)
 		{
 			List<GameMessage> following = Options.Logic.OnGameMessage(this, msg);
+			GameMessage awaited = null;
 			foreach (GameMessage next in following)
 			{
 				if (!next.IntParameters.ContainsKey(GameMessageParameter.Player))
 					next.Player = msg.Player;
-				ProcessMessage(next);
+				if (IsPlayedElsewhere(next))
+					awaited = next;
+				else if (awaited != null)
+					held.Add(new HeldMessage { After = awaited, Message = next });
+				else
+					ProcessMessage(next);
+			}
+		}
+		if (!queued.Created)
+		{
+			foreach (HeldMessage waiting in held.FindAll(h => h.After.Type == msg.Type && h.After.Player == msg.Player))
+			{
+				held.Remove(waiting);
+				ProcessMessage(waiting.Message);
 			}
 		}
 		foreach (GameListener listener in listeners.ToArray())
@@ -207,6 +233,17 @@ public class GameManager
 				listener.OnGameFinished(this, msg, Data.Result);
 		}
 		isInside = false;
+	}
+
+	/// <summary>
+	/// Whether the message is made on the device of a seat that ServerPlayer plays; the start's and
+	/// the game over's own animations are never sent, every device makes them.
+	/// </summary>
+	private bool IsPlayedElsewhere(GameMessage msg)
+	{
+		if (msg.Type == GameMessageType.GAME_STARTED_DONE || msg.Type == GameMessageType.ANIM_GAME_STARTED || msg.Type == GameMessageType.ANIM_GAME_OVER)
+			return false;
+		return Options.Players[msg.Player] is ServerPlayer;
 	}
 
 	/// <summary>Runs the actions of a tutorial trigger whose conditions hold; their messages are played.</summary>

@@ -199,6 +199,86 @@ public class OnlineTests : SceneTest
         Assert.Null(SFSAPIData.UUIDToRejoin);
     }
 
+    /// <summary>
+    /// The second client's device, as ServerPlayer is on it: it sends its own seat's messages (not the local-only
+    /// start and over ones) through the second client, a batch each, plays the pushed ones as they arrive, and
+    /// reports the result it reaches.
+    /// </summary>
+    private class SecondDevice : ServerPlayer
+    {
+        private readonly OnlineTests test;
+        private GameManager game;
+        private int sent = -1, delivered;
+
+        public SecondDevice(OnlineTests test, string uuid) : base(uuid) { this.test = test; }
+
+        public override void OnGameStarted(GameManager game, int startingPlayer, bool specifiedInitialState) { this.game = game; }
+        public override void OnGameMessage(GameManager game, GameMessage msg) { }
+        public override void OnAnimationMessageFinished(GameManager game, GameMessage msg) { }
+
+        public override void OnGameMessageCreated(GameManager game, GameMessage msg)
+        {
+            if (msg.Player != game.Options.DevicePlayer || msg.IsTimerMessage || msg.IsSynchronizeMessage || msg.Type == GameMessageType.NONE
+                || msg.Type == GameMessageType.GAME_STARTED_DONE || msg.Type == GameMessageType.ANIM_GAME_STARTED || msg.Type == GameMessageType.ANIM_GAME_OVER)
+                return;
+            sent++;
+            test.other.Handle("gameplay_send_message", Params("lm", -1, "ml", new int[0], "id", sent, "d", Batch(sent, msg)));
+        }
+
+        public override void OnGameFinished(GameManager game, GameMessage msg, GameResult result)
+        {
+            test.other.Handle("gameplay_game_over", Params("w", (byte)result, "s", (byte)msg.ResultReason, "lm", -1, "ml", new int[0]));
+        }
+
+        public void Deliver()
+        {
+            List<SFSObject> pushes = test.otherPushes.Where(p => p.GetUtfString("cmd") == "gameplay_message").ToList();
+            for (; delivered < pushes.Count; delivered++)
+                foreach (GameMessage msg in ServerGameConnection.DecodeDataFromServer("", pushes[delivered].GetUtfString("d")))
+                    game.ProcessMessage(msg, false);
+        }
+    }
+
+    private GameOptions Seats(CardData[] deck, int device, Player opponent)
+    {
+        GameOptions options = new GameOptions { Logic = new GameLogic(), Randomizer = new StandardLogicRandomizer(), Processor = new MessageProcessor(), Order = PlayerOrder.FirstPlayer0, DevicePlayer = device };
+        options.Players[device] = new LocalPlayer();
+        options.Interfaces[device] = new AIInterface();
+        options.Players[1 - device] = opponent;
+        options.Users[0] = options.Users[1] = new User();
+        options.Cards[0] = deck;
+        options.Cards[1] = deck.Select(c => c.Clone()).ToArray();
+        options.HP[0] = options.HP[1] = 20;
+        options.ShuffleCards = new[] { false, false };
+        return options;
+    }
+
+    [Fact]
+    public void TwoDevicesPlayAWholeMatchThroughTheServerToTheSameResult()
+    {
+        Match();
+        CardData[] deck = new[] { 3, 5, 1, 6, 2, 4, 6, 1 }.Select(v => new CardData { Test = true, Element = CardElement.Fire, Value = v, CampaignValue = -1 }).ToArray();
+        GameManager game = new GameManager(), second = new GameManager();
+        SecondDevice device = new SecondDevice(this, UserInterface.CurrentUser.UUID);
+
+        second.StartGame(Seats(deck.Select(c => c.Clone()).ToArray(), 1, device));
+        game.StartGame(Seats(deck, 0, new ServerPlayer(found[0].UUID)));
+        for (int i = 0; i < 3000 && !(game.IsFinished && second.IsFinished); i++)
+        {
+            Engine.Frame();
+            device.Deliver();
+        }
+        Engine.Frames(10);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(game.IsFinished && second.IsFinished);
+        Assert.True(game.Data.TurnCounter > 1);
+        Assert.NotEqual(GameResult.NotSpecified, game.Data.Result);
+        Assert.Equal(game.Data.Result, second.Data.Result);
+        Assert.Equal(game.Data.Players.Select(p => p.HP), second.Data.Players.Select(p => p.HP));
+        Assert.Equal((byte)game.Data.Result, server.Matches.Games[0].Result);
+    }
+
     [Fact]
     public void AfterALostConnectionTheMatchIsRejoinedAndCaughtUpOrEndsWhenItsRoomIsGone()
     {
