@@ -8,13 +8,6 @@ public static class CacheImageHelper
 {
 	private static readonly Dictionary<string, Material> materials = new Dictionary<string, Material>();
 
-	/// <summary>The cached material of a card image, or null.</summary>
-	public static Material GetCachedMaterial(string imageId)
-	{
-		Material material;
-		return materials.TryGetValue(imageId, out material) ? material : null;
-	}
-
 	/// <summary>Caches a material with the image of each card, then calls onFinish.</summary>
 	public static void CardsToCachedMaterials(CardData[] cards, ActionDelegate onFinish)
 	{

@@ -24,12 +24,6 @@ public class CardAlbumMenu : MenuEventCallback
 		get { return GetComponent<TouchMenuManager>(); }
 	}
 
-	/// <summary>The part shown now, or null.</summary>
-	public CardAlbumPart CurrentPart
-	{
-		get { return current; }
-	}
-
 	private CardAlbumPart[] Parts
 	{
 		get { return GetComponentsInChildren<CardAlbumPart>(true); }

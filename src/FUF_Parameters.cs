@@ -34,13 +34,6 @@ public static class FUF_Parameters
 		roleCards[role] = cardId;
 	}
 
-	/// <summary>The card saved under the role name in the game, or -1.</summary>
-	public static int GetRoleCard(GameManager game, string role)
-	{
-		int cardId;
-		return roleGame == game && roleCards.TryGetValue(role, out cardId) ? cardId : -1;
-	}
-
 	/// <summary>
 	/// The action's text: TEXT, or the text TEXT_ID of sheet TEXT_SHEET; $ROLE$ in it becomes the
 	/// name of the card saved under ROLE.

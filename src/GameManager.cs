@@ -229,6 +229,11 @@ public class GameManager
 		if (msg.IsGameOver && !isFinished)
 		{
 			isFinished = true;
+			// The result to agree on with the server (ServerPlayer reports it), then the end.
+			GameMessage sync = new GameMessage(GameMessageType.SYNC_TRY_GAME_OVER, GameMessageParameter.User, (int)Data.Result);
+			sync.ResultReason = msg.ResultReason;
+			foreach (GameListener listener in listeners.ToArray())
+				listener.OnGameMessage(this, sync);
 			foreach (GameListener listener in listeners.ToArray())
 				listener.OnGameFinished(this, msg, Data.Result);
 		}

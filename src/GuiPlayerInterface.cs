@@ -11,12 +11,6 @@ public class GuiPlayerInterface : PlayerInterface
 	{
 	}
 
-	/// <summary>The hand card chosen to be put, -1 while none is.</summary>
-	public int SelectedCard
-	{
-		get { return selectedCard; }
-	}
-
 	/// <summary>A card was touched: a hand card that can be put is taken up, a card a request or a skill offers is chosen.</summary>
 	public void OnCardTouched(int cardId)
 	{

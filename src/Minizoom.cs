@@ -35,10 +35,4 @@ public static class Minizoom
 	{
 		listeners.Remove(listener);
 	}
-
-	public static void SendEvent(MinizoomEvent evt)
-	{
-		foreach (MinizoomEventDelegate listener in listeners.ToArray())
-			listener(evt);
-	}
 }

@@ -219,12 +219,6 @@ public static class SFSAPIRequests
 		SFSAPIExtensionInternalMatchmaking.PrepareRespondFriendMatchmaking(friendUUID, response, reason, onFinish);
 	}
 
-	/// <summary>Ends the search in progress; the search's callback gets MATCHMAKING_CANCELED_BY_USER, onFinish the server's code.</summary>
-	public static void CancelMatchmaking(SFSAPIRequestResponseDelegate onFinish)
-	{
-		SFSAPIExtensionInternalMatchmaking.PrepareCancelMatchmaking(onFinish);
-	}
-
 	/// <summary>
 	/// The state of the match's flip of the coin. Reply: for each player's UUID that set cards, an object with "cd",
 	/// the SYNC_FLIPCOIN_SET_CARDS message, and "mt", when the match was made (milliseconds since 1970).

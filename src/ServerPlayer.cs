@@ -96,8 +96,6 @@ public class ServerPlayer : Player
 	
 	public override void OnGameFinished(GameManager game, GameMessage msg, GameResult result)
 	{
-		// The server records the result once both sides report the same.
-		connection.TryGameOver(result, msg.ResultReason);
 		connection.FinishConnection(true);
 	}
 	

@@ -135,8 +135,6 @@ public class SimpleCardScrollableList : DynamicTable
             logic.Width = CardWidth;
             logic.Pool = this.pool;
             logic.ShadowPrefab = ShadowPrefab;
-            // In front of the list, so that the card's button takes its taps before the list does.
-            logic.PositionZ = -0.01f;
             this.SetCellData(i, 0, logic);
         }
         this.EndModify();

@@ -33,11 +33,21 @@ public class TouchMenuManager : MonoBehaviour
 		SortElements();
 	}
 
-	/// <summary>Orders the elements front to back, after elements were moved in depth.</summary>
+	/// <summary>Orders the elements front to back, after elements were moved in depth; at one depth, a child lies over its parent.</summary>
 	public void SortElements()
 	{
 		Vector3 forward = MainMenuManager.Instance.MenuCamera.transform.forward;
-		elements = elements.Where(e => e != null).OrderBy(e => Vector3.Dot(e.transform.position, forward)).ToList();
+		elements = elements.Where(e => e != null).OrderBy(e => Vector3.Dot(e.transform.position, forward)).ThenByDescending(e => HierarchyDepth(e.transform)).ToList();
+	}
+
+	private static int HierarchyDepth(Transform transform)
+	{
+		int depth = 0;
+		for (Transform parent = transform.parent; parent != null; parent = parent.parent)
+		{
+			depth++;
+		}
+		return depth;
 	}
 
 	/// <summary>Sets the menu's texts in the current language.</summary>

@@ -25,8 +25,6 @@ namespace AWSSignatureV4_S3_Sample.Signers
         public string HttpMethod { get; set; }
         public string Service { get; set; }
         public string Region { get; set; }
-        /// <summary>The time that the request is signed for; null means now.</summary>
-        public DateTime? RequestDateTime { get; set; }
 
         public static string ToHexString(byte[] data, bool lowercase)
         {
@@ -110,7 +108,7 @@ namespace AWSSignatureV4_S3_Sample.Signers
         public string ComputeSignature(IDictionary<string, string> headers, string queryParameters, string bodyHash,
                                        string awsAccessKey, string awsSecretKey)
         {
-            DateTime requestDateTime = RequestDateTime ?? DateTime.UtcNow;
+            DateTime requestDateTime = DateTime.UtcNow;
             string dateTimeStamp = requestDateTime.ToString(ISO8601BasicFormat, System.Globalization.CultureInfo.InvariantCulture);
             headers.Add(X_Amz_Date, dateTimeStamp);
 

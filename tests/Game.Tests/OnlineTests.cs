@@ -85,7 +85,7 @@ public class OnlineTests : SceneTest
         Code? cancel = null;
         SFSAPIRequests.StartCasualMatchmaking(found.Add, -1);
         Engine.Frames(5);
-        SFSAPIRequests.CancelMatchmaking((type, errorCode, parameters) => cancel = errorCode);
+        SFSAPIExtensionInternalMatchmaking.PrepareCancelMatchmaking((type, errorCode, parameters) => cancel = errorCode);
         Engine.Frames(5);
 
         Assert.Equal(Code.OK, cancel);

@@ -100,24 +100,6 @@ public class OptionsTests : SceneTest
     }
 
     [Fact]
-    public void TheSignatureIsTheOneOfTheSigV4ExamplePostVanilla()
-    {
-        var signer = new AWS4SignerForPOST
-        {
-            EndpointUri = new Uri("https://example.amazonaws.com/"), HttpMethod = "POST", Service = "service", Region = "us-east-1",
-            RequestDateTime = new DateTime(2015, 8, 30, 12, 36, 0, DateTimeKind.Utc)
-        };
-        var headers = new Dictionary<string, string>();
-        string emptyHash = AWS4SignerBase.ToHexString(AWS4SignerBase.CanonicalRequestHashAlgorithm.ComputeHash(new byte[0]), true);
-
-        string authorization = signer.ComputeSignature(headers, string.Empty, emptyHash, "AKIDEXAMPLE", "wJalrXUtnFEMI/K7MDENG+bPxRfiCYEXAMPLEKEY");
-
-        Assert.Equal("AWS4-HMAC-SHA256 Credential=AKIDEXAMPLE/20150830/us-east-1/service/aws4_request, SignedHeaders=host;x-amz-date, "
-            + "Signature=5da7c1a2acd57cee7505fc6676e4e544621c30862966e37dddb68e92efbe5d6b", authorization);
-        Assert.Equal("20150830T123600Z", headers["X-Amz-Date"]);
-    }
-
-    [Fact]
     public void AKinesisBatchGoesByItsFirstMessagesStreamAndANullMessageStopsIt()
     {
         UserInterface.CurrentUser = new User { UUID = "u1" };

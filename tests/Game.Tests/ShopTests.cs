@@ -14,7 +14,6 @@ public class ShopTests : SceneTest
     {
         BuildConfig.ReadFromFile();
         StartScene.Create();
-        new GameObject("SwrveComponent", typeof(SwrveComponent));
         Engine.Frames(10);
         Assert.Empty(Engine.Exceptions);
     }
@@ -339,5 +338,29 @@ public class ShopTests : SceneTest
         Assert.Empty(Engine.Exceptions);
         Assert.False(panel.GetComponentInChildren<RectangleButton>(true).gameObject.activeSelf);
         Assert.True(panel.increaseGain.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void APaidGoldDoublerGoesToTheServersCheckWhichRefusesIt()
+    {
+        string product = BalanceInterface.GetCurrentBalance().GoldDoublerInAppID;
+        GoogleIAB.Products.Add(new GoogleSkuInfo { productId = product, price = "5.99 USD", priceCurrencyCode = "USD", priceAmountMicros = 5990000 });
+        GoogleIAB.PurchasesSucceed = true;
+        SFSAPIExtensionInternal.IAP_VERIFICATION_STATUS? verdict = null;
+
+        InAppBillingAND.Instance.PurchaseProduct(product, UserInterface.CurrentUser.UUID, delegate(GooglePurchase.GooglePurchaseState status, string token, string signature, string purchaseToken)
+        {
+            Assert.Equal(GooglePurchase.GooglePurchaseState.Purchased, status);
+            PurchaseFlow.RegisterReceipt(purchaseToken, product, delegate(SFSAPIExtensionInternal.IAP_VERIFICATION_STATUS result)
+            {
+                verdict = result;
+                PurchaseFlow.ShowInfoDialogAfterPayment(false, result);
+            });
+        });
+        Engine.Frames(5);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(SFSAPIExtensionInternal.IAP_VERIFICATION_STATUS.NEGATIVE, verdict);
+        Assert.True(MessageDialog.IsActive);
     }
 }

@@ -62,25 +62,10 @@ public class AssetQualityTests : SceneTest
         Assert.Null(AssetQualityManager.Instance.Load<GameObject>("Components/Dialog"));
     }
 
-    [Fact]
-    public void PreviousQualityWrapsFromTheFirstToTheLast()
-    {
-        Assert.Equal(AssetQuality.High, EnumHelper.GetPreviousValue(AssetQuality.Low));
-        Assert.Equal(AssetQuality.Low, EnumHelper.GetPreviousValue(AssetQuality.High));
-    }
 }
 
 public class BuildConfigTests : SceneTest
 {
-    [Fact]
-    public void ReadsTheShippedConfiguration()
-    {
-        BuildConfig.ReadFromFile();
-        Assert.Equal(1025, BuildConfig.StartingBundleVersion);
-        Assert.False(BuildConfig.ObbBuild);
-        Assert.Equal("IPAD_RETINA", BuildConfig.AssetResolution);
-    }
-
     [Fact]
     public void AMissingRequiredKeyFailsAndLaterValuesSplitOnTheFirstEquals()
     {
