@@ -115,19 +115,6 @@ public static class GoogleIAB
         owned.Add(purchase);
         GoogleIABManager.RaisePurchaseSucceeded(purchase);
     }
-
-    /// <summary>Uses up an owned product so that it can be bought again.</summary>
-    public static void consumeProduct(string sku)
-    {
-        GooglePurchase purchase = owned.FirstOrDefault(p => p.productId == sku);
-        if (purchase == null)
-        {
-            GoogleIABManager.RaiseConsumePurchaseFailed("Item not owned: " + sku);
-            return;
-        }
-        owned.Remove(purchase);
-        GoogleIABManager.RaiseConsumePurchaseSucceeded(purchase);
-    }
 }
 
 /// <summary>The store's answers.</summary>
@@ -139,13 +126,9 @@ public static class GoogleIABManager
     public static event Action<GooglePurchase> purchaseSucceededEvent;
     /// <summary>The error message and the store's response code.</summary>
     public static event Action<string, int> purchaseFailedEvent;
-    public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
-    public static event Action<string> consumePurchaseFailedEvent;
 
     internal static void RaiseBillingSupported() { billingSupportedEvent?.Invoke(); }
     internal static void RaiseQueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { queryInventorySucceededEvent?.Invoke(purchases, skus); }
     internal static void RaisePurchaseSucceeded(GooglePurchase purchase) { purchaseSucceededEvent?.Invoke(purchase); }
     internal static void RaisePurchaseFailed(string error, int response) { purchaseFailedEvent?.Invoke(error, response); }
-    internal static void RaiseConsumePurchaseSucceeded(GooglePurchase purchase) { consumePurchaseSucceededEvent?.Invoke(purchase); }
-    internal static void RaiseConsumePurchaseFailed(string error) { consumePurchaseFailedEvent?.Invoke(error); }
 }

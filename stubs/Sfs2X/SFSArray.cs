@@ -9,13 +9,11 @@ namespace Sfs2X.Entities.Data
     public interface ISFSArray : IEnumerable
     {
         int Size();
-        object GetElementAt(int index);
         SFSDataWrapper GetWrappedElementAt(int index);
         void Add(SFSDataWrapper val);
 
         bool GetBool(int index);
         byte GetByte(int index);
-        short GetShort(int index);
         int GetInt(int index);
         long GetLong(int index);
         float GetFloat(int index);
@@ -23,25 +21,11 @@ namespace Sfs2X.Entities.Data
         string GetUtfString(int index);
         bool[] GetBoolArray(int index);
         int[] GetIntArray(int index);
-        long[] GetLongArray(int index);
         string[] GetUtfStringArray(int index);
         ISFSObject GetSFSObject(int index);
         ISFSArray GetSFSArray(int index);
 
-        void AddBool(bool val);
-        void AddByte(byte val);
-        void AddShort(short val);
-        void AddInt(int val);
-        void AddLong(long val);
-        void AddFloat(float val);
-        void AddDouble(double val);
-        void AddUtfString(string val);
-        void AddBoolArray(bool[] val);
-        void AddIntArray(int[] val);
-        void AddLongArray(long[] val);
-        void AddUtfStringArray(string[] val);
         void AddSFSObject(ISFSObject val);
-        void AddSFSArray(ISFSArray val);
     }
 
     /// <summary>A Get of another type than the one added throws InvalidCastException.</summary>
@@ -50,8 +34,6 @@ namespace Sfs2X.Entities.Data
         private readonly List<KeyValuePair<SFSDataType, object>> data = new List<KeyValuePair<SFSDataType, object>>();
 
         public int Size() { return data.Count; }
-
-        public object GetElementAt(int index) { return data[index].Value; }
 
         public SFSDataWrapper GetWrappedElementAt(int index) { return new SFSDataWrapper((int)data[index].Key, data[index].Value); }
 
@@ -73,7 +55,6 @@ namespace Sfs2X.Entities.Data
 
         public bool GetBool(int index) { return Get<bool>(index, SFSDataType.BOOL); }
         public byte GetByte(int index) { return Get<byte>(index, SFSDataType.BYTE); }
-        public short GetShort(int index) { return Get<short>(index, SFSDataType.SHORT); }
         public int GetInt(int index) { return Get<int>(index, SFSDataType.INT); }
         public long GetLong(int index) { return Get<long>(index, SFSDataType.LONG); }
         public float GetFloat(int index) { return Get<float>(index, SFSDataType.FLOAT); }
@@ -81,24 +62,10 @@ namespace Sfs2X.Entities.Data
         public string GetUtfString(int index) { return Get<string>(index, SFSDataType.UTF_STRING); }
         public bool[] GetBoolArray(int index) { return Get<bool[]>(index, SFSDataType.BOOL_ARRAY); }
         public int[] GetIntArray(int index) { return Get<int[]>(index, SFSDataType.INT_ARRAY); }
-        public long[] GetLongArray(int index) { return Get<long[]>(index, SFSDataType.LONG_ARRAY); }
         public string[] GetUtfStringArray(int index) { return Get<string[]>(index, SFSDataType.UTF_STRING_ARRAY); }
         public ISFSObject GetSFSObject(int index) { return Get<ISFSObject>(index, SFSDataType.SFS_OBJECT); }
         public ISFSArray GetSFSArray(int index) { return Get<ISFSArray>(index, SFSDataType.SFS_ARRAY); }
 
-        public void AddBool(bool val) { Add(SFSDataType.BOOL, val); }
-        public void AddByte(byte val) { Add(SFSDataType.BYTE, val); }
-        public void AddShort(short val) { Add(SFSDataType.SHORT, val); }
-        public void AddInt(int val) { Add(SFSDataType.INT, val); }
-        public void AddLong(long val) { Add(SFSDataType.LONG, val); }
-        public void AddFloat(float val) { Add(SFSDataType.FLOAT, val); }
-        public void AddDouble(double val) { Add(SFSDataType.DOUBLE, val); }
-        public void AddUtfString(string val) { Add(SFSDataType.UTF_STRING, val); }
-        public void AddBoolArray(bool[] val) { Add(SFSDataType.BOOL_ARRAY, val); }
-        public void AddIntArray(int[] val) { Add(SFSDataType.INT_ARRAY, val); }
-        public void AddLongArray(long[] val) { Add(SFSDataType.LONG_ARRAY, val); }
-        public void AddUtfStringArray(string[] val) { Add(SFSDataType.UTF_STRING_ARRAY, val); }
         public void AddSFSObject(ISFSObject val) { Add(SFSDataType.SFS_OBJECT, val); }
-        public void AddSFSArray(ISFSArray val) { Add(SFSDataType.SFS_ARRAY, val); }
     }
 }

@@ -13,7 +13,6 @@ namespace Sfs2X.Entities.Data
 
         bool GetBool(string key);
         byte GetByte(string key);
-        short GetShort(string key);
         int GetInt(string key);
         long GetLong(string key);
         float GetFloat(string key);
@@ -21,22 +20,17 @@ namespace Sfs2X.Entities.Data
         string GetUtfString(string key);
         bool[] GetBoolArray(string key);
         int[] GetIntArray(string key);
-        long[] GetLongArray(string key);
         string[] GetUtfStringArray(string key);
         ISFSObject GetSFSObject(string key);
         ISFSArray GetSFSArray(string key);
 
         void PutBool(string key, bool val);
         void PutByte(string key, byte val);
-        void PutShort(string key, short val);
         void PutInt(string key, int val);
         void PutLong(string key, long val);
-        void PutFloat(string key, float val);
-        void PutDouble(string key, double val);
         void PutUtfString(string key, string val);
         void PutBoolArray(string key, bool[] val);
         void PutIntArray(string key, int[] val);
-        void PutLongArray(string key, long[] val);
         void PutUtfStringArray(string key, string[] val);
         void PutSFSObject(string key, ISFSObject val);
         void PutSFSArray(string key, ISFSArray val);
@@ -49,8 +43,6 @@ namespace Sfs2X.Entities.Data
     public class SFSObject : ISFSObject
     {
         private readonly Dictionary<string, KeyValuePair<SFSDataType, object>> data = new Dictionary<string, KeyValuePair<SFSDataType, object>>();
-
-        public static SFSObject NewInstance() { return new SFSObject(); }
 
         public bool ContainsKey(string key) { return data.ContainsKey(key); }
 
@@ -76,7 +68,6 @@ namespace Sfs2X.Entities.Data
 
         public bool GetBool(string key) { return Get<bool>(key, SFSDataType.BOOL); }
         public byte GetByte(string key) { return Get<byte>(key, SFSDataType.BYTE); }
-        public short GetShort(string key) { return Get<short>(key, SFSDataType.SHORT); }
         public int GetInt(string key) { return Get<int>(key, SFSDataType.INT); }
         public long GetLong(string key) { return Get<long>(key, SFSDataType.LONG); }
         public float GetFloat(string key) { return Get<float>(key, SFSDataType.FLOAT); }
@@ -84,22 +75,17 @@ namespace Sfs2X.Entities.Data
         public string GetUtfString(string key) { return Get<string>(key, SFSDataType.UTF_STRING); }
         public bool[] GetBoolArray(string key) { return Get<bool[]>(key, SFSDataType.BOOL_ARRAY); }
         public int[] GetIntArray(string key) { return Get<int[]>(key, SFSDataType.INT_ARRAY); }
-        public long[] GetLongArray(string key) { return Get<long[]>(key, SFSDataType.LONG_ARRAY); }
         public string[] GetUtfStringArray(string key) { return Get<string[]>(key, SFSDataType.UTF_STRING_ARRAY); }
         public ISFSObject GetSFSObject(string key) { return Get<ISFSObject>(key, SFSDataType.SFS_OBJECT); }
         public ISFSArray GetSFSArray(string key) { return Get<ISFSArray>(key, SFSDataType.SFS_ARRAY); }
 
         public void PutBool(string key, bool val) { Put(key, SFSDataType.BOOL, val); }
         public void PutByte(string key, byte val) { Put(key, SFSDataType.BYTE, val); }
-        public void PutShort(string key, short val) { Put(key, SFSDataType.SHORT, val); }
         public void PutInt(string key, int val) { Put(key, SFSDataType.INT, val); }
         public void PutLong(string key, long val) { Put(key, SFSDataType.LONG, val); }
-        public void PutFloat(string key, float val) { Put(key, SFSDataType.FLOAT, val); }
-        public void PutDouble(string key, double val) { Put(key, SFSDataType.DOUBLE, val); }
         public void PutUtfString(string key, string val) { Put(key, SFSDataType.UTF_STRING, val); }
         public void PutBoolArray(string key, bool[] val) { Put(key, SFSDataType.BOOL_ARRAY, val); }
         public void PutIntArray(string key, int[] val) { Put(key, SFSDataType.INT_ARRAY, val); }
-        public void PutLongArray(string key, long[] val) { Put(key, SFSDataType.LONG_ARRAY, val); }
         public void PutUtfStringArray(string key, string[] val) { Put(key, SFSDataType.UTF_STRING_ARRAY, val); }
         public void PutSFSObject(string key, ISFSObject val) { Put(key, SFSDataType.SFS_OBJECT, val); }
         public void PutSFSArray(string key, ISFSArray val) { Put(key, SFSDataType.SFS_ARRAY, val); }

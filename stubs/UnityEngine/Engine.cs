@@ -324,12 +324,6 @@ namespace UnityEngine
                 Call(i.Target, i.Method, null);
             }
         }
-
-        /// <summary>Calls OnGUI on the active behaviours that have one (for a host that shows GUI controls).</summary>
-        public static void CallOnGUI()
-        {
-            foreach (Behaviour b in Behaviours()) Call(b, "OnGUI", null);
-        }
     }
 
     /// <summary>Something a coroutine can yield to wait on (WWW, custom instructions).</summary>

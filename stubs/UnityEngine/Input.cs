@@ -23,14 +23,10 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         private static readonly List<KeyCode> keysQueued = new List<KeyCode>();
 
-        public static bool multiTouchEnabled { get; set; }
         public static Vector3 acceleration { get; set; }
         public static Touch[] touches { get { return current.ToArray(); } }
         public static int touchCount { get { return current.Length; } }
-        public static Touch GetTouch(int index) { return current[index]; }
         public static Vector3 mousePosition { get; private set; }
-        public static bool anyKey { get { return keysHeld.Count > 0 || current.Length > 0; } }
-        public static bool anyKeyDown { get { return keysDown.Count > 0 || current.Any(t => t.phase == TouchPhase.Began); } }
 
         /// <summary>The first finger stands for the left mouse button too.</summary>
         public static bool GetMouseButtonDown(int button) { return button == 0 && current.Any(t => t.fingerId == 0 && t.phase == TouchPhase.Began); }
@@ -38,8 +34,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return button == 0 && current.Any(t => t.fingerId == 0); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
-        public static float GetAxis(string axisName) { return 0f; }
 
         /// <summary>Host: a tap at screen pixels (origin at the bottom left): the finger goes down in the next
         /// frame and up in the frame after.</summary>
@@ -64,9 +58,6 @@ namespace UnityEngine
             }
             queued.Enqueue(new List<Touch> { new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended } });
         }
-
-        /// <summary>Host: a key pressed in the next frame and released in the frame after.</summary>
-        public static void PressKey(KeyCode key) { keysQueued.Add(key); }
 
         internal static void BeginFrame()
         {

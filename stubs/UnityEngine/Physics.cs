@@ -4,7 +4,6 @@ namespace UnityEngine
     public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
 
         /// <summary>The world box of the collider (a box collider's own box; otherwise the renderer's bounds).</summary>
         public virtual Bounds bounds
@@ -64,10 +63,7 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
-        public void AddForce(Vector3 force) { }
-        public void AddTorque(Vector3 torque) { }
     }
 
     public static partial class Physics

@@ -29,8 +29,6 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
         public static string GetString(string key) { return GetString(key, string.Empty); }

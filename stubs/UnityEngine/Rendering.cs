@@ -21,11 +21,9 @@ namespace UnityEngine
     {
         public int width { get; set; } = 1;
         public int height { get; set; } = 1;
-        public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
@@ -35,13 +33,8 @@ namespace UnityEngine
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-        public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
-        public Color[] GetPixels() { return pixels.ToArray(); }
-        public void SetPixels(Color[] colors) { pixels = colors.ToArray(); }
         public void Apply() { }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-        public byte[] EncodeToPNG() { return new byte[0]; }
     }
 
     public partial class RenderTexture : Texture
@@ -83,15 +76,12 @@ namespace UnityEngine
         public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
         public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
         public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
-        public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
-        public void SetVector(string propertyName, Vector4 value) { properties[propertyName] = value; }
         public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
         public void SetTexture(string propertyName, Texture texture) { properties[propertyName] = texture; }
         public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "_ST_offset", Vector2.zero); }
         public void SetTextureOffset(string propertyName, Vector2 offset) { properties[propertyName + "_ST_offset"] = offset; }
         public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "_ST_scale", Vector2.one); }
         public void SetTextureScale(string propertyName, Vector2 scale) { properties[propertyName + "_ST_scale"] = scale; }
-        public void CopyPropertiesFromMaterial(Material m) { foreach (var p in m.properties) properties[p.Key] = p.Value; }
     }
 
     public partial class Mesh : Object
@@ -99,13 +89,10 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public Vector2[] uv2 { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
-        public Color32[] colors32 { get; set; } = new Color32[0];
         public int[] triangles { get; set; } = new int[0];
         public Bounds bounds { get; set; }
         public int vertexCount { get { return vertices.Length; } }
-        public int subMeshCount { get; set; } = 1;
 
         public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
         public void RecalculateNormals() { normals = vertices.Select(v => Vector3.back).ToArray(); }
@@ -117,9 +104,6 @@ namespace UnityEngine
             bounds = b;
         }
         public void SetTriangles(int[] triangles, int submesh) { this.triangles = triangles; }
-        public int[] GetTriangles(int submesh) { return triangles; }
-        public void MarkDynamic() { }
-        public void Optimize() { }
 
         /// <summary>A unit quad or cube of vertices, for primitives.</summary>
         internal static Mesh Primitive(PrimitiveType type)
@@ -150,13 +134,8 @@ namespace UnityEngine
 
         public bool enabled { get { return enabledField; } set { enabledField = value; } }
         public bool isVisible { get { return enabledField && gameObject.activeInHierarchy; } }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool castShadows { get; set; }
-        public bool receiveShadows { get; set; }
 
         public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
-        public Material[] sharedMaterials { get { return mats.ToArray(); } set { mats = value.ToArray(); } }
         /// <summary>As in Unity, reading material gives the renderer its own copy of a shared material.</summary>
         public Material material
         {
@@ -197,7 +176,6 @@ namespace UnityEngine
     }
 
     public partial class MeshRenderer : Renderer { }
-    public partial class SkinnedMeshRenderer : Renderer { }
 
     public partial class LineRenderer : Renderer
     {
@@ -206,7 +184,6 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
         public void SetWidth(float start, float end) { }
         public void SetColors(Color start, Color end) { }
-        public bool useWorldSpace { get; set; } = true;
     }
 
     public partial class TrailRenderer : Renderer
@@ -230,10 +207,7 @@ namespace UnityEngine
         public Font font { get; set; }
         public int fontSize { get; set; }
         public float characterSize { get; set; } = 1f;
-        public float lineSpacing { get; set; } = 1f;
         public float offsetZ { get; set; }
-        public float tabSize { get; set; } = 4f;
-        public bool richText { get; set; } = true;
         public Color color { get; set; } = Color.white;
         public TextAnchor anchor { get; set; }
         public TextAlignment alignment { get; set; }
@@ -249,7 +223,6 @@ namespace UnityEngine
         }
         public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
         public static Camera current { get { return main; } }
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
@@ -266,10 +239,8 @@ namespace UnityEngine
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-        public Rect pixelRect { get { return new Rect(0, 0, pixelWidth, pixelHeight); } }
         public float aspect { get { return aspectField > 0 ? aspectField : pixelWidth / (float)pixelHeight; } set { aspectField = value; } }
         private float aspectField;
-        public void ResetAspect() { aspectField = 0; }
         public void Render() { }
 
         public void CopyFrom(Camera other)
@@ -302,16 +273,6 @@ namespace UnityEngine
             if (half == 0) half = 1e-6f;
             return new Vector3(pixelWidth * 0.5f + local.x / half * pixelHeight * 0.5f, pixelHeight * 0.5f + local.y / half * pixelHeight * 0.5f, local.z);
         }
-
-        public Vector3 WorldToViewportPoint(Vector3 world)
-        {
-            Vector3 s = WorldToScreenPoint(world);
-            return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 v) { return ScreenToWorldPoint(new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z)); }
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
 
         public Ray ScreenPointToRay(Vector3 p)
         {

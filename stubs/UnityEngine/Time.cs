@@ -9,11 +9,8 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float unscaledTime { get { return time; } }
         public static float realtimeSinceStartup { get { return time; } }
         public static float timeSinceLevelLoad { get { return time; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
@@ -31,8 +28,6 @@ namespace UnityEngine
 
     public static partial class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-
         public static void Log(object message) { Write("Log", message); }
         public static void Log(object message, Object context) { Write("Log", message); }
         public static void LogWarning(object message) { Write("Warning", message); }
@@ -40,12 +35,6 @@ namespace UnityEngine
         public static void LogError(object message) { Write("Error", message); }
         public static void LogError(object message, Object context) { Write("Error", message); }
         public static void LogException(Exception exception) { Write("Exception", exception.GetType().Name + ": " + exception.Message + " " + exception.StackTrace?.Split('\n')[0].Trim()); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void Break() { }
 
         /// <summary>One line each on standard output; line breaks inside a message are shown as " | ".</summary>
         private static void Write(string level, object message)
@@ -59,8 +48,6 @@ namespace UnityEngine
         /// <summary>The screen size in pixels: a setting of the stand-in.</summary>
         public static int width { get; set; } = 1024;
         public static int height { get; set; } = 768;
-        public static float dpi { get; set; } = 160f;
-        public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
@@ -105,22 +92,14 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string version { get; set; } = "1.0";
-        public static string unityVersion { get { return "stand-in"; } }
-        public static string bundleIdentifier { get; set; } = "com.example.game";
-        public static int targetFrameRate { get; set; } = 30;
-        public static bool runInBackground { get; set; }
         public static string loadedLevelName { get { return "Main"; } }
 
         /// <summary>Set when the game asks to quit; the host stops on it.</summary>
         public static bool QuitRequested { get; private set; }
-        public static void Quit() { QuitRequested = true; }
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static void RegisterLogCallback(LogCallback handler) { }
-        public static event LogCallback logMessageReceived { add { } remove { } }
     }
 }

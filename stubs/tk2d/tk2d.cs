@@ -15,8 +15,6 @@ public class tk2dSpriteCollectionData : MonoBehaviour
         spriteNames.Add(name);
         return spriteNames.Count - 1;
     }
-
-    public string GetSpriteName(int id) { return id >= 0 && id < spriteNames.Count ? spriteNames[id] : null; }
 }
 
 [RequireComponent(typeof(MeshFilter), typeof(MeshRenderer))]
@@ -42,7 +40,6 @@ public class tk2dBaseSprite : MonoBehaviour
     public Color color { get { return _color; } set { _color = value; } }
     public Vector3 scale { get { return _scale; } set { _scale = value; Build(); } }
     public int spriteId { get { return _spriteId; } set { _spriteId = value; Build(); } }
-    public string CurrentSpriteName { get { return Collection.GetSpriteName(_spriteId); } }
 
     public int GetSpriteIdByName(string name) { return Collection.GetSpriteIdByName(name); }
     public void SetSprite(int newSpriteId) { spriteId = newSpriteId; }
@@ -76,7 +73,6 @@ public class tk2dTextMesh : MonoBehaviour
     public Color color { get { return _color; } set { _color = value; } }
     public Vector3 scale { get { return _scale; } set { _scale = value; } }
     public TextAnchor anchor { get; set; }
-    public int maxChars { get; set; } = 16;
 
     /// <summary>Applies the pending changes; the stand-in keeps them as they are set.</summary>
     public void Commit() { }

@@ -37,11 +37,6 @@ namespace UnityEngine
         }
 
         // "" for a layer with no name or out of range.
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer >= names.Length) return "";
-            return names[layer];
-        }
 
         public static int GetMask(params string[] layerNames)
         {

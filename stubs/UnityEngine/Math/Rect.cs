@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
 
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
-
         public void Set(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
         public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
@@ -68,16 +66,6 @@ namespace UnityEngine
         {
             if (!allowInverse) return Overlaps(other);
             return OrderMinMax().Overlaps(other.OrderMinMax());
-        }
-
-        public static Vector2 NormalizedToPoint(Rect rect, Vector2 normalizedRectCoordinates)
-        {
-            return new Vector2(Mathf.Lerp(rect.x, rect.xMax, normalizedRectCoordinates.x), Mathf.Lerp(rect.y, rect.yMax, normalizedRectCoordinates.y));
-        }
-
-        public static Vector2 PointToNormalized(Rect rect, Vector2 point)
-        {
-            return new Vector2(Mathf.InverseLerp(rect.x, rect.xMax, point.x), Mathf.InverseLerp(rect.y, rect.yMax, point.y));
         }
 
         public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
