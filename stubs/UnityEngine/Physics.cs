@@ -63,7 +63,6 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public Vector3 velocity { get; set; }
-        public float mass { get; set; } = 1f;
     }
 
     public static partial class Physics

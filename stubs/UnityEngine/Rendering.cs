@@ -241,7 +241,6 @@ namespace UnityEngine
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
         public float aspect { get { return aspectField > 0 ? aspectField : pixelWidth / (float)pixelHeight; } set { aspectField = value; } }
         private float aspectField;
-        public void Render() { }
 
         public void CopyFrom(Camera other)
         {
