@@ -309,11 +309,6 @@ namespace UnityEngine
             invocations.RemoveAll(i => i.Target == (object)target && (method == null || i.Method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invocations.Any(i => i.Target == (object)target && (method == null || i.Method == method));
-        }
-
         private static void RunInvocations()
         {
             foreach (Invocation i in invocations.ToList())

@@ -23,7 +23,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         private static readonly List<KeyCode> keysQueued = new List<KeyCode>();
 
-        public static Vector3 acceleration { get; set; }
         public static Touch[] touches { get { return current.ToArray(); } }
         public static int touchCount { get { return current.Length; } }
         public static Vector3 mousePosition { get; private set; }

@@ -40,16 +40,12 @@ namespace UnityEngine
         public float time { get; set; }
         public void Play() { isPlaying = clip != null; }
         public void Play(ulong delay) { Play(); }
-        public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
     }
 
     public partial class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public enum LightType { Spot, Directional, Point }
@@ -57,7 +53,6 @@ namespace UnityEngine
     public partial class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
         public Color color { get; set; } = Color.white;
         public LightType type { get; set; } = LightType.Point;
     }
@@ -71,9 +66,6 @@ namespace UnityEngine
             return System.IO.File.Exists(path) ? new AssetBundle { name = System.IO.Path.GetFileName(path) } : null;
         }
         public T LoadAsset<T>(string name) where T : Object { return null; }
-        public Object LoadAsset(string name) { return null; }
-        public Object LoadAsset(string name, Type type) { return null; }
-        public bool Contains(string name) { return false; }
         public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
     }
 
@@ -91,7 +83,6 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) { throw NoVm(methodName); }
         public void Call(string methodName, params object[] args) { throw NoVm(methodName); }
         public T CallStatic<T>(string methodName, params object[] args) { if (plugin != null) return (T)plugin(methodName, args); throw NoVm(methodName); }
-        public void CallStatic(string methodName, params object[] args) { throw NoVm(methodName); }
         public T Get<T>(string fieldName) { throw NoVm(fieldName); }
         public T GetStatic<T>(string fieldName) { throw NoVm(fieldName); }
         public void Dispose() { }
@@ -116,7 +107,6 @@ namespace UnityEngine
 
     public partial class GUITexture : Behaviour
     {
-        public Texture texture { get; set; }
         public Color color { get; set; } = Color.white;
     }
 }

@@ -33,7 +33,6 @@ namespace UnityEngine
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-        public void Apply() { }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
     }
 
@@ -75,7 +74,6 @@ namespace UnityEngine
         public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
         public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
         public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-        public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
         public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
         public void SetTexture(string propertyName, Texture texture) { properties[propertyName] = texture; }
         public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "_ST_offset", Vector2.zero); }
@@ -133,7 +131,6 @@ namespace UnityEngine
         internal bool enabledField = true;
 
         public bool enabled { get { return enabledField; } set { enabledField = value; } }
-        public bool isVisible { get { return enabledField && gameObject.activeInHierarchy; } }
 
         public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
         /// <summary>As in Unity, reading material gives the renderer its own copy of a shared material.</summary>
@@ -148,7 +145,6 @@ namespace UnityEngine
             }
             set { mats = new[] { value }; ownsMaterial = true; }
         }
-        public Material[] materials { get { return mats; } set { mats = value; } }
         [System.NonSerialized] private bool ownsMaterial;
 
         /// <summary>The world bounds of the mesh (or of a unit square when there is none) under the transform.</summary>
@@ -182,8 +178,6 @@ namespace UnityEngine
         private Vector3[] positions = new Vector3[0];
         public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public void SetWidth(float start, float end) { }
-        public void SetColors(Color start, Color end) { }
     }
 
     public partial class TrailRenderer : Renderer
@@ -207,7 +201,6 @@ namespace UnityEngine
         public Font font { get; set; }
         public int fontSize { get; set; }
         public float characterSize { get; set; } = 1f;
-        public float offsetZ { get; set; }
         public Color color { get; set; } = Color.white;
         public TextAnchor anchor { get; set; }
         public TextAlignment alignment { get; set; }
@@ -230,7 +223,6 @@ namespace UnityEngine
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
-        public float far { get { return farClipPlane; } set { farClipPlane = value; } }
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public Color backgroundColor { get; set; } = Color.black;

@@ -42,7 +42,6 @@ public class tk2dBaseSprite : MonoBehaviour
     public int spriteId { get { return _spriteId; } set { _spriteId = value; Build(); } }
 
     public int GetSpriteIdByName(string name) { return Collection.GetSpriteIdByName(name); }
-    public void SetSprite(int newSpriteId) { spriteId = newSpriteId; }
     public void SetSprite(string spriteName) { spriteId = GetSpriteIdByName(spriteName); }
     public void SetSprite(tk2dSpriteCollectionData newCollection, int newSpriteId) { collection = newCollection; spriteId = newSpriteId; }
     public void SetSprite(tk2dSpriteCollectionData newCollection, string spriteName) { collection = newCollection; SetSprite(spriteName); }
@@ -72,7 +71,6 @@ public class tk2dTextMesh : MonoBehaviour
     public string text { get { return _text; } set { _text = value; } }
     public Color color { get { return _color; } set { _color = value; } }
     public Vector3 scale { get { return _scale; } set { _scale = value; } }
-    public TextAnchor anchor { get; set; }
 
     /// <summary>Applies the pending changes; the stand-in keeps them as they are set.</summary>
     public void Commit() { }

@@ -31,19 +31,6 @@ namespace UnityEngine
         public float xMax { get { return x + width; } set { width = value - x; } }
         public float yMax { get { return y + height; } set { height = value - y; } }
 
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point) { return Contains(new Vector2(point.x, point.y)); }
-
-        public bool Contains(Vector3 point, bool allowInverse)
-        {
-            if (!allowInverse) return Contains(point);
-            return InRange(point.x, x, x + width) && InRange(point.y, y, y + height);
-        }
-
         private static bool InRange(float v, float a, float b)
         {
             return a <= b ? (v >= a && v < b) : (v <= a && v > b);
@@ -55,17 +42,6 @@ namespace UnityEngine
             if (r.width < 0f) { r.x += r.width; r.width = -r.width; }
             if (r.height < 0f) { r.y += r.height; r.height = -r.height; }
             return r;
-        }
-
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
-
-        public bool Overlaps(Rect other, bool allowInverse)
-        {
-            if (!allowInverse) return Overlaps(other);
-            return OrderMinMax().Overlaps(other.OrderMinMax());
         }
 
         public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
