@@ -35,12 +35,6 @@ namespace UnityEngine
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
-        private static float ToLinear(float c)
-        {
-            if (c <= 0.04045f) return c / 12.92f;
-            return (float)Math.Pow((c + 0.055) / 1.055, 2.4);
-        }
-
         public static Color Lerp(Color x, Color y, float t) { return LerpUnclamped(x, y, Mathf.Clamp01(t)); }
         public static Color LerpUnclamped(Color x, Color y, float t)
         {

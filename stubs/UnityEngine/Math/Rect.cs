@@ -36,14 +36,6 @@ namespace UnityEngine
             return a <= b ? (v >= a && v < b) : (v <= a && v > b);
         }
 
-        private Rect OrderMinMax()
-        {
-            Rect r = this;
-            if (r.width < 0f) { r.x += r.width; r.width = -r.width; }
-            if (r.height < 0f) { r.y += r.height; r.height = -r.height; }
-            return r;
-        }
-
         public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
         public static bool operator !=(Rect a, Rect b) { return !(a == b); }
 
