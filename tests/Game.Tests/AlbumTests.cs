@@ -17,19 +17,6 @@ public class AlbumTests : SceneTest
         BuildConfig.ReadFromFile();
     }
 
-    /// <summary>
-    /// The TransformManager goes last: the buttons' OnDestroy asks TransformManager.Instance, which Engine.Reset would
-    /// otherwise create anew while it clears the scene, leaving the next test a manager outside the scene.
-    /// </summary>
-    public override void Dispose()
-    {
-        foreach (GameObject root in Engine.Roots().Where(r => r.GetComponent<ST.TransformManager>() == null).ToList())
-        {
-            Object.DestroyImmediate(root);
-        }
-        base.Dispose();
-    }
-
     /// <summary>Starts the game and gives the player bars, gold and a copy of each card (the first of each type asked).</summary>
     private static User StartGame(int bars, int gold, params CardType[] cards)
     {
