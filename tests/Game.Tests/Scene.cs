@@ -25,6 +25,8 @@ public abstract class SceneTest : IDisposable
     public virtual void Dispose()
     {
         Engine.Reset();
+        // The next test meets a server that knows no account, whichever test ran before.
+        GameServer.Server.Start();
         Directory.Delete(DataRoot, true);
     }
 
