@@ -14,10 +14,19 @@ public class CardManager : MonoBehaviour
 
 	private readonly Stack<Card> pool = new Stack<Card>();
 
-	/// <summary>The card images, small and big.</summary>
+	private CardImageManager imageManager;
+
+	/// <summary>The card images, small and big (the scene's CardImageManager, found once).</summary>
 	public CardImageManager ImageManager
 	{
-		get { return FindObjectOfType<CardImageManager>(); }
+		get
+		{
+			if (imageManager == null)
+			{
+				imageManager = FindObjectOfType<CardImageManager>();
+			}
+			return imageManager;
+		}
 	}
 
 	void Awake()
