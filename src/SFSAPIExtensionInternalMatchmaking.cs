@@ -713,17 +713,13 @@ public class SFSAPIExtensionInternalMatchmaking
 
 		Debug.LogError("SFSAPIRequestQueue.Instance.GetCurrentOutgoingRequest () == null  = action = "+action);
 		// Starting code 1 is shared by ranked, casual and friend. It is routed to the current
-		// start or roll request and dropped if a cancel is current. With nothing in flight it is
-		// queued as a start, so the reply still reaches ResolveMatchmakingIncomingRequestStart.
+		// roll request; otherwise (a start, another request or nothing in flight) it is queued as
+		// a start, so the reply still reaches ResolveMatchmakingIncomingRequestStart.
 		if(action == (int)SFSAPIExtensionInternalKeys.MATCHMAKING_ACTION_JOIN_STARTING ||  action == (int)SFSAPIExtensionInternalKeys.MATCHMAKING_ACTION_JOIN_STARTING_CASUAL || action == (int)SFSAPIExtensionInternalKeys.MATCHMAKING_ACTION_JOIN_STARTING_FRIEND ) 
 		{
-			if (SFSAPIRequestQueue.Instance.GetCurrentOutgoingRequest () != null)
+			if (SFSAPIRequestQueue.Instance.GetCurrentOutgoingRequest () != null && SFSAPIRequestQueue.Instance.GetCurrentOutgoingRequest ().type == RequestType.REQUEST_ROLL_MATCHMAKING)
 			{
-			    if (SFSAPIRequestQueue.Instance.GetCurrentOutgoingRequest ().type == RequestType.REQUEST_START_MATCHMAKING) {
-			        SFSAPIRequestQueue.Instance.AddIncomingRequest (new IncomingRequest (RequestType.REQUEST_START_MATCHMAKING, parameters));
-			    } else if (SFSAPIRequestQueue.Instance.GetCurrentOutgoingRequest ().type == RequestType.REQUEST_ROLL_MATCHMAKING) {
 			        SFSAPIRequestQueue.Instance.AddIncomingRequest (new IncomingRequest (RequestType.REQUEST_ROLL_MATCHMAKING, parameters));
-			    }
 			}
 			else
 			{

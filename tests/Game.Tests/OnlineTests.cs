@@ -384,4 +384,51 @@ public class OnlineTests : SceneTest
         Assert.Equal(1, Assert.Single(found).PlayerNumber);
         Assert.Equal(0, LastPush("multi_random").GetByte("t"));
     }
+
+    /// <summary>Past the book with a full deck, in the arena (until the city opens it, through its menu's opener).</summary>
+    private MultiplayerMenu Arena()
+    {
+        LeaveTutorialBook();
+        List<CardData> all = CardsInterface.GetAllCards().Values.ToList();
+        UserInterface.CurrentUser.Decks.Add(new DeckData { Cards = Enumerable.Range(0, BalanceInterface.GetCurrentBalance().CardsCountInDeck).Select(i => all[i % all.Count].Clone()).ToList() });
+        CardMenuHelper.ChangeMenuWithFade("MultiplayerMenu");
+        Engine.Frames(5);
+        return CardMenuHelper.MultiplayerMenu.GetComponent<MultiplayerMenu>();
+    }
+
+    private static void Tap(MenuElement target)
+    {
+        Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
+        Input.Tap(screen.x, screen.y);
+        while (Input.HasQueuedInput) Engine.Frame();
+        Engine.Frames(5);
+    }
+
+    [Fact]
+    public void TheArenasCasualSearchMetByAnotherStartsTheMatchWithTheOpponentsSeatOnTheServerAndACancelledSearchEnds()
+    {
+        MultiplayerMenu arena = Arena();
+        Tap(arena.RankingSearch);
+        Tap(arena.CancelButton);
+        Assert.Equal("Search cancelled.", arena.Status.Text);
+        Assert.Empty(server.Matches.Searches);
+
+        Tap(arena.CasualTab);
+        Tap(arena.CasualSearch);
+        Assert.Equal("Searching for an opponent...", arena.Status.Text);
+        Other().Handle("multi_random", Params("a", (byte)8));
+        CardData[] cards = UserInterface.CurrentUser.ChoosenDeck.Cards.ToArray();
+        other.Handle("gameplay_set_cards", Params("cd", new GameMessage(GameMessageType.SYNC_FLIPCOIN_SET_CARDS, GameMessageParameter.Player, 1,
+            GameMessageParameter.Cards, PlayerInfoHelper.PackCardList(cards, true), GameMessageParameter.Time, StringEncoder.EncodeDateTime(System.DateTime.UtcNow)).Serialized()));
+        Engine.Frames(10);
+
+        GameManager game = GameScene.Instance.Game;
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(0, game.Options.DevicePlayer);
+        Assert.IsType<ServerPlayer>(game.Options.Players[1]);
+        Assert.Equal(other.User.Uuid, game.Options.Users[1].UUID);
+        Assert.Equal(GameType.Casual, game.Options.CurrentGameType);
+        Assert.Equal(cards.Select(c => c.Id), game.Options.Cards[1].Select(c => c.Id));
+        Assert.Equal(UserInterface.CurrentUser.UUID, server.Matches.Games[0].Players[0]);
+    }
 }

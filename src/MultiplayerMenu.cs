@@ -1,0 +1,204 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The arena (CardMenuHelper.MultiplayerMenu): tabs for its submenus RankingMenuTab (a ranked search), CasualMenu
+/// (a casual search) and FriendlistMenu (the friends the login loaded; a tap invites one), the state of the search
+/// (Status) and its cancel button. When the server pairs the player, the match starts (StartOnlineGame).
+/// </summary>
+public class MultiplayerMenu : MenuEventCallback
+{
+	public TextMeshWrapper Status;
+	public MenuElement CancelButton;
+	public MenuElement RankingTab, CasualTab, FriendsTab;
+	public MenuElement RankingSearch, CasualSearch;
+	public GameObject FriendList;
+	public GameObject FriendPrefab;
+	/// <summary>The menu's header, made from its prefab with the menu.</summary>
+	public MenuHeader Header;
+
+	private readonly Dictionary<MenuElement, User> friendButtons = new Dictionary<MenuElement, User>();
+	private GameType searchedType;
+
+	public override void Initialize()
+	{
+		Header = MenuHeader.Create();
+		Header.transform.parent = transform;
+	}
+
+	/// <summary>The friends list is made anew from the friends the login loaded.</summary>
+	public override void OnLoad()
+	{
+		foreach (MenuElement button in friendButtons.Keys)
+		{
+			Destroy(button.gameObject);
+		}
+		friendButtons.Clear();
+		List<User> friends = UserInterface.CurrentUser.FriendList ?? new List<User>();
+		for (int i = 0; i < friends.Count; i++)
+		{
+			GameObject button = Instantiate(FriendPrefab);
+			button.transform.parent = FriendList.transform;
+			button.transform.localPosition = new Vector3(0f, -0.8f * i, 0f);
+			button.GetComponentInChildren<TextMeshWrapper>().Text = friends[i].Nick;
+			friendButtons[button.GetComponent<MenuElement>()] = friends[i];
+		}
+		SetStatus(friends.Count == 0 ? "" : Status.Text, CancelButton.gameObject.activeSelf);
+	}
+
+	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
+	{
+		if (evt.Type != MenuEventType.Special || evt.SpecialValue != (int)DragonButton.Action.ButtonUp)
+		{
+			return;
+		}
+		if (element == Header.BackButton)
+		{
+			CardMenuHelper.MainMenu.Enter();
+		}
+		else if (element == RankingTab)
+		{
+			CardMenuHelper.MultiplayerMenu.GetSubmenu("RankingMenuTab").Enter();
+		}
+		else if (element == CasualTab)
+		{
+			CardMenuHelper.MultiplayerMenu.GetSubmenu("CasualMenu").Enter();
+		}
+		else if (element == FriendsTab)
+		{
+			CardMenuHelper.MultiplayerMenu.GetSubmenu("FriendlistMenu").Enter();
+		}
+		else if (element == RankingSearch)
+		{
+			Search(GameType.Ranking, null);
+		}
+		else if (element == CasualSearch)
+		{
+			Search(GameType.Casual, null);
+		}
+		else if (friendButtons.ContainsKey(element))
+		{
+			Search(GameType.Friend, friendButtons[element]);
+		}
+		else if (element == CancelButton)
+		{
+			SFSAPIExtensionInternalMatchmaking.PrepareCancelMatchmaking((type, errorCode, parameters) =>
+				SetStatus(errorCode == SFSAPIResponses.SFSAPIResponseErrorCode.OK ? "Search cancelled." : "Cancel: " + errorCode, false));
+		}
+	}
+
+	public override void OnUncaughtEvent(MenuEvent evt)
+	{
+		if (evt.Type == MenuEventType.Back)
+		{
+			CardMenuHelper.MainMenu.Enter();
+		}
+	}
+
+	/// <summary>Starts a search of that kind (for a friend game, inviting the friend) once the deck is correct.</summary>
+	private void Search(GameType type, User friend)
+	{
+		if (!CardMenuHelper.HasCorrectDeck())
+		{
+			return;
+		}
+		searchedType = type;
+		if (type == GameType.Ranking)
+		{
+			SFSAPIRequests.StartRankingMatchmaking(OnMatchmaking);
+		}
+		else if (type == GameType.Casual)
+		{
+			SFSAPIRequests.StartCasualMatchmaking(OnMatchmaking, -1);
+		}
+		else
+		{
+			SFSAPIRequests.StartFriendMatchmaking(friend.UUID, OnMatchmaking);
+		}
+		SetStatus(friend == null ? "Searching for an opponent..." : "Waiting for " + friend.Nick + "...", true);
+	}
+
+	/// <summary>The end of the search: the match starts, or the server's answer is shown.</summary>
+	private void OnMatchmaking(SFSMatchmakingResponseData data)
+	{
+		if (data.ErrorCode == SFSAPIResponses.SFSAPIResponseErrorCode.OK && data.UUID != null)
+		{
+			SetStatus("Opponent found: " + data.Nick, false);
+			StartOnlineGame(data, searchedType, null);
+		}
+		else if (data.ErrorCode == SFSAPIResponses.SFSAPIResponseErrorCode.MATCHMAKING_CANCELED_BY_USER)
+		{
+			SetStatus("Search cancelled.", false);
+		}
+		else
+		{
+			SetStatus("Search ended: " + data.ErrorCode, false);
+		}
+	}
+
+	private void SetStatus(string text, bool searching)
+	{
+		Status.Text = text;
+		CancelButton.gameObject.SetActive(searching);
+	}
+
+	/// <summary>
+	/// Starts the match that the server paired: this device is the seat the server gave (PlayerNumber), its opponent
+	/// a ServerPlayer of the opponent's UUID. Both decks are handed on through the match's connection (SetCards, and
+	/// TryGame or the opponent's push) before the game starts through GameScene, with the multiplayer rewards of its
+	/// kind and, for an event's match, the event's bonus (eventComponent).
+	/// </summary>
+	public static void StartOnlineGame(SFSMatchmakingResponseData data, GameType type, GameComponent eventComponent)
+	{
+		int device = data.PlayerNumber;
+		CardData[] cards = UserInterface.CurrentUser.ChoosenDeck.Cards.ToArray();
+		ServerGameConnection connection = new ServerGameConnection(device, data.UUID, false);
+		bool started = false;
+		ActionDelegate<CardData[]> start = delegate(CardData[] opponentCards)
+		{
+			if (started || opponentCards == null)
+			{
+				return;
+			}
+			started = true;
+			connection.FinishConnection(false);
+			GameOptions options = new GameOptions();
+			options.Players[device] = new LocalPlayer();
+			options.Interfaces[device] = new GuiPlayerInterface();
+			options.Players[1 - device] = new ServerPlayer(data.UUID);
+			options.Users[device] = UserInterface.CurrentUser;
+			options.Users[1 - device] = new User { UUID = data.UUID, Nick = data.Nick, Experience = data.Experience, AvatarID = data.Avatar, Faction = data.Faction, MMRPoints = data.MMR };
+			options.Cards[device] = cards;
+			options.Cards[1 - device] = opponentCards;
+			options.HP[device] = MultiplayerHP(cards);
+			options.HP[1 - device] = MultiplayerHP(opponentCards);
+			options.Logic = new GameLogic();
+			options.Randomizer = new StandardLogicRandomizer();
+			options.Processor = new MessageProcessor();
+			options.ProcessorInterface = new GuiMessageProcessorInterface();
+			options.DevicePlayer = device;
+			options.Order = PlayerOrder.FirstPlayer0;
+			options.CurrentGameType = type;
+			options.CreateGraphic = true;
+			options.InitializeTriggersAndActions();
+			options.Components.Add(new MultiplayerRewardComponent());
+			if (eventComponent != null)
+			{
+				options.Components.Add(eventComponent);
+			}
+			GameScene.Instance.StartGame(options, true, true);
+		};
+		connection.OnCardsFromOpponentArrived += (c, opponentCards) => start(opponentCards);
+		connection.StartConnection();
+		connection.SetCards(cards);
+		connection.TryGame((c, playerCards, opponentCards, result) => start(opponentCards));
+	}
+
+	/// <summary>A side's HP in a match against another player: the balance's HpInMultiplier and a bonus for each hero of its deck.</summary>
+	private static int MultiplayerHP(CardData[] deck)
+	{
+		Balance balance = BalanceInterface.GetCurrentBalance();
+		return balance.HpInMultiplier + balance.HpBonusPerHeroInDeck * deck.Count(card => card.Type == CardType.Hero);
+	}
+}

@@ -1,0 +1,56 @@
+using Sfs2X.Entities.Data;
+
+/// <summary>
+/// The rewards of a match against another player (GameOptions.Components): at its end the device player gets the
+/// balance's multiplayer gold and experience for a win or a loss of its kind (ranked, casual, friend), and the MMR
+/// that the server reports with the result ("mmr" in the game over's reply) is kept with its league and division
+/// (RankingData). GameScene saves the profile after the match.
+/// </summary>
+public class MultiplayerRewardComponent : GameComponent
+{
+	public override void OnGameStarted(GameManager game, int startingPlayer, bool specifiedInitialState)
+	{
+		SFSAPIResponses.onRequestResponse += OnRequestResponse;
+	}
+
+	public override void OnGameFinished(GameManager game, GameMessage msg, GameResult result)
+	{
+		Balance balance = BalanceInterface.GetCurrentBalance();
+		bool won = result == (GameResult)game.Options.DevicePlayer;
+		int gold, experience;
+		if (game.Options.CurrentGameType == GameType.Ranking)
+		{
+			gold = won ? balance.GOLD_MULTIPLAYER_RANKED_WIN : balance.GOLD_MULTIPLAYER_RANKED_LOSE;
+			experience = won ? balance.EXPERIENCE_MULTIPLAYER_RANKED_WIN : balance.EXPERIENCE_MULTIPLAYER_RANKED_LOSE;
+		}
+		else if (game.Options.CurrentGameType == GameType.Friend)
+		{
+			gold = won ? balance.GOLD_MULTIPLAYER_FRIEND_WIN : balance.GOLD_MULTIPLAYER_FRIEND_LOSE;
+			experience = won ? balance.EXPERIENCE_MULTIPLAYER_FRIEND_WIN : balance.EXPERIENCE_MULTIPLAYER_FRIEND_LOSE;
+		}
+		else
+		{
+			gold = won ? balance.GOLD_MULTIPLAYER_CASUAL_WIN : balance.GOLD_MULTIPLAYER_CASUAL_LOSE;
+			experience = won ? balance.EXPERIENCE_MULTIPLAYER_CASUAL_WIN : balance.EXPERIENCE_MULTIPLAYER_CASUAL_LOSE;
+		}
+		PurchaseFlow.AddGold(gold, true);
+		UserInterface.CurrentUser.Experience += experience;
+	}
+
+	public override void OnLeaveGame(GameManager game)
+	{
+		SFSAPIResponses.onRequestResponse -= OnRequestResponse;
+	}
+
+	private void OnRequestResponse(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode errorCode, SFSObject parameters)
+	{
+		if (type == RequestType.REQUEST_GAMEPLAY_GAME_OVER && parameters.ContainsKey("mmr"))
+		{
+			int mmr = parameters.GetInt("mmr");
+			RankingData ranking = RankingInterface.RankingData;
+			UserInterface.CurrentUser.MMRPoints = mmr;
+			ranking.League = ranking.GetLeagueByMMR(mmr) + 1;
+			ranking.Division = ranking.GetDivisionByMMR(mmr) + 1;
+		}
+	}
+}
