@@ -30,7 +30,9 @@ public static class EventInterface
 	/// <summary>
 	/// Reads the configuration's "events", tournament events each: "eventId", "titleId", "descriptionId", "start" and
 	/// "end" (milliseconds since 1970, UTC), "baseValue", "isSpecial", "useBonusForRanking",
-	/// "useBonusForParticipation", and "participationRewards" and "championRewards" (tier to award ids). An event's
+	/// "useBonusForParticipation", "participationRewards" and "championRewards" (tier to award ids), and "bonus" (the
+	/// bonus list: "id", "type", "condition", "bonus" and what the type matches: "cardType", "element", "faction",
+	/// "value" or "skills" with "mainSkill"; enum values by name). An event's
 	/// status is where the synchronized time stands against its start and end, and the scheduler moves it on at the
 	/// start and the end, telling OnAction (whose notices EventHelper.Init gives). The list read replaces the one before.
 	/// </summary>
@@ -54,6 +56,7 @@ public static class EventInterface
 			data.UseBonusForParticipation = ReadInt(entry, "useBonusForParticipation") == 1;
 			data.ParticipationRewards = ReadRewards(entry, "participationRewards");
 			data.ChampionRewards = ReadRewards(entry, "championRewards");
+			data.Bonus = entry.ContainsKey("bonus") ? ((List<object>)entry["bonus"]).ConvertAll(bonus => ReadBonus((Dictionary<string, object>)bonus)) : new List<TourmentEventBonus>();
 			events.Add(data);
 			ScheduleStatus(data, start, EventStatus.Present, EventManageAction.EventStarted);
 			ScheduleStatus(data, data.EndTime, EventStatus.Past, EventManageAction.EventEnded);
@@ -87,6 +90,30 @@ public static class EventInterface
 	private static int ReadInt(Dictionary<string, object> entry, string key)
 	{
 		return (int)ReadLong(entry, key);
+	}
+
+	private static TourmentEventBonus ReadBonus(Dictionary<string, object> entry)
+	{
+		TourmentEventBonus bonus = new TourmentEventBonus();
+		bonus.ID = ReadInt(entry, "id");
+		bonus.Type = ReadEnum<TourmentEventBounusType>(entry, "type");
+		bonus.Condition = ReadEnum<TourmentEventBonusCondition>(entry, "condition");
+		bonus.Bonus = ReadInt(entry, "bonus");
+		bonus.BonusCardType = ReadEnum<CardType>(entry, "cardType");
+		bonus.Element = ReadEnum<CardElement>(entry, "element");
+		bonus.Faction = ReadEnum<CardFraction>(entry, "faction");
+		bonus.Value = ReadInt(entry, "value");
+		bonus.MainSkill = ReadInt(entry, "mainSkill");
+		if (entry.ContainsKey("skills"))
+		{
+			bonus.AllSkills = ((List<object>)entry["skills"]).ConvertAll(id => int.Parse(id.ToString()));
+		}
+		return bonus;
+	}
+
+	private static T ReadEnum<T>(Dictionary<string, object> entry, string key) where T : struct
+	{
+		return entry.ContainsKey(key) ? (T)System.Enum.Parse(typeof(T), entry[key].ToString()) : default(T);
 	}
 
 	private static Dictionary<int, List<int>> ReadRewards(Dictionary<string, object> entry, string key)

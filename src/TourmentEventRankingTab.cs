@@ -3,12 +3,15 @@ using UnityEngine;
 /// <summary>
 /// The tavern's tab of the tournament event's ranking: on loading it asks the server for the event's ranking
 /// (EventHelper.UpdateDataFromServer) and lists it (TourmentEventRankingList); while the event runs and the player
-/// is not in it, its button signs the player up (EventHelper.SignUp), after which the ranking is asked again.
+/// is not in it, its button signs the player up (EventHelper.SignUp), after which the ranking is asked again. A
+/// signed-up player's PlayButton searches a game of the event, which starts with the event's bonus counted
+/// (TourmentEventGameComponent).
 /// </summary>
 public class TourmentEventRankingTab : TavernSubmenuTab
 {
 	public TourmentEventRankingList RankingList;
 	public MenuElement SignUpButton;
+	public MenuElement PlayButton;
 
 	public override string GetName()
 	{
@@ -18,6 +21,7 @@ public class TourmentEventRankingTab : TavernSubmenuTab
 	public override void OnLoad()
 	{
 		SignUpButton.gameObject.SetActive(false);
+		PlayButton.gameObject.SetActive(false);
 		if (EventHelper.GetEventToShow() != null)
 		{
 			EventHelper.UpdateDataFromServer(ShowRanking);
@@ -34,6 +38,18 @@ public class TourmentEventRankingTab : TavernSubmenuTab
 				EventHelper.UpdateDataFromServer(ShowRanking);
 			});
 		}
+		if (element == PlayButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2 && CardMenuHelper.HasCorrectDeck())
+		{
+			PlayButton.gameObject.SetActive(false);
+			int eventId = EventHelper.GetEventToShow().ID;
+			SFSAPIRequests.StartEventMatchmaking(delegate(SFSMatchmakingResponseData data)
+			{
+				if (data.ErrorCode == SFSAPIResponses.SFSAPIResponseErrorCode.OK && data.UUID != null)
+				{
+					MultiplayerMenu.StartOnlineGame(data, GameType.Casual, new TourmentEventGameComponent(eventId));
+				}
+			});
+		}
 	}
 
 	/// <summary>Lists the ranking; the sign-up shows for a running event that the player is not in (no place).</summary>
@@ -41,6 +57,7 @@ public class TourmentEventRankingTab : TavernSubmenuTab
 	{
 		TourmentEventData eventData = EventHelper.GetEventToShow();
 		SignUpButton.gameObject.SetActive(eventData.Status == EventStatus.Present && EventHelper.CurrentUser.Position == 0);
+		PlayButton.gameObject.SetActive(eventData.Status == EventStatus.Present && EventHelper.CurrentUser.Position != 0);
 		RankingList.SetContent(EventHelper.Ranking, true, eventData.IsSpecial);
 	}
 }

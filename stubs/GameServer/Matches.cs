@@ -56,6 +56,9 @@ namespace GameServer
         public readonly List<Search> Searches = new List<Search>();
         public readonly List<Invitation> Invitations = new List<Invitation>();
         public readonly List<Match> Games = new List<Match>();
+        /// <summary>Each player's rating in ranked matches (MMR, from 1000): a ranked result moves the winner's up and the loser's down.</summary>
+        public readonly Dictionary<string, int> Mmr = new Dictionary<string, int>();
+        public const int StartMmr = 1000, MmrStep = 25;
 
         public Matches(Server server)
         {
@@ -101,6 +104,8 @@ namespace GameServer
             /// <summary>The players' UUIDs; index 0 is player 0.</summary>
             public readonly string[] Players = new string[2];
             public int Seed;
+            /// <summary>The pool of the searches that made it ("ranked", "casual", "event" and its id), or null for a friend game.</summary>
+            public string Pool;
             /// <summary>When the match was made, in milliseconds since 1970.</summary>
             public long Made;
             /// <summary>Each player's SYNC_FLIPCOIN_SET_CARDS message, once set.</summary>
@@ -179,7 +184,12 @@ namespace GameServer
                 return;
             }
             Searches.Remove(other);
-            Start(other.Session, session);
+            Start(other.Session, session, pool);
+        }
+
+        private int MmrOf(string uuid)
+        {
+            return Mmr.TryGetValue(uuid, out int mmr) ? mmr : StartMmr;
         }
 
         private bool Busy(string uuid)
@@ -189,9 +199,9 @@ namespace GameServer
         }
 
         /// <summary>A new match: first is player 0. Each side gets the other's data, its number and the seed.</summary>
-        private void Start(Session first, Session second)
+        private void Start(Session first, Session second, string pool = null)
         {
-            Match match = new Match { Seed = random.Next(), Made = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds };
+            Match match = new Match { Pool = pool, Seed = random.Next(), Made = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds };
             match.Players[0] = first.User.Uuid;
             match.Players[1] = second.User.Uuid;
             Games.Add(match);
@@ -282,6 +292,9 @@ namespace GameServer
                     {
                         match.Result = match.Claims[player];
                         match.Reason = match.ClaimReasons[player];
+                        if (match.Pool == "ranked" && match.Result < 2)
+                            for (int i = 0; i < 2; i++)
+                                Mmr[match.Players[i]] = MmrOf(match.Players[i]) + (match.Result == i ? MmrStep : -MmrStep);
                     }
                     break;
             }
@@ -290,6 +303,7 @@ namespace GameServer
             {
                 answer.PutByte("w", match.Result.Value);
                 answer.PutByte("s", match.Reason);
+                if (match.Pool == "ranked") answer.PutInt("mmr", MmrOf(me));
             }
             Reply(session, cmd, answer, 0);
         }
