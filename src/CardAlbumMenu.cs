@@ -17,6 +17,9 @@ public class CardAlbumMenu : MenuEventCallback
 
 	public AvatarPart Avatar;
 
+	/// <summary>The album's header, whose back button returns to the city.</summary>
+	public MenuHeader Header;
+
 	private CardAlbumPart current;
 
 	public TouchMenuManager MenuManager
@@ -34,6 +37,12 @@ public class CardAlbumMenu : MenuEventCallback
 		Avatar = AvatarPart.CreateAvatarPart(true, true, 1f, true, AvatarPartBar.ContentType.Nick, AvatarPartBar.ContentType.VirtualGoods);
 		Avatar.transform.parent = transform;
 		Avatar.SetCurrentUser();
+		Header = MenuHeader.Create();
+		Header.transform.parent = transform;
+		// In front of the gallery, which takes the touches over the top of the screen.
+		Header.transform.localPosition = new Vector3(0f, 0f, -2f);
+		Header.HelpButton.gameObject.SetActive(false);
+		Header.QuickMenuButton.gameObject.SetActive(false);
 		foreach (CardAlbumPart part in Parts)
 		{
 			part.Initialize();
@@ -42,12 +51,15 @@ public class CardAlbumMenu : MenuEventCallback
 		if (DecraftMenu.Instance == null)
 		{
 			MainManager.CreateDynamicMenu("DecraftMenu");
+			// Closed until it is shown; DecraftMenu.Instance keeps the menu found while it is active.
+			DecraftMenu.Instance.gameObject.SetActive(false);
 		}
 	}
 
 	public override void FitToResolution(bool firstTime)
 	{
 		Avatar.FitToResolution(AvatarPart.Mode.MenuBottom);
+		Header.FitToResolution();
 		foreach (CardAlbumPart part in Parts)
 		{
 			part.FitToResolution();
@@ -84,6 +96,11 @@ public class CardAlbumMenu : MenuEventCallback
 
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
 	{
+		if (element == Header.BackButton && evt.Type == MenuEventType.Special && evt.SpecialValue == (int)DragonButton.Action.ButtonUp)
+		{
+			CardMenuHelper.MainMenu.Enter();
+			return;
+		}
 		if (current != null)
 		{
 			current.OnMenuEvent(element, evt);
@@ -94,7 +111,7 @@ public class CardAlbumMenu : MenuEventCallback
 	{
 		if (evt.Type == MenuEventType.Back)
 		{
-			MainManager.CloseMenu(name);
+			CardMenuHelper.MainMenu.Enter();
 		}
 	}
 

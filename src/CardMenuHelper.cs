@@ -94,15 +94,21 @@ public static class CardMenuHelper
 		return UserInterface.CurrentUser.Level >= GetLevelRequiredForMenu(name);
 	}
 
+	/// <summary>The menu of that name; one not made yet is made from its prefab and left closed, as ChangeMenuWithFade makes it.</summary>
 	private static Menu FindMenu(string name)
 	{
 		GameObject menu = GameObject.Find(name);
-		if (menu == null && MainMenuManager.Instance.Menus.ContainsKey(name))
+		if (menu == null && !MainMenuManager.Instance.Menus.ContainsKey(name))
+		{
+			MainMenuManager.Instance.CreateDynamicMenu(name);
+			MainMenuManager.Instance.Menus[name].gameObject.SetActive(false);
+		}
+		if (menu == null)
 		{
 			// A closed menu is inactive, so GameObject.Find misses it.
 			menu = MainMenuManager.Instance.Menus[name].gameObject;
 		}
-		return menu == null ? null : menu.GetComponent<Menu>();
+		return menu.GetComponent<Menu>();
 	}
 
 	// Area E (card album):

@@ -21,11 +21,16 @@ public class FUF_SinglePlayer : GameComponent
 	}
 }
 
-/// <summary>Claims the game's end for the player: the game is left as soon as it is over.</summary>
+/// <summary>
+/// Claims the game's end for the player: the game is left once its result has been shown for ResultTime seconds,
+/// unless a tap on the in-match screen leaves it earlier.
+/// </summary>
 public class AutoClaimGameOver : GameComponent
 {
+	public const float ResultTime = 3f;
+
 	public override void OnGameFinished(GameManager game, GameMessage msg, GameResult result)
 	{
-		Scheduler.Instance.AddTask(0f, delegate { game.LeaveGame(); });
+		Scheduler.Instance.AddTask(ResultTime, delegate { GameScene.Instance.LeaveFinishedGame(game); });
 	}
 }

@@ -158,7 +158,16 @@ public class GameGui : MenuEventCallback
 
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
 	{
+		OnUncaughtEvent(evt);
 		if (element == EndTurnButton && evt.Type == MenuEventType.Release && DeviceInterface != null)
 			DeviceInterface.OnEndTurnTouched();
+	}
+
+	/// <summary>A tap on the screen once the match is over leaves it (its result was read).</summary>
+	public override void OnUncaughtEvent(MenuEvent evt)
+	{
+		GameManager game = GameScene.Instance.Game;
+		if (evt.Type == MenuEventType.Press && game != null && game.IsFinished)
+			GameScene.Instance.LeaveFinishedGame(game);
 	}
 }

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The armory's shop (CardMenuHelper.MarketplaceMenu): a header, the avatar bar, the tabs, and one page (ShopPart)
-/// for each submenu, such as FactionsMenu. The page whose submenu is entered gets the menu's events.
+/// for each submenu, such as FactionsMenu. The page whose submenu is entered gets the menu's events; the header's
+/// back button returns to the city.
 /// </summary>
 public class MarketplaceMenu : MenuEventCallback
 {
@@ -28,6 +29,7 @@ public class MarketplaceMenu : MenuEventCallback
 
 	public override void FitToResolution(bool firstTime)
 	{
+		Header.FitToResolution();
 		foreach (ShopPart part in parts)
 		{
 			part.FitToResolution();
@@ -67,6 +69,11 @@ public class MarketplaceMenu : MenuEventCallback
 
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
 	{
+		if (element == Header.BackButton && evt.Type == MenuEventType.Special && evt.SpecialValue == (int)DragonButton.Action.ButtonUp)
+		{
+			CardMenuHelper.MainMenu.Enter();
+			return;
+		}
 		if (currentPart != null)
 		{
 			currentPart.OnMenuEvent(element, evt);

@@ -608,7 +608,7 @@ public class QuestHelper
         OpenPlayerBarTab("Tab2");
     }
 
-    private static void OpenPlayerBarTab(string tab = null)
+    public static void OpenPlayerBarTab(string tab = null)
     {
         // The bar opens only when the main avatar exists and the top menu belongs to the main
         // menu. No loading screen may be active, unless an SDK message is showing. Otherwise the

@@ -156,8 +156,8 @@ public class StartMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A new player (the first user flow not begun) gets the tutorial book; a player logged in again who has begun it
-	/// leaves the book.
+	/// A new player (the first user flow not begun) gets the tutorial book; any other player (also one logged in again
+	/// who has begun it) goes to the city.
 	/// </summary>
 	private static void ShowTutorialBookToNewPlayer()
 	{
@@ -173,9 +173,13 @@ public class StartMenu : MonoBehaviour
 			}
 			MainMenuManager.Instance.AddActiveMenu(TutorialBook);
 		}
-		else if (!isNew && isOpen)
+		else if (!isNew)
 		{
-			MainMenuManager.Instance.CloseMenu(TutorialBook);
+			if (isOpen)
+			{
+				MainMenuManager.Instance.CloseMenu(TutorialBook);
+			}
+			CardMenuHelper.MainMenu.Enter();
 		}
 	}
 }

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The tavern's MenuEventCallback: it sets each tab's ParentMenu to the submenu above it, initializes and fits every
 /// tab, and hands the rest to the tabs of the submenu shown: loading and unloading (also when another submenu is
-/// entered while the tavern is open, which then gets SwitchTo), the menu's events and a change of language.
+/// entered while the tavern is open, which then gets SwitchTo), the menu's events and a change of language. The
+/// header's back button returns to the city.
 /// </summary>
 public class TavernMenuEvents : MenuEventCallback
 {
@@ -69,6 +70,11 @@ public class TavernMenuEvents : MenuEventCallback
 
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
 	{
+		if (element == GetComponent<TavernMenu>().Header.BackButton && evt.Type == MenuEventType.Special && evt.SpecialValue == (int)DragonButton.Action.ButtonUp)
+		{
+			CardMenuHelper.MainMenu.Enter();
+			return;
+		}
 		foreach (TavernSubmenuTab tab in shownTabs.ToArray())
 		{
 			tab.OnMenuEvent(element, evt);

@@ -20,8 +20,22 @@ namespace PlayerInfoParser
             user.Decks = new List<DeckData>();
         }
 
+        /// <summary>
+        /// A new player's album: the balance's CardsCountInDeck cards, the configuration's cards in turn, which are
+        /// also the one deck, chosen.
+        /// </summary>
         public override void LoadDefault(ref User user)
         {
+            List<CardData> cards = new List<CardData>(CardsInterface.GetAllCards().Values);
+            DeckData deck = new DeckData { Name = "Deck" };
+            for (int i = 0; i < BalanceInterface.GetCurrentBalance().CardsCountInDeck && cards.Count > 0; i++)
+            {
+                CardData card = cards[i % cards.Count].Clone();
+                user.CardsAlbum.Add(card);
+                deck.Cards.Add(card);
+            }
+            user.Decks.Add(deck);
+            user.ChosenDeckId = 0;
         }
 
         public override void Pack(User user, ref SFSObject playerInfo)

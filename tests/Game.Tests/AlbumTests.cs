@@ -17,7 +17,7 @@ public class AlbumTests : SceneTest
         BuildConfig.ReadFromFile();
     }
 
-    /// <summary>Starts the game and gives the player bars, gold and a copy of each card (the first of each type asked).</summary>
+    /// <summary>Starts the game and gives the player bars, gold and an album of a copy of each card (the first of each type asked).</summary>
     private static User StartGame(int bars, int gold, params CardType[] cards)
     {
         return StartGame(bars, gold, 1, cards);
@@ -31,6 +31,8 @@ public class AlbumTests : SceneTest
         User user = UserInterface.CurrentUser;
         user.Bars = bars;
         user.Gold = gold;
+        // The cards asked for in place of the new player's starting album.
+        user.CardsAlbum.Clear();
         foreach (CardType type in cards)
         {
             for (int i = 0; i < copies; i++)

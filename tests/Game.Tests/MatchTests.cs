@@ -377,12 +377,19 @@ public class MatchTests : SceneTest
 				PlayByTaps(game);
 		}
 		Engine.Frames(5);
+		Assert.Contains(GameGui.Instance.YourTurnMessage.Text.text, new[] { "Victory", "Draw", "Defeat" });
 
 		Assert.Empty(Engine.Exceptions);
 		Assert.True(game.IsFinished);
 		Assert.NotEqual(GameResult.NotSpecified, game.Data.Result);
 		Assert.True(puts > 0);
-		Assert.False(MainMenuManager.Instance.Menus[GameGui.MenuName].IsActive);
+		// The result stays until a tap; then the book's next mission (or the lost one again) starts, and after the last
+		// one the city follows.
+		Tap(GameGui.Instance.EndTurnButton.gameObject);
+		if (UserInterface.CurrentUser.FUF_Status.NextMission >= BalanceInterface.GetCurrentBalance().FUFMissionCount)
+			Assert.True(MainMenuManager.Instance.TopMenuName == "MainMenu" && UserInterface.CurrentUser.FUF_Status.IsFinished);
+		else
+			Assert.NotSame(game, GameScene.Instance.Game);
 	}
 
 	private class PutCounter : GameComponent

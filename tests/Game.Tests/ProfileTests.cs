@@ -32,7 +32,9 @@ public class ProfileTests : SceneTest
         Assert.Equal(BalanceInterface.GetCurrentBalance().InitialGoldAmount, user.Gold);
         Assert.Equal(BalanceInterface.GetCurrentBalance().InitialDiamondAmount, user.Shards);
         Assert.Equal(1, user.Level);
-        Assert.Empty(user.CardsAlbum);
+        // The starting album: the balance's deck size of the configuration's cards, all in the chosen deck.
+        Assert.Equal(BalanceInterface.GetCurrentBalance().CardsCountInDeck, user.CardsAlbum.Count);
+        Assert.True(CardMenuHelper.HasCorrectDeck(false));
         Assert.Null(user.ForgeCardToClaim);
 
         user.Gold += 25;

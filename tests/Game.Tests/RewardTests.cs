@@ -25,6 +25,7 @@ public class RewardTests : SceneTest
         StartGame();
         User user = UserInterface.CurrentUser;
         int gold = user.Gold;
+        int cards = user.CardsAlbum.Count;
         // Two cards drawn from the configuration's card list 1 (cards 1 to 3, ids 0 to 2).
         Award gift = new Award(250, 0, 0);
         gift.experince = 40;
@@ -35,8 +36,8 @@ public class RewardTests : SceneTest
 
         Assert.Equal(gold + 250, user.Gold);
         Assert.Equal(40, user.Experience);
-        Assert.Equal(2, user.CardsAlbum.Count);
-        Assert.All(user.CardsAlbum, c => Assert.Contains(c.Id, new[] { 0, 1, 2 }));
+        Assert.Equal(cards + 2, user.CardsAlbum.Count);
+        Assert.All(user.CardsAlbum.Skip(cards), c => Assert.Contains(c.Id, new[] { 0, 1, 2 }));
 
         // The grant was stored: the next start reads it back.
         Engine.Reset();
