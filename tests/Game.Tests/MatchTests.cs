@@ -361,6 +361,37 @@ public class MatchTests : SceneTest
 	}
 
 	[Fact]
+	public void ANewPlayerPlaysTheBookToTheCityWhoseBuildingsOpenAndLeadBack()
+	{
+		Server.Start();
+		BuildConfig.ReadFromFile();
+		StartScene.Create();
+		Engine.Frames(230);
+		Input.Drag(new Vector2(512, 5), new Vector2(512, 575), 10);
+		Engine.Frames(300);
+		// As a player would: the first two hand cards onto the first two table slots, then the end of the round.
+		float[] taps = { 166, 138, 282, 307, 358, 138, 512, 307, 934, 138 };
+		for (int i = 0; i < 300 && MainMenuManager.Instance.TopMenuName != "MainMenu"; i++)
+		{
+			for (int t = 0; t < taps.Length; t += 2)
+			{
+				Input.Tap(taps[t], taps[t + 1]);
+				Engine.Frames(10);
+			}
+		}
+
+		Assert.Equal("MainMenu", MainMenuManager.Instance.TopMenuName);
+		Assert.True(UserInterface.CurrentUser.FUF_Status.IsFinished);
+		CityMenu city = Object.FindObjectOfType<CityMenu>();
+		Assert.Same(city.Avatar, AvatarPart.MainAvatar);
+		Tap(city.ArmoryButton.gameObject);
+		Assert.Equal("MarketplaceMenu", MainMenuManager.Instance.TopMenuName);
+		Tap(Object.FindObjectOfType<MarketplaceMenu>().Header.BackButton.gameObject);
+		Assert.Equal("MainMenu", MainMenuManager.Instance.TopMenuName);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void TheFirstTutorialMissionIsPlayedByTapsAgainstTheComputerToItsResult()
 	{
 		StartLoggedIn();
