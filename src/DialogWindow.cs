@@ -22,7 +22,7 @@ public class DialogWindow : MenuEventCallback
 	}
 
 	/// <summary>
-	/// Adds the dialog to the menus under its name on first use and puts it on top.
+	/// Adds the dialog to the menus under its name on first use and puts it on top, where the menu camera looks.
 	/// </summary>
 	protected void Open()
 	{
@@ -30,6 +30,7 @@ public class DialogWindow : MenuEventCallback
 		{
 			MainMenuManager.Instance.AddMenu(GetComponent<TouchMenuManager>());
 		}
+		EmplaceCurrentMenuToCamera();
 		MainMenuManager.Instance.AddActiveMenu(name);
 	}
 
