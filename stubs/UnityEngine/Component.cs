@@ -16,6 +16,9 @@ namespace UnityEngine
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
         public bool CompareTag(string t) { return owner.CompareTag(t); }
+        /// <summary>Runs once a view or a copy has set the serialized fields, before any Awake (the engine
+        /// deserializes a whole prefab first).</summary>
+        internal virtual void Deserialized() { }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public Component GetComponent(string type) { return owner.GetComponent(type); }

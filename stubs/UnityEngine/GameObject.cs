@@ -57,12 +57,13 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type) { return AttachComponent(type, inScene); }
 
-        internal Component AttachComponent(Type type, bool notify)
+        /// <summary>Adds the component and, unless it is a copy's (which brings its own), the ones it requires.</summary>
+        internal Component AttachComponent(Type type, bool notify, bool require = true)
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
             components.Add(c);
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+            if (require) foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type needed in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
                     if (needed != null && GetComponent(needed) == null) AttachComponent(needed, notify);
             if (notify) Engine.ComponentAdded(c);

@@ -104,6 +104,7 @@ namespace UnityEngine
             copy.name = name;
             foreach (var pair in map.ToList())
                 if (pair.Key is Component oc && !(oc is Transform)) CopyFields(oc, pair.Value, map);
+            foreach (object c in map.Values) (c as Component)?.Deserialized();
             Engine.AddToScene(copy, original.transform.parent == null || original.IsAsset ? null : original.transform.parent);
             return copy;
         }
@@ -122,7 +123,7 @@ namespace UnityEngine
             foreach (Component oc in original.components)
             {
                 if (oc is Transform) continue;
-                Component c = copy.AttachComponent(oc.GetType(), false);
+                Component c = copy.AttachComponent(oc.GetType(), false, false);
                 map[oc] = c;
             }
             foreach (Transform child in ot.children.ToList())

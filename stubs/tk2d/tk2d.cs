@@ -26,6 +26,9 @@ public class tk2dBaseSprite : MonoBehaviour
     [SerializeField] private int _spriteId;
     /// <summary>The sprite's size in world units at scale one (a setting of the stand-in, in views).</summary>
     public Vector2 dimensions = Vector2.one;
+    /// <summary>Where the sprite's origin lies in its box, (0, 0) left bottom to (1, 1) right top, as the sprite's
+    /// anchor in its collection (a setting of the stand-in, in views).</summary>
+    public Vector2 anchor = new Vector2(0.5f, 0.5f);
 
     public tk2dSpriteCollectionData Collection
     {
@@ -47,15 +50,19 @@ public class tk2dBaseSprite : MonoBehaviour
     public void SetSprite(tk2dSpriteCollectionData newCollection, string spriteName) { collection = newCollection; SetSprite(spriteName); }
 
     protected virtual void Awake() { Build(); }
+    /// <summary>A sprite of a view or a copy has its mesh from the start, as its serialized mesh in the engine.</summary>
+    internal override void Deserialized() { Build(); }
 
-    /// <summary>Spans the mesh over the sprite's dimensions times its scale, centred.</summary>
+    [System.NonSerialized] private Mesh mesh;
+
+    /// <summary>Spans the sprite's own mesh over its dimensions times its scale, around its anchor.</summary>
     public void Build()
     {
         MeshFilter filter = GetComponent<MeshFilter>();
         if (filter == null) return;
-        Vector3 half = new Vector3(dimensions.x * _scale.x, dimensions.y * _scale.y, 0f) * 0.5f;
-        Mesh mesh = filter.mesh;
-        mesh.vertices = new[] { -half, half };
+        Vector3 size = new Vector3(dimensions.x * _scale.x, dimensions.y * _scale.y, 0f), min = -Vector3.Scale(size, anchor);
+        if (mesh == null || filter.sharedMesh != mesh) filter.mesh = mesh = new Mesh();
+        mesh.vertices = new[] { min, min + size };
         mesh.RecalculateBounds();
     }
 }
