@@ -158,8 +158,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The local bounds used when no mesh is set (components such as sprites give their own).</summary>
-        protected virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.zero); } }
+        /// <summary>The local bounds used when no mesh is set: the measure of the object's text mesh, if any.</summary>
+        protected virtual Bounds LocalBounds
+        {
+            get { TextMesh text = GetComponent<TextMesh>(); return text != null ? text.Measure() : new Bounds(Vector3.zero, Vector3.zero); }
+        }
 
         internal static Bounds WorldBounds(Transform t, Bounds local)
         {
@@ -204,6 +207,16 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public TextAnchor anchor { get; set; }
         public TextAlignment alignment { get; set; }
+
+        /// <summary>A plain measure of the text, as no font is drawn: each character advances half the character
+        /// size, each line is one character size high, and the anchor places the box on the object's origin.</summary>
+        internal Bounds Measure()
+        {
+            string[] lines = (text ?? "").Split('\n');
+            var size = string.IsNullOrEmpty(text) ? Vector3.zero : new Vector3(lines.Max(l => l.Length) * characterSize * 0.5f, lines.Length * characterSize, 0f);
+            int a = (int)anchor;
+            return new Bounds(new Vector3((0.5f - 0.5f * (a % 3)) * size.x, (0.5f * (a / 3) - 0.5f) * size.y, 0f), size);
+        }
     }
 
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
