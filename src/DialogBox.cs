@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// The message dialog: a title, a text and one or two buttons. The handler gets the dialog and the index of the
-/// pressed button (with two buttons, 1 is Yes).
+/// The message dialog: a title, a text and one or two buttons. The handler gets the dialog and the number of the
+/// pressed button, from 1: 1 is the first (OK, Yes), 2 the second (Cancel, No).
 /// </summary>
 public class DialogBox : DialogWindow
 {
@@ -20,8 +20,8 @@ public class DialogBox : DialogWindow
 
 	public enum ResultOptions
 	{
-		No = 0,
 		Yes = 1,
+		No = 2,
 	}
 
 	public TextMeshWrapper Title;
@@ -71,7 +71,7 @@ public class DialogBox : DialogWindow
 		int index = Array.IndexOf(Buttons, element as Button);
 		if (index >= 0 && evt.Type == MenuEventType.Special && evt.SpecialValue == Button.SPECIAL_EVENT_CLICK && onButton != null)
 		{
-			onButton(this, index);
+			onButton(this, index + 1);
 		}
 	}
 }

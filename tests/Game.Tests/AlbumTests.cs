@@ -125,7 +125,7 @@ public class AlbumTests : SceneTest
         Assert.Single(user.CardsToMelt);
         Tap(forge.MeltButton.gameObject);
         DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
-        Tap(dialog.Buttons[1].gameObject);
+        Tap(dialog.Buttons[0].gameObject);
         Engine.Frames(10);
 
         Assert.Equal(10 + BalanceInterface.GetCurrentBalance().GetForgeValue(card), user.Bars);

@@ -181,7 +181,7 @@ public class OptionsTests : SceneTest
         tab.OnMenuEvent(german.GetComponent<MenuElement>(), new MenuEvent { Type = MenuEventType.Special, SpecialValue = (int)ProcedurallyAnimatedButton.ButtonEvents.Press });
         DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
         Assert.True(dialog.IsActive);
-        Vector2 yes = OnScreen(MainMenuManager.Instance.MenuCamera, dialog.Buttons[1].gameObject);
+        Vector2 yes = OnScreen(MainMenuManager.Instance.MenuCamera, dialog.Buttons[0].gameObject);
         Input.Tap(yes.x, yes.y);
         Engine.Frames(10);
 

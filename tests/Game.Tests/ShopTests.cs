@@ -50,7 +50,7 @@ public class ShopTests : SceneTest
         Tap(card.transform.Find("FactionShopElementEnsign").gameObject);
         Tap(shop.GetComponent<ShopPart>().Avatar.MainButton.gameObject);
         Assert.True(MessageDialog.IsActive);
-        Tap(MessageDialog.Buttons[1].gameObject);
+        Tap(MessageDialog.Buttons[0].gameObject);
         Engine.Frames(10);
     }
 
