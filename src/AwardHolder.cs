@@ -40,7 +40,12 @@ public class AwardHolder : MonoBehaviour
 	{
 		if (button == null)
 		{
-			Vector3 bottom = PositionHelper.GetPosition(gameObject, PositionHelper.GetCompoundSize, PositionHelper.GetCompoundCenter, PositionHelper.Bottom);
+			// The reward's bottom, leaving out its shadow (the daily track pushes it far away).
+			Bounds? parts = null;
+			foreach (Renderer part in GetComponentsInChildren<Renderer>())
+				if (part.name != "Shadow") { Bounds b = parts ?? part.bounds; b.Encapsulate(part.bounds); parts = b; }
+			Bounds reward = parts ?? new Bounds(transform.position, Vector3.zero);
+			Vector3 bottom = new Vector3(reward.center.x, reward.min.y, reward.center.z);
 			button = RectangleButton.Create(transform, color, RectangleButton.Size.M);
 			button.name = "pick";
 			PositionHelper.Move(button.gameObject, bottom - PositionHelper.GetPosition(button.gameObject, PositionHelper.GetCompoundSize, PositionHelper.GetCompoundCenter, PositionHelper.Top), Axis.X, Axis.Y);

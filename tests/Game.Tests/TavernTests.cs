@@ -255,6 +255,27 @@ public class TavernTests : SceneTest
 	}
 
 	[Fact]
+	public void ADailyClaimWaitingAtTheTabShowsItsOneButtonNoticeWhoseButtonClaims()
+	{
+		StartDailyQuests();
+		UserInterface.CurrentUser.IsCurrencyToClaim = true;
+
+		EnterTavern("QuestMenu");
+		Object.FindObjectOfType<DailyQuestTab>().SwitchTo();
+		DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+		Assert.True(dialog.IsActive);
+		Assert.Equal(new[] { LanguageManager.Instance.Text[Sheet.Interface, 824], LanguageManager.Instance.Text[Sheet.Interface, 825], LanguageManager.Instance.Text[Sheet.Interface, 823] },
+			new[] { dialog.Title.Text, dialog.Message.Text, dialog.ButtonTexts[0].Text });
+		Assert.False(dialog.Buttons[1].gameObject.activeSelf);
+		Tap(dialog.Buttons[0].gameObject);
+		Engine.Frames(30);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.False(UserInterface.CurrentUser.IsCurrencyToClaim);
+		Assert.False(dialog.IsActive);
+	}
+
+	[Fact]
 	public void AnEventStartsAndEndsOnTimeWithANoticeOnTheTavernsEventsMenu()
 	{
 		MainMenuManager.Instance.CreateDynamicMenu("Tavern");
