@@ -27,7 +27,7 @@ public class MultiplayerMenu : MenuEventCallback
 		Header.transform.parent = transform;
 	}
 
-	/// <summary>The friends list is made anew from the friends the login loaded.</summary>
+	/// <summary>The friends list is made anew from the friends the login loaded; the last match's result is shown.</summary>
 	public override void OnLoad()
 	{
 		foreach (MenuElement button in friendButtons.Keys)
@@ -44,7 +44,9 @@ public class MultiplayerMenu : MenuEventCallback
 			button.GetComponentInChildren<TextMeshWrapper>().Text = friends[i].Nick;
 			friendButtons[button.GetComponent<MenuElement>()] = friends[i];
 		}
-		SetStatus(friends.Count == 0 ? "" : Status.Text, CancelButton.gameObject.activeSelf);
+		// Back from a match, its result and rewards are shown.
+		SetStatus(MultiplayerRewardComponent.LastResult ?? "", false);
+		MultiplayerRewardComponent.LastResult = null;
 	}
 
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)

@@ -8,6 +8,9 @@ using Sfs2X.Entities.Data;
 /// </summary>
 public class MultiplayerRewardComponent : GameComponent
 {
+	/// <summary>The result and rewards of the last match, until the arena shows them.</summary>
+	public static string LastResult;
+
 	public override void OnGameStarted(GameManager game, int startingPlayer, bool specifiedInitialState)
 	{
 		SFSAPIResponses.onRequestResponse += OnRequestResponse;
@@ -35,6 +38,7 @@ public class MultiplayerRewardComponent : GameComponent
 		}
 		PurchaseFlow.AddGold(gold, true);
 		UserInterface.CurrentUser.Experience += experience;
+		LastResult = (won ? "Victory" : result == GameResult.Draw ? "Draw" : "Defeat") + ": +" + gold + " gold, +" + experience + " experience";
 	}
 
 	public override void OnLeaveGame(GameManager game)
