@@ -27,6 +27,11 @@ public class MultiplayerMenu : MenuEventCallback
 		Header.transform.parent = transform;
 	}
 
+	public override void FitToResolution(bool firstTime)
+	{
+		Header.FitToResolution();
+	}
+
 	/// <summary>The friends list is made anew from the friends the login loaded; the last match's result is shown.</summary>
 	public override void OnLoad()
 	{
