@@ -385,13 +385,11 @@ public class OnlineTests : SceneTest
         Assert.Equal(0, LastPush("multi_random").GetByte("t"));
     }
 
-    /// <summary>Past the book with a full deck, in the arena (until the city opens it, through its menu's opener).</summary>
+    /// <summary>Past the book (a new player's deck is full), in the arena.</summary>
     private MultiplayerMenu Arena()
     {
         LeaveTutorialBook();
-        List<CardData> all = CardsInterface.GetAllCards().Values.ToList();
-        UserInterface.CurrentUser.Decks.Add(new DeckData { Cards = Enumerable.Range(0, BalanceInterface.GetCurrentBalance().CardsCountInDeck).Select(i => all[i % all.Count].Clone()).ToList() });
-        CardMenuHelper.ChangeMenuWithFade("MultiplayerMenu");
+        CardMenuHelper.MultiplayerMenu.Enter();
         Engine.Frames(5);
         return CardMenuHelper.MultiplayerMenu.GetComponent<MultiplayerMenu>();
     }
@@ -404,6 +402,42 @@ public class OnlineTests : SceneTest
         Engine.Frames(5);
     }
 
+    /// <summary>The arena's casual search by taps, met by the second client's, which sets its deck (the player's); that deck.</summary>
+    private CardData[] Paired(MultiplayerMenu arena)
+    {
+        Tap(arena.CasualTab);
+        Tap(arena.CasualSearch);
+        Assert.Equal("Searching for an opponent...", arena.Status.Text);
+        Other().Handle("multi_random", Params("a", (byte)8));
+        CardData[] cards = UserInterface.CurrentUser.ChoosenDeck.Cards.ToArray();
+        other.Handle("gameplay_set_cards", Params("cd", new GameMessage(GameMessageType.SYNC_FLIPCOIN_SET_CARDS, GameMessageParameter.Player, 1,
+            GameMessageParameter.Cards, PlayerInfoHelper.PackCardList(cards, true), GameMessageParameter.Time, StringEncoder.EncodeDateTime(System.DateTime.UtcNow)).Serialized()));
+        Engine.Frames(10);
+        return cards;
+    }
+
+    [Fact]
+    public void AnArenaMatchWonGrantsTheCasualWinsGoldAndExperienceAndReturnsToTheArenaShowingIt()
+    {
+        MultiplayerMenu arena = Arena();
+        Paired(arena);
+        User user = UserInterface.CurrentUser;
+        int gold = user.Gold;
+        long experience = user.Experience;
+        other.Handle("gameplay_send_message", Params("lm", -1, "ml", new int[0], "id", 0, "d", Batch(0,
+            new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.Player, 1, GameMessageParameter.User, (int)GameResult.WinPlayer0, GameMessageParameter.Surrender, (int)GameResultReason.GaveUpWithButton))));
+        other.Handle("gameplay_game_over", Params("w", (byte)GameResult.WinPlayer0, "s", (byte)GameResultReason.GaveUpWithButton, "lm", -1, "ml", new int[0]));
+        Engine.Frames(300);
+
+        Balance balance = BalanceInterface.GetCurrentBalance();
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(GameResult.WinPlayer0, GameScene.Instance.Game.Data.Result);
+        Assert.Equal(gold + balance.GOLD_MULTIPLAYER_CASUAL_WIN, user.Gold);
+        Assert.Equal(experience + balance.EXPERIENCE_MULTIPLAYER_CASUAL_WIN, user.Experience);
+        Assert.Equal("MultiplayerMenu", MainMenuManager.Instance.TopMenuName);
+        Assert.StartsWith("Victory", arena.Status.Text);
+    }
+
     [Fact]
     public void TheArenasCasualSearchMetByAnotherStartsTheMatchWithTheOpponentsSeatOnTheServerAndACancelledSearchEnds()
     {
@@ -413,14 +447,7 @@ public class OnlineTests : SceneTest
         Assert.Equal("Search cancelled.", arena.Status.Text);
         Assert.Empty(server.Matches.Searches);
 
-        Tap(arena.CasualTab);
-        Tap(arena.CasualSearch);
-        Assert.Equal("Searching for an opponent...", arena.Status.Text);
-        Other().Handle("multi_random", Params("a", (byte)8));
-        CardData[] cards = UserInterface.CurrentUser.ChoosenDeck.Cards.ToArray();
-        other.Handle("gameplay_set_cards", Params("cd", new GameMessage(GameMessageType.SYNC_FLIPCOIN_SET_CARDS, GameMessageParameter.Player, 1,
-            GameMessageParameter.Cards, PlayerInfoHelper.PackCardList(cards, true), GameMessageParameter.Time, StringEncoder.EncodeDateTime(System.DateTime.UtcNow)).Serialized()));
-        Engine.Frames(10);
+        CardData[] cards = Paired(arena);
 
         GameManager game = GameScene.Instance.Game;
         Assert.Empty(Engine.Exceptions);
