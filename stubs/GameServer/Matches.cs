@@ -267,7 +267,7 @@ namespace GameServer
                     answer.PutByte("p", match.TimerPlayer);
                     answer.PutBool("c", match.TimerCancelled);
                     answer.PutLong("t", match.TimerStart);
-                    if (other != null) other.Push("gameplay_timer", Sfs2X.SmartFox.Copy(answer));
+                    if (other != null) other.Push("gameplay_timer", Sfs2X.Protocol.Serialization.SFSDataSerializer.Read(Sfs2X.Protocol.Serialization.SFSDataSerializer.Write(answer)));
                     break;
                 case "gameplay_send_message":
                     match.Batches[player][request.GetInt("id")] = request.GetUtfString("d");

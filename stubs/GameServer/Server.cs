@@ -7,26 +7,32 @@ using Sfs2X.Entities.Data;
 namespace GameServer
 {
     /// <summary>
-    /// The server of this machine, kept in memory: SmartFox's Connect reaches Instance, and Start puts a fresh one in
-    /// its place (tests begin with one). Fields are public so that a test can read and arrange the server's state.
+    /// The server of this machine: Start opens it on a port of 127.0.0.1 (Host.cs), where the SmartFox client stand-in
+    /// reaches it, and closes the one started before. Fields are public so that a test can read and arrange the
+    /// server's state.
     /// </summary>
     public partial class Server
     {
         private static Server instance;
 
-        public static Server Instance
-        {
-            get
-            {
-                if (instance == null) instance = new Server();
-                return instance;
-            }
-        }
-
-        /// <summary>A fresh server, with no accounts, which Instance gives from now on.</summary>
+        /// <summary>
+        /// A fresh server with no accounts, kept in memory, on a free port of 127.0.0.1; GAME_SERVER_PORT names that
+        /// port in this process, so that the clients of the process (the tests' games) reach it.
+        /// </summary>
         public static Server Start()
         {
-            instance = new Server();
+            Server server = Start(null, 0);
+            Environment.SetEnvironmentVariable(Sfs2X.SmartFox.PortVariable, server.Port.ToString());
+            return server;
+        }
+
+        /// <summary>A server whose accounts are kept in folder (none: in memory), listening at port (0: a free one).</summary>
+        public static Server Start(string folder, int port)
+        {
+            if (instance != null) instance.Stop();
+            instance = new Server { Folder = folder };
+            instance.Load();
+            instance.Listen(port);
             return instance;
         }
 
@@ -48,7 +54,7 @@ namespace GameServer
         public Session Connect(Action<string, SFSObject> reply)
         {
             Session session = new Session(this, reply);
-            Sessions.Add(session);
+            lock (this) Sessions.Add(session);
             return session;
         }
 

@@ -36,24 +36,32 @@ namespace GameServer
 
         public void Close()
         {
-            server.Matches.Leave(this);
-            Closed = true;
-            User = null;
+            lock (server)
+            {
+                server.Matches.Leave(this);
+                Closed = true;
+                User = null;
+            }
         }
 
+        /// <summary>One request at a time on the whole server; the accounts are saved after each (Host.cs).</summary>
         public void Handle(string cmd, SFSObject request)
         {
-            if (Closed) return;
-            if (server.Matches.Handle(this, cmd, request)) return;
-            SFSObject answer = new SFSObject();
-            int? errorCode = Answer(cmd, request, answer);
-            if (errorCode == null)
+            lock (server)
             {
-                Debug.LogWarning("GameServer: unknown command " + cmd);
-                return;
+                if (Closed) return;
+                if (server.Matches.Handle(this, cmd, request)) return;
+                SFSObject answer = new SFSObject();
+                int? errorCode = Answer(cmd, request, answer);
+                if (errorCode == null)
+                {
+                    Debug.LogWarning("GameServer: unknown command " + cmd);
+                    return;
+                }
+                answer.PutInt("errorCode", errorCode.Value);
+                reply(cmd, answer);
+                server.Save();
             }
-            answer.PutInt("errorCode", errorCode.Value);
-            reply(cmd, answer);
         }
 
         private int? Answer(string cmd, SFSObject request, SFSObject answer)
@@ -102,6 +110,8 @@ namespace GameServer
                     break;
                 case "player_info_set":
                     User.Profile = (SFSObject)request.GetSFSObject("pi");
+                    // The profile's experience (UserParser's "u_x"), which event rows, vassal rows and match data carry.
+                    User.Experience = User.Profile.GetLong("u_x");
                     break;
                 case "friend_list":
                     answer.PutUtfStringArray("fl", User.Friends.Select(server.FindByUuid).Where(f => f != null).Select(f => f.Uuid + "|" + f.Nick).ToArray());

@@ -67,6 +67,17 @@ namespace Sfs2X.Util
             return (b[0] << 24) | (b[1] << 16) | (b[2] << 8) | b[3];
         }
 
+        public long ReadLong() { return ((long)ReadInt() << 32) | (uint)ReadInt(); }
+
+        public bool ReadBool() { return ReadByte() != 0; }
+
+        public float ReadFloat() { return BitConverter.Int32BitsToSingle(ReadInt()); }
+
+        public double ReadDouble() { return BitConverter.Int64BitsToDouble(ReadLong()); }
+
+        /// <summary>A string: its length in UTF-8 bytes (an int), then the bytes.</summary>
+        public string ReadUTF() { return System.Text.Encoding.UTF8.GetString(Take(ReadInt())); }
+
         public void WriteBytes(byte[] data)
         {
             if (length + data.Length > buffer.Length) Array.Resize(ref buffer, Math.Max(buffer.Length * 2, length + data.Length));
@@ -79,5 +90,24 @@ namespace Sfs2X.Util
         public void WriteShort(short val) { WriteBytes(new byte[] { (byte)(val >> 8), (byte)val }); }
 
         public void WriteInt(int val) { WriteBytes(new byte[] { (byte)(val >> 24), (byte)(val >> 16), (byte)(val >> 8), (byte)val }); }
+
+        public void WriteLong(long val)
+        {
+            WriteInt((int)(val >> 32));
+            WriteInt((int)val);
+        }
+
+        public void WriteBool(bool val) { WriteByte((byte)(val ? 1 : 0)); }
+
+        public void WriteFloat(float val) { WriteInt(BitConverter.SingleToInt32Bits(val)); }
+
+        public void WriteDouble(double val) { WriteLong(BitConverter.DoubleToInt64Bits(val)); }
+
+        public void WriteUTF(string val)
+        {
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(val);
+            WriteInt(bytes.Length);
+            WriteBytes(bytes);
+        }
     }
 }

@@ -100,7 +100,16 @@ namespace UnityEngine
         public static string deviceModel { get { return "stand-in"; } }
         public static DeviceType deviceType { get { return DeviceType.Desktop; } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
+        /// <summary>One device a data folder: made at its first use and kept in the folder, so two games with two folders are two devices.</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                string path = System.IO.Path.Combine(Application.persistentDataPath, "device-id");
+                if (!System.IO.File.Exists(path)) System.IO.File.WriteAllText(path, "stand-in-device-" + Guid.NewGuid().ToString("N"));
+                return System.IO.File.ReadAllText(path);
+            }
+        }
     }
 
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, B = 98 }
