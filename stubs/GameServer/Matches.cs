@@ -49,6 +49,8 @@ namespace GameServer
         // Actions of the server.
         const byte Waiting = 0, Starting = 1, Cancelled = 6, CancelError = 11, FriendBusy = 12, ConfirmFailed = 13, InviteFailed = 14;
         const byte Invited = 15, InvitationCancelled = 16, Refused = 17;
+        /// <summary>The error that a ConfirmFailed push carries: the client's MATCHMAKING_INVITE_FAILED.</summary>
+        const int InviteFailedError = 125;
 
         private readonly Server server;
         private readonly Random random = new Random();
@@ -134,7 +136,7 @@ namespace GameServer
                     break;
                 case Invite:
                     Session invited = server.SessionOf(friend);
-                    if (invited == null) Push(session, InviteFailed);
+                    if (invited == null || friend == me || !session.User.Friends.Contains(friend)) Push(session, InviteFailed);
                     else if (Busy(friend)) Push(session, FriendBusy);
                     else
                     {
@@ -221,7 +223,7 @@ namespace GameServer
             if (session == null) return;
             parameters = parameters ?? new SFSObject();
             parameters.PutByte("a", action);
-            parameters.PutInt("errorCode", 0);
+            parameters.PutInt("errorCode", action == ConfirmFailed ? InviteFailedError : 0);
             session.Push(Command, parameters);
         }
 

@@ -16,12 +16,12 @@ namespace GameServer
         private static Server instance;
 
         /// <summary>
-        /// A fresh server with no accounts, kept in memory, on a free port of 127.0.0.1; GAME_SERVER_PORT names that
-        /// port in this process, so that the clients of the process (the tests' games) reach it.
+        /// A fresh server on a free port of 127.0.0.1, with no accounts kept in memory, or those of folder; GAME_SERVER_PORT
+        /// names that port in this process, so that the clients of the process (the tests' games) reach it.
         /// </summary>
-        public static Server Start()
+        public static Server Start(string folder = null)
         {
-            Server server = Start(null, 0);
+            Server server = Start(folder, 0);
             Environment.SetEnvironmentVariable(Sfs2X.SmartFox.PortVariable, server.Port.ToString());
             return server;
         }

@@ -346,12 +346,18 @@ public class OnlineTests : SceneTest
     }
 
     [Fact]
-    public void AnInvitationFailsForAFriendOfflineOrBusyAndARefusalToldToWaitSaysSo()
+    public void AnInvitationFailsToOneselfANonFriendOrAFriendOfflineOrBusyAndARefusalToldToWaitSaysSo()
     {
-        Account offline = server.CreateAccount();
+        Account me = server.FindByUuid(UserInterface.CurrentUser.UUID), offline = server.CreateAccount();
+        me.Friends.Add(offline.Uuid);
         SFSAPIRequests.StartFriendMatchmaking(offline.Uuid, found.Add);
         Engine.Frames(5);
+        SFSAPIRequests.StartFriendMatchmaking(me.Uuid, found.Add);
+        Engine.Frames(5);
         Other().Handle("multi_random", Params("a", (byte)8));
+        SFSAPIRequests.StartFriendMatchmaking(other.User.Uuid, found.Add);
+        Engine.Frames(5);
+        me.Friends.Add(other.User.Uuid);
         SFSAPIRequests.StartFriendMatchmaking(other.User.Uuid, found.Add);
         Engine.Frames(5);
         other.Handle("multi_random", Params("a", (byte)9));
@@ -361,8 +367,24 @@ public class OnlineTests : SceneTest
         other.Handle("multi_random", Params("a", (byte)14, "u", UserInterface.CurrentUser.UUID, "r", 0, "w", true));
         Engine.Frames(5);
 
-        Assert.Equal(new[] { Code.MATCHMAKING_INVITE_FAILED, Code.MATCHMAKING_FRIEND_BUSY, Code.MATCHMAKING_FRIEND_WAIT }, found.Select(f => f.ErrorCode));
-        Assert.Null(found[2].UUID);
+        Code failed = Code.MATCHMAKING_INVITE_FAILED;
+        Assert.Equal(new[] { failed, failed, failed, Code.MATCHMAKING_FRIEND_BUSY, Code.MATCHMAKING_FRIEND_WAIT }, found.Select(f => f.ErrorCode));
+        Assert.Null(found[4].UUID);
+    }
+
+    [Fact]
+    public void AcceptingAnInvitationThatWasWithdrawnFails()
+    {
+        Other().User.Friends.Add(UserInterface.CurrentUser.UUID);
+        other.Handle("multi_random", Params("a", (byte)11, "u", UserInterface.CurrentUser.UUID));
+        other.Handle("multi_random", Params("a", (byte)12, "u", UserInterface.CurrentUser.UUID));
+        Engine.Frames(5);
+
+        SFSAPIRequests.RespondFriendMatchmaking(other.User.Uuid, SFSAPIRequests.FriendMatchmakingResponse.FRIEND_MATCHMAKING_RESPONSE_ACCEPT, 0, found.Add);
+        Engine.Frames(5);
+
+        Assert.Equal(Code.MATCHMAKING_INVITE_FAILED, Assert.Single(found).ErrorCode);
+        Assert.Empty(server.Matches.Games);
     }
 
     [Fact]
@@ -373,7 +395,8 @@ public class OnlineTests : SceneTest
         {
             if (type == RequestType.REQUEST_FRIEND_INVITATION) invitation = parameters;
         };
-        Other().Handle("multi_random", Params("a", (byte)11, "u", UserInterface.CurrentUser.UUID));
+        Other().User.Friends.Add(UserInterface.CurrentUser.UUID);
+        other.Handle("multi_random", Params("a", (byte)11, "u", UserInterface.CurrentUser.UUID));
         Engine.Frames(5);
         SFSAPIResponses.onRequestResponse = null;
 

@@ -43,17 +43,24 @@ public class ServerTests : SceneTest
     }
 
     [Fact]
-    public void ASecondStartOfTheDeviceLogsInWithTheProfileItSynchronized()
+    public void ASecondStartOfTheDeviceOnARestartedServerLogsInWithTheProfileItSynchronized()
     {
+        string folder = Path.Combine(DataRoot, "server");
+        Server.Start(folder);
         StartGame();
         UserInterface.CurrentUser.Experience = 999;
+        UserInterface.CurrentUser.Gold = 555;
         PlayerInfoSynchronizer.Synchronize(delegate() { });
         Engine.Frames(5);
+        string uuid = UserInterface.CurrentUser.UUID;
 
         Engine.Reset();
+        Server restarted = Server.Start(folder);
         StartGame();
 
-        Assert.Single(server.Accounts);
+        Assert.Equal(uuid, Assert.Single(restarted.Accounts).Uuid);
+        Assert.Equal(999, restarted.Accounts[0].Experience);
+        Assert.Equal(555, UserInterface.CurrentUser.Gold);
         Assert.Equal(999, UserInterface.CurrentUser.Experience);
     }
 
