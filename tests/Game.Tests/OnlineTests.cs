@@ -481,4 +481,34 @@ public class OnlineTests : SceneTest
         Assert.Equal(cards.Select(c => c.Id), game.Options.Cards[1].Select(c => c.Id));
         Assert.Equal(UserInterface.CurrentUser.UUID, server.Matches.Games[0].Players[0]);
     }
+
+    [Fact]
+    public void ASignedUpPlayersEventSearchStartsTheEventsMatchWhereABonusCardPutCounts()
+    {
+        LeaveTutorialBook();
+        CardMenuHelper.Tavern.GetSubmenu("EventsMenu").Enter();
+        Engine.Frames(10);
+        TourmentEventRankingTab tab = Object.FindObjectOfType<TourmentEventRankingTab>();
+        Tap(tab.SignUpButton);
+        Engine.Frames(10);
+        Tap(tab.PlayButton);
+        // The event is not special: its search meets a casual one.
+        Other().Handle("multi_random", Params("a", (byte)8));
+        other.Handle("gameplay_set_cards", Params("cd", new GameMessage(GameMessageType.SYNC_FLIPCOIN_SET_CARDS, GameMessageParameter.Player, 1,
+            GameMessageParameter.Cards, PlayerInfoHelper.PackCardList(UserInterface.CurrentUser.ChoosenDeck.Cards.ToArray(), true), GameMessageParameter.Time, StringEncoder.EncodeDateTime(System.DateTime.UtcNow)).Serialized()));
+        Engine.Frames(300);
+        GameManager game = GameScene.Instance.Game;
+        TourmentEventGameComponent bonus = Assert.Single(game.Options.Components.OfType<TourmentEventGameComponent>());
+        int put = game.Data.Players[0].CardsHand[0];
+        CardData card = game.Data.GetCardDataForLocalId(put);
+        Input.Tap(166, 138);
+        Engine.Frames(10);
+        Input.Tap(282, 307);
+        Engine.Frames(30);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(CardElement.Fire, Assert.Single(bonus.CurrentEvent.Bonus).Element);
+        Assert.Equal(SlotID.Player1_Slot1, game.Data.GetCardPosition(put));
+        Assert.Equal(card.Element == CardElement.Fire ? 1 : 0, bonus.BonusCounter.SafeGet(1));
+    }
 }
