@@ -10,6 +10,11 @@ public static class PurchaseFlow
 	private const int PaymentRefusedText = 420;
 	private const int PaymentPendingText = 422;
 	private const int PaymentConfirmedText = 423;
+	/// <summary>Texts of the refusal for want of currency (Sheet.Currency): its title and its message for gold, diamonds and bars.</summary>
+	private const int NotEnoughTitleText = 40;
+	private const int NotEnoughGoldText = 41;
+	private const int NotEnoughDiamondsText = 42;
+	private const int NotEnoughBarsText = 43;
 
 	/// <summary>
 	/// Gives the player gold. With useIncomeCounter the player's gold counter is to count the income up; the
@@ -30,13 +35,24 @@ public static class PurchaseFlow
 
 	/// <summary>
 	/// Buys item (of kind type) for price in currency: when the player has that much, it is taken and onSuccess
-	/// runs; otherwise nothing is taken and onCancel runs. The caller stores the result on the server.
+	/// runs; otherwise nothing is taken, the message dialog tells the player so (from the next frame, after the
+	/// caller has closed its own dialog) and onCancel runs. The caller stores the result on the server.
 	/// </summary>
 	public static void Start(PurchaseType type, object item, PurchaseCurrency currency, int price, ActionDelegate onSuccess, ActionDelegate onCancel = null)
 	{
 		User user = UserInterface.CurrentUser;
 		if (GetAmount(user, currency) < price)
 		{
+			int message = currency == PurchaseCurrency.Gold ? NotEnoughGoldText : currency == PurchaseCurrency.Diamonds ? NotEnoughDiamondsText : NotEnoughBarsText;
+			Scheduler.Instance.AddTaskAtFrame(1, delegate()
+			{
+				DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+				dialog.Show(LanguageManager.Instance.Text[Sheet.Currency, NotEnoughTitleText], LanguageManager.Instance.Text[Sheet.Currency, message], delegate(DialogWindow window, int button)
+				{
+					window.Hide();
+				}, DialogBox.ahh.One);
+				dialog.SetTextForButton(0, LanguageManager.Instance.Text[Sheet.Interface, PaymentButtonText]);
+			});
 			if (onCancel != null)
 			{
 				onCancel();
