@@ -454,7 +454,7 @@ public class FactionShop : ShopPart
     private void UpdateTexts()
     {
         //update ensign buttons langauge
-        GameObjectHelper.GetAllComponentsInChildren<TextMesh>(Button.gameObject)[0].text = LanguageManager.Instance.Text[Sheet.Others, 48];
+        GameObjectHelper.GetAllComponentsInChildren<TextMesh>(Button.gameObject, true, true)[0].text = LanguageManager.Instance.Text[Sheet.Others, 48];
         // check whether we have created the elements and set their text yet, cause this method can be called prior to initialization of the Table
         if (Table.ColumnsCount > 0 && Table.RowsCount > 0)
         {
@@ -602,7 +602,7 @@ public class FactionShop : ShopPart
         // Shows the avatar, resets the ensign button label to the current language, then fades the
         // button text in.
         this.Avatar.ChangeButtonToAvatar();
-        GameObjectHelper.GetAllComponentsInChildren<TextMesh>(Button.gameObject)[0].text = LanguageManager.Instance.Text[Sheet.Others, 48];
+        GameObjectHelper.GetAllComponentsInChildren<TextMesh>(Button.gameObject, true, true)[0].text = LanguageManager.Instance.Text[Sheet.Others, 48];
 
         // Animates BigButton.TextVisibility toward 1 over 0.1 s with a linear curve, reading and
         // writing it through the two lambdas.

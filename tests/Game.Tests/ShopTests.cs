@@ -74,6 +74,9 @@ public class ShopTests : SceneTest
         Assert.Empty(Engine.Exceptions);
         Assert.Equal(CardFraction.Warriors, user.Faction);
         Assert.Equal(0, user.Shards);
+        Assert.Equal("Enlist", shop.Button.GetComponentInChildren<TextMesh>().text);
+        Assert.True(MessageDialog.IsActive);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Currency, 42], MessageDialog.Message.Text);
     }
 
     [Fact]
