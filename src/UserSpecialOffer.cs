@@ -382,6 +382,7 @@ public class UserSpecialOffer
 					ExpirationTime = StartTime.Add(specialOffer.Duration);
 					UsedOffersIds.Add(specialOffer.Id);
 					ScheduleTimerTask();
+					ShowOfferWindow(specialOffer);
 				});
 			}, null, true);
 		}

@@ -1,6 +1,7 @@
 // Stand-in for Prime31's Android in-app billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo):
-// no store is reached from here, so a purchase is never paid unless a test sets GoogleIAB.PurchasesSucceed; the store's
-// products are the ones a test puts in GoogleIAB.Products (none otherwise).
+// no store is reached from here, so a purchase is never paid unless a test sets GoogleIAB.PurchasesSucceed; the store
+// gives the details of each product it is asked about: the one a test puts in GoogleIAB.Products, else its title is
+// the product's id at the stand-in's one list price.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +35,7 @@ public class GooglePurchase
 public class GoogleSkuInfo
 {
     public string productId;
+    public string title;
     /// <summary>The price as shown to the player, with its currency, e.g. "0,99 €".</summary>
     public string price;
     public string priceCurrencyCode;
@@ -45,11 +47,13 @@ public class GoogleSkuInfo
 public static class GoogleIAB
 {
     private const int BILLING_RESPONSE_RESULT_USER_CANCELED = 1;
-    private const int BILLING_RESPONSE_RESULT_ITEM_UNAVAILABLE = 4;
     private const int BILLING_RESPONSE_RESULT_ITEM_ALREADY_OWNED = 7;
 
-    /// <summary>The products the store sells: none unless a test adds them.</summary>
+    /// <summary>Products whose details a test gives; any other product asked about is listed at ListPrice.</summary>
     public static readonly List<GoogleSkuInfo> Products = new List<GoogleSkuInfo>();
+
+    /// <summary>The stand-in's list price, in millionths of a US dollar.</summary>
+    private const long ListPriceMicros = 990000;
 
     /// <summary>Whether a purchase is paid. False: the player is never charged, so each purchase fails as
     /// cancelled. Only a test sets it.</summary>
@@ -68,7 +72,14 @@ public static class GoogleIAB
     {
         GoogleIABManager.RaiseQueryInventorySucceeded(
             owned.Where(p => skus.Contains(p.productId)).ToList(),
-            Products.Where(p => skus.Contains(p.productId)).ToList());
+            skus.Select(sku => Products.FirstOrDefault(p => p.productId == sku) ?? new GoogleSkuInfo
+            {
+                productId = sku,
+                title = sku,
+                price = (ListPriceMicros / 1000000.0).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + " USD",
+                priceCurrencyCode = "USD",
+                priceAmountMicros = ListPriceMicros
+            }).ToList());
     }
 
     public static void purchaseProduct(string sku)
@@ -81,11 +92,6 @@ public static class GoogleIAB
         if (!PurchasesSucceed)
         {
             GoogleIABManager.RaisePurchaseFailed("User canceled: nothing is paid in this stand-in", BILLING_RESPONSE_RESULT_USER_CANCELED);
-            return;
-        }
-        if (!Products.Any(p => p.productId == sku))
-        {
-            GoogleIABManager.RaisePurchaseFailed("Item unavailable: " + sku, BILLING_RESPONSE_RESULT_ITEM_UNAVAILABLE);
             return;
         }
         if (owned.Any(p => p.productId == sku))

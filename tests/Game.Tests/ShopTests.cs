@@ -229,29 +229,34 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
-    public void AtLoginTheOfferWhoseTriggerHoldsIsChosenAndItsWindowOpensWithItsRewards()
+    public void ALoginWhoseOfferTriggerHoldsOpensTheOffersWindowWithItsTextsAndStorePriceAndItsBuyEndsUnpaid()
     {
+        Assert.Null(UserInterface.CurrentUser.SpecialOffer.GetCurrentSpecialOffer());
+        UserInterface.CurrentUser.Level = 2;
+        UserInterface.CurrentUser.FUF_Status.IsFinished = true; // past the tutorial book
+        PlayerInfoSynchronizer.Synchronize(delegate() { });
+        Engine.Frames(5);
+        Engine.Reset();
+        StartScene.Create();
+        OpenFactionShop(); // the screen the login ends on, with its header
+
         UserSpecialOffer offers = UserInterface.CurrentUser.SpecialOffer;
         SpecialOfferData offer = offers.GetCurrentSpecialOffer();
-        Assert.Equal("downsell", offer.OfferName);
-        Assert.True(offers.IsOfferActive());
-        Assert.Equal(offer.Duration.TotalSeconds, offers.GetRemainingTime().TotalSeconds, 0);
-
-        GoogleIAB.Products.Add(new GoogleSkuInfo { productId = offer.InAppId, price = "2.99 USD", priceCurrencyCode = "USD", priceAmountMicros = 2990000 });
-        GoogleIAB.init(string.Empty); // the store connects again and gives the offer's details
-        OpenFactionShop();
-        offers.ShowOfferWindow(offer);
-        Engine.Frames(30);
-
         Assert.Empty(Engine.Exceptions);
+        Assert.Equal("downsell", offer.OfferName);
+        Assert.InRange(offers.GetRemainingTime().TotalSeconds, offer.Duration.TotalSeconds - 2, offer.Duration.TotalSeconds);
         Assert.Equal(OfferWindow.OfferWindowName, MainMenuManager.Instance.TopMenuName);
         OfferWindow window = (OfferWindow)MainMenuManager.Instance.TopMenu.EventCallback;
+        string[] texts = System.Array.ConvertAll(window.GetComponentsInChildren<TextMeshWrapper>(), text => text.Text);
+        Assert.Contains(LanguageManager.Instance.Text[Sheet.Currency, 24], texts);
+        Assert.Contains(texts, text => text.Contains(InAppBillingAND.Instance.GetPrice(offer.InAppId)));
         Assert.Equal(offer.AwardIds.Count, window.GetComponentsInChildren<CarouselAwardDancing>().Length);
 
         int diamonds = UserInterface.CurrentUser.Shards;
         Tap(window.GetComponentInChildren<RectangleButton>().gameObject);
         Assert.Empty(Engine.Exceptions);
         Assert.True(MessageDialog.IsActive);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 420], MessageDialog.Message.Text);
         Assert.Same(offer, offers.GetCurrentSpecialOffer());
         Assert.Equal(diamonds, UserInterface.CurrentUser.Shards);
     }
@@ -286,15 +291,12 @@ public class ShopTests : SceneTest
         Engine.Frames(5);
         Engine.Reset();
         StartScene.Create();
-        Engine.Frames(10);
+        OpenFactionShop();
 
         UserStarterOffer starter = UserInterface.CurrentUser.starterOffer;
         Assert.Empty(Engine.Exceptions);
         Assert.True(starter.OfferInitialized && starter.OfferAvailable);
         Assert.Equal(UserStarterOffer.OFFER_TIME_HOURS, starter.TimeRemaining().TotalHours, 2);
-        Assert.False(starter.IsOfferAvailable());
-        GoogleIAB.Products.Add(new GoogleSkuInfo { productId = UserStarterOffer.IAP_STARTER_OFFFER, price = "0.99 USD", priceCurrencyCode = "USD", priceAmountMicros = 990000 });
-        GoogleIAB.init(string.Empty); // the store connects again and gives the starter offer's details
         Assert.True(starter.IsOfferAvailable());
     }
 
