@@ -18,7 +18,19 @@ public class StartMenu : MonoBehaviour
 	{
 		SetServerConfig();
 		MainParser.Parse();
+		SwrveComponent.Instance.SDK.ResourcesUpdatedCallback = ProcessSwrveResources;
 		Connect();
+	}
+
+	/// <summary>Swrve's user resources, once the SDK hands them over, replace the configuration's parts they name.</summary>
+	private static void ProcessSwrveResources()
+	{
+		DailyTaskResource.process();
+		DailyTaskCycleResource.process();
+		MissionRewardResource.process();
+		SpecialOfferResource.ProcessSpecialOffers();
+		StarterPackResource.processStarterPack();
+		CurrencyConfigurationResource.process();
 	}
 
 	void OnDestroy()

@@ -1,6 +1,8 @@
 // Stand-in for the Swrve SDK (SwrveComponent, SwrveSDK, IapRewards and the namespaces Swrve, Swrve.ResourceManager,
 // Swrve.Messaging, Swrve.User): it records the events and user updates it is given and sends nothing, as no Swrve server is reached from here. The
-// user resources are empty unless a test fills ResourceManager.UserResources.
+// user resources come from the file swrve_resources.json of its data folder (Application.persistentDataPath), as
+// {"resource id": {"attribute": "value"}}, and are none without it; the SDK hands them over (ResourcesUpdatedCallback)
+// on its first frame after it has started.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +35,11 @@ public class SwrveComponent : MonoBehaviour
     {
         SDK.Init();
     }
+
+    void Update()
+    {
+        SDK.HandOverResources();
+    }
 }
 
 /// <summary>The Swrve SDK: events, purchases and user properties are accepted and dropped; resources come from
@@ -44,9 +51,29 @@ public partial class SwrveSDK
 
     public SwrveResourceManager ResourceManager = new SwrveResourceManager();
 
+    /// <summary>Called when the SDK has the user's resources (ResourceManager.UserResources).</summary>
+    public Action ResourcesUpdatedCallback;
+
+    private bool resourcesHandedOver;
+
     internal void Init()
     {
         Initialised = true;
+    }
+
+    /// <summary>Once started, reads the user's resources from the data folder and hands them over.</summary>
+    internal void HandOverResources()
+    {
+        if (!Initialised || resourcesHandedOver) return;
+        resourcesHandedOver = true;
+        string file = System.IO.Path.Combine(Application.persistentDataPath, "swrve_resources.json");
+        if (System.IO.File.Exists(file))
+        {
+            var resources = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(System.IO.File.ReadAllText(file));
+            foreach (var resource in resources)
+                ResourceManager.UserResources[resource.Key] = new SwrveResource(resource.Value);
+        }
+        if (ResourcesUpdatedCallback != null) ResourcesUpdatedCallback();
     }
 
     public void NamedEvent(string name, Dictionary<string, string> payload = null) { NamedEvents.Add(name); }

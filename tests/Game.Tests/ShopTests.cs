@@ -301,17 +301,16 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
-    public void SwrvesUserResourcesReplaceAnOffersProductTimeAndTriggerTheStarterPackAndTheShopsItems()
+    public void SwrvesUserResourcesFromItsDataFolderReplaceAnOffersProductTimeAndTriggerTheStarterPackAndTheShopsItemsAtTheStart()
     {
-        var resources = SwrveComponent.Instance.SDK.ResourceManager.UserResources;
-        resources["special_offer.2"] = new Swrve.ResourceManager.SwrveResource(new System.Collections.Generic.Dictionary<string, string> { { "sku", "com.offer.other" }, { "time", "90" }, { "player_level", "7" } });
-        resources[StarterPackResource.STARTER_PACK_RESOURCE_UID] = new Swrve.ResourceManager.SwrveResource(new System.Collections.Generic.Dictionary<string, string> { { "rewards_id", "3,,1" }, { "time", "90" } });
-        resources["currency_store_config.1"] = new Swrve.ResourceManager.SwrveResource(new System.Collections.Generic.Dictionary<string, string> { { "config", "5, 6" } });
+        Engine.Reset();
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "swrve_resources.json"),
+            "{\"special_offer.2\": {\"sku\": \"com.offer.other\", \"time\": \"90\", \"player_level\": \"7\"}, \""
+            + StarterPackResource.STARTER_PACK_RESOURCE_UID + "\": {\"rewards_id\": \"3,,1\", \"time\": \"90\"}, \"currency_store_config.1\": {\"config\": \"5, 6\"}}");
+        StartScene.Create();
+        Engine.Frames(10);
 
-        SpecialOfferResource.ProcessSpecialOffers();
-        StarterPackResource.processStarterPack();
-        CurrencyConfigurationResource.process();
-
+        Assert.Empty(Engine.Exceptions);
         SpecialOfferData offer = SpecialOfferInterface.GetSpecialOfferById(2);
         Assert.Equal("com.offer.other", offer.InAppId);
         Assert.Equal(90, offer.Duration.TotalMinutes);
