@@ -36,5 +36,14 @@ namespace PlayerInfoParser
             user.goldCap.GoldEarned = int.Parse(playerInfo.GetAndDecodeString(Signature(GOLD_CAP, GOLD_CAP_GOLD_EARNED)));
             user.goldCap.GoldCapExtended = bool.Parse(playerInfo.GetAndDecodeString(Signature(GOLD_CAP, GOLD_CAP_GOLD_CAP_EXTENDED)));
         }
+
+        /// <summary>Starts (or resumes) the main user's gold cap window once the profile is loaded.</summary>
+        public override void AfterParsePlayerInfo(User user, bool isMainUser)
+        {
+            if (isMainUser)
+            {
+                user.goldCap.SetLimitedGoldExpirationTime(null);
+            }
+        }
     }
 }

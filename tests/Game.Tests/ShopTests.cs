@@ -103,9 +103,10 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
-    public void TheGoldCapsWindowEndsOnTheServersClockAndStartsAFreshOne()
+    public void TheGoldCapsWindowStartsAtTheLoginEndsOnTheServersClockAndStartsAFreshOne()
     {
         UserGoldCap cap = UserInterface.CurrentUser.goldCap;
+        Assert.NotEqual(UserGoldCap.LIMITED_GOLD_EXPIRATION_TIME_NONE, cap.ExpirationTime); // started at the login
         cap.ExpirationTime = StringEncoder.EncodeDateTime(SFSAPIData.ServerTime.AddSeconds(2));
         cap.AddEarnedGold(500);
 
@@ -166,6 +167,7 @@ public class ShopTests : SceneTest
         Assert.Single(SpecialOfferTrigger.ConditionExpLevelReached()(level));
         Assert.Equal(2, SpecialOfferTrigger.ConditionLostGamesPercent()(lost).Count);
         Assert.Single(SpecialOfferTrigger.ConditionLosingStreak()(streak));
+        RankingInterface.RankingData.WinningStreak = 0; // the ranking's data outlives the test
     }
 
     [Fact]
