@@ -7,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// Starts the game from its first scene, then reads commands from standard input until it ends:
 /// "frames N" runs N frames, "tap X Y" touches the screen at pixels X, Y (origin at the bottom left) and runs the
-/// frames the touch takes, "drag X1 Y1 X2 Y2" moves a touch from one point to the other over 10 frames, "show" prints the active objects (name, screen rectangle, text). Lines starting with #
+/// frames the touch takes, "drag X1 Y1 X2 Y2" moves a touch from one point to the other over 10 frames, "type TEXT" types the text (the rest of the line) on the device's keyboard, "show" prints the active objects (name, screen rectangle, text). Lines starting with #
 /// are skipped. Options: --data DIR keeps the game's files (PlayerPrefs, downloads) there; --screen WxH.
 /// </summary>
 public static class Program
@@ -49,6 +49,10 @@ public static class Program
                 case "drag":
                     float[] at = words.Skip(1).Take(4).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
                     Input.Drag(new Vector2(at[0], at[1]), new Vector2(at[2], at[3]), 10);
+                    while (Input.HasQueuedInput) Engine.Frame();
+                    break;
+                case "type":
+                    Input.Type(line.Trim().Substring(4).TrimStart());
                     while (Input.HasQueuedInput) Engine.Frame();
                     break;
                 case "show":

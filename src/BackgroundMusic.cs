@@ -35,7 +35,7 @@ public class BackgroundMusic : MonoBehaviour
 	{
 		playing = playlist;
 		track = 0;
-		source = playlist.Tracks.Count > 0 ? SoundManager.Instance.PlaySound(playlist.Tracks[0], volume, 0f, 0f, playlist.IsLooped && playlist.Tracks.Count == 1) : null;
+		source = playlist.Tracks.Count > 0 && SoundManager.Instance.MusicEnabled ? SoundManager.Instance.PlaySound(playlist.Tracks[0], volume, 0f, 0f, playlist.IsLooped && playlist.Tracks.Count == 1) : null;
 	}
 
 	public void StopAllPlaylists()

@@ -30,12 +30,37 @@ public class OptionsPlayerBarTab : PlayerBarTab
 		return LanguageManager.Instance.Text[Sheet.Interface, 435];
 	}
 
-	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
+	/// <summary>The panel lays itself out again, with its texts in the language.</summary>
+	public override void AfterTranslation(Language language)
 	{
 		OptionsItem options = Table.GetCellElement(0, 0) as OptionsItem;
 		if (options != null)
 		{
-			options.LanguageOptions.OnMenuEvent(element, evt);
+			options.Initialize();
+		}
+	}
+
+	/// <summary>The flag grid gets the touches; a tap on the music or sound switch toggles it in SoundManager.</summary>
+	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
+	{
+		OptionsItem options = Table.GetCellElement(0, 0) as OptionsItem;
+		if (options == null)
+		{
+			return;
+		}
+		options.LanguageOptions.OnMenuEvent(element, evt);
+		int index = System.Array.IndexOf(options.Switches, element.GetComponent<OptionsSwitch>());
+		if (index >= 0 && evt.Type == MenuEventType.Special && evt.SpecialValue == (int)ProcedurallyAnimatedButton.ButtonEvents.Press)
+		{
+			if (index == 0)
+			{
+				SoundManager.Instance.MusicEnabled = !SoundManager.Instance.MusicEnabled;
+			}
+			else
+			{
+				SoundManager.Instance.SoundEnabled = !SoundManager.Instance.SoundEnabled;
+			}
+			options.Initialize();
 		}
 	}
 }

@@ -1,9 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Shared component created at start by ApplicationInitializer from its prefab.
+/// Shared component created at start by ApplicationInitializer from its prefab: a menu, hidden until Show opens it
+/// over the menu under the camera. Its tab buttons switch tabs, the shown tab gets the other events, and the close
+/// button (or Back) closes it back to the menu under it.
 /// </summary>
-public class PlayerBar : MonoBehaviour
+public class PlayerBar : MenuEventCallback
 {
 	public static PlayerBar Instance { get; private set; }
 
@@ -13,15 +15,26 @@ public class PlayerBar : MonoBehaviour
 	/// <summary>The name of the tab the bar shows ("Tab2", "Tab3"...); empty while it shows none.</summary>
 	public string CurrentTab;
 
+	/// <summary>One button a tab, named as the tab it shows ("Tab2", "Tab3"), with its title in a child Text.</summary>
+	public Button[] TabButtons;
+
+	public Button CloseButton;
+
 	void Awake()
 	{
 		Instance = this;
+		gameObject.SetActive(false);
 	}
 
 	/// <summary>Opens the bar on its current tab for the avatar's player, then calls onShown.</summary>
 	public void Show(AvatarPart avatar, ActionDelegate onShown)
 	{
-		gameObject.SetActive(true);
+		if (!MainMenuManager.Instance.Menus.ContainsKey(name))
+		{
+			MainMenuManager.Instance.AddMenu(GetComponent<TouchMenuManager>());
+		}
+		EmplaceCurrentMenuToCamera();
+		MainMenuManager.Instance.AddActiveMenu(name);
 		MoveToTab(CurrentTab);
 		if (onShown != null)
 		{
@@ -43,13 +56,58 @@ public class PlayerBar : MonoBehaviour
 		{
 			shownTab.LoadResources();
 			shownTab.LoadContent(null);
+			shownTab.AfterTranslation(LanguageManager.Instance.CurrentLanguage);
+		}
+		RetrieveElements();
+	}
+
+	public void Hide()
+	{
+		MoveToTab(null);
+		MainMenuManager.Instance.CloseMenu(name);
+	}
+
+	public override void AfterTranslation(Language language, bool firstTime)
+	{
+		foreach (Button button in TabButtons)
+		{
+			button.GetComponentInChildren<TextMeshWrapper>().Text = transform.Find(button.name).GetComponent<PlayerBarTab>().GetName();
+		}
+		if (shownTab != null)
+		{
+			shownTab.AfterTranslation(language);
+		}
+	}
+
+	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
+	{
+		bool click = evt.Type == MenuEventType.Special && evt.SpecialValue == Button.SPECIAL_EVENT_CLICK;
+		if (click && element == CloseButton)
+		{
+			Hide();
+		}
+		else if (click && System.Array.IndexOf(TabButtons, element) >= 0)
+		{
+			MoveToTab(element.name);
+		}
+		else if (shownTab != null)
+		{
+			shownTab.OnMenuEvent(element, evt);
+		}
+	}
+
+	public override void OnUncaughtEvent(MenuEvent evt)
+	{
+		if (evt.Type == MenuEventType.Back)
+		{
+			Hide();
 		}
 	}
 
 	/// <summary>The tab whose content is loaded, or null.</summary>
 	private PlayerBarTab shownTab;
 
-	void Start()
+	public override void Initialize()
 	{
 		foreach (PlayerBarTab tab in GetComponentsInChildren<PlayerBarTab>(true))
 		{

@@ -90,6 +90,11 @@ public class SFSAPIExtensionInternal
 				lastLogin = new OutgoingRequest(type, outgoingParameters, null);
 				SFSAPIUtils.VersionStatus = SFSAPIUtils.CompareVersions(SFSAPIUtils.GetAppVersionName(), parameters.GetUtfString("cv"));
 				((SFSAPIBundleDownloader)UnityEngine.Object.FindObjectOfType(typeof(SFSAPIBundleDownloader))).ProcessSFSParameters(parameters, true);
+				// The language that the server keeps for the account (SynchronizeOptions' "lang") is the game's.
+				if (parameters.ContainsKey("lang"))
+				{
+					LanguageManager.Instance.CurrentLanguage = Array.Find((Language[])Enum.GetValues(typeof(Language)), l => LanguageManager.GetLanguageShortName(l) == parameters.GetUtfString("lang"));
+				}
 			}
 			else if (type == RequestType.REQUEST_LOGOUT)
 			{

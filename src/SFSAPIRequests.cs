@@ -9,7 +9,8 @@ public static class SFSAPIRequests
 {
 	/// <summary>
 	/// Logs in to the account of this device (SystemInfo.deviceUniqueIdentifier); the server makes a new account
-	/// for a device it does not know. Reply: "uuid", "nick", "cv" (the client version the server serves) and, when
+	/// for a device it does not know. Reply: "uuid", "nick", "cv" (the client version the server serves), "lang" (the
+	/// language the server keeps for the account, once one is stored) and, when
 	/// there are bundles to download, "new-bundles-new".
 	/// </summary>
 	public static void AutoLogin(SFSAPIRequestResponseDelegate onFinish)

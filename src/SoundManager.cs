@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the game's sounds by name, clips of Resources "Sounds/", each name on an AudioSource of its own on the
-/// SoundManager object; nothing plays while sound is off. Music and sound are on until switched off.
+/// SoundManager object; nothing plays while sound is off. Music and sound are on until switched off, and the switch is
+/// kept in PlayerPrefs.
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
@@ -27,9 +28,25 @@ public class SoundManager : MonoBehaviour
 		}
 	}
 
-	public bool MusicEnabled { get; set; } = true;
+	/// <summary>Switched off, the background music stops.</summary>
+	public bool MusicEnabled
+	{
+		get { return PlayerPrefs.GetInt("music_enabled", 1) != 0; }
+		set
+		{
+			PlayerPrefs.SetInt("music_enabled", value ? 1 : 0);
+			if (!value)
+			{
+				BackgroundMusic.Instance.StopAllPlaylists();
+			}
+		}
+	}
 
-	public bool SoundEnabled { get; set; } = true;
+	public bool SoundEnabled
+	{
+		get { return PlayerPrefs.GetInt("sound_enabled", 1) != 0; }
+		set { PlayerPrefs.SetInt("sound_enabled", value ? 1 : 0); }
+	}
 
 	/// <summary>A short effect, played over whatever plays.</summary>
 	public void PlaySfx(string name, float volume = 1f)

@@ -3,12 +3,19 @@ using UnityEngine;
 /// <summary>
 /// The login window that the tutorial book's Login button opens: the player's email or nick (Name) and password
 /// log in to an account made before (LogIn), or the password is mailed to the email (SendPassword). Its view's
-/// fields and buttons set Name and Password and call LogIn, SendPassword and Hide.
+/// fields and buttons set Name and Password and call LogIn, SendPassword and Hide: a tap on a field focuses it for the
+/// keyboard.
 /// </summary>
 public class TokenWindow : DialogWindow
 {
 	public string Name = string.Empty;
 	public string Password = string.Empty;
+
+	public TextInputField NameField;
+	public TextInputField PasswordField;
+	public Button LoginButton;
+	public Button RecoveryButton;
+	public Button CloseButton;
 
 	public static TokenWindow Create(Transform parent)
 	{
@@ -24,11 +31,40 @@ public class TokenWindow : DialogWindow
 	{
 		gameObject.SetActive(true);
 		PositionHelper.AdjustElement(gameObject, PositionHelper.Center, MainMenuManager.Instance.MenuCamera, PositionHelper.Center, new Axis[] { Axis.X, Axis.Y });
+		Open();
 	}
 
-	public void Hide()
+	/// <summary>Closes the window back to the menu under it and frees it.</summary>
+	public new void Hide()
 	{
-		Destroy(gameObject);
+		MainMenuManager.Instance.RemoveMenu(GetComponent<TouchMenuManager>());
+	}
+
+	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
+	{
+		if (evt.Type != MenuEventType.Special || evt.SpecialValue != Button.SPECIAL_EVENT_CLICK)
+		{
+			return;
+		}
+		TextInputField field = element.GetComponent<TextInputField>();
+		if (field != null)
+		{
+			field.Focus();
+		}
+		Name = NameField.Text;
+		Password = PasswordField.Text;
+		if (element == LoginButton)
+		{
+			LogIn();
+		}
+		else if (element == RecoveryButton)
+		{
+			SendPassword();
+		}
+		else if (element == CloseButton)
+		{
+			Hide();
+		}
 	}
 
 	/// <summary>
@@ -73,6 +109,6 @@ public class TokenWindow : DialogWindow
 
 	private void Tell(string message)
 	{
-		(MainMenuManager.Instance.dialogs[1] as DialogBox).Show("Login", message, (DialogWindow dialog, int button) => { });
+		(MainMenuManager.Instance.dialogs[1] as DialogBox).Show("Login", message, (DialogWindow dialog, int button) => dialog.Hide(), DialogBox.ahh.One);
 	}
 }

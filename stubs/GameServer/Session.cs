@@ -188,6 +188,7 @@ namespace GameServer
             User = account;
             answer.PutUtfString("uuid", account.Uuid);
             answer.PutUtfString("nick", account.Nick);
+            if (account.Language != null) answer.PutUtfString("lang", account.Language);
             answer.PutUtfString("cv", server.ClientVersion ?? request.GetUtfString("cv"));
             if (server.Bundles != null) answer.PutSFSObject("new-bundles-new", server.Bundles);
             return OK;

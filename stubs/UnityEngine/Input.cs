@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input (UnityEngine): holds the touches, mouse and keys that the host delivers.
+// Stand-in for Unity's Input (UnityEngine): holds the touches, mouse, keys and typed text that the host delivers.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -26,6 +26,9 @@ namespace UnityEngine
         public static Touch[] touches { get { return current.ToArray(); } }
         public static int touchCount { get { return current.Length; } }
         public static Vector3 mousePosition { get; private set; }
+        /// <summary>The text typed on the keyboard in this frame.</summary>
+        public static string inputString { get; private set; } = string.Empty;
+        private static readonly Queue<string> typed = new Queue<string>();
 
         /// <summary>The first finger stands for the left mouse button too.</summary>
         public static bool GetMouseButtonDown(int button) { return button == 0 && current.Any(t => t.fingerId == 0 && t.phase == TouchPhase.Began); }
@@ -58,8 +61,12 @@ namespace UnityEngine
             queued.Enqueue(new List<Touch> { new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended } });
         }
 
+        /// <summary>Host: text typed on the device's keyboard, delivered in the next frame as inputString.</summary>
+        public static void Type(string text) { typed.Enqueue(text); }
+
         internal static void BeginFrame()
         {
+            inputString = typed.Count > 0 ? typed.Dequeue() : string.Empty;
             current = queued.Count > 0 ? queued.Dequeue().ToArray() : new Touch[0];
             if (current.Length > 0) mousePosition = new Vector3(current[0].position.x, current[0].position.y, 0f);
             keysUp.Clear(); keysUp.UnionWith(keysHeld); keysHeld.Clear(); keysDown.Clear();
@@ -70,11 +77,11 @@ namespace UnityEngine
         internal static void EndFrame() { }
 
         /// <summary>True while delivered touches are still waiting for their frames.</summary>
-        public static bool HasQueuedInput { get { return queued.Count > 0 || keysQueued.Count > 0; } }
+        public static bool HasQueuedInput { get { return queued.Count > 0 || keysQueued.Count > 0 || typed.Count > 0; } }
 
         internal static void Reset()
         {
-            queued.Clear(); current = new Touch[0]; keysDown.Clear(); keysHeld.Clear(); keysUp.Clear(); keysQueued.Clear();
+            queued.Clear(); typed.Clear(); inputString = string.Empty; current = new Touch[0]; keysDown.Clear(); keysHeld.Clear(); keysUp.Clear(); keysQueued.Clear();
             mousePosition = Vector3.zero;
         }
     }
