@@ -221,11 +221,11 @@ public class ShopTests : SceneTest
         Assert.True(panel.BuyGoldDoublerButton.gameObject.activeSelf);
         Assert.False(panel.RefreshButton.gameObject.activeSelf);
 
-        tab.OnMenuEvent(panel.BuyGoldDoublerButton, new MenuEvent { Type = MenuEventType.Special, SpecialValue = 2 });
-        Engine.Frames(10);
+        Tap(panel.BuyGoldDoublerButton.gameObject);
 
         Assert.Empty(Engine.Exceptions);
         Assert.True(MessageDialog.IsActive);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 420], MessageDialog.Message.Text);
         Assert.False(GoldDoublerItem.GoldDoublerActive);
         Assert.True(panel.BuyGoldDoublerButton.gameObject.activeSelf);
     }
