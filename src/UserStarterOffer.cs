@@ -88,7 +88,19 @@ public class UserStarterOffer : MonoBehaviour
             SchedulePushNotifications(StringEncoder.DecodeDateTime(ExpirationTime) - StringEncoder.DecodeDateTime(StartingTime));
             UnityEngine.Debug.LogError("PlayerInfoSynchronizer.Synchronize");
             PlayerInfoSynchronizer.Synchronize(()=> { return; }, null);
+            UserInterface.CurrentUser.SpecialOffer.ShowOfferWindow(GetOfferData());
         }
+    }
+
+    /// <summary>The starter offer as its window shows it: its product, rewards, time and the starter's texts.</summary>
+    public SpecialOfferData GetOfferData()
+    {
+        SpecialOfferData offer = new SpecialOfferData(0, SpecialOfferData.OfferType.Starter);
+        offer.InAppId = IAP_STARTER_OFFFER;
+        offer.AwardIds = new List<int>(REWARDS_TO_PURHASE_IDS);
+        offer.Duration = TimeSpan.FromHours(OFFER_TIME_HOURS);
+        offer.FillWithStarterOfferDefaultTexts();
+        return offer;
     }
 
     public void FinishStarterOffer()

@@ -285,10 +285,11 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
-    public void AStarterOfferStartsAtLoginOnceThePlayerHasTheLevelAndLastsTheConfiguredTime()
+    public void AStarterOfferStartsAtLoginOnceThePlayerHasTheLevelLastsTheConfiguredTimeAndOpensItsWindow()
     {
         Assert.False(UserInterface.CurrentUser.starterOffer.OfferInitialized);
         UserInterface.CurrentUser.Level = 3;
+        UserInterface.CurrentUser.FUF_Status.IsFinished = true;
         PlayerInfoSynchronizer.Synchronize(delegate() { });
         Engine.Frames(5);
         Engine.Reset();
@@ -300,6 +301,7 @@ public class ShopTests : SceneTest
         Assert.True(starter.OfferInitialized && starter.OfferAvailable);
         Assert.Equal(UserStarterOffer.OFFER_TIME_HOURS, starter.TimeRemaining().TotalHours, 2);
         Assert.True(starter.IsOfferAvailable());
+        Assert.Equal(OfferWindow.OfferWindowName, MainMenuManager.Instance.TopMenuName);
     }
 
     [Fact]
