@@ -268,6 +268,9 @@ public class AlbumTests : SceneTest
         Assert.Equal(0, user.Bars);
         Assert.Null(user.ForgeCardToClaim);
         Assert.Same(card, user.CardToForge);
+        DialogBox refusal = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Currency, 43], refusal.Message.Text);
+        Tap(refusal.Buttons[0].gameObject);
         Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
         Assert.False(MainMenuManager.Instance.TopMenu.BlockInput);
 
@@ -280,6 +283,8 @@ public class AlbumTests : SceneTest
         Assert.False(finished);
         Assert.Equal(2, skilled.Skills.Count);
         Assert.Contains(skilled, user.CardsAlbum);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Currency, 41], refusal.Message.Text);
+        Tap(refusal.Buttons[0].gameObject);
         Assert.Equal("DecraftMenu", MainMenuManager.Instance.TopMenuName);
         Assert.Empty(Engine.Exceptions);
     }
