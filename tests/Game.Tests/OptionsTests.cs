@@ -156,40 +156,72 @@ public class OptionsTests : SceneTest
         return new Vector2(point.x, point.y);
     }
 
+    /// <summary>Opens the player bar on the options tab over the book, as the city's avatar does, and gives its panel.</summary>
+    private static OptionsItem ShowOptions()
+    {
+        PlayerBar.Instance.CurrentTab = "Tab2";
+        PlayerBar.Instance.Show(AvatarPart.MainAvatar, null);
+        Engine.Frames(2);
+        return (OptionsItem)PlayerBar.Instance.transform.Find("Tab2").GetComponent<OptionsPlayerBarTab>().Table.GetCellElement(0, 0);
+    }
+
     [Fact]
-    public void TheOptionsTabSwitchesTheLanguageAndTheTextsChangeAndTheServerKeepsIt()
+    public void TheOptionsTabSwitchesTheLanguageAfterOkTheTextsChangeAndTheNextLoginGivesItBack()
     {
         StartGame();
-        PlayerBar.Instance.CurrentTab = "Tab2";
-        PlayerBar.Instance.Show(null, null);
-        Engine.Frames(2);
-        OptionsPlayerBarTab tab = PlayerBar.Instance.transform.Find("Tab2").GetComponent<OptionsPlayerBarTab>();
-        OptionsItem options = (OptionsItem)tab.Table.GetCellElement(0, 0);
-        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        OptionsItem options = ShowOptions();
+        Assert.Equal("PlayerBar", MainMenuManager.Instance.TopMenuName);
         Assert.Equal("Options", options.Texts[0].Text);
         TextMesh listener = new GameObject("Label", typeof(TextMesh), typeof(LanguageItem3dText)).GetComponent<TextMesh>();
         listener.GetComponent<LanguageItem3dText>().Sheet = Sheet.Interface;
         listener.GetComponent<LanguageItem3dText>().id = 437;
-        tk2dTextMesh label = new GameObject("Label2d", typeof(tk2dTextMesh), typeof(LanguageItem2dToolkit)).GetComponent<tk2dTextMesh>();
-        label.GetComponent<LanguageItem2dToolkit>().Sheet = Sheet.Interface;
-        label.GetComponent<LanguageItem2dToolkit>().id = 435;
         Engine.Frames(1);
         Assert.Equal("Language", listener.text);
-        Assert.Equal("Options", label.text);
 
-        GameObject german = options.LanguageOptions.transform.Find(LanguageOptionsItem.langButtonNamePrefix + "German").gameObject;
-        tab.OnMenuEvent(german.GetComponent<MenuElement>(), new MenuEvent { Type = MenuEventType.Special, SpecialValue = (int)ProcedurallyAnimatedButton.ButtonEvents.Press });
+        TapOn(options.LanguageOptions.transform.Find(LanguageOptionsItem.langButtonNamePrefix + "German").gameObject, Vector3.zero);
         DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
         Assert.True(dialog.IsActive);
-        Vector2 yes = OnScreen(MainMenuManager.Instance.MenuCamera, dialog.Buttons[0].gameObject);
-        Input.Tap(yes.x, yes.y);
-        Engine.Frames(10);
+        TapOn(dialog.Buttons[0].gameObject, Vector3.zero);
 
         Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
         Assert.Equal(Language.German, LanguageManager.Instance.CurrentLanguage);
+        Assert.Equal("Optionen", options.Texts[0].Text);
+        Assert.Equal("Optionen", PlayerBar.Instance.TabButtons[0].GetComponentInChildren<TextMeshWrapper>().Text);
         Assert.Equal("Sprache", listener.text);
-        Assert.Equal("Optionen", label.text);
         Assert.Equal("de", server.Accounts.Single().Language);
+
+        Engine.Reset();
+        LanguageManager.Instance.CurrentLanguage = Language.English;
+        StartGame();
+        Assert.Equal(Language.German, LanguageManager.Instance.CurrentLanguage);
+    }
+
+    [Fact]
+    public void CancelKeepsTheLanguageAndTheSwitchesTurnMusicAndSoundOffAndOnAcrossStarts()
+    {
+        StartGame();
+        OptionsItem options = ShowOptions();
+        TapOn(options.LanguageOptions.transform.Find(LanguageOptionsItem.langButtonNamePrefix + "German").gameObject, Vector3.zero);
+        TapOn(((DialogBox)MainMenuManager.Instance.dialogs[1]).Buttons[1].gameObject, Vector3.zero);
+        Assert.Equal(Language.English, LanguageManager.Instance.CurrentLanguage);
+        Assert.Equal("Options", options.Texts[0].Text);
+
+        TapOn(options.Switches[0].gameObject, Vector3.zero);
+        TapOn(options.Switches[1].gameObject, Vector3.zero);
+        Assert.False(SoundManager.Instance.MusicEnabled);
+        Assert.False(SoundManager.Instance.SoundEnabled);
+        Assert.Equal("Music: off", options.Texts[1].Text);
+        Assert.Equal("Sounds: off", options.Texts[3].Text);
+        Assert.True(options.Switches[0].Off.gameObject.activeSelf);
+
+        Engine.Reset();
+        StartGame();
+        options = ShowOptions();
+        Assert.False(SoundManager.Instance.MusicEnabled);
+        TapOn(options.Switches[0].gameObject, Vector3.zero);
+        Assert.True(SoundManager.Instance.MusicEnabled);
+        Assert.Equal("Music: on", options.Texts[1].Text);
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
     }
 
     [Fact]
