@@ -249,6 +249,44 @@ public class OptionsTests : SceneTest
         Engine.Frames(10);
     }
 
+    private static void TypeInto(TextInputField field, string text)
+    {
+        TapOn(field.gameObject, Vector3.zero);
+        Input.Type(text);
+        Engine.Frames(2);
+    }
+
+    [Fact]
+    public void TheBooksLoginWindowLogsInByEmailTellsARefusalAndSendsThePassword()
+    {
+        Account account = server.CreateAccount();
+        account.Email = "ann@example.com";
+        account.Password = "secret";
+        StartGame();
+        FUF_BookMenu book = (FUF_BookMenu)MainMenuManager.Instance.TopMenu.EventCallback;
+        TapOn(book.LoginButton.gameObject, new Vector3(0.2f, 0f, 0f));
+        TokenWindow window = UnityEngine.Object.FindObjectOfType<TokenWindow>();
+        DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+
+        TypeInto(window.NameField, "ann@example.com");
+        TypeInto(window.PasswordField, "wrong");
+        TapOn(window.LoginButton.gameObject, Vector3.zero);
+        Assert.Equal("The login failed (LOGIN_WRONG_PASSWORD).", dialog.Message.Text);
+        TapOn(dialog.Buttons[0].gameObject, Vector3.zero);
+        TapOn(window.RecoveryButton.gameObject, Vector3.zero);
+        Assert.Equal("The password went to ann@example.com.", dialog.Message.Text);
+        Assert.Equal("ann@example.com", server.RecoveryMails.Single());
+        TapOn(dialog.Buttons[0].gameObject, Vector3.zero);
+        TypeInto(window.PasswordField, "\b\b\b\b\bsecret");
+        Assert.Equal("******", window.PasswordField.Label.Text);
+        TapOn(window.LoginButton.gameObject, Vector3.zero);
+
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        Assert.Equal(account.Uuid, UserInterface.CurrentUser.UUID);
+        Assert.True(window == null);
+        Assert.Equal("FUF_BookMenu", MainMenuManager.Instance.TopMenuName);
+    }
+
     [Fact]
     public void TheBooksLoginButtonOpensTheTokenWindowAndItsSocialButtonLogsOutAndInAgain()
     {
@@ -259,8 +297,7 @@ public class OptionsTests : SceneTest
         TapOn(book.LoginButton.gameObject, new Vector3(0.2f, 0f, 0f));
         TokenWindow window = UnityEngine.Object.FindObjectOfType<TokenWindow>();
         Assert.True(window != null && window.IsActive);
-        window.Hide();
-        Engine.Frames(2);
+        TapOn(window.CloseButton.gameObject, Vector3.zero);
         TapOn(book.transform.Find("SocialButton").gameObject, Vector3.zero);
 
         Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
