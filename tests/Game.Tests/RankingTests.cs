@@ -31,5 +31,6 @@ public class RankingTests : SceneTest
         target = helper.CalculateDivisionAndLeagueToMatch();
         Assert.Equal(5, helper.GetLeagueFromSingleValue(target));
         Assert.Equal(5, helper.GetDivisionFromSingleValue(target));
+        current.WinningStreak = 0; // the ranking's data outlives the test (a streak would set an offer at the next login)
     }
 }
