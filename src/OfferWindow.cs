@@ -240,10 +240,10 @@ public class OfferWindow : MenuEventCallback
 		
 		closeButton = SimpleCloseButton.Create(transform, false);
 		closeButton.name = "Close";
-		// Swaps the close icon to "ui_nav_arrow" from the sprite collection of the object named
-		// "HeaderPrefab(Clone)". That object must be in the scene, or Find returns null and this
-		// line throws.
-		closeButton.GetComponentInChildren<tk2dSprite>().SetSprite(GameObject.Find("HeaderPrefab(Clone)").GetComponent<tk2dSprite>().Collection, GameObject.Find("HeaderPrefab(Clone)").GetComponent<tk2dSprite>().Collection.GetSpriteIdByName("ui_nav_arrow"));
+		// Swaps the close icon to "ui_nav_arrow" from the sprite collection of the menu header's
+		// prefab, which the window finds whether or not a header is in the scene.
+		tk2dSprite header = DynamicAssetsManager.Instance.Assets["Components"].Load<GameObject>("HeaderPrefab").GetComponent<tk2dSprite>();
+		closeButton.GetComponentInChildren<tk2dSprite>().SetSprite(header.Collection, header.Collection.GetSpriteIdByName("ui_nav_arrow"));
 		// One full circle and one half circle spanning -90 to 90 degrees, both parented to
 		// Background by CreateCircle.
 		backgroundCircle = CreateCircle(0, 360);

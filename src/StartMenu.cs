@@ -192,6 +192,21 @@ public class StartMenu : MonoBehaviour
 				MainMenuManager.Instance.CloseMenu(TutorialBook);
 			}
 			CardMenuHelper.MainMenu.Enter();
+			ShowRunningOffer();
+		}
+	}
+
+	/// <summary>The offer that runs at the login (the special offer the login set, else the starter offer) opens its window over the city.</summary>
+	private static void ShowRunningOffer()
+	{
+		User user = UserInterface.CurrentUser;
+		if (user.SpecialOffer.IsOfferActive())
+		{
+			user.SpecialOffer.ShowOfferWindow(user.SpecialOffer.GetCurrentSpecialOffer());
+		}
+		else if (user.starterOffer.IsOfferAvailable())
+		{
+			user.SpecialOffer.ShowOfferWindow(user.starterOffer.GetOfferData());
 		}
 	}
 }

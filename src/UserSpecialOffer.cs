@@ -382,7 +382,6 @@ public class UserSpecialOffer
 					ExpirationTime = StartTime.Add(specialOffer.Duration);
 					UsedOffersIds.Add(specialOffer.Id);
 					ScheduleTimerTask();
-					ShowOfferWindow(specialOffer);
 				});
 			}, null, true);
 		}

@@ -88,7 +88,6 @@ public class UserStarterOffer : MonoBehaviour
             SchedulePushNotifications(StringEncoder.DecodeDateTime(ExpirationTime) - StringEncoder.DecodeDateTime(StartingTime));
             UnityEngine.Debug.LogError("PlayerInfoSynchronizer.Synchronize");
             PlayerInfoSynchronizer.Synchronize(()=> { return; }, null);
-            UserInterface.CurrentUser.SpecialOffer.ShowOfferWindow(GetOfferData());
         }
     }
 

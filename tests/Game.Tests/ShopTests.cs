@@ -233,14 +233,13 @@ public class ShopTests : SceneTest
     [Fact]
     public void ALoginWhoseOfferTriggerHoldsOpensTheOffersWindowWithItsTextsAndStorePriceAndItsBuyEndsUnpaid()
     {
-        Assert.Null(UserInterface.CurrentUser.SpecialOffer.GetCurrentSpecialOffer());
-        UserInterface.CurrentUser.Level = 2;
+        Assert.Null(MainMenuManager.Instance.TopMenu.GetComponent<OfferWindow>()); // the book's login shows no offer
         UserInterface.CurrentUser.FUF_Status.IsFinished = true; // past the tutorial book
         PlayerInfoSynchronizer.Synchronize(delegate() { });
         Engine.Frames(5);
         Engine.Reset();
         StartScene.Create();
-        OpenFactionShop(); // the screen the login ends on, with its header
+        Engine.Frames(30); // the login ends in the city
 
         UserSpecialOffer offers = UserInterface.CurrentUser.SpecialOffer;
         SpecialOfferData offer = offers.GetCurrentSpecialOffer();
@@ -294,7 +293,7 @@ public class ShopTests : SceneTest
         Engine.Frames(5);
         Engine.Reset();
         StartScene.Create();
-        OpenFactionShop();
+        Engine.Frames(30);
 
         UserStarterOffer starter = UserInterface.CurrentUser.starterOffer;
         Assert.Empty(Engine.Exceptions);
