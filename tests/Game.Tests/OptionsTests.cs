@@ -225,6 +225,17 @@ public class OptionsTests : SceneTest
     }
 
     [Fact]
+    public void TheNotificationsScheduledAfterTheLoginCarryTheirTitleAndMessageInTheLanguage()
+    {
+        LanguageManager.Instance.CurrentLanguage = Language.German;
+        StartGame();
+        Engine.Frames(30);
+        Assert.NotEmpty(PushNotificationManager.Instance.Scheduled);
+        Assert.All(PushNotificationManager.Instance.Scheduled, n => Assert.False(string.IsNullOrEmpty(n.Title) || string.IsNullOrEmpty(n.Message), n.Title + ": " + n.Message));
+        Assert.Contains(PushNotificationManager.Instance.Scheduled, n => n.Title == "Sonderangebot" && n.Message == "Dein Sonderangebot endet bald!");
+    }
+
+    [Fact]
     public void ANewDeviceSeesTheTutorialBookAndTheCardPutOnItStartsMissionZero()
     {
         StartGame();
