@@ -97,6 +97,10 @@ public static class MainParser
 		{
 			CurrencyShopInterface.Load((List<object>)configuration[CurrencyShopKey]);
 		}
+		if (configuration.ContainsKey(KinesisKey))
+		{
+			KinesisParser.Parse((Dictionary<string, object>)configuration[KinesisKey]);
+		}
 	}
 
 	private const string AwardsKey = "awards";
@@ -118,4 +122,6 @@ public static class MainParser
 	private const string SpecialOffersKey = "specialOffers";
 	private const string StarterOfferKey = "starterOffer";
 	private const string CurrencyShopKey = "currencyShop";
+	/// <summary>The Kinesis streams' names and switches, as KinesisParser reads them (the keys stay as they are).</summary>
+	private const string KinesisKey = "kinesis";
 }

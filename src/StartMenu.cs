@@ -51,9 +51,9 @@ public class StartMenu : MonoBehaviour
 				PlayerInfoSynchronizer.RetrievePlayerInfoFromSmartfoxSDK(delegate()
 				{
 					KinesisWrapper.post(MonitorHelperForKinesis.prepareMessageForLogin(true));
-					SwrveUserPreferences.updateUserPrefsAfterSync();
 					SFSAPIRequests.LoadFriendList(delegate(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode friendsErrorCode, Sfs2X.Entities.Data.SFSObject parameters)
 					{
+						SwrveUserPreferences.updateUserPrefsAfterSync();
 						Loading.Instance.Hide(loginLoading);
 						ShowTutorialBookToNewPlayer();
 					});

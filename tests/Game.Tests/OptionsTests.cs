@@ -90,7 +90,7 @@ public class OptionsTests : SceneTest
         Assert.Equal("Kinesis_20131202.PutRecord", request.Headers["X-Amz-Target"]);
         Assert.StartsWith("AWS4-HMAC-SHA256 Credential=YOUR_AWS_ACCESS_KEY/", request.Headers["Authorization"]);
         Assert.Contains("SignedHeaders=content-length;content-type;host;x-amz-date;x-amz-target, Signature=", request.Headers["Authorization"]);
-        Assert.Equal("test_stream", request.Body.GetProperty("StreamName").GetString());
+        Assert.Equal("monitor", request.Body.GetProperty("StreamName").GetString());
         Assert.Equal(UserInterface.CurrentUser.UUID, request.Body.GetProperty("PartitionKey").GetString());
         JsonElement message = request.Batch[0];
         Assert.Equal("Login", message.GetProperty("type").GetString());
@@ -121,14 +121,18 @@ public class OptionsTests : SceneTest
     }
 
     [Fact]
-    public void TheProfilesValuesReachSwrveInOneUserUpdateAfterTheLogin()
+    public void TheProfilesValuesReachSwrveInOneUserUpdateAfterTheLoginAndItsFriendList()
     {
+        Account own = server.CreateAccount();
+        own.DeviceId = SystemInfo.deviceUniqueIdentifier;
+        own.Friends.Add(server.CreateAccount().Uuid);
         StartGame();
 
         Dictionary<string, string> update = Assert.Single(SwrveComponent.Instance.SDK.UserUpdates);
         Assert.Equal("1", update["level"]);
         Assert.Equal(UserInterface.CurrentUser.Gold.ToString(), update["gold_balance"]);
         Assert.Equal("factionless", update["faction"]);
+        Assert.Equal("1", update["num_friends"]);
         Assert.Equal(UserInterface.CurrentUser.UUID, update["user_uuid"]);
         Assert.True(update.ContainsKey("location"));
     }
