@@ -52,6 +52,10 @@ public class PlayerBar : MenuEventCallback
 		CurrentTab = tabName;
 		Transform tab = string.IsNullOrEmpty(tabName) ? null : transform.Find(tabName);
 		shownTab = tab != null ? tab.GetComponent<PlayerBarTab>() : null;
+		foreach (PlayerBarTab each in GetComponentsInChildren<PlayerBarTab>(true))
+		{
+			each.gameObject.SetActive(each == shownTab);
+		}
 		if (shownTab != null)
 		{
 			shownTab.LoadResources();

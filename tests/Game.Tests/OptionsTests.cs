@@ -160,12 +160,14 @@ public class OptionsTests : SceneTest
         return new Vector2(point.x, point.y);
     }
 
-    /// <summary>Opens the player bar on the options tab over the book, as the city's avatar does, and gives its panel.</summary>
+    /// <summary>Enters the city and taps its avatar, which opens the player bar on the options tab; gives the panel.</summary>
     private static OptionsItem ShowOptions()
     {
-        PlayerBar.Instance.CurrentTab = "Tab2";
-        PlayerBar.Instance.Show(AvatarPart.MainAvatar, null);
+        LeaveTutorialBook();
+        CardMenuHelper.MainMenu.Enter();
         Engine.Frames(2);
+        Assert.False(PlayerBar.Instance.gameObject.activeSelf);
+        TapOn(UnityEngine.Object.FindObjectOfType<CityMenu>().AvatarButton.gameObject, Vector3.zero);
         return (OptionsItem)PlayerBar.Instance.transform.Find("Tab2").GetComponent<OptionsPlayerBarTab>().Table.GetCellElement(0, 0);
     }
 
@@ -201,7 +203,7 @@ public class OptionsTests : SceneTest
     }
 
     [Fact]
-    public void CancelKeepsTheLanguageAndTheSwitchesTurnMusicAndSoundOffAndOnAcrossStarts()
+    public void CancelKeepsTheLanguageTheSwitchesTurnMusicAndSoundOffAndOnAcrossStartsAndTheBarsButtonsSwitchTabsAndClose()
     {
         StartGame();
         OptionsItem options = ShowOptions();
@@ -225,6 +227,14 @@ public class OptionsTests : SceneTest
         TapOn(options.Switches[0].gameObject, Vector3.zero);
         Assert.True(SoundManager.Instance.MusicEnabled);
         Assert.Equal("Music: on", options.Texts[1].Text);
+
+        TapOn(PlayerBar.Instance.TabButtons[1].gameObject, Vector3.zero);
+        Assert.Equal("Tab3", PlayerBar.Instance.CurrentTab);
+        Assert.False(options.gameObject.activeInHierarchy);
+        Assert.NotNull(PlayerBar.Instance.transform.Find("Tab3").GetComponent<GoldDoublerPlayerBarTab>().Table.GetCellElement(0, 0));
+        TapOn(PlayerBar.Instance.CloseButton.gameObject, Vector3.zero);
+        Assert.Equal("MainMenu", MainMenuManager.Instance.TopMenuName);
+        Assert.False(PlayerBar.Instance.gameObject.activeSelf);
         Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
     }
 
