@@ -12,8 +12,9 @@ public class StartTests : SceneTest
         Engine.Frames(3);
 
         Assert.Empty(Engine.Exceptions);
-        foreach (string name in new[] { "NotificationCenter", "HelpManager", "Alerts", "Voice", "Loading", "PlayerBar" })
+        foreach (string name in new[] { "NotificationCenter", "HelpManager", "Alerts", "Voice", "Loading" })
             Assert.NotNull(GameObject.Find(name));
+        Assert.False(PlayerBar.Instance.gameObject.activeSelf); // hidden until the game shows it
         Assert.Equal(new[] { "Window", "DialogBox", "PurchaseDialog", "InviteDialog" }, MainMenuManager.Instance.dialogs.Select(d => d.name));
         Assert.Same(MainMenuManager.Instance.MenuCamera, Voice.Instance.CardCamera);
         Assert.NotNull(BackgroundManager.Instance);
