@@ -90,7 +90,7 @@ public class OptionsTests : SceneTest
         Assert.Equal("Kinesis_20131202.PutRecord", request.Headers["X-Amz-Target"]);
         Assert.StartsWith("AWS4-HMAC-SHA256 Credential=YOUR_AWS_ACCESS_KEY/", request.Headers["Authorization"]);
         Assert.Contains("SignedHeaders=content-length;content-type;host;x-amz-date;x-amz-target, Signature=", request.Headers["Authorization"]);
-        Assert.Equal("test_stream", request.Body.GetProperty("StreamName").GetString());
+        Assert.Equal("monitor", request.Body.GetProperty("StreamName").GetString());
         Assert.Equal(UserInterface.CurrentUser.UUID, request.Body.GetProperty("PartitionKey").GetString());
         JsonElement message = request.Batch[0];
         Assert.Equal("Login", message.GetProperty("type").GetString());
@@ -121,14 +121,18 @@ public class OptionsTests : SceneTest
     }
 
     [Fact]
-    public void TheProfilesValuesReachSwrveInOneUserUpdateAfterTheLogin()
+    public void TheProfilesValuesReachSwrveInOneUserUpdateAfterTheLoginAndItsFriendList()
     {
+        Account own = server.CreateAccount();
+        own.DeviceId = SystemInfo.deviceUniqueIdentifier;
+        own.Friends.Add(server.CreateAccount().Uuid);
         StartGame();
 
         Dictionary<string, string> update = Assert.Single(SwrveComponent.Instance.SDK.UserUpdates);
         Assert.Equal("1", update["level"]);
         Assert.Equal(UserInterface.CurrentUser.Gold.ToString(), update["gold_balance"]);
         Assert.Equal("factionless", update["faction"]);
+        Assert.Equal("1", update["num_friends"]);
         Assert.Equal(UserInterface.CurrentUser.UUID, update["user_uuid"]);
         Assert.True(update.ContainsKey("location"));
     }
@@ -156,12 +160,14 @@ public class OptionsTests : SceneTest
         return new Vector2(point.x, point.y);
     }
 
-    /// <summary>Opens the player bar on the options tab over the book, as the city's avatar does, and gives its panel.</summary>
+    /// <summary>Enters the city and taps its avatar, which opens the player bar on the options tab; gives the panel.</summary>
     private static OptionsItem ShowOptions()
     {
-        PlayerBar.Instance.CurrentTab = "Tab2";
-        PlayerBar.Instance.Show(AvatarPart.MainAvatar, null);
+        LeaveTutorialBook();
+        CardMenuHelper.MainMenu.Enter();
         Engine.Frames(2);
+        Assert.False(PlayerBar.Instance.gameObject.activeSelf);
+        TapOn(UnityEngine.Object.FindObjectOfType<CityMenu>().AvatarButton.gameObject, Vector3.zero);
         return (OptionsItem)PlayerBar.Instance.transform.Find("Tab2").GetComponent<OptionsPlayerBarTab>().Table.GetCellElement(0, 0);
     }
 
@@ -197,7 +203,7 @@ public class OptionsTests : SceneTest
     }
 
     [Fact]
-    public void CancelKeepsTheLanguageAndTheSwitchesTurnMusicAndSoundOffAndOnAcrossStarts()
+    public void CancelKeepsTheLanguageTheSwitchesTurnMusicAndSoundOffAndOnAcrossStartsAndTheBarsButtonsSwitchTabsAndClose()
     {
         StartGame();
         OptionsItem options = ShowOptions();
@@ -221,7 +227,26 @@ public class OptionsTests : SceneTest
         TapOn(options.Switches[0].gameObject, Vector3.zero);
         Assert.True(SoundManager.Instance.MusicEnabled);
         Assert.Equal("Music: on", options.Texts[1].Text);
+
+        TapOn(PlayerBar.Instance.TabButtons[1].gameObject, Vector3.zero);
+        Assert.Equal("Tab3", PlayerBar.Instance.CurrentTab);
+        Assert.False(options.gameObject.activeInHierarchy);
+        Assert.NotNull(PlayerBar.Instance.transform.Find("Tab3").GetComponent<GoldDoublerPlayerBarTab>().Table.GetCellElement(0, 0));
+        TapOn(PlayerBar.Instance.CloseButton.gameObject, Vector3.zero);
+        Assert.Equal("MainMenu", MainMenuManager.Instance.TopMenuName);
+        Assert.False(PlayerBar.Instance.gameObject.activeSelf);
         Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+    }
+
+    [Fact]
+    public void TheNotificationsScheduledAfterTheLoginCarryTheirTitleAndMessageInTheLanguage()
+    {
+        LanguageManager.Instance.CurrentLanguage = Language.German;
+        StartGame();
+        Engine.Frames(30);
+        Assert.NotEmpty(PushNotificationManager.Instance.Scheduled);
+        Assert.All(PushNotificationManager.Instance.Scheduled, n => Assert.False(string.IsNullOrEmpty(n.Title) || string.IsNullOrEmpty(n.Message), n.Title + ": " + n.Message));
+        Assert.Contains(PushNotificationManager.Instance.Scheduled, n => n.Title == "Sonderangebot" && n.Message == "Dein Sonderangebot endet bald!");
     }
 
     [Fact]
