@@ -91,6 +91,17 @@ public class UserStarterOffer : MonoBehaviour
         }
     }
 
+    /// <summary>The starter offer as its window shows it: its product, rewards, time and the starter's texts.</summary>
+    public SpecialOfferData GetOfferData()
+    {
+        SpecialOfferData offer = new SpecialOfferData(0, SpecialOfferData.OfferType.Starter);
+        offer.InAppId = IAP_STARTER_OFFFER;
+        offer.AwardIds = new List<int>(REWARDS_TO_PURHASE_IDS);
+        offer.Duration = TimeSpan.FromHours(OFFER_TIME_HOURS);
+        offer.FillWithStarterOfferDefaultTexts();
+        return offer;
+    }
+
     public void FinishStarterOffer()
     {
         UnityEngine.Debug.LogError("FinishStarterOffer");
