@@ -501,14 +501,17 @@ public class OnlineTests : SceneTest
         TourmentEventGameComponent bonus = Assert.Single(game.Options.Components.OfType<TourmentEventGameComponent>());
         int put = game.Data.Players[0].CardsHand[0];
         CardData card = game.Data.GetCardDataForLocalId(put);
+        TourmentEventBonus element = Assert.Single(bonus.CurrentEvent.Bonus);
+        Assert.Equal(CardElement.Fire, element.Element);
+        // The hand is shuffled: the bonus is made the put card's element.
+        element.Element = card.Element;
         Input.Tap(166, 138);
         Engine.Frames(10);
         Input.Tap(282, 307);
         Engine.Frames(30);
 
         Assert.Empty(Engine.Exceptions);
-        Assert.Equal(CardElement.Fire, Assert.Single(bonus.CurrentEvent.Bonus).Element);
         Assert.Equal(SlotID.Player1_Slot1, game.Data.GetCardPosition(put));
-        Assert.Equal(card.Element == CardElement.Fire ? 1 : 0, bonus.BonusCounter.SafeGet(1));
+        Assert.Equal(1, bonus.BonusCounter.SafeGet(1));
     }
 }
