@@ -81,7 +81,13 @@ public class SFSAPIDownloadedBundle{
 			
 			if (File.Exists (encryptedConfigPath)) {
 		
-				json = AESDecryptor.DecryptConfiguration (encryptedConfigPath);
+				try {
+					json = AESDecryptor.DecryptConfiguration (encryptedConfigPath);
+				} catch (Exception e) {
+					// A configuration that can't be decrypted (the key's placeholder parts) leaves the bundle unpacked in error.
+					TDebug.LogError ("Configuration error - " + e.Message);
+					return false;
+				}
 
 				configHash = AESDecryptor.ConfigurationHash (encryptedConfigPath);
 

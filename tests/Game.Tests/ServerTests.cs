@@ -125,25 +125,23 @@ public class ServerTests : SceneTest
     }
 
     [Fact]
-    public void ALoginThatListsNewerBundlesDownloadsThemAndABadOneOffersARetry()
+    public void ALoginListsTheBundlesOfTheServersFolderAndOneWhoseConfigurationCannotBeDecryptedOffersARetry()
     {
-        // Bundle 1026, not an archive. (A good one stops at its configuration, which comes encrypted, as written.)
-        string zip = Path.Combine(DataRoot, "1026.zip"), description = Path.Combine(DataRoot, "1026.txt");
-        File.WriteAllText(zip, "not an archive");
-        File.WriteAllText(description, "1026-card_small_1.png 1 0 0 0 1026.zip\n");
-        SFSObject bundle = new SFSObject();
-        bundle.PutUtfStringArray("b_a", new[] { new Uri(description).AbsoluteUri, new Uri(zip).AbsoluteUri });
-        bundle.PutLong("s_a", 1000);
-        SFSArray bundles = new SFSArray();
-        bundles.AddSFSObject(bundle);
-        server.Bundles = new SFSObject();
-        server.Bundles.PutSFSArray("ba", bundles);
-        server.Bundles.PutInt("v", 1026);
+        // Bundle 1026, with an encrypted configuration, which the key's placeholder parts cannot decrypt.
+        string bundles = Path.Combine(DataRoot, "server", "bundles");
+        Directory.CreateDirectory(bundles);
+        using (ZipArchive zip = ZipFile.Open(Path.Combine(bundles, "1026.zip"), ZipArchiveMode.Create))
+        using (StreamWriter writer = new StreamWriter(zip.CreateEntry("configuration.enc").Open()))
+            writer.Write(Convert.ToBase64String(new byte[64]));
+        File.WriteAllText(Path.Combine(bundles, "1026.txt"), "configuration.enc 1 0 0 0 1026.zip\n");
+        Server.Start(Path.Combine(DataRoot, "server"));
         DialogBox dialog = null;
 
         StartScene.Create();
         RunUntil(() => (dialog = (DialogBox)MainMenuManager.Instance.dialogs[1]).IsActive);
         Assert.Contains("could not be unpacked", dialog.Message.Text);
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "configuration.enc")));
+        Assert.Empty(Engine.Exceptions);
     }
 
     /// <summary>Runs frames, giving the downloads time between them, until done holds.</summary>
