@@ -31,7 +31,7 @@ public class ServerTests : SceneTest
     }
 
     [Fact]
-    public void StartConnectsAndLogsANewDeviceIntoANewAccount()
+    public void StartConnectsAndLogsANewDeviceIntoANewAccountAndAServerThatStopsIsALostConnection()
     {
         StartGame();
 
@@ -40,6 +40,13 @@ public class ServerTests : SceneTest
         Assert.Equal(SystemInfo.deviceUniqueIdentifier, account.DeviceId);
         Assert.Equal(account.Uuid, UserInterface.CurrentUser.UUID);
         Assert.False(Loading.Instance.IsEnabled);
+        string reason = null;
+        SFSAPIResponses.ConnectionLost = r => reason = r;
+        server.Stop();
+        Engine.Frames(2);
+        SFSAPIResponses.ConnectionLost = null;
+        Assert.Equal("unknown", reason);
+        Assert.False(SFSAPICoreInternal.Instance.IsConnected);
     }
 
     [Fact]
