@@ -16,7 +16,7 @@ namespace GameServer
         private static Server instance;
 
         /// <summary>
-        /// A fresh server on a free port of 127.0.0.1, with no accounts kept in memory, or those of folder; GAME_SERVER_PORT
+        /// A fresh server on a free port of 127.0.0.1: in memory with no accounts, or with those of folder. GAME_SERVER_PORT
         /// names that port in this process, so that the clients of the process (the tests' games) reach it.
         /// </summary>
         public static Server Start(string folder = null)
@@ -47,7 +47,7 @@ namespace GameServer
         /// <summary>The client version the server serves; null serves the version that each client reports.</summary>
         public string ClientVersion;
 
-        /// <summary>Sent as "new-bundles-new" with each login when set: the bundles a client must download.</summary>
+        /// <summary>Sent as "new-bundles-new" with each login when set (from the folder's bundles at the start, Host.cs): the bundles a client must download.</summary>
         public SFSObject Bundles;
 
         /// <summary>Opens a session; the server answers it through reply (command, parameters).</summary>
