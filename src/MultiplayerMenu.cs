@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// The arena (CardMenuHelper.MultiplayerMenu): tabs for its submenus RankingMenuTab (a ranked search), CasualMenu
 /// (a casual search) and FriendlistMenu (the friends the login loaded; a tap invites one), the state of the search
-/// (Status) and its cancel button. When the server pairs the player, the match starts (StartOnlineGame).
+/// (Status) and its cancel button; a friend's invitation is asked about in a dialog. When the server pairs the player,
+/// the match starts (StartOnlineGame).
 /// </summary>
 public class MultiplayerMenu : MenuEventCallback
 {
@@ -25,6 +26,27 @@ public class MultiplayerMenu : MenuEventCallback
 	{
 		Header = MenuHeader.Create();
 		Header.transform.parent = transform;
+		SFSAPIResponses.onRequestResponse += OnInvitation;
+	}
+
+	void OnDestroy()
+	{
+		SFSAPIResponses.onRequestResponse -= OnInvitation;
+	}
+
+	/// <summary>A friend's invitation is asked about; accepting it starts the friend game.</summary>
+	private void OnInvitation(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode errorCode, Sfs2X.Entities.Data.SFSObject parameters)
+	{
+		if (type != RequestType.REQUEST_FRIEND_INVITATION || parameters.GetByte(SFSAPIExtensionInternalKeys.ACTION) != SFSAPIExtensionInternalKeys.MATCHMAKING_ACTION_FRIEND_GAME_STATUS_INVITATION)
+		{
+			return;
+		}
+		string friend = parameters.GetUtfString(SFSAPIExtensionInternalKeys.UUID);
+		(MainMenuManager.Instance.dialogs[1] as DialogBox).Show("Friend game", parameters.GetUtfString("n") + " invites you to a game.", (DialogWindow dialog, int button) =>
+		{
+			searchedType = GameType.Friend;
+			SFSAPIRequests.RespondFriendMatchmaking(friend, button == 1 ? SFSAPIRequests.FriendMatchmakingResponse.FRIEND_MATCHMAKING_RESPONSE_ACCEPT : SFSAPIRequests.FriendMatchmakingResponse.FRIEND_MATCHMAKING_RESPONSE_REJECT, 0, OnMatchmaking);
+		});
 	}
 
 	public override void FitToResolution(bool firstTime)

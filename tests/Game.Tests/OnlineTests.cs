@@ -514,4 +514,26 @@ public class OnlineTests : SceneTest
         Assert.Equal(SlotID.Player1_Slot1, game.Data.GetCardPosition(put));
         Assert.Equal(1, bonus.BonusCounter.SafeGet(1));
     }
+
+    [Fact]
+    public void AFriendsInvitationAcceptedInTheArenasDialogStartsTheFriendGame()
+    {
+        MultiplayerMenu arena = Arena();
+        Other();
+        server.MakeFriends(other.User.Uuid, UserInterface.CurrentUser.UUID);
+        other.Handle("multi_random", Params("a", (byte)11, "u", UserInterface.CurrentUser.UUID));
+        Engine.Frames(5);
+        DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Assert.Equal("Rival invites you to a game.", dialog.Message.Text);
+        Tap(dialog.Buttons[0].GetComponent<MenuElement>());
+        other.Handle("gameplay_set_cards", Params("cd", new GameMessage(GameMessageType.SYNC_FLIPCOIN_SET_CARDS, GameMessageParameter.Player, 0,
+            GameMessageParameter.Cards, PlayerInfoHelper.PackCardList(UserInterface.CurrentUser.ChoosenDeck.Cards.ToArray(), true), GameMessageParameter.Time, StringEncoder.EncodeDateTime(System.DateTime.UtcNow)).Serialized()));
+        Engine.Frames(10);
+
+        GameManager game = GameScene.Instance.Game;
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(1, game.Options.DevicePlayer);
+        Assert.IsType<ServerPlayer>(game.Options.Players[0]);
+        Assert.Equal(GameType.Friend, game.Options.CurrentGameType);
+    }
 }
