@@ -67,6 +67,12 @@ public partial class AvatarPart : MonoBehaviour
 	public void FitToResolution(Mode mode)
 	{
 		transform.position = PositionInMenuBottom.getWithZ(transform.position.z);
+		if (MainButton != null)
+		{
+			// The button form stands on the view's bottom edge, not across it.
+			Bounds bounds = PositionHelper.GetCompoundBounds(MainButton.gameObject, true);
+			transform.position += (PositionInMenuBottom.y - bounds.min.y) * Vector3.up;
+		}
 	}
 
 	/// <summary>The bar takes the events of its own button; the avatar's menu hands it every event.</summary>

@@ -109,6 +109,25 @@ public class CardAlbumMenu : MenuEventCallback
 		ZoomMenu.Instance.StartZoom(title, new CardData[] { card.Data }, 0, CardSpecialAction.None);
 	}
 
+	/// <summary>The end of a decraft from the zoom: the profile is saved and the part shows the album anew.</summary>
+	public void OnDecraftFinished(bool defused, CardData beforeDefusion, CardData afterDefusion)
+	{
+		if (!defused)
+		{
+			return;
+		}
+		object lockObj = new object();
+		Loading.Instance.Show(lockObj, 3);
+		PlayerInfoSynchronizer.Synchronize(delegate()
+		{
+			if (current != null)
+			{
+				current.ResetGalleryImmediately();
+			}
+			Loading.Instance.Hide(lockObj);
+		});
+	}
+
 	/// <summary>Puts a dragged card back into its gallery cell; a card whose cell is gone goes back to CardManager.</summary>
 	public void ReturnCardToGallery(Card card, int column, int row)
 	{

@@ -353,15 +353,15 @@ public class DecraftMenu : MenuEventCallback
 		for (int i = 0; i < visibleSkills.Count; i++)
 		{
 			// Each displayed skill is checked against the card definition fetched by Id: if the
-			// definition has a skill with the same Id it starts chosen, otherwise it is locked as
-			// not chosen.
+			// definition has a skill with the same Id it is locked (a card's own skill stays),
+			// otherwise (a skill added to the card) it starts chosen.
 			CardData cardData = CardsInterface.GetCardById(currentCard.Id);
 			bool show = cardData.Skills.Find(s => s.Id == visibleSkills[i].Id) != null;
 
 			FitTextToResolution(SkillScroll, i);
 			Skills[i].Icon.transform.localPosition = new Vector3(0.0f, 0.0f, -0.1f);
 			SkillWrappers[i].AfterInitialize();
-			SkillWrappers[i].SetStateImmediately(show ? DecraftSkillWrapper.State.Choosen : DecraftSkillWrapper.State.Blocked);
+			SkillWrappers[i].SetStateImmediately(show ? DecraftSkillWrapper.State.Blocked : DecraftSkillWrapper.State.Choosen);
 		}
 
 		SkillScroll.NotifyContentChanged();

@@ -1,11 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// The card fusion screen of the card album (its submenu CardFusionMenu): a mercenary card is put in its slot to
-/// be fused.
+/// The cards put in the slots of the card fusion (AnimatedFusionMenu, the card album's submenu CardFusionMenu): the
+/// hero that gets a skill and the mercenary whose skill it gets. They stay while the album shows its other parts.
 /// </summary>
 public class FusionMenu : MonoBehaviour
 {
+	/// <summary>The hero card in the fusion slot, or null.</summary>
+	public CardData Hero;
+
 	/// <summary>The mercenary card in the fusion slot, or null.</summary>
 	public CardData Mercenary;
 

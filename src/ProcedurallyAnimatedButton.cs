@@ -4,7 +4,7 @@ using UnityEngine;
 /// A button that animates itself in code: it shrinks to PressedScale while a finger holds it and springs
 /// back when the finger goes up or leaves its touch box. It sends the ButtonEvents as special events: Touch
 /// when pressed, TouchBoxExit when the finger slides off, Release when the finger goes up, and Press (a
-/// click) when it goes up inside the touch box.
+/// click) when it goes up inside the touch box near where it went down (a release far from it is a swipe).
 /// </summary>
 public class ProcedurallyAnimatedButton : MenuElement
 {
@@ -19,6 +19,9 @@ public class ProcedurallyAnimatedButton : MenuElement
 
 	private const float AnimationTime = 0.08f;
 
+	/// <summary>The farthest a finger may move between press and release, as a share of the screen height, for a click.</summary>
+	private const float MaxClickDistance = 0.03f;
+
 	/// <summary>The scale, relative to the rest scale, that the button shrinks to while held; 1 keeps it still.</summary>
 	public float PressedScale = 0.9f;
 
@@ -26,6 +29,7 @@ public class ProcedurallyAnimatedButton : MenuElement
 	private bool animating;
 	private float pressAmount;
 	private Vector3 restScale;
+	private Vector2 pressPosition;
 
 	void Update()
 	{
@@ -58,6 +62,7 @@ public class ProcedurallyAnimatedButton : MenuElement
 				}
 				animating = true;
 				isPressed = true;
+				pressPosition = new Vector2(e.X, e.Y);
 				SendSpecialEvent((int)ButtonEvents.Touch);
 				break;
 			case MenuEventType.Move:
@@ -70,7 +75,7 @@ public class ProcedurallyAnimatedButton : MenuElement
 			case MenuEventType.Release:
 				isPressed = false;
 				SendSpecialEvent((int)ButtonEvents.Release);
-				if (IsInTouchBox(e.WorldPosition.x, e.WorldPosition.y))
+				if (IsInTouchBox(e.WorldPosition.x, e.WorldPosition.y) && (pressPosition - new Vector2(e.X, e.Y)).magnitude <= MaxClickDistance * Screen.height)
 				{
 					SendSpecialEvent((int)ButtonEvents.Press);
 				}

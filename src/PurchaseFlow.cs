@@ -28,9 +28,14 @@ public static class PurchaseFlow
 		UserInterface.CurrentUser.Shards += diamonds;
 	}
 
+	/// <summary>Texts that tell the player a purchase was refused for want of gold or bars (Sheet.Interface).</summary>
+	private const int NotEnoughGoldText = 836;
+	private const int NotEnoughBarsText = 837;
+
 	/// <summary>
 	/// Buys item (of kind type) for price in currency: when the player has that much, it is taken and onSuccess
-	/// runs; otherwise nothing is taken and onCancel runs. The caller stores the result on the server.
+	/// runs; otherwise nothing is taken, onCancel runs and the player is told of the missing gold or bars in the
+	/// message dialog. The caller stores the result on the server.
 	/// </summary>
 	public static void Start(PurchaseType type, object item, PurchaseCurrency currency, int price, ActionDelegate onSuccess, ActionDelegate onCancel = null)
 	{
@@ -40,6 +45,14 @@ public static class PurchaseFlow
 			if (onCancel != null)
 			{
 				onCancel();
+			}
+			if (currency == PurchaseCurrency.Gold || currency == PurchaseCurrency.Bars)
+			{
+				DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+				dialog.Show(string.Empty, LanguageManager.Instance.Text[Sheet.Interface, currency == PurchaseCurrency.Gold ? NotEnoughGoldText : NotEnoughBarsText], delegate(DialogWindow window, int button)
+				{
+					window.Hide();
+				}, DialogBox.ahh.One);
 			}
 			return;
 		}

@@ -6,5 +6,7 @@ public enum PurchaseType
 	Forge,
 	Defusion,
 	FactionChange,
-	GoldDoubler
+	GoldDoubler,
+	Fusion,
+	FusionSpeedup
 }

@@ -41,6 +41,13 @@ public class AlbumTests : SceneTest
         return user;
     }
 
+    private static User ReadProfileAgain()
+    {
+        PlayerInfoSynchronizer.RetrievePlayerInfoFromSmartfoxSDK(delegate() { });
+        Engine.Frames(5);
+        return UserInterface.CurrentUser;
+    }
+
     private static ForgeMenu OpenForge()
     {
         CardMenuHelper.ChangeMenuWithFade("CardAlbum");
@@ -150,32 +157,38 @@ public class AlbumTests : SceneTest
         Engine.Frames(5);
     }
 
-    /// <summary>A copy of a card with one skill of its own and, added, the skill of another card.</summary>
+    /// <summary>A copy of a hero with one skill of its own and, added, the skill of another card.</summary>
     private static CardData CardWithAnAddedSkill(User user)
     {
         CardData[] withSkill = CardsInterface.GetAllCards().Values.Where(c => c.Skills.Count == 1).ToArray();
-        CardData card = withSkill[0].Clone();
+        CardData card = withSkill.First(c => c.Type == CardType.Hero).Clone();
         card.Skills.Add(withSkill.First(c => c.Skills[0].Id != card.Skills[0].Id).Skills[0].Clone());
         user.AddCardToAlbum(card);
         return card;
     }
 
     [Fact]
-    public void ADecraftRemovesTheMarkedSkillAndChargesItsGold()
+    public void ADecraftFromTheZoomRemovesTheAddedSkillChargesItsGoldAndIsSaved()
     {
         User user = StartGame(0, 1000);
         CardData card = CardWithAnAddedSkill(user);
-        CardData before = null, after = null;
-        DecraftSkillWrapper own = ShowDecraft(card, (defused, b, a) => { before = b; after = a; });
+        ForgeMenu forge = OpenForge();
+        Tap(GalleryCard(forge, card.Id).gameObject);
+        Engine.Frames(5);
+        Assert.Equal("ZoomMenu", MainMenuManager.Instance.TopMenuName);
+        Assert.Same(card, ZoomMenu.Instance.Card);
+        Tap(ZoomMenu.Instance.DecraftButton.gameObject);
+        Engine.Frames(30);
         Assert.Equal("DecraftMenu", MainMenuManager.Instance.TopMenuName);
-        Assert.Equal(DecraftSkillWrapper.State.Choosen, own.CurrentState);
-        Assert.Equal(DecraftSkillWrapper.State.Blocked, DecraftMenu.Instance.SkillWrappers[1].CurrentState);
+        DecraftSkillWrapper added = DecraftMenu.Instance.SkillWrappers[1];
+        Assert.Equal(DecraftSkillWrapper.State.Blocked, DecraftMenu.Instance.SkillWrappers[0].CurrentState);
+        Assert.Equal(DecraftSkillWrapper.State.Choosen, added.CurrentState);
 
-        DragVertically(own.SkillObject.Icon.gameObject, -100);
-        Assert.Equal(DecraftSkillWrapper.State.Normal, own.CurrentState);
+        DragVertically(added.SkillObject.Icon.gameObject, -100);
+        Assert.Equal(DecraftSkillWrapper.State.Normal, added.CurrentState);
         Assert.Equal(ButtonState.Nonactive, DecraftMenu.Instance.DecraftButton.state);
-        DragVertically(own.SkillObject.Icon.gameObject, 100);
-        Assert.Equal(DecraftSkillWrapper.State.Choosen, own.CurrentState);
+        DragVertically(added.SkillObject.Icon.gameObject, 100);
+        Assert.Equal(DecraftSkillWrapper.State.Choosen, added.CurrentState);
 
         Tap(DecraftMenu.Instance.DecraftButton.gameObject);
         PurchaseDialog dialog = (PurchaseDialog)MainMenuManager.Instance.dialogs[(int)DialogMenuManager.Type.DEFUSION];
@@ -183,10 +196,15 @@ public class AlbumTests : SceneTest
         Engine.Frames(30);
 
         Assert.Equal(1000 - BalanceInterface.GetCurrentBalance().DefusionCostOneSkill, user.Gold);
-        Assert.Same(card, before);
-        Assert.Equal(new[] { card.Skills[1].Id }, after.Skills.Select(s => s.Id));
-        Assert.Contains(after, user.CardsAlbum);
+        CardData after = user.CardsAlbum.Single(c => c.Id == card.Id);
+        Assert.Equal(new[] { card.Skills[0].Id }, after.Skills.Select(s => s.Id));
         Assert.DoesNotContain(card, user.CardsAlbum);
+        Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
+
+        // The profile read again from the server has the gold paid and the card without its added skill.
+        User read = ReadProfileAgain();
+        Assert.Equal(user.Gold, read.Gold);
+        Assert.Equal(new[] { card.Skills[0].Id }, read.CardsAlbum.Single(c => c.Id == card.Id).Skills.Select(s => s.Id));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -268,6 +286,9 @@ public class AlbumTests : SceneTest
         Assert.Equal(0, user.Bars);
         Assert.Null(user.ForgeCardToClaim);
         Assert.Same(card, user.CardToForge);
+        DialogBox refusal = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 837], refusal.Message.Text);
+        Tap(refusal.Buttons[0].gameObject);
         Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
         Assert.False(MainMenuManager.Instance.TopMenu.BlockInput);
 
@@ -280,7 +301,58 @@ public class AlbumTests : SceneTest
         Assert.False(finished);
         Assert.Equal(2, skilled.Skills.Count);
         Assert.Contains(skilled, user.CardsAlbum);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 836], refusal.Message.Text);
+        Tap(refusal.Buttons[0].gameObject);
         Assert.Equal("DecraftMenu", MainMenuManager.Instance.TopMenuName);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AFusionGivesTheHeroTheMercenarysSkillAfterItsTimeAndIsSaved()
+    {
+        Balance balance = BalanceInterface.GetCurrentBalance();
+        User user = StartGame(0, 5000);
+        CardData hero = CardsInterface.GetAllCards().Values.First(c => c.Type == CardType.Hero && c.FreeSkillSlots.Count > 0).Clone();
+        user.AddCardToAlbum(hero);
+        CardData kind = CardsInterface.GetAllCards().Values.First(c => c.Type == CardType.Mercenary && hero.FreeSkillSlots.Contains(c.Skills[0].Activation));
+        for (int i = 0; i < balance.GetRequiredCardsForFusion(user); i++) user.AddCardToAlbum(kind.Clone());
+        CardData mercenary = user.CardsAlbum.First(c => c.Id == kind.Id);
+        OpenForge();
+        CardMenuHelper.CardAlbum.GetSubmenu("CardFusionMenu").Enter();
+        Engine.Frames(2);
+        AnimatedFusionMenu fusion = Object.FindObjectOfType<AnimatedFusionMenu>();
+        Drag(fusion.Gallery.GetCurrentlyCreatedElements().Cast<CardAlbumElement>().Select(e => e.cardGraphic).First(c => c.Data.Id == hero.Id).gameObject, fusion.HeroSlot.gameObject);
+        Drag(fusion.Gallery.GetCurrentlyCreatedElements().Cast<CardAlbumElement>().Select(e => e.cardGraphic).First(c => c.Data.Id == mercenary.Id).gameObject, fusion.MercenarySlot.gameObject);
+        Skill skill = mercenary.Skills[0];
+        Assert.Equal(skill.Name, fusion.SkillButton.GetComponentInChildren<TextMesh>().text);
+
+        // Below the fusion's level, the player is told the level it needs.
+        Tap(fusion.Button.gameObject);
+        Engine.Frames(10);
+        DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Assert.True(dialog.IsActive);
+        Assert.Contains(balance.GetMinLevelForFusion(1).ToString(), dialog.Message.Text);
+        Tap(dialog.Buttons[0].gameObject);
+
+        user.Level = CardMenuHelper.GetLevelRequiredForMenu("CardFusionMenu");
+        int cost = balance.GetFusionCost(user, skill);
+        float time = balance.GetFusionTime(user, skill);
+        Tap(fusion.Button.gameObject);
+        Engine.Frames(5);
+        Assert.Equal(5000 - cost, user.Gold);
+        Assert.DoesNotContain(hero, user.CardsAlbum);
+        Assert.DoesNotContain(user.CardsAlbum, c => c.Id == mercenary.Id);
+        Assert.True(fusion.SpeedupButton.gameObject.activeSelf);
+
+        Engine.Frames(Mathf.CeilToInt(time * 30) + 90);
+        Assert.Null(user.FusionCardOut);
+        CardData fused = user.CardsAlbum.Single(c => c.Id == hero.Id);
+        Assert.Equal(hero.Skills.Select(s => s.Id).Concat(new[] { skill.Id }), fused.Skills.Select(s => s.Id));
+        Assert.Equal(1, user.FusionLevel);
+
+        User read = ReadProfileAgain();
+        Assert.Equal(new object[] { 5000 - cost, 1, 1 }, new object[] { read.Gold, read.FusionLevel, read.CardsAlbum.Count });
+        Assert.Equal(fused.Skills.Select(s => s.Id), read.CardsAlbum[0].Skills.Select(s => s.Id));
         Assert.Empty(Engine.Exceptions);
     }
 }
