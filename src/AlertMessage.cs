@@ -14,6 +14,9 @@ public class AlertMessage : MonoBehaviour
 	/// <summary>The message shown now; empty while none is.</summary>
 	public string Text = string.Empty;
 
+	/// <summary>Where the message shows.</summary>
+	public TextMesh Label;
+
 	void Awake()
 	{
 		Instance = this;
@@ -21,11 +24,11 @@ public class AlertMessage : MonoBehaviour
 
 	public void Show(string text)
 	{
-		Text = text;
+		Text = Label.text = text;
 		Scheduler.Instance.CancelTasksFromOwner(gameObject);
 		Scheduler.Instance.AddTask(ShowTime, gameObject, delegate
 		{
-			Text = string.Empty;
+			Text = Label.text = string.Empty;
 		});
 	}
 }

@@ -224,12 +224,13 @@ public class AlbumTests : SceneTest
         Tap(window.gameObject);
         Assert.Equal("CardChooseWindow", MainMenuManager.Instance.TopMenuName);
 
-        // A slow swipe between the cards by one card to the left centres the next card.
-        Vector2 between = (Screen(window.CardSet.GetCellElement(1, 0).gameObject) + Screen(window.CardSet.GetCellElement(2, 0).gameObject)) / 2;
-        Vector2 cell = Screen(window.CardSet.GetCellElement(2, 0).gameObject) - Screen(window.CardSet.GetCellElement(1, 0).gameObject);
-        Input.Drag(between, between - cell, 60);
+        // A slow swipe from a card by one card to the left centres the next card and opens no zoom.
+        Vector2 from = Screen(window.CardSet.GetCellElement(1, 0).gameObject);
+        Vector2 cell = Screen(window.CardSet.GetCellElement(2, 0).gameObject) - from;
+        Input.Drag(from, from - cell, 60);
         while (Input.HasQueuedInput) Engine.Frame();
         Engine.Frames(20);
+        Assert.Equal("CardChooseWindow", MainMenuManager.Instance.TopMenuName);
         Tap(window.OkButton.gameObject);
         Engine.Frames(20);
         Assert.Equal(new[] { cards[2] }, picked);
