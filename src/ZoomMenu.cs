@@ -92,8 +92,8 @@ public class ZoomMenu : MenuEventCallback
 		CardObject.Initialize(Card);
 		CardObject.transform.parent = transform;
 		CardObject.gameObject.layer = LayerMask.NameToLayer("Menu");
-		PositionHelper.AdjustSizePerserveAspect(CardObject.gameObject, MenuCamera, Axis.X, 0.4f, Axis.X, Axis.Y);
-		PositionHelper.AdjustElement(CardObject.gameObject, PositionHelper.Top, MenuCamera, new Vector3(0.5f, 0.9f, 0f), Axis.X, Axis.Y);
+		PositionHelper.AdjustSizePerserveAspect(CardObject.gameObject, MenuCamera, Axis.X, 0.28f, Axis.X, Axis.Y);
+		PositionHelper.AdjustElement(CardObject.gameObject, PositionHelper.Top, MenuCamera, new Vector3(0.5f, 0.92f, 0f), Axis.X, Axis.Y);
 		List<Skill> skills = CardRenderer.GetSkillsToShow(Card);
 		for (int i = 0; i < Skills.Length; i++)
 		{
