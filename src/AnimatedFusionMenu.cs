@@ -217,7 +217,13 @@ public class AnimatedFusionMenu : CardAlbumPart
 		else if (element == SpeedupButton && IsRunning)
 		{
 			int cost = BalanceInterface.GetCurrentBalance().GetFusionSpeedupCost(SmartfoxScheduler.Instance.GetTask(taskName).TimeToNextRun);
-			PurchaseFlow.Start(PurchaseType.FusionSpeedup, null, PurchaseCurrency.Diamonds, cost, FinishFusion);
+			PurchaseFlow.Start(PurchaseType.FusionSpeedup, null, PurchaseCurrency.Diamonds, cost, delegate()
+			{
+				// The fusion ends now: its notice and phone reminder are not due any more.
+				NotificationManager.Instance.CancelNotification(notificationTaskID);
+				PushNotificationManager.Instance.CancelScheduledNotification(pushKey, pushValue);
+				FinishFusion();
+			});
 		}
 	}
 

@@ -308,22 +308,33 @@ public class AlbumTests : SceneTest
         Assert.Empty(Engine.Exceptions);
     }
 
+    /// <summary>Puts a hero with free skill slots and copies of a mercenary whose skill fits one in the album, opens the fusion and drags both into their slots.</summary>
+    private static AnimatedFusionMenu PrepareFusion(User user, int copies, out CardData hero, out CardData mercenary)
+    {
+        hero = CardsInterface.GetAllCards().Values.First(c => c.Type == CardType.Hero && c.FreeSkillSlots.Count > 0).Clone();
+        user.AddCardToAlbum(hero);
+        CardData free = hero;
+        CardData kind = CardsInterface.GetAllCards().Values.First(c => c.Type == CardType.Mercenary && free.FreeSkillSlots.Contains(c.Skills[0].Activation));
+        for (int i = 0; i < copies; i++) user.AddCardToAlbum(kind.Clone());
+        mercenary = user.CardsAlbum.First(c => c.Id == kind.Id);
+        OpenForge();
+        CardMenuHelper.CardAlbum.GetSubmenu("CardFusionMenu").Enter();
+        Engine.Frames(2);
+        AnimatedFusionMenu fusion = Object.FindObjectOfType<AnimatedFusionMenu>();
+        foreach (CardData card in new[] { hero, mercenary })
+        {
+            Card shown = fusion.Gallery.GetCurrentlyCreatedElements().Cast<CardAlbumElement>().Select(e => e.cardGraphic).First(c => c.Data.Id == card.Id);
+            Drag(shown.gameObject, (card == hero ? fusion.HeroSlot : fusion.MercenarySlot).gameObject);
+        }
+        return fusion;
+    }
+
     [Fact]
     public void AFusionGivesTheHeroTheMercenarysSkillAfterItsTimeAndIsSaved()
     {
         Balance balance = BalanceInterface.GetCurrentBalance();
         User user = StartGame(0, 5000);
-        CardData hero = CardsInterface.GetAllCards().Values.First(c => c.Type == CardType.Hero && c.FreeSkillSlots.Count > 0).Clone();
-        user.AddCardToAlbum(hero);
-        CardData kind = CardsInterface.GetAllCards().Values.First(c => c.Type == CardType.Mercenary && hero.FreeSkillSlots.Contains(c.Skills[0].Activation));
-        for (int i = 0; i < balance.GetRequiredCardsForFusion(user); i++) user.AddCardToAlbum(kind.Clone());
-        CardData mercenary = user.CardsAlbum.First(c => c.Id == kind.Id);
-        OpenForge();
-        CardMenuHelper.CardAlbum.GetSubmenu("CardFusionMenu").Enter();
-        Engine.Frames(2);
-        AnimatedFusionMenu fusion = Object.FindObjectOfType<AnimatedFusionMenu>();
-        Drag(fusion.Gallery.GetCurrentlyCreatedElements().Cast<CardAlbumElement>().Select(e => e.cardGraphic).First(c => c.Data.Id == hero.Id).gameObject, fusion.HeroSlot.gameObject);
-        Drag(fusion.Gallery.GetCurrentlyCreatedElements().Cast<CardAlbumElement>().Select(e => e.cardGraphic).First(c => c.Data.Id == mercenary.Id).gameObject, fusion.MercenarySlot.gameObject);
+        AnimatedFusionMenu fusion = PrepareFusion(user, balance.GetRequiredCardsForFusion(user), out CardData hero, out CardData mercenary);
         Skill skill = mercenary.Skills[0];
         Assert.Equal(skill.Name, fusion.SkillButton.GetComponentInChildren<TextMesh>().text);
 
@@ -339,7 +350,7 @@ public class AlbumTests : SceneTest
         int cost = balance.GetFusionCost(user, skill);
         float time = balance.GetFusionTime(user, skill);
         Tap(fusion.Button.gameObject);
-        Engine.Frames(5);
+        Engine.Frames(10);
         Assert.Equal(5000 - cost, user.Gold);
         Assert.DoesNotContain(hero, user.CardsAlbum);
         Assert.DoesNotContain(user.CardsAlbum, c => c.Id == mercenary.Id);
@@ -354,6 +365,35 @@ public class AlbumTests : SceneTest
         User read = ReadProfileAgain();
         Assert.Equal(new object[] { 5000 - cost, 1, 1 }, new object[] { read.Gold, read.FusionLevel, read.CardsAlbum.Count });
         Assert.Equal(fused.Skills.Select(s => s.Id), read.CardsAlbum[0].Skills.Select(s => s.Id));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AFusionWithTooFewCopiesIsRefusedAndASpeedUpForDiamondsEndsItAtOnce()
+    {
+        Balance balance = BalanceInterface.GetCurrentBalance();
+        User user = StartGame(0, 5000);
+        user.Level = CardMenuHelper.GetLevelRequiredForMenu("CardFusionMenu");
+        int required = balance.GetRequiredCardsForFusion(user);
+        AnimatedFusionMenu fusion = PrepareFusion(user, required - 1, out CardData hero, out CardData mercenary);
+        Tap(fusion.Button.gameObject);
+        Engine.Frames(10);
+        DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Assert.Contains(required.ToString(), dialog.Message.Text);
+        Assert.Equal(5000, user.Gold);
+        Tap(dialog.Buttons[0].gameObject);
+
+        user.AddCardToAlbum(mercenary.Clone());
+        Tap(fusion.Button.gameObject);
+        Engine.Frames(10);
+        Assert.NotNull(user.FusionCardOut);
+        int diamonds = user.Shards;
+        int speedup = balance.GetFusionSpeedupCost(SmartfoxScheduler.Instance.GetTask(AnimatedFusionMenu.taskName).TimeToNextRun);
+        Tap(fusion.SpeedupButton.gameObject);
+        Engine.Frames(10);
+        Assert.Equal(diamonds - speedup, user.Shards);
+        Assert.Null(user.FusionCardOut);
+        Assert.Equal(2, user.CardsAlbum.Single(c => c.Id == hero.Id).Skills.Count);
         Assert.Empty(Engine.Exceptions);
     }
 }
