@@ -123,6 +123,11 @@ public class AnimatedFusionMenu : CardAlbumPart
 		return CardMenuHelper.CardAlbum.GetSubmenu("CardFusionMenu", false);
 	}
 
+	public override int TabTextId
+	{
+		get { return 829; }
+	}
+
 	public override CardAlbumPart.GalleryListener GetGalleryListener()
 	{
 		return listener;
@@ -314,11 +319,15 @@ public class AnimatedFusionMenu : CardAlbumPart
 	/// <summary>Ends the fusion at the end of its time, with the fusion notice and its phone reminder.</summary>
 	private static void Schedule(float seconds)
 	{
-		DateTime end = SmartfoxScheduler.Instance.GetSynchronizedTime().AddSeconds(seconds);
-		SmartfoxScheduler.Instance.AddTask(taskName, end, FinishFusion);
-		Notification notice = new Notification(NotificationType.Fusion, LanguageManager.Instance.Text[Sheet.Events, 1], 3f);
-		notice.DisplayTime = end;
-		NotificationManager.Instance.HandleNotification(notice);
+		// The end is read on the server's clock, once it is known.
+		SmartfoxScheduler.Instance.OnSynchronize(delegate()
+		{
+			DateTime end = SmartfoxScheduler.Instance.GetSynchronizedTime().AddSeconds(seconds);
+			SmartfoxScheduler.Instance.AddTask(taskName, end, FinishFusion);
+			Notification notice = new Notification(NotificationType.Fusion, LanguageManager.Instance.Text[Sheet.Events, 1], 3f);
+			notice.DisplayTime = end;
+			NotificationManager.Instance.HandleNotification(notice);
+		});
 	}
 
 	/// <summary>The hero holds the new skill and goes back to the album; the fusion level rises and the profile is saved.</summary>

@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The card album (the menu CardMenuHelper.CardAlbum): a gallery of the player's cards, its filters and the avatar,
-/// shared by the album's parts (its submenus, such as ForgeMenu and CardFusionMenu). Entering a submenu makes its
-/// part current: the part gets the menu's hooks and events, and the gallery shows its cards.
+/// shared by the album's parts (its submenus, such as ForgeMenu and CardFusionMenu). Entering a submenu (a tap on the
+/// part's tab) makes its part current: the part gets the menu's hooks and events, and the gallery shows its cards.
 /// </summary>
 public class CardAlbumMenu : MenuEventCallback
 {
@@ -18,6 +18,9 @@ public class CardAlbumMenu : MenuEventCallback
 	public AvatarPart Avatar;
 
 	private CardAlbumPart current;
+
+	/// <summary>A tab for each part: a tap enters the part's submenu.</summary>
+	private readonly System.Collections.Generic.Dictionary<RectangleButton, CardAlbumPart> tabs = new System.Collections.Generic.Dictionary<RectangleButton, CardAlbumPart>();
 
 	public TouchMenuManager MenuManager
 	{
@@ -37,6 +40,7 @@ public class CardAlbumMenu : MenuEventCallback
 		foreach (CardAlbumPart part in Parts)
 		{
 			part.Initialize();
+			tabs.Add(RectangleButton.Create(transform, ProcedurallyColoredButton.ColorSet.Green, RectangleButton.Size.M), part);
 		}
 		// The decraft of the album's cards (DecraftMenu.ShowDecraftMenu) opens over the album.
 		if (DecraftMenu.Instance == null)
@@ -52,6 +56,13 @@ public class CardAlbumMenu : MenuEventCallback
 		{
 			part.FitToResolution();
 		}
+		int index = 0;
+		foreach (RectangleButton tab in tabs.Keys)
+		{
+			index++;
+			PositionHelper.AdjustElement(tab.gameObject, PositionHelper.Center, MenuCamera, new Vector3(index / (tabs.Count + 1f), 0.96f, 0f), Axis.X, Axis.Y);
+			tab.transform.localPosition = tab.transform.localPosition.getWithZ(-0.5f);
+		}
 	}
 
 	public override void AfterTranslation(Language language, bool firstTime)
@@ -59,6 +70,10 @@ public class CardAlbumMenu : MenuEventCallback
 		foreach (CardAlbumPart part in Parts)
 		{
 			part.AfterTranslation(language, firstTime);
+		}
+		foreach (System.Collections.Generic.KeyValuePair<RectangleButton, CardAlbumPart> tab in tabs)
+		{
+			tab.Key.SetText(LanguageManager.Instance.Text[Sheet.Interface, tab.Value.TabTextId]);
 		}
 	}
 
@@ -84,6 +99,12 @@ public class CardAlbumMenu : MenuEventCallback
 
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
 	{
+		RectangleButton tab = element as RectangleButton;
+		if (tab != null && tabs.ContainsKey(tab) && evt.Type == MenuEventType.Special && evt.SpecialValue == (int)DragonButton.Action.ButtonUp)
+		{
+			tabs[tab].GetComponent<SubmenuEntry>().Enter();
+			return;
+		}
 		if (current != null)
 		{
 			current.OnMenuEvent(element, evt);

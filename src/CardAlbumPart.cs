@@ -67,6 +67,12 @@ public class CardAlbumPart : MonoBehaviour
 	{
 	}
 
+	/// <summary>The text of the album's tab that enters the part (Sheet.Interface).</summary>
+	public virtual int TabTextId
+	{
+		get { return 0; }
+	}
+
 	public virtual void FitToResolution()
 	{
 	}

@@ -415,6 +415,11 @@ public class ForgeMenu : CardAlbumPart
 		return CardMenuHelper.CardAlbum.GetSubmenu("ForgeMenu", false);
 	}
 
+	public override int TabTextId
+	{
+		get { return 828; }
+	}
+
 	public override void SwitchHelp()
 	{
 		HelpEntry[] help = new HelpEntry[]
