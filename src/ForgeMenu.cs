@@ -540,6 +540,8 @@ public class ForgeMenu : CardAlbumPart
 				if (slot == MeltSlot) { slot.CardBehavior.BlockMoving = true; }
 				slot.CardBehavior.AttachDelegates(OnCardPress, OnCardClick, OnCardPickup, OnCardMove, OnCardRelease);
 			});
+			// The gallery shows the copies left of the card's kind.
+			ResetGalleryImmediately();
 			
 		}
 		else
@@ -677,8 +679,8 @@ public class ForgeMenu : CardAlbumPart
 		Hashtable analytics = new Hashtable();
         CardFacture facture = UserInterface.CurrentUser.CardToForge.Facture;
         analytics.Add("CARD_FACTURE", facture);
-        // Input stays blocked through the purchase; only the second delegate unblocks it, while
-        // the success path leaves for the result menu.
+        // Input stays blocked through the purchase; the second delegate unblocks it, and the
+        // success path unblocks it as it leaves for the result menu.
         MenuManager.BlockInput = true;
 		PurchaseFlow.Start(PurchaseType.Forge, null, PurchaseCurrency.Bars, forgePrice, analytics, delegate()
 		{
@@ -687,6 +689,7 @@ public class ForgeMenu : CardAlbumPart
 			// this page is opened again before claiming.
 			UserInterface.CurrentUser.ForgeCardToClaim = CardAlbumHelper.ForgeCard(UserInterface.CurrentUser.CardToForge, UserInterface.CurrentUser);
 			UserInterface.CurrentUser.CardToForge = null;
+			ForgeSlot.DestroyImmediately();
 			KinesisWrapper.post(ForgeMessageHelperForKinesis.prepareMessageForForge(UserInterface.CurrentUser.ForgeCardToClaim, forgePrice));
 			Loading.Instance.Show(lockObj, 3);
 			PlayerInfoSynchronizer.Synchronize(delegate()
@@ -704,6 +707,7 @@ public class ForgeMenu : CardAlbumPart
 					}
 				}
 				ForgeResultMenu.SetFinalCardId(UserInterface.CurrentUser.ForgeCardToClaim.Id);
+				MenuManager.BlockInput = false;
 				CardMenuHelper.ChangeMenuWithFade("ForgeResult", null, null, true);
 			}, null);
 		}, delegate()

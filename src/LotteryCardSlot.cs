@@ -36,7 +36,15 @@ public class LotteryCardSlot : MonoBehaviour
 		PutCardToThisSlotImmediately(card);
 		Vector3 to = card.transform.position;
 		card.transform.position = from;
-		TransformManagerHelper.AnimateFloat(0f, 1f, PutTime, (float t) => { card.transform.position = Vector3.Lerp(from, to, t); }, onPut);
+		TransformManagerHelper.AnimateFloat(0f, 1f, PutTime, (float t) => { card.transform.position = Vector3.Lerp(from, to, t); }, delegate()
+		{
+			// Sorted again where the card has come to rest (the menu may have sorted while it moved).
+			PutCardToThisSlotImmediately(card);
+			if (onPut != null)
+			{
+				onPut();
+			}
+		});
 	}
 
 	public void PutCardToThisSlotImmediately(Card card)
