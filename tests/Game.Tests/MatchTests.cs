@@ -361,6 +361,37 @@ public class MatchTests : SceneTest
 	}
 
 	[Fact]
+	public void ANewPlayerPlaysTheBookToTheCityWhoseBuildingsOpenAndLeadBack()
+	{
+		Server.Start();
+		BuildConfig.ReadFromFile();
+		StartScene.Create();
+		Engine.Frames(230);
+		Input.Drag(new Vector2(512, 5), new Vector2(512, 575), 10);
+		Engine.Frames(300);
+		// As a player would: the first two hand cards onto the first two table slots, then the end of the round.
+		float[] taps = { 166, 138, 282, 307, 358, 138, 512, 307, 934, 138 };
+		for (int i = 0; i < 300 && MainMenuManager.Instance.TopMenuName != "MainMenu"; i++)
+		{
+			for (int t = 0; t < taps.Length; t += 2)
+			{
+				Input.Tap(taps[t], taps[t + 1]);
+				Engine.Frames(10);
+			}
+		}
+
+		Assert.Equal("MainMenu", MainMenuManager.Instance.TopMenuName);
+		Assert.True(UserInterface.CurrentUser.FUF_Status.IsFinished);
+		CityMenu city = Object.FindObjectOfType<CityMenu>();
+		Assert.Same(city.Avatar, AvatarPart.MainAvatar);
+		Tap(city.ArmoryButton.gameObject);
+		Assert.Equal("MarketplaceMenu", MainMenuManager.Instance.TopMenuName);
+		Tap(Object.FindObjectOfType<MarketplaceMenu>().Header.BackButton.gameObject);
+		Assert.Equal("MainMenu", MainMenuManager.Instance.TopMenuName);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void TheFirstTutorialMissionIsPlayedByTapsAgainstTheComputerToItsResult()
 	{
 		StartLoggedIn();
@@ -377,12 +408,19 @@ public class MatchTests : SceneTest
 				PlayByTaps(game);
 		}
 		Engine.Frames(5);
+		Assert.Contains(GameGui.Instance.YourTurnMessage.Text.text, new[] { "Victory", "Draw", "Defeat" });
 
 		Assert.Empty(Engine.Exceptions);
 		Assert.True(game.IsFinished);
 		Assert.NotEqual(GameResult.NotSpecified, game.Data.Result);
 		Assert.True(puts > 0);
-		Assert.False(MainMenuManager.Instance.Menus[GameGui.MenuName].IsActive);
+		// The result stays until a tap; then the book's next mission (or the lost one again) starts, and after the last
+		// one the city follows.
+		Tap(GameGui.Instance.EndTurnButton.gameObject);
+		if (UserInterface.CurrentUser.FUF_Status.NextMission >= BalanceInterface.GetCurrentBalance().FUFMissionCount)
+			Assert.True(MainMenuManager.Instance.TopMenuName == "MainMenu" && UserInterface.CurrentUser.FUF_Status.IsFinished);
+		else
+			Assert.NotSame(game, GameScene.Instance.Game);
 	}
 
 	private class PutCounter : GameComponent
