@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The card album (the menu CardMenuHelper.CardAlbum): a gallery of the player's cards, its filters and the avatar,
-/// shared by the album's parts (its submenus, such as ForgeMenu and CardFusionMenu). Entering a submenu makes its
-/// part current: the part gets the menu's hooks and events, and the gallery shows its cards.
+/// shared by the album's parts (its submenus, such as ForgeMenu and CardFusionMenu). Entering a submenu (a tap on the
+/// part's tab) makes its part current: the part gets the menu's hooks and events, and the gallery shows its cards.
 /// </summary>
 public class CardAlbumMenu : MenuEventCallback
 {
@@ -21,6 +21,9 @@ public class CardAlbumMenu : MenuEventCallback
 	public MenuHeader Header;
 
 	private CardAlbumPart current;
+
+	/// <summary>A tab for each part: a tap enters the part's submenu.</summary>
+	private readonly System.Collections.Generic.Dictionary<RectangleButton, CardAlbumPart> tabs = new System.Collections.Generic.Dictionary<RectangleButton, CardAlbumPart>();
 
 	public TouchMenuManager MenuManager
 	{
@@ -46,6 +49,7 @@ public class CardAlbumMenu : MenuEventCallback
 		foreach (CardAlbumPart part in Parts)
 		{
 			part.Initialize();
+			tabs.Add(RectangleButton.Create(transform, ProcedurallyColoredButton.ColorSet.Green, RectangleButton.Size.M), part);
 		}
 		// The decraft of the album's cards (DecraftMenu.ShowDecraftMenu) opens over the album.
 		if (DecraftMenu.Instance == null)
@@ -64,6 +68,13 @@ public class CardAlbumMenu : MenuEventCallback
 		{
 			part.FitToResolution();
 		}
+		int index = 0;
+		foreach (RectangleButton tab in tabs.Keys)
+		{
+			index++;
+			PositionHelper.AdjustElement(tab.gameObject, PositionHelper.Center, MenuCamera, new Vector3(index / (tabs.Count + 1f), 0.96f, 0f), Axis.X, Axis.Y);
+			tab.transform.localPosition = tab.transform.localPosition.getWithZ(-0.5f);
+		}
 	}
 
 	public override void AfterTranslation(Language language, bool firstTime)
@@ -71,6 +82,10 @@ public class CardAlbumMenu : MenuEventCallback
 		foreach (CardAlbumPart part in Parts)
 		{
 			part.AfterTranslation(language, firstTime);
+		}
+		foreach (System.Collections.Generic.KeyValuePair<RectangleButton, CardAlbumPart> tab in tabs)
+		{
+			tab.Key.SetText(LanguageManager.Instance.Text[Sheet.Interface, tab.Value.TabTextId]);
 		}
 	}
 
@@ -96,6 +111,12 @@ public class CardAlbumMenu : MenuEventCallback
 
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
 	{
+		RectangleButton tab = element as RectangleButton;
+		if (tab != null && tabs.ContainsKey(tab) && evt.Type == MenuEventType.Special && evt.SpecialValue == (int)DragonButton.Action.ButtonUp)
+		{
+			tabs[tab].GetComponent<SubmenuEntry>().Enter();
+			return;
+		}
 		if (element == Header.BackButton && evt.Type == MenuEventType.Special && evt.SpecialValue == (int)DragonButton.Action.ButtonUp)
 		{
 			CardMenuHelper.MainMenu.Enter();
@@ -124,6 +145,25 @@ public class CardAlbumMenu : MenuEventCallback
 	public void ZoomCard(Card card, string title)
 	{
 		ZoomMenu.Instance.StartZoom(title, new CardData[] { card.Data }, 0, CardSpecialAction.None);
+	}
+
+	/// <summary>The end of a decraft from the zoom: the profile is saved and the part shows the album anew.</summary>
+	public void OnDecraftFinished(bool defused, CardData beforeDefusion, CardData afterDefusion)
+	{
+		if (!defused)
+		{
+			return;
+		}
+		object lockObj = new object();
+		Loading.Instance.Show(lockObj, 3);
+		PlayerInfoSynchronizer.Synchronize(delegate()
+		{
+			if (current != null)
+			{
+				current.ResetGalleryImmediately();
+			}
+			Loading.Instance.Hide(lockObj);
+		});
 	}
 
 	/// <summary>Puts a dragged card back into its gallery cell; a card whose cell is gone goes back to CardManager.</summary>

@@ -43,6 +43,13 @@ public class AlbumTests : SceneTest
         return user;
     }
 
+    private static User ReadProfileAgain()
+    {
+        PlayerInfoSynchronizer.RetrievePlayerInfoFromSmartfoxSDK(delegate() { });
+        Engine.Frames(5);
+        return UserInterface.CurrentUser;
+    }
+
     private static ForgeMenu OpenForge()
     {
         CardMenuHelper.ChangeMenuWithFade("CardAlbum");
@@ -152,32 +159,38 @@ public class AlbumTests : SceneTest
         Engine.Frames(5);
     }
 
-    /// <summary>A copy of a card with one skill of its own and, added, the skill of another card.</summary>
+    /// <summary>A copy of a hero with one skill of its own and, added, the skill of another card.</summary>
     private static CardData CardWithAnAddedSkill(User user)
     {
         CardData[] withSkill = CardsInterface.GetAllCards().Values.Where(c => c.Skills.Count == 1).ToArray();
-        CardData card = withSkill[0].Clone();
+        CardData card = withSkill.First(c => c.Type == CardType.Hero).Clone();
         card.Skills.Add(withSkill.First(c => c.Skills[0].Id != card.Skills[0].Id).Skills[0].Clone());
         user.AddCardToAlbum(card);
         return card;
     }
 
     [Fact]
-    public void ADecraftRemovesTheMarkedSkillAndChargesItsGold()
+    public void ADecraftFromTheZoomRemovesTheAddedSkillChargesItsGoldAndIsSaved()
     {
         User user = StartGame(0, 1000);
         CardData card = CardWithAnAddedSkill(user);
-        CardData before = null, after = null;
-        DecraftSkillWrapper own = ShowDecraft(card, (defused, b, a) => { before = b; after = a; });
+        ForgeMenu forge = OpenForge();
+        Tap(GalleryCard(forge, card.Id).gameObject);
+        Engine.Frames(5);
+        Assert.Equal("ZoomMenu", MainMenuManager.Instance.TopMenuName);
+        Assert.Same(card, ZoomMenu.Instance.Card);
+        Tap(ZoomMenu.Instance.DecraftButton.gameObject);
+        Engine.Frames(30);
         Assert.Equal("DecraftMenu", MainMenuManager.Instance.TopMenuName);
-        Assert.Equal(DecraftSkillWrapper.State.Choosen, own.CurrentState);
-        Assert.Equal(DecraftSkillWrapper.State.Blocked, DecraftMenu.Instance.SkillWrappers[1].CurrentState);
+        DecraftSkillWrapper added = DecraftMenu.Instance.SkillWrappers[1];
+        Assert.Equal(DecraftSkillWrapper.State.Blocked, DecraftMenu.Instance.SkillWrappers[0].CurrentState);
+        Assert.Equal(DecraftSkillWrapper.State.Choosen, added.CurrentState);
 
-        DragVertically(own.SkillObject.Icon.gameObject, -100);
-        Assert.Equal(DecraftSkillWrapper.State.Normal, own.CurrentState);
+        DragVertically(added.SkillObject.Icon.gameObject, -100);
+        Assert.Equal(DecraftSkillWrapper.State.Normal, added.CurrentState);
         Assert.Equal(ButtonState.Nonactive, DecraftMenu.Instance.DecraftButton.state);
-        DragVertically(own.SkillObject.Icon.gameObject, 100);
-        Assert.Equal(DecraftSkillWrapper.State.Choosen, own.CurrentState);
+        DragVertically(added.SkillObject.Icon.gameObject, 100);
+        Assert.Equal(DecraftSkillWrapper.State.Choosen, added.CurrentState);
 
         Tap(DecraftMenu.Instance.DecraftButton.gameObject);
         PurchaseDialog dialog = (PurchaseDialog)MainMenuManager.Instance.dialogs[(int)DialogMenuManager.Type.DEFUSION];
@@ -185,10 +198,15 @@ public class AlbumTests : SceneTest
         Engine.Frames(30);
 
         Assert.Equal(1000 - BalanceInterface.GetCurrentBalance().DefusionCostOneSkill, user.Gold);
-        Assert.Same(card, before);
-        Assert.Equal(new[] { card.Skills[1].Id }, after.Skills.Select(s => s.Id));
-        Assert.Contains(after, user.CardsAlbum);
+        CardData after = user.CardsAlbum.Single(c => c.Id == card.Id);
+        Assert.Equal(new[] { card.Skills[0].Id }, after.Skills.Select(s => s.Id));
         Assert.DoesNotContain(card, user.CardsAlbum);
+        Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
+
+        // The profile read again from the server has the gold paid and the card without its added skill.
+        User read = ReadProfileAgain();
+        Assert.Equal(user.Gold, read.Gold);
+        Assert.Equal(new[] { card.Skills[0].Id }, read.CardsAlbum.Single(c => c.Id == card.Id).Skills.Select(s => s.Id));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -208,12 +226,13 @@ public class AlbumTests : SceneTest
         Tap(window.gameObject);
         Assert.Equal("CardChooseWindow", MainMenuManager.Instance.TopMenuName);
 
-        // A slow swipe between the cards by one card to the left centres the next card.
-        Vector2 between = (Screen(window.CardSet.GetCellElement(1, 0).gameObject) + Screen(window.CardSet.GetCellElement(2, 0).gameObject)) / 2;
-        Vector2 cell = Screen(window.CardSet.GetCellElement(2, 0).gameObject) - Screen(window.CardSet.GetCellElement(1, 0).gameObject);
-        Input.Drag(between, between - cell, 60);
+        // A slow swipe from a card by one card to the left centres the next card and opens no zoom.
+        Vector2 from = Screen(window.CardSet.GetCellElement(1, 0).gameObject);
+        Vector2 cell = Screen(window.CardSet.GetCellElement(2, 0).gameObject) - from;
+        Input.Drag(from, from - cell, 60);
         while (Input.HasQueuedInput) Engine.Frame();
         Engine.Frames(20);
+        Assert.Equal("CardChooseWindow", MainMenuManager.Instance.TopMenuName);
         Tap(window.OkButton.gameObject);
         Engine.Frames(20);
         Assert.Equal(new[] { cards[2] }, picked);
@@ -288,6 +307,95 @@ public class AlbumTests : SceneTest
         Assert.Equal(LanguageManager.Instance.Text[Sheet.Currency, 41], refusal.Message.Text);
         Tap(refusal.Buttons[0].gameObject);
         Assert.Equal("DecraftMenu", MainMenuManager.Instance.TopMenuName);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Puts a hero with free skill slots and copies of a mercenary whose skill fits one in the album, opens the fusion and drags both into their slots.</summary>
+    private static AnimatedFusionMenu PrepareFusion(User user, int copies, out CardData hero, out CardData mercenary)
+    {
+        hero = CardsInterface.GetAllCards().Values.First(c => c.Type == CardType.Hero && c.FreeSkillSlots.Count > 0).Clone();
+        user.AddCardToAlbum(hero);
+        CardData free = hero;
+        CardData kind = CardsInterface.GetAllCards().Values.First(c => c.Type == CardType.Mercenary && free.FreeSkillSlots.Contains(c.Skills[0].Activation));
+        for (int i = 0; i < copies; i++) user.AddCardToAlbum(kind.Clone());
+        mercenary = user.CardsAlbum.First(c => c.Id == kind.Id);
+        OpenForge();
+        CardMenuHelper.CardAlbum.GetSubmenu("CardFusionMenu").Enter();
+        Engine.Frames(2);
+        AnimatedFusionMenu fusion = Object.FindObjectOfType<AnimatedFusionMenu>();
+        foreach (CardData card in new[] { hero, mercenary })
+        {
+            Card shown = fusion.Gallery.GetCurrentlyCreatedElements().Cast<CardAlbumElement>().Select(e => e.cardGraphic).First(c => c.Data.Id == card.Id);
+            Drag(shown.gameObject, (card == hero ? fusion.HeroSlot : fusion.MercenarySlot).gameObject);
+        }
+        return fusion;
+    }
+
+    [Fact]
+    public void AFusionGivesTheHeroTheMercenarysSkillAfterItsTimeAndIsSaved()
+    {
+        Balance balance = BalanceInterface.GetCurrentBalance();
+        User user = StartGame(0, 5000);
+        AnimatedFusionMenu fusion = PrepareFusion(user, balance.GetRequiredCardsForFusion(user), out CardData hero, out CardData mercenary);
+        Skill skill = mercenary.Skills[0];
+        Assert.Equal(skill.Name, fusion.SkillButton.GetComponentInChildren<TextMesh>().text);
+
+        // Below the fusion's level, the player is told the level it needs.
+        Tap(fusion.Button.gameObject);
+        Engine.Frames(10);
+        DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Assert.True(dialog.IsActive);
+        Assert.Contains(balance.GetMinLevelForFusion(1).ToString(), dialog.Message.Text);
+        Tap(dialog.Buttons[0].gameObject);
+
+        user.Level = CardMenuHelper.GetLevelRequiredForMenu("CardFusionMenu");
+        int cost = balance.GetFusionCost(user, skill);
+        float time = balance.GetFusionTime(user, skill);
+        Tap(fusion.Button.gameObject);
+        Engine.Frames(10);
+        Assert.Equal(5000 - cost, user.Gold);
+        Assert.DoesNotContain(hero, user.CardsAlbum);
+        Assert.DoesNotContain(user.CardsAlbum, c => c.Id == mercenary.Id);
+        Assert.True(fusion.SpeedupButton.gameObject.activeSelf);
+
+        Engine.Frames(Mathf.CeilToInt(time * 30) + 90);
+        Assert.Null(user.FusionCardOut);
+        CardData fused = user.CardsAlbum.Single(c => c.Id == hero.Id);
+        Assert.Equal(hero.Skills.Select(s => s.Id).Concat(new[] { skill.Id }), fused.Skills.Select(s => s.Id));
+        Assert.Equal(1, user.FusionLevel);
+
+        User read = ReadProfileAgain();
+        Assert.Equal(new object[] { 5000 - cost, 1, 1 }, new object[] { read.Gold, read.FusionLevel, read.CardsAlbum.Count });
+        Assert.Equal(fused.Skills.Select(s => s.Id), read.CardsAlbum[0].Skills.Select(s => s.Id));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AFusionWithTooFewCopiesIsRefusedAndASpeedUpForDiamondsEndsItAtOnce()
+    {
+        Balance balance = BalanceInterface.GetCurrentBalance();
+        User user = StartGame(0, 5000);
+        user.Level = CardMenuHelper.GetLevelRequiredForMenu("CardFusionMenu");
+        int required = balance.GetRequiredCardsForFusion(user);
+        AnimatedFusionMenu fusion = PrepareFusion(user, required - 1, out CardData hero, out CardData mercenary);
+        Tap(fusion.Button.gameObject);
+        Engine.Frames(10);
+        DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Assert.Contains(required.ToString(), dialog.Message.Text);
+        Assert.Equal(5000, user.Gold);
+        Tap(dialog.Buttons[0].gameObject);
+
+        user.AddCardToAlbum(mercenary.Clone());
+        Tap(fusion.Button.gameObject);
+        Engine.Frames(10);
+        Assert.NotNull(user.FusionCardOut);
+        int diamonds = user.Shards;
+        int speedup = balance.GetFusionSpeedupCost(SmartfoxScheduler.Instance.GetTask(AnimatedFusionMenu.taskName).TimeToNextRun);
+        Tap(fusion.SpeedupButton.gameObject);
+        Engine.Frames(10);
+        Assert.Equal(diamonds - speedup, user.Shards);
+        Assert.Null(user.FusionCardOut);
+        Assert.Equal(2, user.CardsAlbum.Single(c => c.Id == hero.Id).Skills.Count);
         Assert.Empty(Engine.Exceptions);
     }
 }
