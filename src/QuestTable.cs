@@ -24,7 +24,8 @@ public class QuestTable : DynamicTable
 	/// <summary>The list's visible width and height.</summary>
 	public Vector2 GetVisibleArea()
 	{
-		return new Vector2(VisiblePartWidth, VisiblePartHeight);
+		Vector3 screen = PositionHelper.GetSize(MenuCamera);
+		return new Vector2(screen.x, VisibleHeight * screen.y);
 	}
 
 	/// <summary>Shows a row for each of the quests that the list takes (CanQuestBeAddedToTable).</summary>

@@ -5,9 +5,13 @@ using UnityEngine;
 /// The tavern's MenuEventCallback: it sets each tab's ParentMenu to the submenu above it, initializes and fits every
 /// tab, and hands the rest to the tabs of the submenu shown: loading and unloading (also when another submenu is
 /// entered while the tavern is open, which then gets SwitchTo), the menu's events and a change of language.
+/// One tab of a submenu shows at a time, the first at the start; a tap on a button of Tabs, named after a tab and
+/// labelled with its GetName, shows that tab in its submenu.
 /// </summary>
 public class TavernMenuEvents : MenuEventCallback
 {
+	public Transform Tabs;
+
 	private TavernSubmenuTab[] tabs;
 	private List<TavernSubmenuTab> shownTabs = new List<TavernSubmenuTab>();
 
@@ -18,6 +22,20 @@ public class TavernMenuEvents : MenuEventCallback
 		{
 			tab.ParentMenu = tab.GetComponentInParent<SubmenuEntry>();
 			tab.Initialize();
+			tab.gameObject.SetActive(System.Array.Find(tabs, other => other.ParentMenu == tab.ParentMenu) == tab);
+		}
+	}
+
+	/// <summary>Enters the tab's submenu and shows the tab in place of the submenu's other tabs.</summary>
+	public void ShowTab(TavernSubmenuTab tab)
+	{
+		tab.ParentMenu.Enter();
+		foreach (TavernSubmenuTab other in tabs)
+		{
+			if (other.ParentMenu == tab.ParentMenu)
+			{
+				other.gameObject.SetActive(other == tab);
+			}
 		}
 	}
 
@@ -32,6 +50,10 @@ public class TavernMenuEvents : MenuEventCallback
 	/// <summary>The shown tabs retranslate after a change of language; the first translation comes before they are loaded.</summary>
 	public override void AfterTranslation(Language language, bool firstTime)
 	{
+		foreach (Transform button in Tabs)
+		{
+			button.GetComponentInChildren<TextMeshWrapper>().Text = System.Array.Find(tabs, tab => tab.name == button.name).GetName();
+		}
 		if (!firstTime)
 		{
 			shownTabs.ForEach(tab => tab.AfterTranslation());
@@ -69,6 +91,11 @@ public class TavernMenuEvents : MenuEventCallback
 
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)
 	{
+		if (element.transform.parent == Tabs && evt.Type == MenuEventType.Special && evt.SpecialValue == Button.SPECIAL_EVENT_CLICK)
+		{
+			ShowTab(System.Array.Find(tabs, tab => tab.name == element.name));
+			return;
+		}
 		foreach (TavernSubmenuTab tab in shownTabs.ToArray())
 		{
 			tab.OnMenuEvent(element, evt);
