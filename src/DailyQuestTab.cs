@@ -152,12 +152,18 @@ public class DailyQuestTab : TavernSubmenuTab
 	public override void OnLoad()
 	{
 		CreateTaskScroll();
-		CreateRewardsTable();
+		CreateRewardsTable(DailyTaskRewards == null);
 		UpdateTimer();
 		ShowMyRewards();
 		TaskScroll.TargetToQuest(1);
 		InitializeTooltip();
 		SetTexts();
+		DailyQuestInterface.OnDailyQuestEvent += OnDailyEvent;
+	}
+
+	void OnDestroy()
+	{
+		DailyQuestInterface.OnDailyQuestEvent -= OnDailyEvent;
 	}
 
 	public override void OnReload()
@@ -171,6 +177,7 @@ public class DailyQuestTab : TavernSubmenuTab
 	/// </summary>
 	public override void OnUnload()
 	{
+		DailyQuestInterface.OnDailyQuestEvent -= OnDailyEvent;
 		DailyTaskRewards.Table.Clear();
 	}
 

@@ -47,6 +47,11 @@ public class DailyTaskScroll : MonoBehaviour
 	{
 		Table.Clear();
 		Table.StartModify();
+		// The quest at Position is the centred one: the cells on both sides are made, and scrolling goes half the
+		// visible width past each end, as for the rewards track.
+		Table.DisableManageElements = true;
+		Table.MinPositionCorrect = new Vector2(-0.5f * Table.VisiblePartWidth, 0f);
+		Table.MaxPositionCorrect = new Vector2(0.5f * Table.VisiblePartWidth, 0f);
 		Table.SetDimension(3, 1);
 		DynamicTable.RowData rowData = Table.GetRowData(0);
 		rowData.Height = 1.5f;

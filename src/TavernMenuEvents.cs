@@ -14,6 +14,7 @@ public class TavernMenuEvents : MenuEventCallback
 
 	private TavernSubmenuTab[] tabs;
 	private List<TavernSubmenuTab> shownTabs = new List<TavernSubmenuTab>();
+	private List<TavernSubmenuTab> loadedTabs = new List<TavernSubmenuTab>();
 
 	public override void Initialize()
 	{
@@ -22,7 +23,6 @@ public class TavernMenuEvents : MenuEventCallback
 		{
 			tab.ParentMenu = tab.GetComponentInParent<SubmenuEntry>();
 			tab.Initialize();
-			tab.gameObject.SetActive(System.Array.Find(tabs, other => other.ParentMenu == tab.ParentMenu) == tab);
 		}
 	}
 
@@ -45,9 +45,16 @@ public class TavernMenuEvents : MenuEventCallback
 		{
 			tab.FitToResolution();
 		}
+		if (firstTime)
+		{
+			foreach (TavernSubmenuTab tab in tabs)
+			{
+				tab.gameObject.SetActive(System.Array.Find(tabs, other => other.ParentMenu == tab.ParentMenu) == tab);
+			}
+		}
 	}
 
-	/// <summary>The shown tabs retranslate after a change of language; the first translation comes before they are loaded.</summary>
+	/// <summary>The loaded tabs retranslate after a change of language; the first translation comes before they are loaded.</summary>
 	public override void AfterTranslation(Language language, bool firstTime)
 	{
 		foreach (Transform button in Tabs)
@@ -56,23 +63,28 @@ public class TavernMenuEvents : MenuEventCallback
 		}
 		if (!firstTime)
 		{
-			shownTabs.ForEach(tab => tab.AfterTranslation());
+			loadedTabs.ForEach(tab => tab.AfterTranslation());
 		}
 	}
 
 	public override void OnLoad()
 	{
 		shownTabs = ShownTabs();
-		shownTabs.ForEach(tab => tab.OnLoad());
+		loadedTabs = new List<TavernSubmenuTab>(shownTabs);
+		loadedTabs.ForEach(tab => tab.OnLoad());
 	}
 
 	public override void OnUnload()
 	{
-		shownTabs.ForEach(tab => tab.OnUnload());
+		loadedTabs.ForEach(tab => tab.OnUnload());
+		loadedTabs.Clear();
 		shownTabs.Clear();
 	}
 
-	/// <summary>When another submenu is entered while the tavern is open, its tabs are loaded in place of the others.</summary>
+	/// <summary>
+	/// A tab shown while the tavern is open (another submenu entered, or a tab chosen) is loaded the first time and
+	/// switched to after that; it stays loaded until the tavern unloads.
+	/// </summary>
 	void Update()
 	{
 		if (tabs == null || !GetComponent<TouchMenuManager>().IsActive)
@@ -82,10 +94,19 @@ public class TavernMenuEvents : MenuEventCallback
 		List<TavernSubmenuTab> shown = ShownTabs();
 		if (shown.Count > 0 && !shown.TrueForAll(shownTabs.Contains))
 		{
-			OnUnload();
+			foreach (TavernSubmenuTab tab in shown.FindAll(tab => !shownTabs.Contains(tab)))
+			{
+				if (loadedTabs.Contains(tab))
+				{
+					tab.SwitchTo();
+				}
+				else
+				{
+					loadedTabs.Add(tab);
+					tab.OnLoad();
+				}
+			}
 			shownTabs = shown;
-			shownTabs.ForEach(tab => tab.OnLoad());
-			shownTabs.ForEach(tab => tab.SwitchTo());
 		}
 	}
 

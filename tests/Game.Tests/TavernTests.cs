@@ -233,18 +233,31 @@ public class TavernTests : SceneTest
 	}
 
 	[Fact]
-	public void TheDailyTabShowsTheCyclesQuestsAndAClaimedOneFillsTheRewardsTrack()
+	public void TheDailyTabShowsTheCyclesQuestsInACarouselThatMovesAndAClaimedOneFillsTheRewardsTrack()
 	{
 		StartDailyQuests();
 		DailyQuestData normal = DailyQuestInterface.GetCurrentDailyQuest(DailyQuestType.Normal);
 		QuestInterface.IncreaseProgressOfQuest(normal.GetQuestData(), normal.GetMaxProgress());
 
 		EnterTavern("QuestMenu");
+		Assert.Null(Object.FindObjectOfType<DailyQuestTab>());
+		Tap(GameObject.Find("Tavern/Tabs/DailyQuestTab"));
+		Engine.Frames(30);
 		DailyQuestTab tab = Object.FindObjectOfType<DailyQuestTab>();
-		DynamicTable carousel = Object.FindObjectOfType<DailyTaskScroll>().GetComponent<DynamicTable>();
-		Assert.Equal(DailyQuestInterface.GetCurrentDailyQuests(), new[] { 0, 1, 2 }.Select(i => ((DailyQuestTableElementData)carousel.GetCellData(i, 0)).dailyQuestData));
-		DailyQuestElement element = (DailyQuestElement)carousel.GetCellElement(1, 0);
-		Tap(element.GetComponentInChildren<RectangleButton>().gameObject);
+		DailyTaskScroll scroll = Object.FindObjectOfType<DailyTaskScroll>();
+		DynamicTable carousel = scroll.GetComponent<DynamicTable>();
+		Assert.Equal(DailyQuestInterface.GetCurrentDailyQuests(), carousel.GetCurrentlyCreatedElements().ConvertAll(e => ((DailyQuestTableElementData)e.Data).dailyQuestData));
+		Assert.Equal(1, scroll.GetCenterQuestIndex());
+		Tap(carousel.GetCellElement(2, 0).gameObject);
+		Engine.Frames(30);
+		Assert.Equal(2, scroll.GetCenterQuestIndex());
+		Vector3 centre = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(carousel.transform.position);
+		Input.Drag(new Vector2(centre.x - 60, centre.y), new Vector2(centre.x + 60, centre.y), 10);
+		while (Input.HasQueuedInput) Engine.Frame();
+		Engine.Frames(30);
+		Assert.Equal(0, scroll.GetCenterQuestIndex());
+
+		Tap(carousel.GetCellElement(1, 0).GetComponentInChildren<RectangleButton>().gameObject);
 		Engine.Frames(10);
 
 		Assert.Empty(Engine.Exceptions);
