@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The tavern's MenuEventCallback: it sets each tab's ParentMenu to the submenu above it, initializes and fits every
 /// tab, and hands the rest to the tabs of the submenu shown: loading and unloading (also when another submenu is
-/// entered while the tavern is open, which then gets SwitchTo), the menu's events and a change of language.
+/// entered while the tavern is open, which then gets SwitchTo), the menu's events and a change of language. The
+/// header's back button returns to the city.
 /// One tab of a submenu shows at a time, the first at the start; a tap on a button of Tabs, named after a tab and
 /// labelled with its GetName, shows that tab in its submenu.
 /// </summary>
@@ -115,6 +116,11 @@ public class TavernMenuEvents : MenuEventCallback
 		if (element.transform.parent == Tabs && evt.Type == MenuEventType.Special && evt.SpecialValue == Button.SPECIAL_EVENT_CLICK)
 		{
 			ShowTab(System.Array.Find(tabs, tab => tab.name == element.name));
+			return;
+		}
+		if (element == GetComponent<TavernMenu>().Header.BackButton && evt.Type == MenuEventType.Special && evt.SpecialValue == (int)DragonButton.Action.ButtonUp)
+		{
+			CardMenuHelper.MainMenu.Enter();
 			return;
 		}
 		foreach (TavernSubmenuTab tab in shownTabs.ToArray())
