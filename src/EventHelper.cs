@@ -172,6 +172,10 @@ public static class EventHelper
         SFSAPIRequests.SignUpForEvent(eventData.ID, 
             delegate(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode errorCode, Sfs2X.Entities.Data.SFSObject parameters)
             {
+                if (errorCode != SFSAPIResponses.SFSAPIResponseErrorCode.SUCCESSFUL)
+                {
+                    return;
+                }
                 ParseCurrentUser(parameters.GetSFSObject("ud"));
 
                 if (onFinish != null)
@@ -346,6 +350,10 @@ public static class EventHelper
         SFSAPIRequests.GetEventData(eventData.ID,
             delegate(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode errorCode, Sfs2X.Entities.Data.SFSObject parameters)
             {
+                if (errorCode != SFSAPIResponses.SFSAPIResponseErrorCode.SUCCESSFUL)
+                {
+                    return;
+                }
                 Ranking = new List<TourmentEventUser>();
 
                 var eventDataArray = parameters.GetUtfStringArray("r");
