@@ -48,10 +48,16 @@ public class TavernMenuEvents : MenuEventCallback
 		}
 		if (firstTime)
 		{
-			foreach (TavernSubmenuTab tab in tabs)
-			{
-				tab.gameObject.SetActive(System.Array.Find(tabs, other => other.ParentMenu == tab.ParentMenu) == tab);
-			}
+			ShowFirstTabs();
+		}
+	}
+
+	/// <summary>Each submenu shows its first tab, as when the tavern opens.</summary>
+	private void ShowFirstTabs()
+	{
+		foreach (TavernSubmenuTab tab in tabs)
+		{
+			tab.gameObject.SetActive(System.Array.Find(tabs, other => other.ParentMenu == tab.ParentMenu) == tab);
 		}
 	}
 
@@ -80,6 +86,7 @@ public class TavernMenuEvents : MenuEventCallback
 		loadedTabs.ForEach(tab => tab.OnUnload());
 		loadedTabs.Clear();
 		shownTabs.Clear();
+		ShowFirstTabs();
 	}
 
 	/// <summary>
