@@ -8,7 +8,8 @@ using UnityEngine;
 /// Starts the game from its first scene, then reads commands from standard input until it ends:
 /// "frames N" runs N frames, "tap X Y" touches the screen at pixels X, Y (origin at the bottom left) and runs the
 /// frames the touch takes, "drag X1 Y1 X2 Y2" moves a touch from one point to the other over 10 frames, "show" prints the active objects (name, screen rectangle, text). Lines starting with #
-/// are skipped. Options: --data DIR keeps the game's files (PlayerPrefs, downloads) there; --screen WxH.
+/// are skipped. Options: --data DIR keeps the game's files (PlayerPrefs, downloads) there; --screen WxH; --debug-gui adds
+/// the daily quests' debug panel (TestDailyQuestsGUI).
 /// </summary>
 public static class Program
 {
@@ -31,6 +32,8 @@ public static class Program
             AWSSignatureV4_S3_Sample.Util.HttpHelpers.EndpointOverride = "http://127.0.0.1:9";
 
         StartScene.Create();
+        // The debug panel that a developer attaches in the editor.
+        if (args.Contains("--debug-gui")) new GameObject("TestDailyQuestsGUI", typeof(TestDailyQuestsGUI));
 
         string line;
         while ((line = Console.In.ReadLine()) != null && !Application.QuitRequested)
@@ -70,6 +73,7 @@ public static class Program
     {
         Console.WriteLine("--- show (frame " + Time.frameCount + ")");
         foreach (GameObject root in Engine.Roots()) Show(root, 0);
+        foreach (string label in GUI.Labels) Console.WriteLine("GUI \"" + label.Replace("\n", "\\n") + "\"");
         Console.WriteLine("---");
     }
 

@@ -7,16 +7,26 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    /// <summary>Controls drawn from OnGUI: there is no screen to draw on and no click reaches them.</summary>
+    /// <summary>Controls drawn from OnGUI (rectangles in GUI coordinates, origin at the top left): nothing is drawn; a
+    /// button or toggle answers a tap that ends inside it, and the labels of the frame are kept for the host to show.</summary>
     public partial class GUI
     {
-        /// <summary>True on the frame the button is clicked: never here.</summary>
-        public static bool Button(Rect position, string text) { return false; }
+        /// <summary>The texts of the labels drawn in this frame's OnGUI.</summary>
+        public static readonly List<string> Labels = new List<string>();
 
-        public static void Label(Rect position, string text) { }
+        /// <summary>True on the frame the button is clicked.</summary>
+        public static bool Button(Rect position, string text) { return Tapped(position); }
 
-        /// <summary>The toggle's new state: the value given, as nobody clicks it.</summary>
-        public static bool Toggle(Rect position, bool value, string text) { return value; }
+        public static void Label(Rect position, string text) { Labels.Add(text); }
+
+        /// <summary>The toggle's new state: switched by a tap inside it.</summary>
+        public static bool Toggle(Rect position, bool value, string text) { return Tapped(position) ? !value : value; }
+
+        private static bool Tapped(Rect position)
+        {
+            return Input.touches.Any(t => t.phase == TouchPhase.Ended && t.position.x >= position.xMin && t.position.x <= position.xMax
+                && Screen.height - t.position.y >= position.yMin && Screen.height - t.position.y <= position.yMax);
+        }
     }
 
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }

@@ -55,7 +55,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs one frame: Time advances, Start runs for new components, then Update, coroutines,
-        /// Invoke, LateUpdate, and the Destroy calls that are due.</summary>
+        /// Invoke, LateUpdate, OnGUI, and the Destroy calls that are due.</summary>
         public static void Frame()
         {
             Time.Advance(FrameStep);
@@ -66,6 +66,8 @@ namespace UnityEngine
             RunInvocations();
             foreach (Behaviour b in Behaviours()) if (b.started) Call(b, "LateUpdate", null);
             RunCoroutines(true);
+            GUI.Labels.Clear();
+            foreach (Behaviour b in Behaviours()) if (b.started) Call(b, "OnGUI", null);
             RunDestroys();
             Input.EndFrame();
         }
