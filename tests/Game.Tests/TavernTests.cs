@@ -274,7 +274,12 @@ public class TavernTests : SceneTest
 		UserInterface.CurrentUser.IsCurrencyToClaim = true;
 
 		EnterTavern("QuestMenu");
-		Object.FindObjectOfType<DailyQuestTab>().SwitchTo();
+		// The daily tab is loaded when first shown, and switched to when shown again.
+		foreach (string tab in new[] { "DailyQuestTab", "QuestTab", "DailyQuestTab" })
+		{
+			Tap(GameObject.Find("Tavern/Tabs/" + tab));
+			Engine.Frames(5);
+		}
 		DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
 		Assert.True(dialog.IsActive);
 		Assert.Equal(new[] { LanguageManager.Instance.Text[Sheet.Interface, 824], LanguageManager.Instance.Text[Sheet.Interface, 825], LanguageManager.Instance.Text[Sheet.Interface, 823] },
