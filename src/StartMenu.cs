@@ -18,7 +18,19 @@ public class StartMenu : MonoBehaviour
 	{
 		SetServerConfig();
 		MainParser.Parse();
+		SwrveComponent.Instance.SDK.ResourcesUpdatedCallback = ProcessSwrveResources;
 		Connect();
+	}
+
+	/// <summary>Swrve's user resources, once the SDK hands them over, replace the configuration's parts they name.</summary>
+	private static void ProcessSwrveResources()
+	{
+		DailyTaskResource.process();
+		DailyTaskCycleResource.process();
+		MissionRewardResource.process();
+		SpecialOfferResource.ProcessSpecialOffers();
+		StarterPackResource.processStarterPack();
+		CurrencyConfigurationResource.process();
 	}
 
 	void OnDestroy()
@@ -180,6 +192,21 @@ public class StartMenu : MonoBehaviour
 				MainMenuManager.Instance.CloseMenu(TutorialBook);
 			}
 			CardMenuHelper.MainMenu.Enter();
+			ShowRunningOffer();
+		}
+	}
+
+	/// <summary>The offer that runs at the login (the special offer the login set, else the starter offer) opens its window over the city.</summary>
+	private static void ShowRunningOffer()
+	{
+		User user = UserInterface.CurrentUser;
+		if (user.SpecialOffer.IsOfferActive())
+		{
+			user.SpecialOffer.ShowOfferWindow(user.SpecialOffer.GetCurrentSpecialOffer());
+		}
+		else if (user.starterOffer.IsOfferAvailable())
+		{
+			user.SpecialOffer.ShowOfferWindow(user.starterOffer.GetOfferData());
 		}
 	}
 }

@@ -74,6 +74,9 @@ public class ShopTests : SceneTest
         Assert.Empty(Engine.Exceptions);
         Assert.Equal(CardFraction.Warriors, user.Faction);
         Assert.Equal(0, user.Shards);
+        Assert.Equal("Enlist", shop.Button.GetComponentInChildren<TextMesh>().text);
+        Assert.True(MessageDialog.IsActive);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Currency, 42], MessageDialog.Message.Text);
     }
 
     [Fact]
@@ -100,9 +103,10 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
-    public void TheGoldCapsWindowEndsOnTheServersClockAndStartsAFreshOne()
+    public void TheGoldCapsWindowStartsAtTheLoginEndsOnTheServersClockAndStartsAFreshOne()
     {
         UserGoldCap cap = UserInterface.CurrentUser.goldCap;
+        Assert.NotEqual(UserGoldCap.LIMITED_GOLD_EXPIRATION_TIME_NONE, cap.ExpirationTime); // started at the login
         cap.ExpirationTime = StringEncoder.EncodeDateTime(SFSAPIData.ServerTime.AddSeconds(2));
         cap.AddEarnedGold(500);
 
@@ -163,6 +167,7 @@ public class ShopTests : SceneTest
         Assert.Single(SpecialOfferTrigger.ConditionExpLevelReached()(level));
         Assert.Equal(2, SpecialOfferTrigger.ConditionLostGamesPercent()(lost).Count);
         Assert.Single(SpecialOfferTrigger.ConditionLosingStreak()(streak));
+        RankingInterface.RankingData.WinningStreak = 0; // the ranking's data outlives the test
     }
 
     [Fact]
@@ -216,39 +221,43 @@ public class ShopTests : SceneTest
         Assert.True(panel.BuyGoldDoublerButton.gameObject.activeSelf);
         Assert.False(panel.RefreshButton.gameObject.activeSelf);
 
-        tab.OnMenuEvent(panel.BuyGoldDoublerButton, new MenuEvent { Type = MenuEventType.Special, SpecialValue = 2 });
-        Engine.Frames(10);
+        Tap(panel.BuyGoldDoublerButton.gameObject);
 
         Assert.Empty(Engine.Exceptions);
         Assert.True(MessageDialog.IsActive);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 420], MessageDialog.Message.Text);
         Assert.False(GoldDoublerItem.GoldDoublerActive);
         Assert.True(panel.BuyGoldDoublerButton.gameObject.activeSelf);
     }
 
     [Fact]
-    public void AtLoginTheOfferWhoseTriggerHoldsIsChosenAndItsWindowOpensWithItsRewards()
+    public void ALoginWhoseOfferTriggerHoldsOpensTheOffersWindowWithItsTextsAndStorePriceAndItsBuyEndsUnpaid()
     {
+        Assert.Null(MainMenuManager.Instance.TopMenu.GetComponent<OfferWindow>()); // the book's login shows no offer
+        UserInterface.CurrentUser.FUF_Status.IsFinished = true; // past the tutorial book
+        PlayerInfoSynchronizer.Synchronize(delegate() { });
+        Engine.Frames(5);
+        Engine.Reset();
+        StartScene.Create();
+        Engine.Frames(30); // the login ends in the city
+
         UserSpecialOffer offers = UserInterface.CurrentUser.SpecialOffer;
         SpecialOfferData offer = offers.GetCurrentSpecialOffer();
-        Assert.Equal("downsell", offer.OfferName);
-        Assert.True(offers.IsOfferActive());
-        Assert.Equal(offer.Duration.TotalSeconds, offers.GetRemainingTime().TotalSeconds, 0);
-
-        GoogleIAB.Products.Add(new GoogleSkuInfo { productId = offer.InAppId, price = "2.99 USD", priceCurrencyCode = "USD", priceAmountMicros = 2990000 });
-        GoogleIAB.init(string.Empty); // the store connects again and gives the offer's details
-        OpenFactionShop();
-        offers.ShowOfferWindow(offer);
-        Engine.Frames(30);
-
         Assert.Empty(Engine.Exceptions);
+        Assert.Equal("downsell", offer.OfferName);
+        Assert.InRange(offers.GetRemainingTime().TotalSeconds, offer.Duration.TotalSeconds - 2, offer.Duration.TotalSeconds);
         Assert.Equal(OfferWindow.OfferWindowName, MainMenuManager.Instance.TopMenuName);
         OfferWindow window = (OfferWindow)MainMenuManager.Instance.TopMenu.EventCallback;
+        string[] texts = System.Array.ConvertAll(window.GetComponentsInChildren<TextMeshWrapper>(), text => text.Text);
+        Assert.Contains(LanguageManager.Instance.Text[Sheet.Currency, 24], texts);
+        Assert.Contains(texts, text => text.Contains(InAppBillingAND.Instance.GetPrice(offer.InAppId)));
         Assert.Equal(offer.AwardIds.Count, window.GetComponentsInChildren<CarouselAwardDancing>().Length);
 
         int diamonds = UserInterface.CurrentUser.Shards;
         Tap(window.GetComponentInChildren<RectangleButton>().gameObject);
         Assert.Empty(Engine.Exceptions);
         Assert.True(MessageDialog.IsActive);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 420], MessageDialog.Message.Text);
         Assert.Same(offer, offers.GetCurrentSpecialOffer());
         Assert.Equal(diamonds, UserInterface.CurrentUser.Shards);
     }
@@ -275,38 +284,36 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
-    public void AStarterOfferStartsAtLoginOnceThePlayerHasTheLevelAndLastsTheConfiguredTime()
+    public void AStarterOfferStartsAtLoginOnceThePlayerHasTheLevelLastsTheConfiguredTimeAndOpensItsWindow()
     {
         Assert.False(UserInterface.CurrentUser.starterOffer.OfferInitialized);
         UserInterface.CurrentUser.Level = 3;
+        UserInterface.CurrentUser.FUF_Status.IsFinished = true;
         PlayerInfoSynchronizer.Synchronize(delegate() { });
         Engine.Frames(5);
         Engine.Reset();
         StartScene.Create();
-        Engine.Frames(10);
+        Engine.Frames(30);
 
         UserStarterOffer starter = UserInterface.CurrentUser.starterOffer;
         Assert.Empty(Engine.Exceptions);
         Assert.True(starter.OfferInitialized && starter.OfferAvailable);
         Assert.Equal(UserStarterOffer.OFFER_TIME_HOURS, starter.TimeRemaining().TotalHours, 2);
-        Assert.False(starter.IsOfferAvailable());
-        GoogleIAB.Products.Add(new GoogleSkuInfo { productId = UserStarterOffer.IAP_STARTER_OFFFER, price = "0.99 USD", priceCurrencyCode = "USD", priceAmountMicros = 990000 });
-        GoogleIAB.init(string.Empty); // the store connects again and gives the starter offer's details
         Assert.True(starter.IsOfferAvailable());
+        Assert.Equal(OfferWindow.OfferWindowName, MainMenuManager.Instance.TopMenuName);
     }
 
     [Fact]
-    public void SwrvesUserResourcesReplaceAnOffersProductTimeAndTriggerTheStarterPackAndTheShopsItems()
+    public void SwrvesUserResourcesFromItsDataFolderReplaceAnOffersProductTimeAndTriggerTheStarterPackAndTheShopsItemsAtTheStart()
     {
-        var resources = SwrveComponent.Instance.SDK.ResourceManager.UserResources;
-        resources["special_offer.2"] = new Swrve.ResourceManager.SwrveResource(new System.Collections.Generic.Dictionary<string, string> { { "sku", "com.offer.other" }, { "time", "90" }, { "player_level", "7" } });
-        resources[StarterPackResource.STARTER_PACK_RESOURCE_UID] = new Swrve.ResourceManager.SwrveResource(new System.Collections.Generic.Dictionary<string, string> { { "rewards_id", "3,,1" }, { "time", "90" } });
-        resources["currency_store_config.1"] = new Swrve.ResourceManager.SwrveResource(new System.Collections.Generic.Dictionary<string, string> { { "config", "5, 6" } });
+        Engine.Reset();
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "swrve_resources.json"),
+            "{\"special_offer.2\": {\"sku\": \"com.offer.other\", \"time\": \"90\", \"player_level\": \"7\"}, \""
+            + StarterPackResource.STARTER_PACK_RESOURCE_UID + "\": {\"rewards_id\": \"3,,1\", \"time\": \"90\"}, \"currency_store_config.1\": {\"config\": \"5, 6\"}}");
+        StartScene.Create();
+        Engine.Frames(10);
 
-        SpecialOfferResource.ProcessSpecialOffers();
-        StarterPackResource.processStarterPack();
-        CurrencyConfigurationResource.process();
-
+        Assert.Empty(Engine.Exceptions);
         SpecialOfferData offer = SpecialOfferInterface.GetSpecialOfferById(2);
         Assert.Equal("com.offer.other", offer.InAppId);
         Assert.Equal(90, offer.Duration.TotalMinutes);
