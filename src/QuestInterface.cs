@@ -45,7 +45,7 @@ public static class QuestInterface
 		bool finished = false;
 		foreach (QuestCollection collection in userCollections.Values)
 		{
-			foreach (QuestData quest in collection.GetQuestsList())
+			foreach (QuestData quest in collection.GetQuestsToComplete())
 			{
 				if (quest.Type == type && !quest.IsCompleted() && parameters.All(parameter => quest.CheckIfParameterValueEquals(parameter.Key, parameter.Value)))
 				{

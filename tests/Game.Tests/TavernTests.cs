@@ -139,6 +139,7 @@ public class TavernTests : SceneTest
 		Engine.Reset();
 		StartGame();
 		Assert.Equal(10, DailyQuestInterface.PointsClaimed);
+
 		Assert.True(DailyQuestInterface.GetCurrentDailyQuest(DailyQuestType.Easy).IsClaimed());
 	}
 
@@ -337,5 +338,25 @@ public class TavernTests : SceneTest
 		Assert.Equal(albumCount + 1, UserInterface.CurrentUser.CardsAlbum.Count);
 		Assert.Equal(picked, UserInterface.CurrentUser.CardsAlbum[albumCount].Id);
 		Assert.True(pick.IsClaimed);
+	}
+
+	[Fact]
+	public void TheDebugPanelsButtonsStartFinishAndClaimADailyQuestByTaps()
+	{
+		new GameObject("TestDailyQuestsGUI", typeof(TestDailyQuestsGUI));
+		int gold = UserInterface.CurrentUser.Gold;
+		// GUI rectangles from the top left: the switch at the top centre, "Init DQsts" fourth in the second row, the easy
+		// quest's button at 50-57% of the height.
+		foreach (Vector2 tap in new[] { new Vector2(512, 736), new Vector2(595, 672), new Vector2(512, 358), new Vector2(512, 358) })
+		{
+			Input.Tap(tap.x, tap.y);
+			while (Input.HasQueuedInput) Engine.Frame();
+			Engine.Frames(10);
+		}
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.True(DailyQuestInterface.GetCurrentDailyQuest(DailyQuestType.Easy).IsClaimed());
+		Assert.Equal(gold + 50, UserInterface.CurrentUser.Gold);
+		Assert.Contains(GUI.Labels, label => label.Contains("Pts:10"));
 	}
 }
