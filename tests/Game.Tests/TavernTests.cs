@@ -139,6 +139,7 @@ public class TavernTests : SceneTest
 		Engine.Reset();
 		StartGame();
 		Assert.Equal(10, DailyQuestInterface.PointsClaimed);
+
 		Assert.True(DailyQuestInterface.GetCurrentDailyQuest(DailyQuestType.Easy).IsClaimed());
 	}
 
@@ -233,18 +234,31 @@ public class TavernTests : SceneTest
 	}
 
 	[Fact]
-	public void TheDailyTabShowsTheCyclesQuestsAndAClaimedOneFillsTheRewardsTrack()
+	public void TheDailyTabShowsTheCyclesQuestsInACarouselThatMovesAndAClaimedOneFillsTheRewardsTrack()
 	{
 		StartDailyQuests();
 		DailyQuestData normal = DailyQuestInterface.GetCurrentDailyQuest(DailyQuestType.Normal);
 		QuestInterface.IncreaseProgressOfQuest(normal.GetQuestData(), normal.GetMaxProgress());
 
 		EnterTavern("QuestMenu");
+		Assert.Null(Object.FindObjectOfType<DailyQuestTab>());
+		Tap(GameObject.Find("Tavern/Tabs/DailyQuestTab"));
+		Engine.Frames(30);
 		DailyQuestTab tab = Object.FindObjectOfType<DailyQuestTab>();
-		DynamicTable carousel = Object.FindObjectOfType<DailyTaskScroll>().GetComponent<DynamicTable>();
-		Assert.Equal(DailyQuestInterface.GetCurrentDailyQuests(), new[] { 0, 1, 2 }.Select(i => ((DailyQuestTableElementData)carousel.GetCellData(i, 0)).dailyQuestData));
-		DailyQuestElement element = (DailyQuestElement)carousel.GetCellElement(1, 0);
-		Tap(element.GetComponentInChildren<RectangleButton>().gameObject);
+		DailyTaskScroll scroll = Object.FindObjectOfType<DailyTaskScroll>();
+		DynamicTable carousel = scroll.GetComponent<DynamicTable>();
+		Assert.Equal(DailyQuestInterface.GetCurrentDailyQuests(), carousel.GetCurrentlyCreatedElements().ConvertAll(e => ((DailyQuestTableElementData)e.Data).dailyQuestData));
+		Assert.Equal(1, scroll.GetCenterQuestIndex());
+		Tap(carousel.GetCellElement(2, 0).gameObject);
+		Engine.Frames(30);
+		Assert.Equal(2, scroll.GetCenterQuestIndex());
+		Vector3 centre = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(carousel.transform.position);
+		Input.Drag(new Vector2(centre.x - 60, centre.y), new Vector2(centre.x + 60, centre.y), 10);
+		while (Input.HasQueuedInput) Engine.Frame();
+		Engine.Frames(30);
+		Assert.Equal(0, scroll.GetCenterQuestIndex());
+
+		Tap(carousel.GetCellElement(1, 0).GetComponentInChildren<RectangleButton>().gameObject);
 		Engine.Frames(10);
 
 		Assert.Empty(Engine.Exceptions);
@@ -261,7 +275,12 @@ public class TavernTests : SceneTest
 		UserInterface.CurrentUser.IsCurrencyToClaim = true;
 
 		EnterTavern("QuestMenu");
-		Object.FindObjectOfType<DailyQuestTab>().SwitchTo();
+		// The daily tab is loaded when first shown, and switched to when shown again.
+		foreach (string tab in new[] { "DailyQuestTab", "QuestTab", "DailyQuestTab" })
+		{
+			Tap(GameObject.Find("Tavern/Tabs/" + tab));
+			Engine.Frames(5);
+		}
 		DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
 		Assert.True(dialog.IsActive);
 		Assert.Equal(new[] { LanguageManager.Instance.Text[Sheet.Interface, 824], LanguageManager.Instance.Text[Sheet.Interface, 825], LanguageManager.Instance.Text[Sheet.Interface, 823] },
@@ -319,5 +338,25 @@ public class TavernTests : SceneTest
 		Assert.Equal(albumCount + 1, UserInterface.CurrentUser.CardsAlbum.Count);
 		Assert.Equal(picked, UserInterface.CurrentUser.CardsAlbum[albumCount].Id);
 		Assert.True(pick.IsClaimed);
+	}
+
+	[Fact]
+	public void TheDebugPanelsButtonsStartFinishAndClaimADailyQuestByTaps()
+	{
+		new GameObject("TestDailyQuestsGUI", typeof(TestDailyQuestsGUI));
+		int gold = UserInterface.CurrentUser.Gold;
+		// GUI rectangles from the top left: the switch at the top centre, "Init DQsts" fourth in the second row, the easy
+		// quest's button at 50-57% of the height.
+		foreach (Vector2 tap in new[] { new Vector2(512, 736), new Vector2(595, 672), new Vector2(512, 358), new Vector2(512, 358) })
+		{
+			Input.Tap(tap.x, tap.y);
+			while (Input.HasQueuedInput) Engine.Frame();
+			Engine.Frames(10);
+		}
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.True(DailyQuestInterface.GetCurrentDailyQuest(DailyQuestType.Easy).IsClaimed());
+		Assert.Equal(gold + 50, UserInterface.CurrentUser.Gold);
+		Assert.Contains(GUI.Labels, label => label.Contains("Pts:10"));
 	}
 }
