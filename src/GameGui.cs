@@ -23,6 +23,8 @@ public class GameGui : MenuEventCallback
 	public const string MenuName = "GameGui";
 	/// <summary>Seconds an animation message is shown.</summary>
 	public const float AnimationTime = 0.1f;
+	/// <summary>Seconds a duel and the damage it deals are shown, so each duel's HP can be seen.</summary>
+	public const float DuelTime = 1f;
 
 	public static GameGui Instance { get; private set; }
 
@@ -35,6 +37,8 @@ public class GameGui : MenuEventCallback
 	public TextMesh Multiplier;
 	public GameGuiText YourTurnMessage;
 	public Button EndTurnButton;
+	/// <summary>The tutorial's talking head: the text an ANIM_DEBUG_TEXT message shows for its time.</summary>
+	public TextMesh TalkingHead;
 
 	private GameManager game;
 
@@ -88,6 +92,7 @@ public class GameGui : MenuEventCallback
 		EndTurnButton.TouchBoxWidth = 2f;
 		EndTurnButton.TouchBoxHeight = 1f;
 		GameGuiSlot.CreateText("Text", EndTurnButton.transform, Vector3.zero).text = "End turn";
+		TalkingHead = GameGuiSlot.CreateText("TalkingHead", transform, new Vector3(0f, 2.2f, 0f));
 	}
 
 	/// <summary>The device player's seat and its interface when it takes touches.</summary>
@@ -136,11 +141,20 @@ public class GameGui : MenuEventCallback
 			YourTurnMessage.Text.text = game.Data.Result == (GameResult)game.Options.DevicePlayer ? "Victory" : game.Data.Result == GameResult.Draw ? "Draw" : "Defeat";
 	}
 
-	/// <summary>Shows an animation message: the screen shows the data, and the message takes AnimationTime.</summary>
+	/// <summary>
+	/// Shows an animation message: the screen shows the data, and the message takes AnimationTime (a duel and its
+	/// damage DuelTime; a talking head's text is shown for its Time).
+	/// </summary>
 	public ActionDelegate PlayAnimation(GameManager game, GameMessage msg, ActionDelegate onFinish)
 	{
 		Refresh(game);
-		int task = Scheduler.Instance.AddTask(AnimationTime, onFinish);
+		float time = msg.Type == GameMessageType.ANIM_DUEL || msg.Type == GameMessageType.ANIM_DAMAGE ? DuelTime : AnimationTime;
+		if (msg.Type == GameMessageType.ANIM_DEBUG_TEXT)
+		{
+			TalkingHead.text = msg.StringParameters[GameMessageParameter.Text];
+			time = msg.FloatParameters.SafeGet(GameMessageParameter.Time, AnimationTime);
+		}
+		int task = Scheduler.Instance.AddTask(time, onFinish);
 		return delegate { Scheduler.Instance.CancelTask(task); };
 	}
 
