@@ -46,9 +46,10 @@ public static class CardMenuHelper
 		get { return FindMenu("CardAlbum"); }
 	}
 
-	/// <summary>Enters the campaign for a mission of a chapter (1-based); the campaign opens at its start.</summary>
+	/// <summary>Enters the campaign at a mission of a chapter (both 1-based), which its list marks.</summary>
 	public static void EnterCampaignMenu(int chapter, int mission)
 	{
+		CampaignMenu.FocusedMission = new int[] { chapter, mission };
 		SingleplayerMenu.Enter();
 	}
 
