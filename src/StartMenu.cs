@@ -18,7 +18,19 @@ public class StartMenu : MonoBehaviour
 	{
 		SetServerConfig();
 		MainParser.Parse();
+		SwrveComponent.Instance.SDK.ResourcesUpdatedCallback = ProcessSwrveResources;
 		Connect();
+	}
+
+	/// <summary>Swrve's user resources, once the SDK hands them over, replace the configuration's parts they name.</summary>
+	private static void ProcessSwrveResources()
+	{
+		DailyTaskResource.process();
+		DailyTaskCycleResource.process();
+		MissionRewardResource.process();
+		SpecialOfferResource.ProcessSpecialOffers();
+		StarterPackResource.processStarterPack();
+		CurrencyConfigurationResource.process();
 	}
 
 	void OnDestroy()
@@ -51,9 +63,9 @@ public class StartMenu : MonoBehaviour
 				PlayerInfoSynchronizer.RetrievePlayerInfoFromSmartfoxSDK(delegate()
 				{
 					KinesisWrapper.post(MonitorHelperForKinesis.prepareMessageForLogin(true));
-					SwrveUserPreferences.updateUserPrefsAfterSync();
 					SFSAPIRequests.LoadFriendList(delegate(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode friendsErrorCode, Sfs2X.Entities.Data.SFSObject parameters)
 					{
+						SwrveUserPreferences.updateUserPrefsAfterSync();
 						Loading.Instance.Hide(loginLoading);
 						ShowTutorialBookToNewPlayer();
 					});
@@ -156,8 +168,8 @@ public class StartMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A new player (the first user flow not begun) gets the tutorial book; a player logged in again who has begun it
-	/// leaves the book.
+	/// A new player (the first user flow not begun) gets the tutorial book; any other player (also one logged in again
+	/// who has begun it) goes to the city.
 	/// </summary>
 	private static void ShowTutorialBookToNewPlayer()
 	{
@@ -173,9 +185,28 @@ public class StartMenu : MonoBehaviour
 			}
 			MainMenuManager.Instance.AddActiveMenu(TutorialBook);
 		}
-		else if (!isNew && isOpen)
+		else if (!isNew)
 		{
-			MainMenuManager.Instance.CloseMenu(TutorialBook);
+			if (isOpen)
+			{
+				MainMenuManager.Instance.CloseMenu(TutorialBook);
+			}
+			CardMenuHelper.MainMenu.Enter();
+			ShowRunningOffer();
+		}
+	}
+
+	/// <summary>The offer that runs at the login (the special offer the login set, else the starter offer) opens its window over the city.</summary>
+	private static void ShowRunningOffer()
+	{
+		User user = UserInterface.CurrentUser;
+		if (user.SpecialOffer.IsOfferActive())
+		{
+			user.SpecialOffer.ShowOfferWindow(user.SpecialOffer.GetCurrentSpecialOffer());
+		}
+		else if (user.starterOffer.IsOfferAvailable())
+		{
+			user.SpecialOffer.ShowOfferWindow(user.starterOffer.GetOfferData());
 		}
 	}
 }

@@ -17,7 +17,7 @@ public class AlbumTests : SceneTest
         BuildConfig.ReadFromFile();
     }
 
-    /// <summary>Starts the game and gives the player bars, gold and a copy of each card (the first of each type asked).</summary>
+    /// <summary>Starts the game and gives the player bars, gold and an album of a copy of each card (the first of each type asked).</summary>
     private static User StartGame(int bars, int gold, params CardType[] cards)
     {
         return StartGame(bars, gold, 1, cards);
@@ -31,6 +31,8 @@ public class AlbumTests : SceneTest
         User user = UserInterface.CurrentUser;
         user.Bars = bars;
         user.Gold = gold;
+        // The cards asked for in place of the new player's starting album.
+        user.CardsAlbum.Clear();
         foreach (CardType type in cards)
         {
             for (int i = 0; i < copies; i++)
@@ -125,7 +127,7 @@ public class AlbumTests : SceneTest
         Assert.Single(user.CardsToMelt);
         Tap(forge.MeltButton.gameObject);
         DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
-        Tap(dialog.Buttons[1].gameObject);
+        Tap(dialog.Buttons[0].gameObject);
         Engine.Frames(10);
 
         Assert.Equal(10 + BalanceInterface.GetCurrentBalance().GetForgeValue(card), user.Bars);
@@ -268,6 +270,9 @@ public class AlbumTests : SceneTest
         Assert.Equal(0, user.Bars);
         Assert.Null(user.ForgeCardToClaim);
         Assert.Same(card, user.CardToForge);
+        DialogBox refusal = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Currency, 43], refusal.Message.Text);
+        Tap(refusal.Buttons[0].gameObject);
         Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
         Assert.False(MainMenuManager.Instance.TopMenu.BlockInput);
 
@@ -280,6 +285,8 @@ public class AlbumTests : SceneTest
         Assert.False(finished);
         Assert.Equal(2, skilled.Skills.Count);
         Assert.Contains(skilled, user.CardsAlbum);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Currency, 41], refusal.Message.Text);
+        Tap(refusal.Buttons[0].gameObject);
         Assert.Equal("DecraftMenu", MainMenuManager.Instance.TopMenuName);
         Assert.Empty(Engine.Exceptions);
     }

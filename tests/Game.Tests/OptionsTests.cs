@@ -90,7 +90,7 @@ public class OptionsTests : SceneTest
         Assert.Equal("Kinesis_20131202.PutRecord", request.Headers["X-Amz-Target"]);
         Assert.StartsWith("AWS4-HMAC-SHA256 Credential=YOUR_AWS_ACCESS_KEY/", request.Headers["Authorization"]);
         Assert.Contains("SignedHeaders=content-length;content-type;host;x-amz-date;x-amz-target, Signature=", request.Headers["Authorization"]);
-        Assert.Equal("test_stream", request.Body.GetProperty("StreamName").GetString());
+        Assert.Equal("monitor", request.Body.GetProperty("StreamName").GetString());
         Assert.Equal(UserInterface.CurrentUser.UUID, request.Body.GetProperty("PartitionKey").GetString());
         JsonElement message = request.Batch[0];
         Assert.Equal("Login", message.GetProperty("type").GetString());
@@ -121,14 +121,18 @@ public class OptionsTests : SceneTest
     }
 
     [Fact]
-    public void TheProfilesValuesReachSwrveInOneUserUpdateAfterTheLogin()
+    public void TheProfilesValuesReachSwrveInOneUserUpdateAfterTheLoginAndItsFriendList()
     {
+        Account own = server.CreateAccount();
+        own.DeviceId = SystemInfo.deviceUniqueIdentifier;
+        own.Friends.Add(server.CreateAccount().Uuid);
         StartGame();
 
         Dictionary<string, string> update = Assert.Single(SwrveComponent.Instance.SDK.UserUpdates);
         Assert.Equal("1", update["level"]);
         Assert.Equal(UserInterface.CurrentUser.Gold.ToString(), update["gold_balance"]);
         Assert.Equal("factionless", update["faction"]);
+        Assert.Equal("1", update["num_friends"]);
         Assert.Equal(UserInterface.CurrentUser.UUID, update["user_uuid"]);
         Assert.True(update.ContainsKey("location"));
     }
@@ -156,40 +160,93 @@ public class OptionsTests : SceneTest
         return new Vector2(point.x, point.y);
     }
 
+    /// <summary>Enters the city and taps its avatar, which opens the player bar on the options tab; gives the panel.</summary>
+    private static OptionsItem ShowOptions()
+    {
+        LeaveTutorialBook();
+        CardMenuHelper.MainMenu.Enter();
+        Engine.Frames(2);
+        Assert.False(PlayerBar.Instance.gameObject.activeSelf);
+        TapOn(UnityEngine.Object.FindObjectOfType<CityMenu>().AvatarButton.gameObject, Vector3.zero);
+        return (OptionsItem)PlayerBar.Instance.transform.Find("Tab2").GetComponent<OptionsPlayerBarTab>().Table.GetCellElement(0, 0);
+    }
+
     [Fact]
-    public void TheOptionsTabSwitchesTheLanguageAndTheTextsChangeAndTheServerKeepsIt()
+    public void TheOptionsTabSwitchesTheLanguageAfterOkTheTextsChangeAndTheNextLoginGivesItBack()
     {
         StartGame();
-        PlayerBar.Instance.CurrentTab = "Tab2";
-        PlayerBar.Instance.Show(null, null);
-        Engine.Frames(2);
-        OptionsPlayerBarTab tab = PlayerBar.Instance.transform.Find("Tab2").GetComponent<OptionsPlayerBarTab>();
-        OptionsItem options = (OptionsItem)tab.Table.GetCellElement(0, 0);
-        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        OptionsItem options = ShowOptions();
+        Assert.Equal("PlayerBar", MainMenuManager.Instance.TopMenuName);
         Assert.Equal("Options", options.Texts[0].Text);
         TextMesh listener = new GameObject("Label", typeof(TextMesh), typeof(LanguageItem3dText)).GetComponent<TextMesh>();
         listener.GetComponent<LanguageItem3dText>().Sheet = Sheet.Interface;
         listener.GetComponent<LanguageItem3dText>().id = 437;
-        tk2dTextMesh label = new GameObject("Label2d", typeof(tk2dTextMesh), typeof(LanguageItem2dToolkit)).GetComponent<tk2dTextMesh>();
-        label.GetComponent<LanguageItem2dToolkit>().Sheet = Sheet.Interface;
-        label.GetComponent<LanguageItem2dToolkit>().id = 435;
         Engine.Frames(1);
         Assert.Equal("Language", listener.text);
-        Assert.Equal("Options", label.text);
 
-        GameObject german = options.LanguageOptions.transform.Find(LanguageOptionsItem.langButtonNamePrefix + "German").gameObject;
-        tab.OnMenuEvent(german.GetComponent<MenuElement>(), new MenuEvent { Type = MenuEventType.Special, SpecialValue = (int)ProcedurallyAnimatedButton.ButtonEvents.Press });
+        TapOn(options.LanguageOptions.transform.Find(LanguageOptionsItem.langButtonNamePrefix + "German").gameObject, Vector3.zero);
         DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
         Assert.True(dialog.IsActive);
-        Vector2 yes = OnScreen(MainMenuManager.Instance.MenuCamera, dialog.Buttons[1].gameObject);
-        Input.Tap(yes.x, yes.y);
-        Engine.Frames(10);
+        TapOn(dialog.Buttons[0].gameObject, Vector3.zero);
 
         Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
         Assert.Equal(Language.German, LanguageManager.Instance.CurrentLanguage);
+        Assert.Equal("Optionen", options.Texts[0].Text);
+        Assert.Equal("Optionen", PlayerBar.Instance.TabButtons[0].GetComponentInChildren<TextMeshWrapper>().Text);
         Assert.Equal("Sprache", listener.text);
-        Assert.Equal("Optionen", label.text);
         Assert.Equal("de", server.Accounts.Single().Language);
+
+        Engine.Reset();
+        LanguageManager.Instance.CurrentLanguage = Language.English;
+        StartGame();
+        Assert.Equal(Language.German, LanguageManager.Instance.CurrentLanguage);
+    }
+
+    [Fact]
+    public void CancelKeepsTheLanguageTheSwitchesTurnMusicAndSoundOffAndOnAcrossStartsAndTheBarsButtonsSwitchTabsAndClose()
+    {
+        StartGame();
+        OptionsItem options = ShowOptions();
+        TapOn(options.LanguageOptions.transform.Find(LanguageOptionsItem.langButtonNamePrefix + "German").gameObject, Vector3.zero);
+        TapOn(((DialogBox)MainMenuManager.Instance.dialogs[1]).Buttons[1].gameObject, Vector3.zero);
+        Assert.Equal(Language.English, LanguageManager.Instance.CurrentLanguage);
+        Assert.Equal("Options", options.Texts[0].Text);
+
+        TapOn(options.Switches[0].gameObject, Vector3.zero);
+        TapOn(options.Switches[1].gameObject, Vector3.zero);
+        Assert.False(SoundManager.Instance.MusicEnabled);
+        Assert.False(SoundManager.Instance.SoundEnabled);
+        Assert.Equal("Music: off", options.Texts[1].Text);
+        Assert.Equal("Sounds: off", options.Texts[3].Text);
+        Assert.True(options.Switches[0].Off.gameObject.activeSelf);
+
+        Engine.Reset();
+        StartGame();
+        options = ShowOptions();
+        Assert.False(SoundManager.Instance.MusicEnabled);
+        TapOn(options.Switches[0].gameObject, Vector3.zero);
+        Assert.True(SoundManager.Instance.MusicEnabled);
+        Assert.Equal("Music: on", options.Texts[1].Text);
+
+        TapOn(PlayerBar.Instance.TabButtons[1].gameObject, Vector3.zero);
+        Assert.Equal("Tab3", PlayerBar.Instance.CurrentTab);
+        Assert.False(options.gameObject.activeInHierarchy);
+        Assert.NotNull(PlayerBar.Instance.transform.Find("Tab3").GetComponent<GoldDoublerPlayerBarTab>().Table.GetCellElement(0, 0));
+        TapOn(PlayerBar.Instance.CloseButton.gameObject, Vector3.zero);
+        Assert.Equal("MainMenu", MainMenuManager.Instance.TopMenuName);
+        Assert.False(PlayerBar.Instance.gameObject.activeSelf);
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+    }
+
+    [Fact]
+    public void TheNotificationsScheduledAfterTheLoginCarryTheirTitleAndMessageInTheLanguage()
+    {
+        LanguageManager.Instance.CurrentLanguage = Language.German;
+        StartGame();
+        Engine.Frames(30);
+        Assert.NotEmpty(PushNotificationManager.Instance.Scheduled);
+        Assert.All(PushNotificationManager.Instance.Scheduled, n => Assert.False(string.IsNullOrEmpty(n.Title) || string.IsNullOrEmpty(n.Message), n.Title + ": " + n.Message));
+        Assert.Contains(PushNotificationManager.Instance.Scheduled, n => n.Title == "Sonderangebot" && n.Message == "Dein Sonderangebot endet bald!");
     }
 
     [Fact]
@@ -217,6 +274,44 @@ public class OptionsTests : SceneTest
         Engine.Frames(10);
     }
 
+    private static void TypeInto(TextInputField field, string text)
+    {
+        TapOn(field.gameObject, Vector3.zero);
+        Input.Type(text);
+        Engine.Frames(2);
+    }
+
+    [Fact]
+    public void TheBooksLoginWindowLogsInByEmailTellsARefusalAndSendsThePassword()
+    {
+        Account account = server.CreateAccount();
+        account.Email = "ann@example.com";
+        account.Password = "secret";
+        StartGame();
+        FUF_BookMenu book = (FUF_BookMenu)MainMenuManager.Instance.TopMenu.EventCallback;
+        TapOn(book.LoginButton.gameObject, new Vector3(0.2f, 0f, 0f));
+        TokenWindow window = UnityEngine.Object.FindObjectOfType<TokenWindow>();
+        DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+
+        TypeInto(window.NameField, "ann@example.com");
+        TypeInto(window.PasswordField, "wrong");
+        TapOn(window.LoginButton.gameObject, Vector3.zero);
+        Assert.Equal("The login failed (LOGIN_WRONG_PASSWORD).", dialog.Message.Text);
+        TapOn(dialog.Buttons[0].gameObject, Vector3.zero);
+        TapOn(window.RecoveryButton.gameObject, Vector3.zero);
+        Assert.Equal("The password went to ann@example.com.", dialog.Message.Text);
+        Assert.Equal("ann@example.com", server.RecoveryMails.Single());
+        TapOn(dialog.Buttons[0].gameObject, Vector3.zero);
+        TypeInto(window.PasswordField, "\b\b\b\b\bsecret");
+        Assert.Equal("******", window.PasswordField.Label.Text);
+        TapOn(window.LoginButton.gameObject, Vector3.zero);
+
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+        Assert.Equal(account.Uuid, UserInterface.CurrentUser.UUID);
+        Assert.True(window == null);
+        Assert.Equal("FUF_BookMenu", MainMenuManager.Instance.TopMenuName);
+    }
+
     [Fact]
     public void TheBooksLoginButtonOpensTheTokenWindowAndItsSocialButtonLogsOutAndInAgain()
     {
@@ -227,8 +322,7 @@ public class OptionsTests : SceneTest
         TapOn(book.LoginButton.gameObject, new Vector3(0.2f, 0f, 0f));
         TokenWindow window = UnityEngine.Object.FindObjectOfType<TokenWindow>();
         Assert.True(window != null && window.IsActive);
-        window.Hide();
-        Engine.Frames(2);
+        TapOn(window.CloseButton.gameObject, Vector3.zero);
         TapOn(book.transform.Find("SocialButton").gameObject, Vector3.zero);
 
         Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
