@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Reads the player's input each frame, in the first scene: the touches, or the left mouse button when
 /// there are none, as presses, and the back key. While enabled, it hands them to the top menu of
-/// MainMenuManager, unless MainMenuManager's input is switched off or the loading screen covers the screen.
+/// MainMenuManager, unless MainMenuManager's input is switched off.
 /// </summary>
 public class InputManager : MonoBehaviour
 {
@@ -27,7 +27,7 @@ public class InputManager : MonoBehaviour
 	{
 		List<Press> presses = ReadPresses();
 		MainMenuManager menus = MainMenuManager.Instance;
-		if (!inputEnabled || menus == null || !menus.EnableInput || menus.TopMenu == null || (Loading.Instance != null && Loading.Instance.IsEnabled))
+		if (!inputEnabled || menus == null || !menus.EnableInput || menus.TopMenu == null)
 		{
 			return;
 		}
