@@ -388,6 +388,8 @@ public class MatchTests : SceneTest
 		Assert.Equal("MarketplaceMenu", MainMenuManager.Instance.TopMenuName);
 		Tap(Object.FindObjectOfType<MarketplaceMenu>().Header.BackButton.gameObject);
 		Assert.Equal("MainMenu", MainMenuManager.Instance.TopMenuName);
+		Tap(city.CampaignButton.gameObject);
+		Assert.Equal("SingleplayerMenu", MainMenuManager.Instance.TopMenuName);
 		Assert.Empty(Engine.Exceptions);
 	}
 
