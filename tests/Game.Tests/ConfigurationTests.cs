@@ -30,7 +30,7 @@ public class ConfigurationTests : SceneTest
         Assert.Equal(new[] { 1 }, first.Decks);
         Assert.Equal(new[] { 1, 2, 3 }, first.AwardId);
         Assert.Equal(new[] { 5, 10, 15 }, first.StarSteps);
-        Assert.Equal(new[] { 2, 6 }, first.FirstOpponentHand);
+        Assert.Equal(new[] { 0, 1 }, first.FirstOpponentHand);
         Assert.Equal(20, first.OpponentHP);
         Assert.Equal(new[] { 10, 15, 20 }, MissionsInterface.GetMissionById(2).StarSteps);
         Assert.Empty(MissionsInterface.GetMissionById(3).FirstOpponentHand);
