@@ -35,7 +35,8 @@ public class PlayerBar : MenuEventCallback
 		}
 		EmplaceCurrentMenuToCamera();
 		MainMenuManager.Instance.AddActiveMenu(name);
-		MoveToTab(CurrentTab);
+		// A bar closed before opens again on the tab it showed.
+		MoveToTab(string.IsNullOrEmpty(CurrentTab) ? closedTab : CurrentTab);
 		if (onShown != null)
 		{
 			onShown();
@@ -65,8 +66,12 @@ public class PlayerBar : MenuEventCallback
 		RetrieveElements();
 	}
 
+	/// <summary>The tab shown when the bar was last closed.</summary>
+	private string closedTab;
+
 	public void Hide()
 	{
+		closedTab = CurrentTab;
 		MoveToTab(null);
 		MainMenuManager.Instance.CloseMenu(name);
 	}

@@ -30,8 +30,11 @@ public class LifeRecordingMenu : MenuEventCallback
 
 public class MenuTests : SceneTest
 {
+    /// <summary>Opens the test's menu once the start has logged in and left the book, so that no screen of the start comes over it.</summary>
     private static LifeRecordingMenu OpenMenu()
     {
+        Engine.Frames(10);
+        LeaveTutorialBook();
         MainMenuManager.Instance.CreateDynamicMenu("LifeRecordingMenu");
         MainMenuManager.Instance.AddActiveMenu("LifeRecordingMenu");
         return (LifeRecordingMenu)MainMenuManager.Instance.Menus["LifeRecordingMenu"].EventCallback;
