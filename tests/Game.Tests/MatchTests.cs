@@ -394,6 +394,42 @@ public class MatchTests : SceneTest
 	}
 
 	[Fact]
+	public void AWonCampaignMissionGrantsItsRewardSavesAndOpensTheNextInTheCampaignMenu()
+	{
+		Server server = Server.Start();
+		BuildConfig.ReadFromFile();
+		StartScene.Create();
+		Engine.Frames(10);
+		LeaveTutorialBook();
+		CardMenuHelper.SingleplayerMenu.Enter();
+		Tap(GameObject.Find("Mission1_1"));
+		GameManager game = GameScene.Instance.Game;
+		Assert.IsType<AIInterface>(game.Options.Interfaces[1]);
+		Assert.False(CampaignMenu.IsOpen(1, 1));
+		int gold = UserInterface.CurrentUser.Gold;
+		// The computer is left one HP and the player many, so the mission is won with every reward step reached.
+		game.Data.Players[1].HP = 1;
+		game.Data.Players[0].HP = 100;
+
+		for (int i = 0; i < 3000 && !game.IsFinished; i++)
+		{
+			Engine.Frame();
+			if (GameGui.Instance.YourTurnMessage.Text.text == "Your turn")
+				PlayByTaps(game);
+		}
+		Assert.Equal((GameResult)game.Options.DevicePlayer, game.Data.Result);
+		Engine.Frames(100);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.True(CampaignHelper.GetProgress(1, 0) > 0);
+		// The mission's third reward (award 3, 250 gold) and the balance's campaign gold.
+		Assert.True(UserInterface.CurrentUser.Gold > gold + 250);
+		Assert.Equal("SingleplayerMenu", MainMenuManager.Instance.TopMenuName);
+		Assert.True(CampaignMenu.IsOpen(1, 1));
+		Assert.Equal(UserInterface.CurrentUser.Gold, server.Accounts[0].Profile.GetInt("u_g"));
+	}
+
+	[Fact]
 	public void TheFirstTutorialMissionIsPlayedByTapsAgainstTheComputerToItsResult()
 	{
 		StartLoggedIn();
