@@ -33,6 +33,7 @@ public class MenuTests : SceneTest
     /// <summary>Opens the test's menu once the start has logged in and left the book, so that no screen of the start comes over it.</summary>
     private static LifeRecordingMenu OpenMenu()
     {
+        GameServer.Server.Start();
         Engine.Frames(10);
         LeaveTutorialBook();
         MainMenuManager.Instance.CreateDynamicMenu("LifeRecordingMenu");
