@@ -220,6 +220,16 @@ namespace GameServer
             return list;
         }
 
+        /// <summary>Gives the account (named by its nick or UUID) an email and password to log in with, and saves.</summary>
+        public void SetLogin(string account, string email, string password)
+        {
+            Account a = Accounts.FirstOrDefault(x => x.Nick == account || x.Uuid == account);
+            if (a == null) throw new ArgumentException("GameServer: no account " + account);
+            a.Email = email;
+            a.Password = password;
+            Save();
+        }
+
         /// <summary>Makes the two accounts (each named by its nick or UUID) friends of each other, and saves.</summary>
         public void MakeFriends(string first, string second)
         {
