@@ -395,22 +395,9 @@ public class AnimatedFusionMenu : CardAlbumPart
 	private void PutInSlot(LotteryCardSlot slot, CardData card)
 	{
 		slot.DestroyImmediately();
-		if (card == null)
+		if (card != null)
 		{
-			return;
+			PutCardInSlot(CardElementPrefab.gameObject, slot, card);
 		}
-		CardAlbumElement element = Instantiate(CardElementPrefab.gameObject).GetComponent<CardAlbumElement>();
-		element.transform.parent = transform;
-		CardAlbumElementData data = new CardAlbumElementData();
-		data.Data = card;
-		data.Count = 1;
-		data.FullCount = 1;
-		data.Status = CardAlbumElementData.CardVisibilityStatus.Own;
-		data.Scale = 0.27f;
-		element.Initialize(data);
-		slot.PutCardToThisSlotImmediately(element.cardGraphic);
-		slot.CardBehavior.AttachDelegates(OnCardPress, OnCardClick, OnCardPickup, OnCardMove, OnCardRelease);
-		element.gameObject.SetActive(false);
-		Destroy(element.gameObject);
 	}
 }

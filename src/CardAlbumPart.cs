@@ -156,6 +156,27 @@ public class CardAlbumPart : MonoBehaviour
 		ParentMenu.ReturnCardToGallery(card, column, row);
 	}
 
+	/// <summary>
+	/// Puts the card into the slot: a temporary album element made from elementPrefab builds the card's graphic, which
+	/// moves into the slot before the element is disabled and destroyed; the slot's card hears the part's card handlers.
+	/// </summary>
+	protected void PutCardInSlot(GameObject elementPrefab, LotteryCardSlot slot, CardData card)
+	{
+		CardAlbumElement element = Instantiate(elementPrefab).GetComponent<CardAlbumElement>();
+		element.transform.parent = transform;
+		CardAlbumElementData data = new CardAlbumElementData();
+		data.Data = card;
+		data.Count = 1;
+		data.FullCount = 1;
+		data.Status = CardAlbumElementData.CardVisibilityStatus.Own;
+		data.Scale = 0.27f;
+		element.Initialize(data);
+		slot.PutCardToThisSlotImmediately(element.cardGraphic);
+		slot.CardBehavior.AttachDelegates(OnCardPress, OnCardClick, OnCardPickup, OnCardMove, OnCardRelease);
+		element.gameObject.SetActive(false);
+		Destroy(element.gameObject);
+	}
+
 	/// <summary>Sizes the window to width by height and puts its bottom at posY of the menu camera's view.</summary>
 	protected void FitBaseToResolution(float width, float height, float posY, params Vector3[] ornamentPositions)
 	{

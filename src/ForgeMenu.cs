@@ -812,40 +812,16 @@ public class ForgeMenu : CardAlbumPart
 		{
 			// A temporary album element builds the card graphic, which moves into the slot before
 			// the element itself is disabled and destroyed.
-			CardAlbumElement element = Instantiate(CardElementPrefab.gameObject).GetComponent<CardAlbumElement>();
-			element.transform.parent = transform;
-			CardAlbumElementData data = new CardAlbumElementData();
-			data.Data = UserInterface.CurrentUser.CardToForge;
-			data.Count = 1;
-			data.FullCount = 1;
-			data.Status = CardAlbumElementData.CardVisibilityStatus.Own;
-			data.Scale = 0.27f;
-			element.Initialize(data);
-			ForgeSlot.PutCardToThisSlotImmediately(element.cardGraphic);
-			ForgeSlot.CardBehavior.AttachDelegates(OnCardPress, OnCardClick, OnCardPickup, OnCardMove, OnCardRelease);
+			PutCardInSlot(CardElementPrefab.gameObject, ForgeSlot, UserInterface.CurrentUser.CardToForge);
 			hadCards = true;
-            element.gameObject.SetActive(false);
-            Destroy(element.gameObject);
 		}
 		if (UserInterface.CurrentUser.CardsToMelt.Count > 0)
 		{
-			CardAlbumElement element = Instantiate(CardElementPrefab.gameObject).GetComponent<CardAlbumElement>();
-			element.transform.parent = transform;
-			CardAlbumElementData data = new CardAlbumElementData();
 			// The melt slot shows only the last queued card, matching the zoom start index in
 			// OnCardClick.
-			data.Data = UserInterface.CurrentUser.CardsToMelt[UserInterface.CurrentUser.CardsToMelt.Count - 1];
-			data.Count = 1;
-			data.FullCount = 1;
-			data.Status = CardAlbumElementData.CardVisibilityStatus.Own;
-			data.Scale = 0.27f;
-			element.Initialize(data);
-			MeltSlot.PutCardToThisSlotImmediately(element.cardGraphic);
+			PutCardInSlot(CardElementPrefab.gameObject, MeltSlot, UserInterface.CurrentUser.CardsToMelt[UserInterface.CurrentUser.CardsToMelt.Count - 1]);
 			MeltSlot.CardBehavior.BlockMoving = true;
-			MeltSlot.CardBehavior.AttachDelegates(OnCardPress, OnCardClick, OnCardPickup, OnCardMove, OnCardRelease);
 			hadCards = true;
-            element.gameObject.SetActive(false);
-            Destroy(element.gameObject);
         }
 		// Called only when new card graphics were created.
 		if (hadCards) { ParentMenu.MenuManager.RetrieveElements(); }
