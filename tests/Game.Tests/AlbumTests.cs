@@ -72,10 +72,7 @@ public class AlbumTests : SceneTest
 
     private static void Tap(GameObject target)
     {
-        Vector2 at = Screen(target);
-        Input.Tap(at.x, at.y);
-        while (Input.HasQueuedInput) Engine.Frame();
-        Engine.Frames(2);
+        Tap(target, 2);
     }
 
     private static Card GalleryCard(ForgeMenu forge, int id)

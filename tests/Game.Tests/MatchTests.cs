@@ -324,14 +324,6 @@ public class MatchTests : SceneTest
 		}
 	}
 
-	private static void Tap(GameObject target)
-	{
-		Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
-		Input.Tap(screen.x, screen.y);
-		while (Input.HasQueuedInput)
-			Engine.Frame();
-	}
-
 	/// <summary>Starts the game against the server stand-in, logged in, with the configuration loaded.</summary>
 	private static void StartLoggedIn()
 	{

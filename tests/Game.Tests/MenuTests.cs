@@ -41,13 +41,6 @@ public class MenuTests : SceneTest
         return (LifeRecordingMenu)MainMenuManager.Instance.Menus["LifeRecordingMenu"].EventCallback;
     }
 
-    private static void Tap(GameObject target)
-    {
-        Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
-        Input.Tap(screen.x, screen.y);
-        while (Input.HasQueuedInput) Engine.Frame();
-    }
-
     [Fact]
     public void ADynamicMenuRunsItsLifeHooksInOrder()
     {

@@ -419,10 +419,7 @@ public class OnlineTests : SceneTest
 
     private static void Tap(MenuElement target)
     {
-        Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
-        Input.Tap(screen.x, screen.y);
-        while (Input.HasQueuedInput) Engine.Frame();
-        Engine.Frames(5);
+        Tap(target.gameObject, 5);
     }
 
     /// <summary>The arena's casual search by taps, met by the second client's, which sets its deck (the player's); that deck.</summary>

@@ -30,6 +30,15 @@ public abstract class SceneTest : IDisposable
         Directory.Delete(DataRoot, true);
     }
 
+    /// <summary>Taps the object's point through the menu camera, runs the frames of the touch, then framesAfter more.</summary>
+    protected static void Tap(GameObject target, int framesAfter = 0)
+    {
+        Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
+        Input.Tap(screen.x, screen.y);
+        while (Input.HasQueuedInput) Engine.Frame();
+        Engine.Frames(framesAfter);
+    }
+
     /// <summary>
     /// For tests of the screens after the tutorial: the start gives a new device's player the tutorial book
     /// (FUF_BookMenu), which holds the loading screen through its entry animation. This closes the book and lets the

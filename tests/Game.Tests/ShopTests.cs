@@ -37,10 +37,7 @@ public class ShopTests : SceneTest
 
     private static void Tap(GameObject target)
     {
-        Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
-        Input.Tap(screen.x, screen.y);
-        while (Input.HasQueuedInput) Engine.Frame();
-        Engine.Frames(30);
+        Tap(target, 30);
     }
 
     /// <summary>Taps a faction's card, then the avatar's ensign button and the dialog's Yes.</summary>

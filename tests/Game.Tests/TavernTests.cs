@@ -26,13 +26,6 @@ public class TavernTests : SceneTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	private static void Tap(GameObject target)
-	{
-		Vector3 screen = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(target.transform.position);
-		Input.Tap(screen.x, screen.y);
-		while (Input.HasQueuedInput) Engine.Frame();
-	}
-
 	private static void EnterTavern(string submenu)
 	{
 		MainMenuManager.Instance.CreateDynamicMenu("Tavern");
