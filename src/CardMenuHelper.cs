@@ -99,17 +99,17 @@ public static class CardMenuHelper
 	private static Menu FindMenu(string name)
 	{
 		GameObject menu = GameObject.Find(name);
-		if (menu == null && !MainMenuManager.Instance.Menus.ContainsKey(name))
+		if (menu != null)
+		{
+			return menu.GetComponent<Menu>();
+		}
+		if (!MainMenuManager.Instance.Menus.ContainsKey(name))
 		{
 			MainMenuManager.Instance.CreateDynamicMenu(name);
 			MainMenuManager.Instance.Menus[name].gameObject.SetActive(false);
 		}
-		if (menu == null)
-		{
-			// A closed menu is inactive, so GameObject.Find misses it.
-			menu = MainMenuManager.Instance.Menus[name].gameObject;
-		}
-		return menu.GetComponent<Menu>();
+		// A closed menu is inactive, so GameObject.Find misses it.
+		return MainMenuManager.Instance.Menus[name].GetComponent<Menu>();
 	}
 
 	// Area E (card album):
