@@ -57,11 +57,15 @@ public class MainMenuManager : MonoBehaviour
 		Instance = this;
 	}
 
-	/// <summary>Adds the menu under its object's name and initializes it.</summary>
+	/// <summary>Adds the menu under its object's name and initializes it, with the camera over it while it is laid out.</summary>
 	public void AddMenu(TouchMenuManager menu)
 	{
 		menus[menu.name] = menu;
+		Vector3 cameraPosition = MenuCamera.transform.position;
+		Vector3 menuPosition = menu.transform.position;
+		MenuCamera.transform.position = new Vector3(menuPosition.x, menuPosition.y, cameraPosition.z);
 		menu.Initialize();
+		MenuCamera.transform.position = cameraPosition;
 	}
 
 	/// <summary>Creates the menu of that name from its prefab (the asset group of that name) and adds it.</summary>
