@@ -171,7 +171,7 @@ public class StartMenu : MonoBehaviour
 	/// A new player (the first user flow not begun) gets the tutorial book; any other player (also one logged in again
 	/// who has begun it) goes to the city.
 	/// </summary>
-	private static void ShowTutorialBookToNewPlayer()
+	internal static void ShowTutorialBookToNewPlayer()
 	{
 		FUFStatus fuf = UserInterface.CurrentUser.FUF_Status;
 		bool isNew = !fuf.IsFinished && fuf.NextMission == 0;

@@ -69,7 +69,7 @@ public class TokenWindow : DialogWindow
 
 	/// <summary>
 	/// A Name with '@' logs in by email, any other by nick; on success the window closes with the account's
-	/// profile loaded, and a refusal is told in a dialog.
+	/// profile loaded and the start goes on as after its own login (the book or the city), and a refusal is told in a dialog.
 	/// </summary>
 	public void LogIn()
 	{
@@ -79,6 +79,7 @@ public class TokenWindow : DialogWindow
 			if (errorCode == SFSAPIResponses.SFSAPIResponseErrorCode.SUCCESSFUL)
 			{
 				Hide();
+				StartMenu.ShowTutorialBookToNewPlayer();
 			}
 			else
 			{
