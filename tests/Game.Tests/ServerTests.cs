@@ -185,7 +185,7 @@ public class ServerTests : SceneTest
 
         Assert.True(window == null);
         Assert.Equal(account.Uuid, UserInterface.CurrentUser.UUID);
-        Assert.False(Loading.Instance.IsEnabled);
+        Assert.Equal("FUF_BookMenu", MainMenuManager.Instance.TopMenuName);
         Assert.Empty(Engine.Exceptions);
     }
 }
