@@ -46,6 +46,8 @@ public abstract class SceneTest : IDisposable
     /// </summary>
     protected static void LeaveTutorialBook()
     {
+        // The start's login may take more frames on a busy machine: its first menu (the book or the city) ends it.
+        for (int i = 0; i < 300 && MainMenuManager.Instance.TopMenu == null; i++) Engine.Frame();
         if (MainMenuManager.Instance.Menus.TryGetValue("FUF_BookMenu", out TouchMenuManager book) && book.IsActive)
         {
             MainMenuManager.Instance.CloseMenu("FUF_BookMenu");
