@@ -1,7 +1,9 @@
 /// <summary>
 /// The city (CardMenuHelper.MainMenu), the game's first menu after the login: the player's main avatar, whose tap
 /// opens the player bar (QuestHelper.OpenPlayerBarTab), and a button for each building, which enters the building's
-/// menu as QuestHelper's go-to does (arena, armory, campaign, card album, tavern).
+/// menu as QuestHelper's go-to does (arena, armory, campaign, card album, tavern). Once the daily quests have started,
+/// the city shows them in the daily task window the first time it opens in each 24-hour cycle (the cycle's rollover
+/// clears HasSeenDailyQuestsToday).
 /// </summary>
 public class CityMenu : MenuEventCallback
 {
@@ -28,6 +30,11 @@ public class CityMenu : MenuEventCallback
 		EmplaceCameraToCurrentMenu();
 		Avatar.SetUser(UserInterface.CurrentUser);
 		Avatar.SetGoldDoublerStatus();
+		if (DailyQuestInterface.IsDailyQuestsStarted && !UserInterface.CurrentUser.HasSeenDailyQuestsToday)
+		{
+			UserInterface.CurrentUser.HasSeenDailyQuestsToday = true;
+			DailyTaskWindow.Create().Show();
+		}
 	}
 
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt)

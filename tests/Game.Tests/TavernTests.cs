@@ -172,6 +172,28 @@ public class TavernTests : SceneTest
 	}
 
 	[Fact]
+	public void OnceTheDailyQuestsStartedTheCityShowsThemInTheDailyTaskWindowOnceACycleAndItsCrossClosesIt()
+	{
+		StartDailyQuests();
+		LeaveTutorialBook();
+		CardMenuHelper.MainMenu.Enter();
+		Engine.Frames(20);
+		DailyTaskWindow window = Object.FindObjectOfType<DailyTaskWindow>();
+		DynamicTable carousel = window.GetComponentInChildren<DailyTaskScroll>().GetComponent<DynamicTable>();
+		Assert.Equal(DailyQuestInterface.GetCurrentDailyQuests(), carousel.GetCurrentlyCreatedElements().ConvertAll(e => ((DailyQuestTableElementData)e.Data).dailyQuestData));
+
+		Tap(window.transform.Find("CloseButton").gameObject, 30);
+		Assert.False(MainMenuManager.Instance.Menus[window.name].IsActive);
+		EnterTavern("QuestMenu");
+		CardMenuHelper.MainMenu.Enter();
+		Engine.Frames(20);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.False(MainMenuManager.Instance.Menus[window.name].IsActive);
+		Assert.True(UserInterface.CurrentUser.HasSeenDailyQuestsToday);
+	}
+
+	[Fact]
 	public void TheEventTabSignsUpAndListsTheServersRanking()
 	{
 		Account rival = server.CreateAccount();
