@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A named submenu inside a menu: entering it enters the parent menu and shows this submenu in place of
-/// its siblings.
+/// A named submenu inside a menu: entering it shows this submenu in place of its siblings and enters the parent
+/// menu, whose loading then finds this submenu the one shown.
 /// </summary>
 public class SubmenuEntry : Menu
 {
@@ -18,7 +18,6 @@ public class SubmenuEntry : Menu
 	public override void Enter()
 	{
 		Menu parent = Parent;
-		parent.Enter();
 		foreach (SubmenuEntry sibling in parent.GetComponentsInChildren<SubmenuEntry>(true))
 		{
 			if (sibling.Parent == parent)
@@ -26,6 +25,7 @@ public class SubmenuEntry : Menu
 				sibling.gameObject.SetActive(sibling == this);
 			}
 		}
+		parent.Enter();
 	}
 
 	public void AddNotification()

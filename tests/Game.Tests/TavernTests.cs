@@ -216,6 +216,25 @@ public class TavernTests : SceneTest
 	}
 
 	[Fact]
+	public void TheEventTabsShownFromTheQuestMenuStackTheSignedUpRankingAndDescribeTheEvent()
+	{
+		Account rival = server.CreateAccount();
+		server.Events[1] = new List<EventEntry> { new EventEntry { Uuid = rival.Uuid, RankingPoints = 40 } };
+		EnterTavern("QuestMenu");
+
+		Tap(GameObject.Find("Tavern/Tabs/RankingTab"), 10);
+		Tap(Object.FindObjectOfType<TourmentEventRankingTab>().SignUpButton.gameObject, 10);
+		List<DynamicTableElement> rows = Object.FindObjectOfType<TourmentEventRankingList>().GetCurrentlyCreatedElements().FindAll(e => e is TourmentEventRankingElement);
+		Tap(GameObject.Find("Tavern/Tabs/DescriptionTab"), 10);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(2, rows.Count);
+		Assert.True(rows[0].transform.position.y - rows[1].transform.position.y >= PositionHelper.GetSize(rows[0].gameObject).y);
+		Assert.Equal(new[] { "Tournament", "Win matches in the tournament to climb its ranking." },
+			Object.FindObjectOfType<TourmentEventDescriptionTab>().Table.GetCurrentlyCreatedElements().FindAll(e => e is DynamicTableTextElement).ConvertAll(e => e.GetComponentInChildren<TextMesh>().text).ToArray());
+	}
+
+	[Fact]
 	public void RankingRowsTakeTheServersFieldsAndShowHowEachPlaceMovedSinceTheLastView()
 	{
 		Account rival = server.CreateAccount();
