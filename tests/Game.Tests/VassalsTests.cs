@@ -29,6 +29,37 @@ public class VassalsTests : SceneTest
 	}
 
 	[Fact]
+	public void TheTavernsFollowersTabListsThemAndItsButtonClaimsTheirGoldAndDiamonds()
+	{
+		AddVassal("Knight", 0, ExperienceInterface.ExperienceForLevel(1 + VassalsInterface.GetMaximalVassalBarLengthInLevels()));
+		AddVassal("Squire", 0, 0);
+		int gold = UserInterface.CurrentUser.Gold;
+		int diamonds = UserInterface.CurrentUser.Shards;
+		MainMenuManager.Instance.CreateDynamicMenu("Tavern");
+		CardMenuHelper.Tavern.GetSubmenu("QuestMenu").Enter();
+		Engine.Frames(10);
+
+		Tap(GameObject.Find("Tavern/Tabs/VassalsTab"), 10);
+		VassalsTab tab = Object.FindObjectOfType<VassalsTab>();
+		Assert.Equal(new[] { "Knight 100% 2000 20", "Squire 0% 0 0" }, Rows(tab));
+		Tap(tab.ClaimButton.gameObject, 20);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(new[] { gold + 2000, diamonds + 20 }, new[] { UserInterface.CurrentUser.Gold, UserInterface.CurrentUser.Shards });
+		Assert.Equal(new[] { "Knight 0% 0 0", "Squire 0% 0 0" }, Rows(tab));
+	}
+
+	private static string[] Rows(VassalsTab tab)
+	{
+		var rows = new List<string>();
+		foreach (Transform row in tab.Rows)
+		{
+			rows.Add(string.Join(" ", System.Array.ConvertAll(row.GetComponentsInChildren<TextMeshWrapper>(), t => t.Text)));
+		}
+		return rows.ToArray();
+	}
+
+	[Fact]
 	public void ClaimingGivesTheFilledPartOfEachBarAndDropsFollowersAtTheMaximalLevel()
 	{
 		int maxLevel = VassalsInterface.GetMaximalVassalExpLevel();
