@@ -172,6 +172,28 @@ public class TavernTests : SceneTest
 	}
 
 	[Fact]
+	public void OnceTheDailyQuestsStartedTheCityShowsThemInTheDailyTaskWindowOnceACycleAndItsCrossClosesIt()
+	{
+		StartDailyQuests();
+		LeaveTutorialBook();
+		CardMenuHelper.MainMenu.Enter();
+		Engine.Frames(20);
+		DailyTaskWindow window = Object.FindObjectOfType<DailyTaskWindow>();
+		DynamicTable carousel = window.GetComponentInChildren<DailyTaskScroll>().GetComponent<DynamicTable>();
+		Assert.Equal(DailyQuestInterface.GetCurrentDailyQuests(), carousel.GetCurrentlyCreatedElements().ConvertAll(e => ((DailyQuestTableElementData)e.Data).dailyQuestData));
+
+		Tap(window.transform.Find("CloseButton").gameObject, 30);
+		Assert.False(MainMenuManager.Instance.Menus[window.name].IsActive);
+		EnterTavern("QuestMenu");
+		CardMenuHelper.MainMenu.Enter();
+		Engine.Frames(20);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.False(MainMenuManager.Instance.Menus[window.name].IsActive);
+		Assert.True(UserInterface.CurrentUser.HasSeenDailyQuestsToday);
+	}
+
+	[Fact]
 	public void TheEventTabSignsUpAndListsTheServersRanking()
 	{
 		Account rival = server.CreateAccount();
@@ -191,6 +213,25 @@ public class TavernTests : SceneTest
 		List<DynamicTableElement> rows = tab.RankingList.GetCurrentlyCreatedElements().FindAll(e => e is TourmentEventRankingElement);
 		Assert.Equal(new[] { "Rival", UserInterface.CurrentUser.Nick }, rows.ConvertAll(r => ((TourmentEventRankingElement)r).NameText.Text).ToArray());
 		Assert.Equal(2, EventHelper.CurrentUser.Position);
+	}
+
+	[Fact]
+	public void TheEventTabsShownFromTheQuestMenuStackTheSignedUpRankingAndDescribeTheEvent()
+	{
+		Account rival = server.CreateAccount();
+		server.Events[1] = new List<EventEntry> { new EventEntry { Uuid = rival.Uuid, RankingPoints = 40 } };
+		EnterTavern("QuestMenu");
+
+		Tap(GameObject.Find("Tavern/Tabs/RankingTab"), 10);
+		Tap(Object.FindObjectOfType<TourmentEventRankingTab>().SignUpButton.gameObject, 10);
+		List<DynamicTableElement> rows = Object.FindObjectOfType<TourmentEventRankingList>().GetCurrentlyCreatedElements().FindAll(e => e is TourmentEventRankingElement);
+		Tap(GameObject.Find("Tavern/Tabs/DescriptionTab"), 10);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(2, rows.Count);
+		Assert.True(rows[0].transform.position.y - rows[1].transform.position.y >= PositionHelper.GetSize(rows[0].gameObject).y);
+		Assert.Equal(new[] { "Tournament", "Win matches in the tournament to climb its ranking." },
+			Object.FindObjectOfType<TourmentEventDescriptionTab>().Table.GetCurrentlyCreatedElements().FindAll(e => e is DynamicTableTextElement).ConvertAll(e => e.GetComponentInChildren<TextMesh>().text).ToArray());
 	}
 
 	[Fact]
