@@ -105,7 +105,14 @@ namespace UnityEngine
             foreach (var pair in map.ToList())
                 if (pair.Key is Component oc && !(oc is Transform)) CopyFields(oc, pair.Value, map);
             foreach (object c in map.Values) (c as Component)?.Deserialized();
-            Engine.AddToScene(copy, original.transform.parent == null || original.IsAsset ? null : original.transform.parent);
+            // As in Unity, the copy stands at the scene's root where the original stands in the world.
+            if (original.transform.parent != null && !original.IsAsset)
+            {
+                copy.transform.localPosition = original.transform.position;
+                copy.transform.localRotation = original.transform.rotation;
+                copy.transform.localScale = original.transform.lossyScale;
+            }
+            Engine.AddToScene(copy, null);
             return copy;
         }
 
