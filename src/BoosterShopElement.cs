@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// A booster on sale in the marketplace's BoostersMenu: its data, which BoosterShopElementImage shows as a stack of
 /// the booster's pictures.
@@ -9,6 +11,18 @@ public class BoosterShopElement : DynamicTableElement
 	{
 		public BoosterShopData Data;
 	}
+
+	/// <summary>The stack of the booster's pictures.</summary>
+	public BoosterShopElementImage Image;
+
+	/// <summary>Width of the booster's picture.</summary>
+	public float ImageWidth = 1.2f;
+
+	protected override void DoInitialize(DynamicTableElementData data)
+	{
+		DataType booster = (DataType)data;
+		Image.Initialize(booster, Resources.Load<Texture2D>("Boosters/" + booster.Data.Id), 1, ImageWidth);
+	}
 }
 
 /// <summary>A booster that the shop sells.</summary>
@@ -16,4 +30,11 @@ public class BoosterShopData
 {
 	/// <summary>Whether the booster is sold for a limited time only; its picture shows a larger slice.</summary>
 	public bool LimitedBooster;
+
+	/// <summary>The booster's id, which names its picture (Resources "Boosters/id").</summary>
+	public int Id;
+
+	public int GoldPrice;
+
+	public int DiamondsPrice;
 }

@@ -176,14 +176,16 @@ public class CampaignGameComponent : GameComponent
 		User user = UserInterface.CurrentUser;
 		if (progress > 0)
 		{
-			user.Gold += balance.GOLD_CAMPAIGN_GRIND_WIN;
+			if (user.goldCap.AddEarnedGold(balance.GOLD_CAMPAIGN_GRIND_WIN))
+				user.Gold += balance.GOLD_CAMPAIGN_GRIND_WIN;
 			user.Experience += balance.EXPERIENCE_CAMPAIGN_GRIND_WIN;
 		}
 		else
 		{
 			int[] starGold = { balance.GOLD_CAMPAIGN_WIN_ONE_STAR, balance.GOLD_CAMPAIGN_WIN_TWO_STARS, balance.GOLD_CAMPAIGN_WIN_THREE_STARS };
 			int[] starExperience = { balance.EXPERIENCE_CAMPAIGN_WIN_ONE_STAR, balance.EXPERIENCE_CAMPAIGN_WIN_TWO_STARS, balance.EXPERIENCE_CAMPAIGN_WIN_THREE_STARS };
-			user.Gold += balance.GOLD_CAMPAIGN_WIN_BASE + starGold[stars - 1];
+			if (user.goldCap.AddEarnedGold(balance.GOLD_CAMPAIGN_WIN_BASE + starGold[stars - 1]))
+				user.Gold += balance.GOLD_CAMPAIGN_WIN_BASE + starGold[stars - 1];
 			user.Experience += balance.EXPERIENCE_CAMPAIGN_WIN_BASE + starExperience[stars - 1];
 		}
 		if (step >= 0)

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The armory's shop (CardMenuHelper.MarketplaceMenu): a header, the avatar bar, the tabs, and one page (ShopPart)
 /// for each submenu, such as FactionsMenu. The page whose submenu is entered gets the menu's events; the header's
-/// back button returns to the city.
+/// back button returns to the city, and a tab (a button under Tabs, named as its submenu) enters its page.
 /// </summary>
 public class MarketplaceMenu : MenuEventCallback
 {
@@ -72,6 +72,12 @@ public class MarketplaceMenu : MenuEventCallback
 		if (element == Header.BackButton && evt.Type == MenuEventType.Special && evt.SpecialValue == (int)DragonButton.Action.ButtonUp)
 		{
 			CardMenuHelper.MainMenu.Enter();
+			return;
+		}
+		// A tab enters the page of the submenu it is named after.
+		if (element.transform.parent == Tabs.transform && evt.Type == MenuEventType.Special && evt.SpecialValue == Button.SPECIAL_EVENT_CLICK)
+		{
+			CardMenuHelper.MarketplaceMenu.GetSubmenu(element.name).Enter();
 			return;
 		}
 		if (currentPart != null)

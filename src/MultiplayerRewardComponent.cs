@@ -36,6 +36,11 @@ public class MultiplayerRewardComponent : GameComponent
 			gold = won ? balance.GOLD_MULTIPLAYER_CASUAL_WIN : balance.GOLD_MULTIPLAYER_CASUAL_LOSE;
 			experience = won ? balance.EXPERIENCE_MULTIPLAYER_CASUAL_WIN : balance.EXPERIENCE_MULTIPLAYER_CASUAL_LOSE;
 		}
+		// Gold counts against the gold cap's window; once its cap is reached the match gives none.
+		if (!UserInterface.CurrentUser.goldCap.AddEarnedGold(gold))
+		{
+			gold = 0;
+		}
 		PurchaseFlow.AddGold(gold, true);
 		UserInterface.CurrentUser.Experience += experience;
 		LastResult = (won ? "Victory" : result == GameResult.Draw ? "Draw" : "Defeat") + ": +" + gold + " gold, +" + experience + " experience";

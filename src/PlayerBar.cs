@@ -20,6 +20,11 @@ public class PlayerBar : MenuEventCallback
 
 	public Button CloseButton;
 
+	/// <summary>Where the gold cap's panel (GoldLimitElements) shows while the cap is reached.</summary>
+	public tk2dSprite GoldLimitBox;
+
+	private GoldLimitElements goldLimit;
+
 	void Awake()
 	{
 		Instance = this;
@@ -35,6 +40,7 @@ public class PlayerBar : MenuEventCallback
 		}
 		EmplaceCurrentMenuToCamera();
 		MainMenuManager.Instance.AddActiveMenu(name);
+		ShowGoldLimit();
 		// A bar closed before opens again on the tab it showed.
 		MoveToTab(string.IsNullOrEmpty(CurrentTab) ? closedTab : CurrentTab);
 		if (onShown != null)
@@ -66,6 +72,43 @@ public class PlayerBar : MenuEventCallback
 		RetrieveElements();
 	}
 
+	/// <summary>
+	/// Shows the gold cap's panel while the cap of its window is reached: the video offer at cap X (at cap Y once a
+	/// video has raised it), which says so when no video is loaded; hides it otherwise.
+	/// </summary>
+	private void ShowGoldLimit()
+	{
+		UserGoldCap cap = UserInterface.CurrentUser.goldCap;
+		if (!cap.HasReachedLimitedGoldCap())
+		{
+			if (goldLimit != null)
+			{
+				goldLimit.gameObject.SetActive(false);
+			}
+			return;
+		}
+		if (goldLimit == null)
+		{
+			goldLimit = Instantiate(DynamicAssetsManager.Instance.Assets["Components"].Load<GameObject>("GoldLimitElements")).GetComponent<GoldLimitElements>();
+			goldLimit.transform.parent = GoldLimitBox.transform;
+			goldLimit.transform.localPosition = new Vector3(0, 0, -0.1f);
+		}
+		goldLimit.gameObject.SetActive(true);
+		goldLimit.SetUp(Instantiate(DynamicAssetsManager.Instance.Assets["Rewards"].Load<GameObject>()).GetComponent<GameRewardsCreator>(), !cap.IsVideoAdLoaded());
+		goldLimit.FitToBox(cap.GoldCapExtended ? GoldLimitElements.State.GoldLimitY : GoldLimitElements.State.GoldLimitX, GoldLimitBox.gameObject);
+	}
+
+	/// <summary>The panel's video offer: plays the video when one is loaded, then shows what it adds (or that none is loaded).</summary>
+	private void WatchGoldLimitVideo()
+	{
+		UserGoldCap cap = UserInterface.CurrentUser.goldCap;
+		if (cap.IsVideoAdLoaded())
+		{
+			cap.PlayVideo();
+		}
+		goldLimit.HideLastAndShowNext(GoldLimitElements.State.Increase, GoldLimitBox.gameObject);
+	}
+
 	/// <summary>The tab shown when the bar was last closed.</summary>
 	private string closedTab;
 
@@ -94,6 +137,10 @@ public class PlayerBar : MenuEventCallback
 		if (click && element == CloseButton)
 		{
 			Hide();
+		}
+		else if (click && goldLimit != null && element.GetComponentInParent<GoldLimitElements>() == goldLimit)
+		{
+			WatchGoldLimitVideo();
 		}
 		else if (click && System.Array.IndexOf(TabButtons, element) >= 0)
 		{

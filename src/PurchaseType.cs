@@ -8,5 +8,6 @@ public enum PurchaseType
 	FactionChange,
 	GoldDoubler,
 	Fusion,
-	FusionSpeedup
+	FusionSpeedup,
+	Booster
 }

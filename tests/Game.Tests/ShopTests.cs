@@ -367,4 +367,47 @@ public class ShopTests : SceneTest
         Assert.Equal(SFSAPIExtensionInternal.IAP_VERIFICATION_STATUS.NEGATIVE, verdict);
         Assert.True(MessageDialog.IsActive);
     }
+
+    [Fact]
+    public void ABoosterBoughtForGoldOpensItsCardsFaceUpAndTheyJoinTheAlbumAndTheSavedProfile()
+    {
+        User user = UserInterface.CurrentUser;
+        user.Gold = BoosterShop.LotteryBooster.GoldPrice;
+        int album = user.CardsAlbum.Count;
+        int drawn = BalanceInterface.GetCurrentBalance().LotteryCardRarityValues.Count;
+        OpenFactionShop();
+        Tap(CardMenuHelper.MarketplaceMenu.transform.Find("Tabs/BoostersMenu").gameObject);
+        BoosterShop shop = CardMenuHelper.MarketplaceMenu.GetComponentInChildren<BoosterShop>();
+
+        Tap(shop.GoldButton.gameObject);
+        Engine.Frames(120);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(0, user.Gold);
+        Assert.Equal(album + drawn, user.CardsAlbum.Count);
+        Assert.Equal(drawn, shop.CardsNumber.CurrentValue);
+        OpenBoosterCardElement[] cards = shop.OpenedTable.GetComponentsInChildren<OpenBoosterCardElement>();
+        Assert.Equal(drawn, cards.Length);
+        Assert.All(cards, card => Assert.True(card.IsShown));
+        Assert.Equal(0, server.Accounts[0].Profile.GetInt("u_g"));
+    }
+
+    [Fact]
+    public void AtTheGoldCapThePlayerBarShowsTheCapsPanelWhoseVideoOfferSaysThatNoVideoIsLoaded()
+    {
+        UserInterface.CurrentUser.goldCap.AddEarnedGold(BalanceInterface.GetCurrentBalance().LimitedGoldCapX);
+        PlayerBar.Instance.Show(AvatarPart.MainAvatar, null);
+        Engine.Frames(5);
+        GoldLimitElements panel = PlayerBar.Instance.GetComponentInChildren<GoldLimitElements>();
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 789], panel.topText.Text);
+
+        Tap(panel.GetComponentInChildren<RectangleButton>().gameObject);
+        Engine.Frames(30);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(panel.titleText.gameObject.activeSelf);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 882], panel.titleText.Text);
+        Assert.False(UserInterface.CurrentUser.goldCap.GoldCapExtended);
+    }
 }
