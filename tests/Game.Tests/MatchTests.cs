@@ -416,6 +416,7 @@ public class MatchTests : SceneTest
 		Assert.True(CampaignHelper.GetProgress(1, 0) > 0);
 		// The mission's third reward (award 3, 250 gold) and the balance's campaign gold.
 		Assert.True(UserInterface.CurrentUser.Gold > gold + 250);
+		Assert.Equal(UserInterface.CurrentUser.Gold, gold + 250 + UserInterface.CurrentUser.goldCap.GoldEarned); // the win's gold counts against the gold cap
 		Assert.Equal("SingleplayerMenu", MainMenuManager.Instance.TopMenuName);
 		Assert.True(CampaignMenu.IsOpen(1, 1));
 		Assert.Equal(UserInterface.CurrentUser.Gold, server.Accounts[0].Profile.GetInt("u_g"));
