@@ -13,6 +13,7 @@ public class CampaignMenu : MenuEventCallback
 
 	private readonly List<Button> missionButtons = new List<Button>();
 	private readonly List<int[]> missionKeys = new List<int[]>();
+	private TextMesh resultText;
 
 	/// <summary>The mission (chapter, 1-based mission) that EnterCampaignMenu asked for, marked in the list.</summary>
 	public static int[] FocusedMission;
@@ -42,6 +43,7 @@ public class CampaignMenu : MenuEventCallback
 				y -= 1f;
 			}
 		}
+		resultText = GameGuiSlot.CreateText("Result", transform, new Vector3(0f, y - 0.5f, 0f));
 	}
 
 	public override void OnLoad()
@@ -56,6 +58,8 @@ public class CampaignMenu : MenuEventCallback
 			bool focused = FocusedMission != null && FocusedMission[0] == chapter && FocusedMission[1] == mission + 1;
 			missionButtons[n].GetComponentInChildren<TextMesh>().text = (focused ? "> " : string.Empty) + chapter + "." + (mission + 1) + " " + data.Name + " - " + data.OpponentName + " (" + state + ")";
 		}
+		resultText.text = CampaignGameComponent.LastResult ?? string.Empty;
+		CampaignGameComponent.LastResult = null;
 	}
 
 	/// <summary>Whether the mission can be played: it is won or open, or the ones before it are won.</summary>
@@ -142,13 +146,16 @@ public class CampaignMenu : MenuEventCallback
 /// A campaign match's result: a won mission is marked in the campaign progress by its stars (the reward HP steps the
 /// player's HP left reaches, at least one), the reward of the highest step reached and the balance's campaign gold and
 /// experience (base and stars for a first win, the grind amounts for a won mission played again) are granted, and the
-/// profile is saved. A lost match grants nothing.
+/// profile is saved. A lost match grants nothing. LastResult tells the campaign menu what the match gave.
 /// </summary>
 public class CampaignGameComponent : GameComponent
 {
 	private int chapter;
 	private int mission;
 	private MissionData data;
+
+	/// <summary>The result and rewards of the last mission played, until the campaign menu shows them.</summary>
+	public static string LastResult;
 
 	public CampaignGameComponent(int chapter, int mission, MissionData data)
 	{
@@ -161,6 +168,7 @@ public class CampaignGameComponent : GameComponent
 	{
 		if ((int)result != game.Options.DevicePlayer)
 		{
+			LastResult = result == GameResult.Draw ? "Draw" : "Defeat";
 			return;
 		}
 		Balance balance = BalanceInterface.GetCurrentBalance();
@@ -174,6 +182,7 @@ public class CampaignGameComponent : GameComponent
 		int stars = Mathf.Max(step + 1, 1);
 		int progress = CampaignHelper.GetProgress(chapter, mission);
 		User user = UserInterface.CurrentUser;
+		long gold = user.Gold, shards = user.Shards, experience = user.Experience;
 		if (progress > 0)
 		{
 			user.Gold += balance.GOLD_CAMPAIGN_GRIND_WIN;
@@ -195,6 +204,7 @@ public class CampaignGameComponent : GameComponent
 		CampaignHelper.NextAvaliableMission(out nextChapter, out nextMission);
 		if (CampaignHelper.GetProgress(nextChapter, nextMission) < 0)
 			CampaignHelper.UpdateProgress(nextChapter, nextMission, 0, false);
+		LastResult = "Victory (" + new string('*', stars) + "): +" + (user.Gold - gold) + " gold, +" + (user.Shards - shards) + " shards, +" + (user.Experience - experience) + " experience";
 		PlayerInfoSynchronizer.Synchronize((ActionDelegate)null);
 	}
 }
