@@ -44,6 +44,7 @@ public class MultiplayerMenu : MenuEventCallback
 		string friend = parameters.GetUtfString(SFSAPIExtensionInternalKeys.UUID);
 		(MainMenuManager.Instance.dialogs[1] as DialogBox).Show("Friend game", parameters.GetUtfString("n") + " invites you to a game.", (DialogWindow dialog, int button) =>
 		{
+			dialog.Hide();
 			searchedType = GameType.Friend;
 			SFSAPIRequests.RespondFriendMatchmaking(friend, button == 1 ? SFSAPIRequests.FriendMatchmakingResponse.FRIEND_MATCHMAKING_RESPONSE_ACCEPT : SFSAPIRequests.FriendMatchmakingResponse.FRIEND_MATCHMAKING_RESPONSE_REJECT, 0, OnMatchmaking);
 		});
@@ -68,7 +69,7 @@ public class MultiplayerMenu : MenuEventCallback
 			GameObject button = Instantiate(FriendPrefab);
 			button.transform.parent = FriendList.transform;
 			button.transform.localPosition = new Vector3(0f, -0.8f * i, 0f);
-			button.GetComponentInChildren<TextMeshWrapper>().Text = friends[i].Nick;
+			button.GetComponentInChildren<TextMeshWrapper>(true).Text = friends[i].Nick;
 			friendButtons[button.GetComponent<MenuElement>()] = friends[i];
 		}
 		// Back from a match, its result and rewards are shown.
