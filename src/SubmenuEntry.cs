@@ -18,7 +18,6 @@ public class SubmenuEntry : Menu
 	public override void Enter()
 	{
 		Menu parent = Parent;
-		parent.Enter();
 		foreach (SubmenuEntry sibling in parent.GetComponentsInChildren<SubmenuEntry>(true))
 		{
 			if (sibling.Parent == parent)
@@ -26,6 +25,7 @@ public class SubmenuEntry : Menu
 				sibling.gameObject.SetActive(sibling == this);
 			}
 		}
+		parent.Enter();
 	}
 
 	public void AddNotification()
