@@ -13,7 +13,18 @@ public class User
 	public CardFraction Faction;
 	public int AvatarID;
 	public List<int> OwnedAvatars = new List<int>();
-	public long Experience;
+	private long experience;
+
+	/// <summary>The player's experience; reaching the experience of the next level (ExperienceInterface) raises Level.</summary>
+	public long Experience
+	{
+		get { return experience; }
+		set
+		{
+			experience = value;
+			while (ExperienceInterface.ExperienceForLevel(Level + 1) <= experience) Level++;
+		}
+	}
 	public int Level;
 	public int MMRPoints;
 	public bool IsInMastersLeague;

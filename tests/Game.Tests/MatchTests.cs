@@ -420,6 +420,8 @@ public class MatchTests : SceneTest
 		Assert.Equal("SingleplayerMenu", MainMenuManager.Instance.TopMenuName);
 		Assert.True(CampaignMenu.IsOpen(1, 1));
 		Assert.Equal(UserInterface.CurrentUser.Gold, server.Accounts[0].Profile.GetInt("u_g"));
+		// The win's experience (at least 100) raises the player past level 1, whose experience is 0.
+		Assert.True(server.Accounts[0].Profile.GetInt("u_l") > 1);
 	}
 
 	[Fact]
