@@ -5,13 +5,16 @@ using UnityEngine;
 /// (EventHelper.UpdateDataFromServer) and lists it (TourmentEventRankingList); while the event runs and the player
 /// is not in it, its button signs the player up (EventHelper.SignUp), after which the ranking is asked again. A
 /// signed-up player's PlayButton searches a game of the event, which starts with the event's bonus counted
-/// (TourmentEventGameComponent).
+/// (TourmentEventGameComponent); back from that game, the tab shows what the bonus counted (TourmentEventBonusList).
 /// </summary>
 public class TourmentEventRankingTab : TavernSubmenuTab
 {
 	public TourmentEventRankingList RankingList;
 	public MenuElement SignUpButton;
 	public MenuElement PlayButton;
+
+	/// <summary>The bonus of the event game started from this tab, until the tab shows it.</summary>
+	private static TourmentEventGameComponent playedGame;
 
 	public override string GetName()
 	{
@@ -22,6 +25,11 @@ public class TourmentEventRankingTab : TavernSubmenuTab
 	{
 		SignUpButton.gameObject.SetActive(false);
 		PlayButton.gameObject.SetActive(false);
+		if (playedGame != null)
+		{
+			TourmentEventBonusList.Show(playedGame.CurrentEvent, playedGame.BonusCounter);
+			playedGame = null;
+		}
 		if (EventHelper.GetEventToShow() != null)
 		{
 			EventHelper.UpdateDataFromServer(ShowRanking);
@@ -46,7 +54,8 @@ public class TourmentEventRankingTab : TavernSubmenuTab
 			{
 				if (data.ErrorCode == SFSAPIResponses.SFSAPIResponseErrorCode.OK && data.UUID != null)
 				{
-					MultiplayerMenu.StartOnlineGame(data, GameType.Casual, new TourmentEventGameComponent(eventId));
+					playedGame = new TourmentEventGameComponent(eventId);
+					MultiplayerMenu.StartOnlineGame(data, GameType.Casual, playedGame);
 				}
 			});
 		}

@@ -510,6 +510,15 @@ public class OnlineTests : SceneTest
         Assert.Empty(Engine.Exceptions);
         Assert.Equal(SlotID.Player1_Slot1, game.Data.GetCardPosition(put));
         Assert.Equal(1, bonus.BonusCounter.SafeGet(1));
+
+        // The opponent gives up: back in the tavern, the bonus list shows what the bonus counted.
+        other.Handle("gameplay_send_message", Params("lm", -1, "ml", new int[0], "id", 0, "d", Batch(0,
+            new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.Player, 1, GameMessageParameter.User, (int)GameResult.WinPlayer0, GameMessageParameter.Surrender, (int)GameResultReason.GaveUpWithButton))));
+        other.Handle("gameplay_game_over", Params("w", (byte)GameResult.WinPlayer0, "s", (byte)GameResultReason.GaveUpWithButton, "lm", -1, "ml", new int[0]));
+        Engine.Frames(300);
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal("TourmentEventBonusList", MainMenuManager.Instance.TopMenuName);
+        Assert.Equal("x1", Object.FindObjectOfType<TourmentEventBonusItem>().QtyText.Text);
     }
 
     [Fact]
