@@ -95,10 +95,10 @@ public class GameGui : MenuEventCallback
 		TalkingHead = GameGuiSlot.CreateText("TalkingHead", transform, new Vector3(0f, 2.2f, 0f));
 	}
 
-	/// <summary>The device player's seat and its interface when it takes touches.</summary>
+	/// <summary>The device player's seat and its interface when it takes touches (none while the loading screen, a tutorial's BlockInput, covers the screen).</summary>
 	private GuiPlayerInterface DeviceInterface
 	{
-		get { return game == null ? null : game.Options.Interfaces[game.Options.DevicePlayer] as GuiPlayerInterface; }
+		get { return game == null || Loading.Instance.IsEnabled ? null : game.Options.Interfaces[game.Options.DevicePlayer] as GuiPlayerInterface; }
 	}
 
 	/// <summary>Shows the match as game.Data holds it; the device player is at the bottom.</summary>
