@@ -49,6 +49,7 @@ public class GameGui : MenuEventCallback
 			MainMenuManager.Instance.CreateDynamicMenu(MenuName);
 		Instance = (GameGui)MainMenuManager.Instance.Menus[MenuName].EventCallback;
 		Instance.game = game;
+		Instance.TalkingHead.text = string.Empty;
 		MainMenuManager.Instance.AddActiveMenu(MenuName);
 		Instance.Refresh(game);
 	}
