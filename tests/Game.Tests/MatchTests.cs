@@ -453,6 +453,84 @@ public class MatchTests : SceneTest
 			Assert.NotSame(game, GameScene.Instance.Game);
 	}
 
+	/// <summary>Each trigger kind of the book's missions, played by the computer on both seats, runs its DebugText action: the talking head's text with its cards named.</summary>
+	[Theory]
+	[InlineData(0, 1)] // CardRandomTriggerInvoker (AfterCardsRandom)
+	[InlineData(0, 2)] // CardPutTriggerInvoker (AfterCardPut)
+	[InlineData(0, 3)] // BeforeDuelTriggerInvoker
+	[InlineData(1, 5)] // BeforeSkillTriggerInvoker (the device player's instant skill)
+	public void EachTriggerKindOfTheBooksMissionsShowsItsTalkingHead(int mission, int textId)
+	{
+		StartLoggedIn();
+		GameOptions options = FUF.CreateFUFMission(mission);
+		options.Interfaces[0] = new AIInterface();
+		var texts = new List<string>();
+		options.Components.Add(new TextListener(texts));
+		GameScene.Instance.StartGame(options, false, true);
+		string text = LanguageManager.Instance.Text[Sheet.TalkingHeads, textId];
+		string end = text.Substring(text.LastIndexOf('$') + 1);
+		for (int i = 0; i < 3000 && !texts.Exists(t => t.EndsWith(end)); i++)
+			Engine.Frame();
+		Engine.Frames(2);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.DoesNotContain("$", texts.Find(t => t.EndsWith(end)));
+		Assert.Equal(texts.Find(t => t.EndsWith(end)), GameGui.Instance.TalkingHead.text);
+	}
+
+	[Fact]
+	public void TheFirstMissionsBlockInputTakesTheTapsUntilItsCardIsPut()
+	{
+		StartLoggedIn();
+		GameScene.Instance.StartGame(FUF.CreateFUFMission(0), false, true);
+		GameManager game = GameScene.Instance.Game;
+		Engine.Frames(30);
+		GameGui gui = GameGui.Instance;
+		Assert.True(Loading.Instance.IsEnabled);
+		// The opponent plays first: its card put lifts the block, and the player's taps put a card.
+		for (int i = 0; i < 600 && gui.YourTurnMessage.Text.text != "Your turn"; i++)
+			Engine.Frame();
+		Assert.False(Loading.Instance.IsEnabled);
+		Assert.True(game.Data.Players[1].GameSlots[0].TopCard >= 0);
+		Tap(gui.Players[0].HandSlots[0].gameObject);
+		Tap(gui.Players[0].TableSlots[0].gameObject);
+		Assert.True(game.Data.Players[0].GameSlots[0].TopCard >= 0);
+
+		// With the player first, the block from the deal holds while the player could put: the taps do nothing.
+		game.LeaveGame();
+		GameOptions options = FUF.CreateFUFMission(0);
+		options.Order = PlayerOrder.FirstPlayer0;
+		GameScene.Instance.StartGame(options, false, true);
+		game = GameScene.Instance.Game;
+		Engine.Frames(90);
+		Tap(gui.Players[0].HandSlots[0].gameObject);
+		Tap(gui.Players[0].TableSlots[0].gameObject);
+		Tap(gui.EndTurnButton.gameObject);
+
+		Assert.True(Loading.Instance.IsEnabled);
+		Assert.Equal(string.Empty, gui.YourTurnMessage.Text.text);
+		Assert.Equal(-1, game.Data.Players[0].GameSlots[0].TopCard);
+		Assert.Equal(0, game.Data.RoundCounter);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheSecondMissionsInitialStateAndInitActionLetTheComputerPutFirst()
+	{
+		StartLoggedIn();
+		GameScene.Instance.StartGame(FUF.CreateFUFMission(1), false, true);
+		GameManager game = GameScene.Instance.Game;
+		Assert.Equal(new[] { 10, 8 }, new[] { game.Data.Players[0].HP, game.Data.Players[1].HP });
+		Assert.Equal(SlotID.Player2_Slot2, game.Data.Multiplier.Position);
+		Assert.Equal(-1, game.Data.Players[1].GameSlots[0].TopCard);
+
+		Engine.Frames(60);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Contains(game.Data.Players[1].GameSlots, slot => slot.TopCard >= 0);
+		Assert.DoesNotContain(game.Data.Players[0].GameSlots, slot => slot.TopCard >= 0);
+	}
+
 	private class PutCounter : GameComponent
 	{
 		private readonly ActionDelegate onPut;
