@@ -91,9 +91,8 @@ public class GameLogic
 				}
 				messages.Add(new GameMessage(GameMessageType.CHANGE_PHASE));
 				int duel = msg.Type == GameMessageType.START_BATTLE ? 0 : msg.IntParameters[GameMessageParameter.Duel] + 1;
-				// A pair missing a card fights no duel, so nothing comes before it.
 				if (duel < 3)
-					messages.Add(new GameMessage(game.Data.Players[game.Data.LastTurnStarter].GameSlots[duel].TopCard >= 0 && game.Data.Players[(game.Data.LastTurnStarter + 1) % 2].GameSlots[duel].TopCard >= 0 ? GameMessageType.BEFORE_DUEL : GameMessageType.ON_END_DUEL, GameMessageParameter.Duel, duel,
+					messages.Add(new GameMessage(GameMessageType.BEFORE_DUEL, GameMessageParameter.Duel, duel,
 						GameMessageParameter.CardId0, game.Data.Players[game.Data.LastTurnStarter].GameSlots[duel].TopCard,
 						GameMessageParameter.CardId1, game.Data.Players[(game.Data.LastTurnStarter + 1) % 2].GameSlots[duel].TopCard));
 				else
