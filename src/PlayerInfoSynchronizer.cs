@@ -49,6 +49,20 @@ public static class PlayerInfoSynchronizer
 			UserInterface.CurrentUser.UUID = parameters.GetUtfString("uuid");
 			UserInterface.CurrentUser.Nick = parameters.GetUtfString("nick");
 			ParsePlayerInfo((SFSObject)parameters.GetSFSObject("pi"), ref UserInterface.CurrentUser);
+			// The player's league is the one of the rating the server gives; its players among the server's are that
+			// league's ranking (RankingData.ParseLeagueData).
+			if (parameters.ContainsKey("league"))
+			{
+				RankingData ranking = RankingInterface.RankingData;
+				int mmr = parameters.GetInt("mmr");
+				int league = ranking.GetLeagueByMMR(mmr);
+				if (league >= 0)
+				{
+					ranking.League = league + 1;
+					ranking.Division = ranking.GetDivisionByMMR(mmr) + 1;
+					ranking.ParseLeagueData(league, System.Array.FindAll(parameters.GetUtfStringArray("league"), entry => ranking.GetLeagueByMMR(int.Parse(entry.Split(';')[1])) == league));
+				}
+			}
 			if (onFinish != null)
 			{
 				onFinish();

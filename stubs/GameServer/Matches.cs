@@ -189,7 +189,7 @@ namespace GameServer
             Start(other.Session, session, pool);
         }
 
-        private int MmrOf(string uuid)
+        public int MmrOf(string uuid)
         {
             return Mmr.TryGetValue(uuid, out int mmr) ? mmr : StartMmr;
         }

@@ -107,6 +107,9 @@ namespace GameServer
                     answer.PutUtfString("uuid", User.Uuid);
                     answer.PutUtfString("nick", User.Nick);
                     answer.PutSFSObject("pi", User.Profile);
+                    // The player's rating and the server's players, each "uuid;mmr;experience;avatar;faction;nick", for the league's ranking.
+                    answer.PutInt("mmr", server.Matches.MmrOf(User.Uuid));
+                    answer.PutUtfStringArray("league", server.Accounts.Select(a => string.Join(";", a.Uuid, server.Matches.MmrOf(a.Uuid), a.Experience, a.AvatarId, a.Faction, a.Nick)).ToArray());
                     break;
                 case "player_info_set":
                     User.Profile = (SFSObject)request.GetSFSObject("pi");

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -32,5 +33,23 @@ public class RankingTests : SceneTest
         Assert.Equal(5, helper.GetLeagueFromSingleValue(target));
         Assert.Equal(5, helper.GetDivisionFromSingleValue(target));
         current.WinningStreak = 0; // the ranking's data outlives the test (a streak would set an offer at the next login)
+    }
+
+    [Fact]
+    public void TheLoginsReplyGivesThePlayersLeagueAndItsPlayers()
+    {
+        GameServer.Server server = GameServer.Server.Start();
+        GameServer.Account rival = server.CreateAccount();
+        rival.Nick = "Rival";
+        BuildConfig.ReadFromFile();
+        StartScene.Create();
+        Engine.Frames(10);
+        LeaveTutorialBook();
+
+        RankingData ranking = RankingInterface.RankingData;
+        int league = ranking.GetLeagueByMMR(1000);
+        Assert.Equal(league + 1, ranking.League);
+        Assert.True(ranking.IsLeagueRankingDataSynchronized(league));
+        Assert.Equal(new[] { rival.Uuid, UserInterface.CurrentUser.UUID }.OrderBy(u => u), RankingInterface.GetLeagueRankingData(league).SelectMany(d => d).Select(u => u.UUID).OrderBy(u => u));
     }
 }
