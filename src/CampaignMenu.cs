@@ -166,6 +166,8 @@ public class CampaignGameComponent : GameComponent
 
 	public override void OnGameFinished(GameManager game, GameMessage msg, GameResult result)
 	{
+		int opponent = 1 - game.Options.DevicePlayer;
+		QuestInterface.AddQuestProgress(QuestType.DealXDamageTotal, Mathf.Max(game.Options.HP[opponent] - game.Data.Players[opponent].HP, 0));
 		if ((int)result != game.Options.DevicePlayer)
 		{
 			LastResult = result == GameResult.Draw ? "Draw" : "Defeat";
@@ -206,6 +208,7 @@ public class CampaignGameComponent : GameComponent
 		CampaignHelper.NextAvaliableMission(out nextChapter, out nextMission);
 		if (CampaignHelper.GetProgress(nextChapter, nextMission) < 0)
 			CampaignHelper.UpdateProgress(nextChapter, nextMission, 0, false);
+		QuestInterface.AddQuestProgress(QuestType.EarnXGold, (int)(user.Gold - gold));
 		LastResult = "Victory (" + new string('*', stars) + "): +" + (user.Gold - gold) + " gold, +" + (user.Shards - shards) + " shards, +" + (user.Experience - experience) + " experience";
 		PlayerInfoSynchronizer.Synchronize((ActionDelegate)null);
 	}

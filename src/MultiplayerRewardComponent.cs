@@ -43,6 +43,9 @@ public class MultiplayerRewardComponent : GameComponent
 		}
 		PurchaseFlow.AddGold(gold, true);
 		UserInterface.CurrentUser.Experience += experience;
+		int opponent = 1 - game.Options.DevicePlayer;
+		QuestInterface.AddQuestProgress(QuestType.EarnXGold, gold);
+		QuestInterface.AddQuestProgress(QuestType.DealXDamageTotal, UnityEngine.Mathf.Max(game.Options.HP[opponent] - game.Data.Players[opponent].HP, 0));
 		LastResult = (won ? "Victory" : result == GameResult.Draw ? "Draw" : "Defeat") + ": +" + gold + " gold, +" + experience + " experience";
 	}
 

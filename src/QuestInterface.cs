@@ -125,6 +125,18 @@ public static class QuestInterface
 		quest.CurrentProgress = Math.Min(quest.MaxProgress, quest.CurrentProgress + amount);
 	}
 
+	/// <summary>Adds the amount to the progress of each of the current user's unfinished quests of the type (gold earned, damage dealt).</summary>
+	public static void AddQuestProgress(QuestType type, int amount)
+	{
+		foreach (QuestData quest in GetCurrentQuests())
+		{
+			if (quest.Type == type && !quest.IsCompleted())
+			{
+				IncreaseProgressOfQuest(quest, amount);
+			}
+		}
+	}
+
 	/// <summary>
 	/// Gives a completed, unclaimed quest's reward to the current user, takes it off the quests in progress and stores
 	/// the profile; onFinish gets whether the claim was made (false for an unfinished or claimed quest).

@@ -422,6 +422,8 @@ public class MatchTests : SceneTest
 		Assert.Equal(UserInterface.CurrentUser.Gold, server.Accounts[0].Profile.GetInt("u_g"));
 		// The win's experience (at least 100) raises the player past level 1, whose experience is 0.
 		Assert.True(server.Accounts[0].Profile.GetInt("u_l") > 1);
+		// The win's gold counts for the quest of earned gold.
+		Assert.True(QuestInterface.GetCurrentQuests().Find(q => q.Type == QuestType.EarnXGold).IsCompleted());
 	}
 
 	[Fact]
