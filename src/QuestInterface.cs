@@ -125,10 +125,10 @@ public static class QuestInterface
 		quest.CurrentProgress = Math.Min(quest.MaxProgress, quest.CurrentProgress + amount);
 	}
 
-	/// <summary>Adds the amount to the progress of each of the current user's unfinished quests of the type (gold earned, damage dealt).</summary>
+	/// <summary>Adds the amount to the progress of each of the current user's unfinished quests of the type, daily ones too (gold earned, damage dealt).</summary>
 	public static void AddQuestProgress(QuestType type, int amount)
 	{
-		foreach (QuestData quest in GetCurrentQuests())
+		foreach (QuestData quest in GetCurrentQuests(true))
 		{
 			if (quest.Type == type && !quest.IsCompleted())
 			{
