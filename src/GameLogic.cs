@@ -61,10 +61,22 @@ public class GameLogic
 				messages.AddRange(skill);
 				if (skill.Find(m => m.IsRequest) == null)
 				{
-					messages.Add(new GameMessage(GameMessageType.SKILL_DONE, GameMessageParameter.CardId, msg.IntParameters[GameMessageParameter.CardId], GameMessageParameter.SkillId, msg.IntParameters[GameMessageParameter.SkillId]));
+					GameMessage done = new GameMessage(GameMessageType.SKILL_DONE, GameMessageParameter.CardId, msg.IntParameters[GameMessageParameter.CardId], GameMessageParameter.SkillId, msg.IntParameters[GameMessageParameter.SkillId]);
+					// A passive skill before a duel: once its messages are played, the next one acts (SKILL_DONE below).
+					if (msg.IntParameters.ContainsKey(GameMessageParameter.Duel) && IsGameOver < 0 && !skill.Exists(m => m.Type == GameMessageType.RESTART_PUT_PHASE))
+						done = new GameMessage(GameMessageType.SKILL_DONE, GameMessageParameter.CardId, msg.IntParameters[GameMessageParameter.CardId], GameMessageParameter.SkillId, msg.IntParameters[GameMessageParameter.SkillId],
+							GameMessageParameter.Duel, msg.IntParameters[GameMessageParameter.Duel], GameMessageParameter.Round, msg.IntParameters[GameMessageParameter.Round]);
+					messages.Add(done);
 					if (IsGameOver >= 0)
 						messages.Add(new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.User, IsGameOver));
 				}
+				break;
+			case GameMessageType.SKILL_DONE:
+				if (msg.IntParameters.ContainsKey(GameMessageParameter.Duel))
+					messages.Add(NextPassiveSkill(game, msg.IntParameters[GameMessageParameter.Duel], msg.IntParameters[GameMessageParameter.Round] + 1));
+				break;
+			case GameMessageType.RESTART_PUT_PHASE_DONE:
+				messages.Add(new GameMessage(GameMessageType.ON_BEGIN_ROUND, GameMessageParameter.Player, game.Data.ActivePlayer));
 				break;
 			case GameMessageType.ON_END_ROUND:
 				AddAnimations(new GameMessage(GameMessageType.ANIM_END_ROUND, GameMessageParameter.User, msg.Player), ref messages);
@@ -99,13 +111,7 @@ public class GameLogic
 					messages.AddRange(CreateBattleEnd(game));
 				break;
 			case GameMessageType.BEFORE_DUEL:
-				messages.AddRange(CreatePassiveSkills(game, msg.IntParameters[GameMessageParameter.CardId0], msg.IntParameters[GameMessageParameter.CardId1]));
-				if (IsGameOver >= 0)
-				{
-					messages.Add(new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.User, IsGameOver));
-					break;
-				}
-				messages.Add(new GameMessage(GameMessageType.ON_END_DUEL, GameMessageParameter.Duel, msg.IntParameters[GameMessageParameter.Duel]));
+				messages.Add(NextPassiveSkill(game, msg.IntParameters[GameMessageParameter.Duel], 0));
 				break;
 			case GameMessageType.ON_BATTLE_PHASE_END:
 				messages.Add(new GameMessage(GameMessageType.BATTLE_PHASE_END_DONE));
@@ -140,21 +146,29 @@ public class GameLogic
 		return new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.User, hp0 > hp1 ? 0 : hp1 > hp0 ? 1 : 2);
 	}
 
-	/// <summary>Before two cards fight, their passive skills act, the attacker's first.</summary>
-	private List<GameMessage> CreatePassiveSkills(GameManager game, int attacker, int defender)
+	/// <summary>
+	/// Before two cards fight, their passive skills act one after another, the attacker's first: the skill at index
+	/// (Round) among the pair's passive skills as the skills before it left the cards, then the duel (ON_END_DUEL).
+	/// A skill that restarts the put phase ends the battle's duels.
+	/// </summary>
+	private GameMessage NextPassiveSkill(GameManager game, int duel, int index)
 	{
-		List<GameMessage> messages = new List<GameMessage>();
-		if (attacker < 0 || defender < 0)
-			return messages;
-		foreach (int card in new[] { attacker, defender })
+		int attacker = game.Data.Players[game.Data.LastTurnStarter].GameSlots[duel].TopCard;
+		int defender = game.Data.Players[(game.Data.LastTurnStarter + 1) % 2].GameSlots[duel].TopCard;
+		int passive = 0;
+		if (attacker >= 0 && defender >= 0)
 		{
-			foreach (Skill skill in game.Data.GetCardDataForLocalId(card).Skills)
+			foreach (int card in new[] { attacker, defender })
 			{
-				if (skill.Activation == ParameterActivation.Passive)
-					messages.AddRange(GameLogicEffect.ProcessSkill(game, card, skill.Id));
+				foreach (Skill skill in game.Data.GetCardDataForLocalId(card).Skills)
+				{
+					if (skill.Activation == ParameterActivation.Passive && passive++ == index)
+						return new GameMessage(GameMessageType.ON_SKILL, GameMessageParameter.CardId, card, GameMessageParameter.SkillId, skill.Id,
+							GameMessageParameter.Duel, duel, GameMessageParameter.Round, index);
+				}
 			}
 		}
-		return messages;
+		return new GameMessage(GameMessageType.ON_END_DUEL, GameMessageParameter.Duel, duel);
 	}
 
 	/// <summary>The fight of one pair of facing slots; a pair missing a card fights none.</summary>

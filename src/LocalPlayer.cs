@@ -8,6 +8,8 @@ using System.Collections.Generic;
 public class LocalPlayer : Player
 {
 	private GameMessage request;
+	/// <summary>From the start of this seat's round to its end: a put or skill done then is followed by the next choices.</summary>
+	private bool inRound;
 
 	private PlayerInterface Interface(GameManager game)
 	{
@@ -22,6 +24,7 @@ public class LocalPlayer : Player
 		{
 			case GameMessageType.BEGIN_ROUND_DONE:
 				request = null;
+				inRound = true;
 				Interface(game).BeforeMyRound(game, delegate { OfferChoices(game); });
 				break;
 			case GameMessageType.REQUEST_CARD:
@@ -31,8 +34,11 @@ public class LocalPlayer : Player
 				break;
 			case GameMessageType.CARD_PUT_DONE:
 			case GameMessageType.SKILL_DONE:
-				if (request == null && game.Data.ActivePlayer == PlayerNumber && !game.Data.IsDuringBattle)
+				if (request == null && game.Data.ActivePlayer == PlayerNumber && inRound)
 					OfferChoices(game);
+				break;
+			case GameMessageType.END_ROUND_DONE:
+				inRound = false;
 				break;
 		}
 	}
