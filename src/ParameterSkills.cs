@@ -79,7 +79,13 @@ public abstract class ParameterSkill : Skill
 	public void SetParameters(ParameterActivation activation, ParameterChoose choose)
 	{
 		Choose = choose;
-		SetDefaultState(activation, choose == ParameterChoose.True ? 1 : 0);
+		SetDefaultState(activation, GetChoicesCount());
+	}
+
+	/// <summary>The choices the skill asks for: one while Choose is True.</summary>
+	protected virtual int GetChoicesCount()
+	{
+		return Choose == ParameterChoose.True ? 1 : 0;
 	}
 
 	public override ChoiceType GetChoiceType()
@@ -236,10 +242,21 @@ public class DiscolorSkill : ParameterSkill
 	}
 }
 
+/// <summary>Disguise asks for two cards: the one that becomes a copy, then the one it copies.</summary>
 public class DisguiseSkill : ParameterSkill
 {
 	public DisguiseSkill() : base(global::MechanicsId.DISGUISE)
 	{
+	}
+
+	protected override int GetChoicesCount()
+	{
+		return 2;
+	}
+
+	public override ChoiceType GetChoiceType()
+	{
+		return GetNextChoiceId() >= 0 ? ChoiceType.Card : ChoiceType.None;
 	}
 }
 
@@ -299,10 +316,36 @@ public class InjureSkill : ParameterSkill
 	}
 }
 
+/// <summary>
+/// Jump moves a card into a free slot of its side: without Choose the acting card, so its one choice is the slot;
+/// with Choose the card is chosen first.
+/// </summary>
 public class JumpSkill : ParameterSkill
 {
 	public JumpSkill() : base(global::MechanicsId.JUMP)
 	{
+	}
+
+	protected override int GetChoicesCount()
+	{
+		return Choose == ParameterChoose.True ? 2 : 1;
+	}
+
+	public override ChoiceType GetChoiceType()
+	{
+		int next = GetNextChoiceId();
+		if (next < 0)
+			return ChoiceType.None;
+		return Choose == ParameterChoose.True && next == 0 ? ChoiceType.Card : ChoiceType.Slot;
+	}
+
+	public override List<int> GetSkillRange(GameManager game, int cardId)
+	{
+		if (GetChoiceType() == ChoiceType.Card)
+			return base.GetSkillRange(game, cardId);
+		int card = Choose == ParameterChoose.True ? Choices[0] : cardId;
+		return GameLogicHelper.GetSlotsInScope(game, card, ParameterScope.Other, ParameterOwner.Player)
+			.FindAll(slot => game.Data.Players[GameHelper.GetPlayer((SlotID)slot)].GetGameSlot((SlotID)slot).TopCard < 0);
 	}
 }
 
@@ -348,10 +391,24 @@ public class PeaceSkill : ParameterSkill
 	}
 }
 
+/// <summary>
+/// Purge clears the pledges of the slots in its Scope on Owner's side; with Choose the player picks a slot of its
+/// own side (GameLogicEffect takes it, its opposite or both by Owner).
+/// </summary>
 public class PurgeSkill : ParameterSkill
 {
 	public PurgeSkill() : base(global::MechanicsId.PURGE)
 	{
+	}
+
+	public override ChoiceType GetChoiceType()
+	{
+		return base.GetChoiceType() == ChoiceType.None ? ChoiceType.None : ChoiceType.Slot;
+	}
+
+	public override List<int> GetSkillRange(GameManager game, int cardId)
+	{
+		return GameLogicHelper.GetSlotsInScope(game, cardId, Scope, Choose == ParameterChoose.True ? ParameterOwner.Player : Owner);
 	}
 }
 
@@ -397,10 +454,16 @@ public class SimulateSkill : ParameterSkill
 	}
 }
 
+/// <summary>Slot Value raises the value of the slots in its Scope on Owner's side by Value.</summary>
 public class SlotValueSkill : ParameterSkill
 {
 	public SlotValueSkill() : base(global::MechanicsId.SLOT_VALUE)
 	{
+	}
+
+	public override List<int> GetSkillRange(GameManager game, int cardId)
+	{
+		return GameLogicHelper.GetSlotsInScope(game, cardId, Scope, Owner);
 	}
 }
 
