@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using GameServer;
 using UnityEngine;
@@ -127,6 +128,33 @@ public class MatchTests : SceneTest
 		Assert.Equal(CardsInterface.GetCardById(0).Element, hidden.Element);
 		Assert.NotEqual(9, hidden.Value);
 		Assert.True(game.Data.WasCardPutInThisRound);
+	}
+
+	[Fact]
+	public void SlotSkillsActOnSlotsJumpToTheFreeSlotOfItsSideSlotValueOnItsOwnPurgeOnTheFacingPledge()
+	{
+		StartScene.Create();
+		Engine.Frames(2);
+		CardData jumper = CardsInterface.GetCardById(21), purger = CardsInterface.GetCardById(22);
+		GameManager game = Table(Deck(jumper.Clone(), purger.Clone(), jumper.Clone(), jumper.Clone()), Ashes(), 8);
+		int card = game.Data.Players[0].CardsHand[0], other = game.Data.Players[0].CardsHand[1], pledge = game.Data.Players[1].CardsHand[0];
+		GameHelper.MoveCard(game, other, SlotID.Player1_Slot2);
+		GameHelper.MoveCard(game, pledge, SlotID.Player2_Slot2);
+		GameHelper.PledgeTopCard(game, pledge);
+
+		// Jump's one choice, the only free slot of its side, is made without asking.
+		game.ProcessMessage(new GameMessage(GameMessageType.ON_CARD_PUT, GameMessageParameter.Player, 0, GameMessageParameter.CardId, card, GameMessageParameter.SlotId, (int)SlotID.Player1_Slot1));
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(SlotID.Player1_Slot3, game.Data.GetCardPosition(card));
+
+		Skill slotValue = game.Data.GetCardDataForLocalId(card).Skills.Find(skill => skill is SlotValueSkill);
+		GameMessage raised = GameLogicEffect.ProcessSkill(game, card, slotValue.Id).Find(m => m.Type == GameMessageType.CHANGE_SLOT_VALUE);
+		Assert.Equal(new[] { (int)SlotID.Player1_Slot3 }, raised.IntTableParameters[GameMessageParameter.SlotId]);
+		Assert.Equal(new[] { 1 }, raised.IntTableParameters[GameMessageParameter.Value]);
+
+		Skill purge = game.Data.GetCardDataForLocalId(other).Skills.Find(skill => skill is PurgeSkill);
+		GameMessage cleared = GameLogicEffect.ProcessSkill(game, other, purge.Id).Find(m => m.Type == GameMessageType.CLEAR_PLEDGE);
+		Assert.Equal(new[] { (int)SlotID.Player2_Slot2 }, cleared.IntTableParameters[GameMessageParameter.SlotId]);
 	}
 
 	[Fact]
@@ -321,6 +349,73 @@ public class MatchTests : SceneTest
 				Assert.Equal(8, game.Data.Players[1].HP);
 				Assert.True(game.Data.Players[0].HP < 8);
 			}
+		}
+	}
+
+	[Fact]
+	public void ADuelsPassiveSkillsActInTurnSoACardHiddenByTheFirstNoLongerUsesItsOwn()
+	{
+		StartScene.Create();
+		Engine.Frames(2);
+		CardData hider = Card(CardElement.Fire, 2);
+		HideSkill hide = new HideSkill { Owner = ParameterOwner.Enemy, Scope = ParameterScope.This, Value = 2 };
+		hide.SetParameters(ParameterActivation.Passive, ParameterChoose.False);
+		hider.Skills.Add(hide);
+		CardData killer = CardsInterface.GetCardById(0);
+		GameManager game = Table(Deck(hider, hider.Clone(), hider.Clone(), hider.Clone()), Deck(killer.Clone(), killer.Clone(), killer.Clone(), killer.Clone()), 8);
+		int mine = game.Data.Players[0].CardsHand[0], theirs = game.Data.Players[1].CardsHand[0];
+		GameHelper.MoveCard(game, mine, SlotID.Player1_Slot1);
+		GameHelper.MoveCard(game, theirs, SlotID.Player2_Slot1);
+
+		game.ProcessMessage(new GameMessage(GameMessageType.ON_PUT_PHASE_END, GameMessageParameter.Player, 0));
+
+		// The facing killer became card 3 before its own passive skill's turn, so it ashes nothing.
+		Assert.Empty(Engine.Exceptions);
+		Assert.DoesNotContain(game.Data.GetCardDataForLocalId(theirs).Skills, skill => skill is KillerSkill);
+		Assert.Equal(CardElement.Fire, game.Data.GetCardDataForLocalId(mine).Element);
+		Assert.Equal(8, game.Data.Players[0].HP);
+	}
+
+	[Fact]
+	public void APassivePeacePledgesTheTableFightsNoDuelAndTheOtherPlayerPutsInANewRound()
+	{
+		CardData peace = Card(CardElement.Fire, 5);
+		PeaceSkill skill = new PeaceSkill();
+		skill.SetParameters(ParameterActivation.Passive, ParameterChoose.False);
+		peace.Skills.Add(skill);
+		GameOptions options = AiOptions(Deck(peace, peace.Clone(), peace.Clone(), peace.Clone(), peace.Clone()), Ashes(), 8);
+		var played = new List<GameMessage>();
+		options.Components.Add(new MessageListener(played));
+		GameManager game = new GameManager();
+		game.StartGame(options);
+		for (int i = 0; i < 100 && !played.Exists(m => m.Type == GameMessageType.RESTART_PUT_PHASE_DONE); i++)
+			Engine.Frames(10);
+		int restart = played.FindIndex(m => m.Type == GameMessageType.RESTART_PUT_PHASE_DONE);
+		Assert.Empty(game.Data.Players[0].GameSlots.Where(slot => slot.TopCard >= 0));
+		Assert.NotEmpty(game.Data.Players[0].GameSlots.Where(slot => slot.Cards.Count > 0));
+		Engine.Frames(120);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.DoesNotContain(played, m => m.Type == GameMessageType.ANIM_DUEL || m.Type == GameMessageType.HIT_PLAYER);
+		Assert.Equal(1, played[restart + 1].Player);
+		// The other player puts a card, then ends that round.
+		int put = played.FindIndex(restart, m => m.Type == GameMessageType.ON_CARD_PUT && m.Player == 1);
+		Assert.True(put > restart);
+		Assert.Contains(played.Skip(put), m => m.Type == GameMessageType.ON_END_ROUND && m.Player == 1);
+	}
+
+	private class MessageListener : GameComponent
+	{
+		private readonly List<GameMessage> played;
+
+		public MessageListener(List<GameMessage> played)
+		{
+			this.played = played;
+		}
+
+		public override void OnGameMessage(GameManager game, GameMessage msg)
+		{
+			played.Add(msg);
 		}
 	}
 
