@@ -64,8 +64,10 @@ public class GameLogic
 					GameMessage done = new GameMessage(GameMessageType.SKILL_DONE, GameMessageParameter.CardId, msg.IntParameters[GameMessageParameter.CardId], GameMessageParameter.SkillId, msg.IntParameters[GameMessageParameter.SkillId]);
 					// A passive skill before a duel: once its messages are played, the next one acts (SKILL_DONE below).
 					if (msg.IntParameters.ContainsKey(GameMessageParameter.Duel) && IsGameOver < 0 && !skill.Exists(m => m.Type == GameMessageType.RESTART_PUT_PHASE))
-						done = new GameMessage(GameMessageType.SKILL_DONE, GameMessageParameter.CardId, msg.IntParameters[GameMessageParameter.CardId], GameMessageParameter.SkillId, msg.IntParameters[GameMessageParameter.SkillId],
-							GameMessageParameter.Duel, msg.IntParameters[GameMessageParameter.Duel], GameMessageParameter.Round, msg.IntParameters[GameMessageParameter.Round]);
+					{
+						done.IntParameters[GameMessageParameter.Duel] = msg.IntParameters[GameMessageParameter.Duel];
+						done.IntParameters[GameMessageParameter.Round] = msg.IntParameters[GameMessageParameter.Round];
+					}
 					messages.Add(done);
 					if (IsGameOver >= 0)
 						messages.Add(new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.User, IsGameOver));
