@@ -84,6 +84,14 @@ public class BuildConfigTests : SceneTest
         Assert.True(BuildConfig.DevelopmentBuild);
         Assert.Equal("a", BuildConfig.BranchName);
     }
+
+    /// <summary>The shipped build_config again, so that the tests after this one reach the server on this machine.</summary>
+    public override void Dispose()
+    {
+        Resources.Folder = Path.Combine(System.AppContext.BaseDirectory, "Resources");
+        BuildConfig.ReadFromFile();
+        base.Dispose();
+    }
 }
 
 public class LaunchMigrationTests : SceneTest
