@@ -391,8 +391,8 @@ public class MatchTests : SceneTest
 		for (int i = 0; i < 100 && !played.Exists(m => m.Type == GameMessageType.RESTART_PUT_PHASE_DONE); i++)
 			Engine.Frames(10);
 		int restart = played.FindIndex(m => m.Type == GameMessageType.RESTART_PUT_PHASE_DONE);
-		Assert.Empty(game.Data.Players[0].GameSlots.Where(slot => slot.TopCard >= 0));
-		Assert.NotEmpty(game.Data.Players[0].GameSlots.Where(slot => slot.Cards.Count > 0));
+		Assert.DoesNotContain(game.Data.Players[0].GameSlots, slot => slot.TopCard >= 0);
+		Assert.Contains(game.Data.Players[0].GameSlots, slot => slot.Cards.Count > 0);
 		Engine.Frames(120);
 
 		Assert.Empty(Engine.Exceptions);
