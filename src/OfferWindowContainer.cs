@@ -245,9 +245,10 @@ public class OfferWindowElements : IWindowContent
         // Refit runs after redLabelText has its text and size.
         container.redLabel.GetComponent<GridTextureAutoSize>().Refit();
 
-        // Counts toward UserInterface.CurrentUser.SpecialOffer.ExpirationTime rather than a time
-        // in offerData; for the gold doubler the new timer is hidden at once.
-        container.timer = TimerComponent.Create(container.transform, 3f, UserInterface.CurrentUser.SpecialOffer.ExpirationTime);
+        // Counts toward the running offer's expiration time (the starter offer's for a starter
+        // offer); for the gold doubler the new timer is hidden at once.
+        DateTime expirationTime = offerData.Type == SpecialOfferData.OfferType.Starter ? StringEncoder.DecodeDateTime(UserInterface.CurrentUser.starterOffer.ExpirationTime) : UserInterface.CurrentUser.SpecialOffer.ExpirationTime;
+        container.timer = TimerComponent.Create(container.transform, 3f, expirationTime);
 
         if (showGoldDoubler)
         {

@@ -82,15 +82,13 @@ public class SpecialOfferData
         return string.Format("[SpecialOfferData]Id:{0},OfferName:{7},Type:{1},Duration:{2},AwardIds:{3},AwardType{4},InAppId:{5},Trigger:{6},Notif1:{8},Notif2:{9}", Id, Type, Duration, awardsIds, AwardType, InAppId, Trigger != null ? Trigger.ToString() : "null", OfferName, Notification1Minutes, Notification2Minutes);
     }
 
-    /// <summary>
-    /// Leaves GetItNowTextId as it was, unlike FillWithGoldDoublerForLifeTexts.
-    /// </summary>
     public void FillWithStarterOfferDefaultTexts()
     {
         WindowHeaderTextId = new SheetTextId(Sheet.Currency, 24);
         HeaderTextId = new SheetTextId(Sheet.Currency, 25);
         AboveTimerTextId = new SheetTextId(Sheet.Currency, 26);
         BelowAwardTextId = new SheetTextId(Sheet.Currency, 28);
+        GetItNowTextId = new SheetTextId(Sheet.Currency, 29);
     }
 
     public void FillWithGoldDoublerForLifeTexts()

@@ -260,6 +260,40 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
+    public void AStartWithOnlyTheStarterOfferRunningOpensItsWindowWithItsTextsAndTimerAndItsCrossGivesBackTheCity()
+    {
+        // A new device whose Swrve resources start the starter offer at level 1 and keep the special offers' trigger
+        // out of reach.
+        Engine.Reset();
+        Application.SetDataRoot(System.IO.Path.Combine(DataRoot, "starter"));
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "swrve_resources.json"),
+            "{\"balance.starter_pack\":{\"init_level\":\"1\"},\"special_offer.2\":{\"player_level\":\"50\"}}");
+        StartScene.Create();
+        Engine.Frames(10);
+        UserInterface.CurrentUser.FUF_Status.IsFinished = true; // past the tutorial book
+        PlayerInfoSynchronizer.Synchronize(delegate() { });
+        Engine.Frames(5);
+        Engine.Reset();
+        StartScene.Create();
+        Engine.Frames(30); // the login ends in the city
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.False(UserInterface.CurrentUser.SpecialOffer.IsOfferActive());
+        OfferWindow window = (OfferWindow)MainMenuManager.Instance.TopMenu.EventCallback;
+        Assert.Equal(SpecialOfferData.OfferType.Starter, window.SpecialOffer.Type);
+        string[] texts = System.Array.ConvertAll(window.GetComponentsInChildren<TextMeshWrapper>(), text => text.Text);
+        Assert.Contains(LanguageManager.Instance.Text[Sheet.Currency, 29], texts);
+        Assert.Contains(texts, text => text.Contains(InAppBillingAND.Instance.GetPrice(UserStarterOffer.IAP_STARTER_OFFFER)));
+        Assert.StartsWith(UserStarterOffer.OFFER_TIME_HOURS + ":", window.GetComponentInChildren<TimerComponent>().GetComponent<TextMeshWrapper>().Text);
+
+        Tap(window.transform.Find("Close/Cross").gameObject, 60); // the window folds away
+        Assert.Equal("MainMenu", MainMenuManager.Instance.TopMenuName);
+        Tap(AvatarPart.MainAvatar.AvatarImage);
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(PlayerBar.Instance.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
     public void TheNextOfferIsTheUnseenStarterThenAnUpSellForPayersOrADownSellForOthersThenAnyOther()
     {
         UserSpecialOffer offers = new UserSpecialOffer();
