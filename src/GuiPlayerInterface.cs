@@ -48,6 +48,13 @@ public class GuiPlayerInterface : PlayerInterface
 			BroadcastChoice(choice);
 	}
 
+	/// <summary>The screen shows "Your turn" as soon as the choices are offered, also when no message follows (after a cancel).</summary>
+	protected override void OnChoiceRequest(GameManager game)
+	{
+		if (GameGui.Instance != null)
+			GameGui.Instance.Refresh(game);
+	}
+
 	protected override void AfterClear(GameManager game)
 	{
 		selectedCard = -1;

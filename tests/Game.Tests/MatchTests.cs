@@ -278,6 +278,36 @@ public class MatchTests : SceneTest
 	}
 
 	[Fact]
+	public void AfterTheEndTurnButtonCancelsASkillsRequestTheScreenShowsYourTurnAndItsNextTapEndsTheRound()
+	{
+		StartScene.Create();
+		Engine.Frames(10);
+		LeaveTutorialBook();
+		CardData discolor = CardsInterface.GetCardById(7);
+		GameOptions options = AiOptions(Deck(discolor.Clone(), discolor.Clone(), discolor.Clone(), discolor.Clone()), Ashes(), 8);
+		options.Interfaces[0] = new GuiPlayerInterface();
+		options.ProcessorInterface = new GuiMessageProcessorInterface();
+		options.CreateGraphic = true;
+		GameManager game = new GameManager();
+		game.StartGame(options);
+		Engine.Frames(30);
+		GameHelper.MoveCard(game, game.Data.Players[1].CardsHand[0], SlotID.Player2_Slot1);
+		GameHelper.MoveCard(game, game.Data.Players[1].CardsHand[0], SlotID.Player2_Slot2);
+		GameGui gui = GameGui.Instance;
+
+		// The put card's skill asks for a card; the end-turn button cancels it.
+		Tap(gui.Players[0].HandSlots[0].gameObject);
+		Tap(gui.Players[0].TableSlots[2].gameObject, 30);
+		Tap(gui.EndTurnButton.gameObject, 30);
+
+		Assert.Equal(0, game.Data.RoundCounter);
+		Assert.Equal("Your turn", gui.YourTurnMessage.Text.text);
+		Tap(gui.EndTurnButton.gameObject, 30);
+		Assert.Equal(1, game.Data.RoundCounter);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void AMissionsTriggerRunsItsActionsOnlyForItsSlotAndWhileItsConditionsHold()
 	{
 		GameOptions options = AiOptions(Ashes(), Ashes(), 8);
