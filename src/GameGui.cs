@@ -41,6 +41,11 @@ public class GameGui : MenuEventCallback
 	public TextMesh TalkingHead;
 
 	private GameManager game;
+	/// <summary>
+	/// The animation messages not yet played, each with both players' HP and table cards as the message found them (a
+	/// player's HP, then the cards of its three slots): a battle's animations play after its last duel, each as its duel left the table.
+	/// </summary>
+	private readonly Dictionary<GameMessage, int[][]> waiting = new Dictionary<GameMessage, int[][]>();
 
 	/// <summary>Opens the screen for the game (made once, kept among the menus).</summary>
 	public static void Open(GameManager game)
@@ -50,6 +55,7 @@ public class GameGui : MenuEventCallback
 		Instance = (GameGui)MainMenuManager.Instance.Menus[MenuName].EventCallback;
 		Instance.game = game;
 		Instance.TalkingHead.text = string.Empty;
+		Instance.waiting.Clear();
 		MainMenuManager.Instance.AddActiveMenu(MenuName);
 		Instance.Refresh(game);
 	}
@@ -102,8 +108,34 @@ public class GameGui : MenuEventCallback
 		get { return game == null || Loading.Instance.IsEnabled ? null : game.Options.Interfaces[game.Options.DevicePlayer] as GuiPlayerInterface; }
 	}
 
-	/// <summary>Shows the match as game.Data holds it; the device player is at the bottom.</summary>
+	/// <summary>Shows the match as game.Data holds it, once the animations that wait have shown what came before.</summary>
 	public void Refresh(GameManager game)
+	{
+		if (waiting.Count == 0)
+			Show(game, null);
+	}
+
+	/// <summary>Shows the match as game.Data holds it now, and no animation that waits.</summary>
+	public void RefreshImmediately(GameManager game)
+	{
+		waiting.Clear();
+		Show(game, null);
+	}
+
+	/// <summary>Keeps the HP and table cards as the animation message finds them, for the time it is played.</summary>
+	public void Keep(GameManager game, GameMessage msg)
+	{
+		int[][] shown = new int[2][];
+		for (int p = 0; p < 2; p++)
+		{
+			GameData.PlayerData player = game.Data.Players[p];
+			shown[p] = new[] { player.HP, player.GameSlots[0].TopCard, player.GameSlots[1].TopCard, player.GameSlots[2].TopCard };
+		}
+		waiting[msg] = shown;
+	}
+
+	/// <summary>Shows the match as game.Data holds it, with the HP and table cards kept for an animation (shown) if any; the device player is at the bottom.</summary>
+	private void Show(GameManager game, int[][] shown)
 	{
 		PlayerAvatar = Players[0].AvatarBar;
 		OpponentAvatar = Players[1].AvatarBar;
@@ -115,7 +147,7 @@ public class GameGui : MenuEventCallback
 			for (int i = 0; i < 3; i++)
 			{
 				slots.TableSlots[i].Slot = player.GameSlots[i].Id;
-				slots.TableSlots[i].ShowCard(game, player.GameSlots[i].TopCard, true);
+				slots.TableSlots[i].ShowCard(game, shown != null ? shown[p][1 + i] : player.GameSlots[i].TopCard, true);
 				slots.TableSlots[i].ValueText.text = player.GameSlots[i].Value != 0 ? player.GameSlots[i].Value.ToString() : string.Empty;
 			}
 			for (int i = 0; i < slots.HandSlots.Length; i++)
@@ -124,7 +156,7 @@ public class GameGui : MenuEventCallback
 			slots.ScrollSlot.ShowCard(game, player.ScrollCard, true);
 			((GameGuiStackSlot)slots.StackSlot).ShowCount(player.CardsStack.Count);
 			slots.AvatarBar.SetUser(game.Options.Users[p]);
-			slots.AvatarBar.SetHealth(player.HP);
+			slots.AvatarBar.SetHealth(shown != null ? shown[p][0] : player.HP);
 		}
 		Multiplier.text = "x" + game.Data.Multiplier.Value;
 		Multiplier.transform.localPosition = Players[0].TableSlots[0].transform.localPosition;
@@ -143,12 +175,15 @@ public class GameGui : MenuEventCallback
 	}
 
 	/// <summary>
-	/// Shows an animation message: the screen shows the data, and the message takes AnimationTime (a duel and its
-	/// damage DuelTime; a talking head's text is shown for its Time).
+	/// Shows an animation message: the screen shows the data as the message found it, and the message takes
+	/// AnimationTime (a duel and its damage DuelTime; a talking head's text is shown for its Time).
 	/// </summary>
 	public ActionDelegate PlayAnimation(GameManager game, GameMessage msg, ActionDelegate onFinish)
 	{
-		Refresh(game);
+		int[][] shown;
+		waiting.TryGetValue(msg, out shown);
+		waiting.Remove(msg);
+		Show(game, shown);
 		float time = msg.Type == GameMessageType.ANIM_DUEL || msg.Type == GameMessageType.ANIM_DAMAGE ? DuelTime : AnimationTime;
 		if (msg.Type == GameMessageType.ANIM_DEBUG_TEXT)
 		{

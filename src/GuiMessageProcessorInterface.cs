@@ -1,6 +1,6 @@
 /// <summary>
 /// Shows the match's messages on the in-match screen: it opens GameGui when the game starts
-/// (when the options ask for graphics) and plays each animation message on it.
+/// (when the options ask for graphics) and plays each animation message on it, as the message found the match.
 /// </summary>
 public class GuiMessageProcessorInterface : MessageProcessorInterface
 {
@@ -16,8 +16,11 @@ public class GuiMessageProcessorInterface : MessageProcessorInterface
 
 	public override void OnGameMessage(GameManager game, GameMessage msg)
 	{
-		if (GameGui.Instance != null)
-			GameGui.Instance.Refresh(game);
+		if (GameGui.Instance == null)
+			return;
+		if (msg.IsAnimationMessage && msg.Type != GameMessageType.ANIM_BLOCK_BEGIN && msg.Type != GameMessageType.ANIM_BLOCK_END)
+			GameGui.Instance.Keep(game, msg);
+		GameGui.Instance.Refresh(game);
 	}
 
 	public override void OnGameFinished(GameManager game, GameMessage msg, GameResult result)
@@ -45,6 +48,6 @@ public class GuiMessageProcessorInterface : MessageProcessorInterface
 	public override void RefreshImmediately(GameManager game)
 	{
 		if (GameGui.Instance != null)
-			GameGui.Instance.Refresh(game);
+			GameGui.Instance.RefreshImmediately(game);
 	}
 }
