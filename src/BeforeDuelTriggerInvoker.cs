@@ -25,6 +25,9 @@ public class BeforeDuelTriggerInvoker : GameTriggerInvoker
 		// With DUEL_NUMBER missing the value is -1, which matches every duel.
 		int duelNumber = trigger.Parameters.ContainsKey("DUEL_NUMBER") ? (int)trigger.Parameters["DUEL_NUMBER"] : -1;
 		int duel = msg.IntParameters[GameMessageParameter.Duel];
+		// A pair missing a card fights no duel.
+		if (msg.IntParameters[GameMessageParameter.CardId0] < 0 || msg.IntParameters[GameMessageParameter.CardId1] < 0)
+			return;
 		if (duelNumber == -1 || duelNumber == duel)
 		{
 			// Both duelling cards are stored as role cards before the trigger runs, so its actions

@@ -645,6 +645,34 @@ public class MatchTests : SceneTest
 	}
 
 	[Fact]
+	public void ADuelTextNamesNoMissingCardWhenASlotFacesAnEmptyOne()
+	{
+		StartLoggedIn();
+		GameScene.Instance.StartGame(FUF.CreateFUFMission(0), false, true);
+		GameManager game = GameScene.Instance.Game;
+		GameGui gui = GameGui.Instance;
+		var shown = new List<string>();
+		// The player only ends its rounds: the opponent's cards face empty slots in the battle.
+		for (int i = 0; i < 3000 && game.Data.TurnCounter == 0; i++)
+		{
+			Engine.Frame();
+			shown.Add(gui.TalkingHead.text);
+			if (gui.YourTurnMessage.Text.text == "Your turn")
+				Tap(gui.EndTurnButton.gameObject);
+		}
+		// The battle's animations.
+		for (int i = 0; i < 150; i++)
+		{
+			Engine.Frame();
+			shown.Add(gui.TalkingHead.text);
+		}
+
+		Assert.Equal(1, game.Data.TurnCounter);
+		Assert.DoesNotContain(shown, text => text.Contains('$'));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void TheSecondMissionsInitialStateAndInitActionLetTheComputerPutFirst()
 	{
 		StartLoggedIn();
