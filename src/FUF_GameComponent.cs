@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Hides parts of the game GUI at game start, as set by the mission's FUF_DisableElements.
+/// Hides parts of the game GUI at game start, as set by the mission's FUF_DisableElements; disabled skill
+/// activations are not offered to the device player.
 /// </summary>
 public class FUF_GameComponent : GameComponent
 {
@@ -34,6 +35,11 @@ public class FUF_GameComponent : GameComponent
 			
 			for (int i = 0; i < GameGui.Instance.OpponentAvatar.RightBar.transform.childCount; i++)
 				(GameGui.Instance.OpponentAvatar.RightBar.transform.GetChild(i)).gameObject.SetActive(false);
+			
+			// A tap on a table card offers no skill either.
+			game.Options.Interfaces[game.Options.DevicePlayer].SetChoiceFilter(delegate(GameManager g, PlayerChoiceInfo info) {
+				return info.Subtype != ChoiceSubtype.SkillActivation;
+			});
 		}
 		
 		if (toDisable.DisableSlotValues)

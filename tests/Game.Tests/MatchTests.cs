@@ -645,6 +645,28 @@ public class MatchTests : SceneTest
 	}
 
 	[Fact]
+	public void InTheFirstMissionWhichDisablesSkillActivationsATapOnATableCardUsesNoSkill()
+	{
+		StartLoggedIn();
+		GameScene.Instance.StartGame(FUF.CreateFUFMission(0), false, true);
+		GameManager game = GameScene.Instance.Game;
+		GameGui gui = GameGui.Instance;
+		for (int i = 0; i < 600 && gui.YourTurnMessage.Text.text != "Your turn"; i++)
+			Engine.Frame();
+		GameGuiSlot hand = System.Array.Find(gui.Players[0].HandSlots, slot => slot.CardId >= 0 && game.Data.GetCardDataForLocalId(slot.CardId).GetSkillsCanBeActivated().Count > 0);
+		int card = hand.CardId;
+		Tap(hand.gameObject);
+		Tap(gui.Players[0].TableSlots[1].gameObject, 10);
+		Assert.Equal(card, gui.Players[0].TableSlots[1].CardId);
+
+		Tap(gui.Players[0].TableSlots[1].gameObject, 30);
+
+		Assert.Equal(6, game.Data.Players[1].HP);
+		Assert.False(game.Data.WasSkillUsedInThisRound);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void ADuelTextNamesNoMissingCardWhenASlotFacesAnEmptyOne()
 	{
 		StartLoggedIn();
