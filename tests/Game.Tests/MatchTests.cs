@@ -278,6 +278,36 @@ public class MatchTests : SceneTest
 	}
 
 	[Fact]
+	public void AfterTheEndTurnButtonCancelsASkillsRequestTheScreenShowsYourTurnAndItsNextTapEndsTheRound()
+	{
+		StartScene.Create();
+		Engine.Frames(10);
+		LeaveTutorialBook();
+		CardData discolor = CardsInterface.GetCardById(7);
+		GameOptions options = AiOptions(Deck(discolor.Clone(), discolor.Clone(), discolor.Clone(), discolor.Clone()), Ashes(), 8);
+		options.Interfaces[0] = new GuiPlayerInterface();
+		options.ProcessorInterface = new GuiMessageProcessorInterface();
+		options.CreateGraphic = true;
+		GameManager game = new GameManager();
+		game.StartGame(options);
+		Engine.Frames(30);
+		GameHelper.MoveCard(game, game.Data.Players[1].CardsHand[0], SlotID.Player2_Slot1);
+		GameHelper.MoveCard(game, game.Data.Players[1].CardsHand[0], SlotID.Player2_Slot2);
+		GameGui gui = GameGui.Instance;
+
+		// The put card's skill asks for a card; the end-turn button cancels it.
+		Tap(gui.Players[0].HandSlots[0].gameObject);
+		Tap(gui.Players[0].TableSlots[2].gameObject, 30);
+		Tap(gui.EndTurnButton.gameObject, 30);
+
+		Assert.Equal(0, game.Data.RoundCounter);
+		Assert.Equal("Your turn", gui.YourTurnMessage.Text.text);
+		Tap(gui.EndTurnButton.gameObject, 30);
+		Assert.Equal(1, game.Data.RoundCounter);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void AMissionsTriggerRunsItsActionsOnlyForItsSlotAndWhileItsConditionsHold()
 	{
 		GameOptions options = AiOptions(Ashes(), Ashes(), 8);
@@ -611,6 +641,56 @@ public class MatchTests : SceneTest
 		Assert.Equal(string.Empty, gui.YourTurnMessage.Text.text);
 		Assert.Equal(-1, game.Data.Players[0].GameSlots[0].TopCard);
 		Assert.Equal(0, game.Data.RoundCounter);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void InTheFirstMissionWhichDisablesSkillActivationsATapOnATableCardUsesNoSkill()
+	{
+		StartLoggedIn();
+		GameScene.Instance.StartGame(FUF.CreateFUFMission(0), false, true);
+		GameManager game = GameScene.Instance.Game;
+		GameGui gui = GameGui.Instance;
+		for (int i = 0; i < 600 && gui.YourTurnMessage.Text.text != "Your turn"; i++)
+			Engine.Frame();
+		GameGuiSlot hand = System.Array.Find(gui.Players[0].HandSlots, slot => slot.CardId >= 0 && game.Data.GetCardDataForLocalId(slot.CardId).GetSkillsCanBeActivated().Count > 0);
+		int card = hand.CardId;
+		Tap(hand.gameObject);
+		Tap(gui.Players[0].TableSlots[1].gameObject, 10);
+		Assert.Equal(card, gui.Players[0].TableSlots[1].CardId);
+
+		Tap(gui.Players[0].TableSlots[1].gameObject, 30);
+
+		Assert.Equal(6, game.Data.Players[1].HP);
+		Assert.False(game.Data.WasSkillUsedInThisRound);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ADuelTextNamesNoMissingCardWhenASlotFacesAnEmptyOne()
+	{
+		StartLoggedIn();
+		GameScene.Instance.StartGame(FUF.CreateFUFMission(0), false, true);
+		GameManager game = GameScene.Instance.Game;
+		GameGui gui = GameGui.Instance;
+		var shown = new List<string>();
+		// The player only ends its rounds: the opponent's cards face empty slots in the battle.
+		for (int i = 0; i < 3000 && game.Data.TurnCounter == 0; i++)
+		{
+			Engine.Frame();
+			shown.Add(gui.TalkingHead.text);
+			if (gui.YourTurnMessage.Text.text == "Your turn")
+				Tap(gui.EndTurnButton.gameObject);
+		}
+		// The battle's animations.
+		for (int i = 0; i < 150; i++)
+		{
+			Engine.Frame();
+			shown.Add(gui.TalkingHead.text);
+		}
+
+		Assert.Equal(1, game.Data.TurnCounter);
+		Assert.DoesNotContain(shown, text => text.Contains('$'));
 		Assert.Empty(Engine.Exceptions);
 	}
 
