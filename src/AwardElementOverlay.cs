@@ -39,6 +39,7 @@ public class AwardElementOverlay : MonoBehaviour
     public void Init(Transform parent, AwardState state, bool special, Camera camera, Vector3 size)
     {
         transform.parent = parent;
+        transform.localPosition = Vector3.zero;
 
         // Set coloring
         SetColor(state, special);

@@ -355,7 +355,7 @@ public class DailyQuestTab : TavernSubmenuTab
 		{
 			DailyTaskRewards.Table.Position = new Vector2(vector.x * 1.2f, DailyTaskRewards.Table.Position.y);
 		}
-		DailyTaskRewards.Table.TargetToPosition(vector);
+		DailyTaskRewards.Table.TargetToPosition(new Vector2(vector.x, DailyTaskRewards.Table.Position.y));
 	}
 
 	public void ResetRewardsPosition()

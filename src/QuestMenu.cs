@@ -15,9 +15,9 @@ public class QuestMenu : SubmenuEntry
 		get { return Parent as TavernMenu; }
 	}
 
-	/// <summary>The width of the tavern's paper.</summary>
+	/// <summary>The width of the tavern's paper, as a part of the menu camera's width.</summary>
 	public float PaperWidth
 	{
-		get { return ParentMenu.PaperScroll.ScrollBackgroundWidth; }
+		get { return ParentMenu.PaperScroll.ScrollBackgroundWidth / PositionHelper.GetSize(MainMenuManager.Instance.MenuCamera).x; }
 	}
 }
