@@ -33,6 +33,7 @@ public class CityMenu : MenuEventCallback
 		if (DailyQuestInterface.IsDailyQuestsStarted && !UserInterface.CurrentUser.HasSeenDailyQuestsToday)
 		{
 			UserInterface.CurrentUser.HasSeenDailyQuestsToday = true;
+			PlayerInfoSynchronizer.Synchronize((ActionDelegate)null);
 			DailyTaskWindow.Create().Show();
 		}
 	}

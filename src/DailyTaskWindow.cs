@@ -291,7 +291,8 @@ public class DailyTaskWindow : MenuEventCallback {
 	/// <summary>
 	/// Every event goes to the carousel first. After that, a Special event with value 2 on the
 	/// close button closes the window. The same event on the go button posts the
-	/// TAVERN_DAILY_QUESTS_GO_TO event and enters the tavern's QuestMenu submenu.
+	/// TAVERN_DAILY_QUESTS_GO_TO event, closes the window and enters the tavern's QuestMenu submenu,
+	/// which closes the city under it.
 	/// </summary>
 	public override void OnMenuEvent(MenuElement element, MenuEvent evt) {
 		TaskScroll.OnMenuEvent(element, evt);
@@ -300,6 +301,7 @@ public class DailyTaskWindow : MenuEventCallback {
             Close();
         } else if (element == GoButton && evt.Type == MenuEventType.Special && evt.SpecialValue == 2) {
             SwrveEventsDictionary.TAVERN_DAILY_QUESTS_GO_TO.post();
+            MainMenuManager.Instance.CloseMenu(name);
             CardMenuHelper.Tavern.GetSubmenu("QuestMenu", false).Enter();
         }
 	}

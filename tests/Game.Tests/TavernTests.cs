@@ -172,7 +172,7 @@ public class TavernTests : SceneTest
 	}
 
 	[Fact]
-	public void OnceTheDailyQuestsStartedTheCityShowsThemInTheDailyTaskWindowOnceACycleAndItsCrossClosesIt()
+	public void OnceTheDailyQuestsStartedTheCityShowsThemInTheDailyTaskWindowOnceACycleAlsoAfterARestartAndItsCrossClosesIt()
 	{
 		StartDailyQuests();
 		LeaveTutorialBook();
@@ -184,13 +184,37 @@ public class TavernTests : SceneTest
 
 		Tap(window.transform.Find("CloseButton").gameObject, 30);
 		Assert.False(MainMenuManager.Instance.Menus[window.name].IsActive);
+		Engine.Reset();
+		StartGame();
+		LeaveTutorialBook();
+		CardMenuHelper.MainMenu.Enter();
+		Engine.Frames(20);
+		Assert.Null(Object.FindObjectOfType<DailyTaskWindow>());
 		EnterTavern("QuestMenu");
 		CardMenuHelper.MainMenu.Enter();
 		Engine.Frames(20);
 
 		Assert.Empty(Engine.Exceptions);
-		Assert.False(MainMenuManager.Instance.Menus[window.name].IsActive);
+		Assert.Null(Object.FindObjectOfType<DailyTaskWindow>());
 		Assert.True(UserInterface.CurrentUser.HasSeenDailyQuestsToday);
+	}
+
+	[Fact]
+	public void TheDailyTaskWindowsGoLeavesOnlyTheTavernOnItsQuestMenu()
+	{
+		StartDailyQuests();
+		LeaveTutorialBook();
+		CardMenuHelper.MainMenu.Enter();
+		Engine.Frames(20);
+		DailyTaskWindow window = Object.FindObjectOfType<DailyTaskWindow>();
+
+		Tap(window.transform.Find("GoButton").gameObject, 30);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal("Tavern", MainMenuManager.Instance.TopMenuName);
+		Assert.True(CardMenuHelper.Tavern.GetSubmenu("QuestMenu").gameObject.activeSelf);
+		Assert.False(MainMenuManager.Instance.Menus[window.name].IsActive);
+		Assert.False(MainMenuManager.Instance.Menus["MainMenu"].IsActive);
 	}
 
 	[Fact]
