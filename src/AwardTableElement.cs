@@ -211,9 +211,10 @@ public class AwardTableElement : DynamicTableElement
 		DailyQuestInterface.ClaimRewardsTier(value, null, true, true, delegate
 		{
 			AwardTableData awardTableData = Data as AwardTableData;
-			// State 1 gives the silver label and removes the claim button; re-initializing redraws
-			// the cell.
+			// State 1 gives the silver label and removes the claim button; the cell's rewards are
+			// cleared and drawn anew.
 			awardTableData.awardState = 1;
+			DoClear();
 			Initialize(awardTableData);
 		});
 	}

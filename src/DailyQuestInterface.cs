@@ -500,6 +500,11 @@ public class DailyQuestInterface
                             {
                                 ClaimRewardsTierAwards(rewardsTier, awardData);
                                 UpdateRewardsCycle();
+                                // Granted after the windows, so the profile is stored again.
+                                if (synchronize)
+                                {
+                                    PlayerInfoSynchronizer.Synchronize((ActionDelegate)null);
+                                }
                                 if(afterWindows!=null)
                                 {
                                     afterWindows.Invoke();

@@ -372,7 +372,7 @@ public class TavernTests : SceneTest
 	}
 
 	[Fact]
-	public void ATierWithACardPickOpensTheCardChooseWindowAndGivesThePickedCard()
+	public void ATierWithACardPickOpensTheCardChooseWindowAndGivesThePickedCardWhichTheProfileKeeps()
 	{
 		StartDailyQuests();
 		foreach (DailyQuestData quest in DailyQuestInterface.GetCurrentDailyQuests().GetRange(0, 2))
@@ -396,6 +396,10 @@ public class TavernTests : SceneTest
 		Assert.Equal(albumCount + 1, UserInterface.CurrentUser.CardsAlbum.Count);
 		Assert.Equal(picked, UserInterface.CurrentUser.CardsAlbum[albumCount].Id);
 		Assert.True(pick.IsClaimed);
+		Engine.Reset();
+		StartGame();
+		Assert.Equal(picked, UserInterface.CurrentUser.CardsAlbum[albumCount].Id);
+		Assert.True(DailyQuestInterface.GetCurrentRewardsCycle().OrderedTiers[1].IsClaimed);
 	}
 
 	[Fact]
