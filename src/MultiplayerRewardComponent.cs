@@ -4,15 +4,19 @@ using Sfs2X.Entities.Data;
 /// The rewards of a match against another player (GameOptions.Components): at its end the device player gets the
 /// balance's multiplayer gold and experience for a win or a loss of its kind (ranked, casual, friend), and the MMR
 /// that the server reports with the result ("mmr" in the game over's reply) is kept with its league and division
-/// (RankingData). GameScene saves the profile after the match.
+/// (RankingData). GameScene saves the profile after the match; the server reports the MMR once both players have
+/// reported the result, so a ranked match left before that keeps listening, and saves the profile when the MMR comes.
 /// </summary>
 public class MultiplayerRewardComponent : GameComponent
 {
 	/// <summary>The result and rewards of the last match, until the arena shows them.</summary>
 	public static string LastResult;
 
+	private bool waitingForMmr, left;
+
 	public override void OnGameStarted(GameManager game, int startingPlayer, bool specifiedInitialState)
 	{
+		waitingForMmr = game.Options.CurrentGameType == GameType.Ranking;
 		SFSAPIResponses.onRequestResponse += OnRequestResponse;
 	}
 
@@ -51,7 +55,11 @@ public class MultiplayerRewardComponent : GameComponent
 
 	public override void OnLeaveGame(GameManager game)
 	{
-		SFSAPIResponses.onRequestResponse -= OnRequestResponse;
+		left = true;
+		if (!waitingForMmr)
+		{
+			SFSAPIResponses.onRequestResponse -= OnRequestResponse;
+		}
 	}
 
 	private void OnRequestResponse(RequestType type, SFSAPIResponses.SFSAPIResponseErrorCode errorCode, SFSObject parameters)
@@ -63,6 +71,14 @@ public class MultiplayerRewardComponent : GameComponent
 			UserInterface.CurrentUser.MMRPoints = mmr;
 			ranking.League = ranking.GetLeagueByMMR(mmr) + 1;
 			ranking.Division = ranking.GetDivisionByMMR(mmr) + 1;
+			waitingForMmr = false;
+			if (left)
+			{
+				SFSAPIResponses.onRequestResponse -= OnRequestResponse;
+				PlayerInfoSynchronizer.Synchronize(delegate()
+				{
+				});
+			}
 		}
 	}
 }

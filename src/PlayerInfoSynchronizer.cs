@@ -49,12 +49,13 @@ public static class PlayerInfoSynchronizer
 			UserInterface.CurrentUser.UUID = parameters.GetUtfString("uuid");
 			UserInterface.CurrentUser.Nick = parameters.GetUtfString("nick");
 			ParsePlayerInfo((SFSObject)parameters.GetSFSObject("pi"), ref UserInterface.CurrentUser);
-			// The player's league is the one of the rating the server gives; its players among the server's are that
+			// The player's rating and league are the ones the server gives; its players among the server's are that
 			// league's ranking (RankingData.ParseLeagueData).
 			if (parameters.ContainsKey("league"))
 			{
 				RankingData ranking = RankingInterface.RankingData;
 				int mmr = parameters.GetInt("mmr");
+				UserInterface.CurrentUser.MMRPoints = mmr;
 				int league = ranking.GetLeagueByMMR(mmr);
 				if (league >= 0)
 				{

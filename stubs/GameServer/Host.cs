@@ -14,7 +14,7 @@ namespace GameServer
     /// <summary>
     /// Listens on 127.0.0.1 only. Each connection is a session: its frames {"c": command, "p": parameters} are handled in
     /// turn, and after each the server sends a frame without "c" that ends its answers (see Sfs2X.SmartFox). A closed
-    /// connection closes its session. With a folder, the accounts and event entries are kept in its accounts.sfs
+    /// connection closes its session. With a folder, the accounts (with their ranked MMR) and event entries are kept in its accounts.sfs
     /// (an SFSObject as SFSDataSerializer writes it), read at the start and written after each request; its bundles
     /// folder's bundles (N.zip with its description N.txt, N the bundle version) are listed with each login.
     /// </summary>
@@ -125,6 +125,7 @@ namespace GameServer
                 };
                 account.Friends.AddRange(a.GetUtfStringArray("friends"));
                 foreach (SFSObject v in a.GetSFSArray("vassals")) account.Vassals.Add(new VassalLink { Uuid = v.GetUtfString("uuid"), LastClaimExp = v.GetLong("cev") });
+                if (a.ContainsKey("mmr")) Matches.Mmr[account.Uuid] = a.GetInt("mmr");
                 Accounts.Add(account);
             }
             foreach (SFSObject e in data.GetSFSArray("events"))
@@ -165,6 +166,7 @@ namespace GameServer
                     vassals.AddSFSObject(v);
                 }
                 a.PutSFSArray("vassals", vassals);
+                if (Matches.Mmr.ContainsKey(account.Uuid)) a.PutInt("mmr", Matches.Mmr[account.Uuid]);
                 accounts.AddSFSObject(a);
             }
             SFSArray events = new SFSArray();
