@@ -273,13 +273,21 @@ public static class SFSAPIRequests
 
 	/// <summary>
 	/// Reports the game's result and its reason; the server records it once both players report the same. Reply: "dl"
-	/// as GameplayCheckMessage's, and "w" and "s" once recorded.
+	/// as GameplayCheckMessage's, and "w" and "s" once recorded ("mmr", the player's new rating, for a ranked match).
+	/// An event's match adds eventResult's values: the event's id and the player's points ("evtid", "rp", "pp").
 	/// </summary>
-	public static void GameplayNotifyGameOver(byte result, byte resultReason, int lastMessageID, int[] missing, SFSAPIRequestResponseDelegate onFinish)
+	public static void GameplayNotifyGameOver(byte result, byte resultReason, int lastMessageID, int[] missing, SFSObject eventResult, SFSAPIRequestResponseDelegate onFinish)
 	{
 		SFSObject parameters = MessagesState(lastMessageID, missing);
 		parameters.PutByte("w", result);
 		parameters.PutByte("s", resultReason);
+		if (eventResult != null)
+		{
+			foreach (string key in eventResult.GetKeys())
+			{
+				parameters.Put(key, eventResult.GetData(key));
+			}
+		}
 		Queue(RequestType.REQUEST_GAMEPLAY_GAME_OVER, SFSAPIExtensionInternal.CMD_GAMEPLAY_GAME_OVER, parameters, onFinish);
 	}
 

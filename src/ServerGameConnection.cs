@@ -316,8 +316,8 @@ public class ServerGameConnection {
         });
     }
 
-    // send request to the server to end the game
-    public void TryGameOver(GameResult result, GameResultReason resultReason)
+    // send request to the server to end the game; eventResult, for an event's match, goes with it
+    public void TryGameOver(GameResult result, GameResultReason resultReason, SFSObject eventResult = null)
 	{
         int lastMessageID;
         int[] missing;
@@ -326,7 +326,7 @@ public class ServerGameConnection {
 		GenerateDebugMessage(new GameMessage(GameMessageType.SYNC_SERVER_TRY_GAME_OVER, GameMessageParameter.Player, DevicePlayer, GameMessageParameter.User, (int)result, GameMessageParameter.Surrender, (int)resultReason));
 
         // The last ID and gaps go with the request so the reply can fill in missed batches.
-        SFSAPIRequests.GameplayNotifyGameOver((byte)result, (byte)resultReason, lastMessageID, missing,  (type, errorCode, parameters) => {
+        SFSAPIRequests.GameplayNotifyGameOver((byte)result, (byte)resultReason, lastMessageID, missing, eventResult, (type, errorCode, parameters) => {
             List<GameMessage> newMessages, allMessages;
             ParseMessagesFromParameters(parameters, out newMessages, out allMessages);
 			GameResult serverGameResult = OnGameOverReceived(parameters);
@@ -342,7 +342,7 @@ public class ServerGameConnection {
 				shouldRepeatTryingGameOver = false;
             }
 			if(shouldRepeatTryingGameOver) {
-				TryGameOver(result, resultReason);
+				TryGameOver(result, resultReason, eventResult);
 			}
 		});
 	}

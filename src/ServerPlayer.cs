@@ -56,8 +56,10 @@ public class ServerPlayer : Player
 	{
 		if (msg.Type == GameMessageType.SYNC_TRY_GAME_OVER)
 		{
-
-			connection.TryGameOver(GameHelper.GetGameResult(msg), msg.ResultReason);
+			// An event's match reports the event's points with its result.
+			TourmentEventGameComponent eventGame = game.GetComponent<TourmentEventGameComponent>();
+			GameResult result = GameHelper.GetGameResult(msg);
+			connection.TryGameOver(result, msg.ResultReason, eventGame == null ? null : eventGame.GetGameOverParameters(result == (GameResult)game.Options.DevicePlayer));
 		}
 		else if (msg.Type == GameMessageType.ON_BEGIN_ROUND && msg.Player == game.Options.DevicePlayer)
 		{

@@ -53,6 +53,21 @@ public class TourmentEventGameComponent : GameComponent
     }
 
     /// <summary>
+    /// What the game over reports for the event: its id and the device player's ranking and participation points
+    /// for a win or not (EventHelper.GetTourmentEventPoints), which the server adds to the player's entry.
+    /// </summary>
+    public Sfs2X.Entities.Data.SFSObject GetGameOverParameters(bool win)
+    {
+        int rankingPoints, participationPoints;
+        EventHelper.GetTourmentEventPoints(CurrentEvent, BonusCounter, win, out rankingPoints, out participationPoints);
+        Sfs2X.Entities.Data.SFSObject parameters = new Sfs2X.Entities.Data.SFSObject();
+        parameters.PutInt(SFSAPIExtensionInternalKeys.KEY_EVENT_ID, eventId);
+        parameters.PutInt(SFSAPIExtensionInternalKeys.KEY_EVENT_RANKING_POINTS, rankingPoints);
+        parameters.PutInt(SFSAPIExtensionInternalKeys.KEY_EVENT_PARTICIPATION_POINTS, participationPoints);
+        return parameters;
+    }
+
+    /// <summary>
     /// A null result means no bonus and is skipped. Example: totals {3:2} merged with {3:5, 7:1}
     /// give {3:7, 7:1}.
     /// </summary>

@@ -36,7 +36,8 @@ namespace GameServer
     /// starts when the invited friend confirms. Every answer is a push under "multi_random" with its action. Then the
     /// match's room relays each side's batches of messages to the other, keeps them to send again what a side reports
     /// missing, keeps the timer, and records the result once both sides report the same one (or one side does while
-    /// the other is gone).
+    /// the other is gone), with a ranked match's MMR and an event match's points ("rp", "pp" of each side's report) in
+    /// the event entries of the players whose reports name an event.
     /// </summary>
     public class Matches
     {
@@ -120,6 +121,12 @@ namespace GameServer
             /// <summary>Each player's report of the result and its reason, once made.</summary>
             public readonly byte?[] Claims = new byte?[2];
             public readonly byte[] ClaimReasons = new byte[2];
+            /// <summary>
+            /// The event that each player's report names ("evtid"; an ordinary event's game is searched as a casual one),
+            /// with the player's ranking and participation points.
+            /// </summary>
+            public readonly int?[] EventIds = new int?[2];
+            public readonly int[] RankingPoints = new int[2], ParticipationPoints = new int[2];
             /// <summary>The result recorded, or null while the match goes on.</summary>
             public byte? Result;
             public byte Reason;
@@ -290,6 +297,9 @@ namespace GameServer
                 case "gameplay_game_over":
                     match.Claims[player] = request.GetByte("w");
                     match.ClaimReasons[player] = request.GetByte("s");
+                    if (request.ContainsKey("evtid")) match.EventIds[player] = request.GetInt("evtid");
+                    match.RankingPoints[player] = request.GetInt("rp");
+                    match.ParticipationPoints[player] = request.GetInt("pp");
                     if (match.Result == null && (match.Claims[opponent] == match.Claims[player] || other == null))
                     {
                         match.Result = match.Claims[player];
@@ -297,6 +307,8 @@ namespace GameServer
                         if (match.Pool == "ranked" && match.Result < 2)
                             for (int i = 0; i < 2; i++)
                                 Mmr[match.Players[i]] = MmrOf(match.Players[i]) + (match.Result == i ? MmrStep : -MmrStep);
+                        RecordEvent(match);
+                        server.Save();
                     }
                     break;
             }
@@ -308,6 +320,23 @@ namespace GameServer
                 if (match.Pool == "ranked") answer.PutInt("mmr", MmrOf(me));
             }
             Reply(session, cmd, answer, 0);
+        }
+
+        /// <summary>The entry of each player who signed up for the event its report names counts the match, its win or loss and the points reported.</summary>
+        private void RecordEvent(Match match)
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                EventEntry entry = match.EventIds[i] != null && server.Events.ContainsKey(match.EventIds[i].Value)
+                    ? server.Events[match.EventIds[i].Value].FirstOrDefault(e => e.Uuid == match.Players[i]) : null;
+                if (entry == null) continue;
+                entry.Matches++;
+                if (match.Result == i) entry.Win++;
+                else if (match.Result == 1 - i) entry.Lost++;
+                entry.Ratio = 100 * entry.Win / entry.Matches;
+                entry.RankingPoints += match.RankingPoints[i];
+                entry.ParticipationPoints += match.ParticipationPoints[i];
+            }
         }
 
         /// <summary>A cancel stops the timer; a new start replaces it, except that without force a running timer of the same player stays.</summary>
