@@ -84,10 +84,18 @@ namespace GameServer
             return true;
         }
 
-        /// <summary>A closed session's search ends.</summary>
+        /// <summary>
+        /// A closed session's search and its player's invitations end (an inviter waiting for this player gets
+        /// InviteFailed); so does a match that none of its players is still connected to, whose result no one can report.
+        /// </summary>
         public void Leave(Session session)
         {
             Searches.RemoveAll(s => s.Session == session);
+            if (session.User == null) return;
+            string me = session.User.Uuid;
+            foreach (Invitation invitation in Invitations.Where(i => i.To == me)) Push(server.SessionOf(invitation.From), InviteFailed);
+            Invitations.RemoveAll(i => i.From == me || i.To == me);
+            Games.RemoveAll(g => g.Result == null && g.IndexOf(me) >= 0 && g.Players.All(p => p == me || server.SessionOf(p) == null));
         }
 
         public class Search
