@@ -163,8 +163,30 @@ public class MultiplayerMenu : MenuEventCallback
 		}
 		else
 		{
-			SetStatus("Search ended: " + data.ErrorCode, false);
+			SetStatus(SearchEndText(data), false);
 		}
+	}
+
+	/// <summary>
+	/// The end of a search as the player reads it: a refused invitation (this player's own refusal, or the friend's),
+	/// a busy or unreachable friend; another end shows the server's code.
+	/// </summary>
+	private static string SearchEndText(SFSMatchmakingResponseData data)
+	{
+		if (data.Parameters != null && data.Parameters.ContainsKey(SFSAPIExtensionInternalKeys.KEY_MATCHMAKING_PARAM_REFUSED_PLAYER))
+		{
+			return LanguageManager.Instance.Text[Sheet.Interface, 907];
+		}
+		switch (data.ErrorCode)
+		{
+			case SFSAPIResponses.SFSAPIResponseErrorCode.MATCHMAKING_FRIEND_REFUSED:
+				return LanguageManager.Instance.Text[Sheet.Interface, 908].Replace("[X]", data.Parameters.GetUtfString("n"));
+			case SFSAPIResponses.SFSAPIResponseErrorCode.MATCHMAKING_FRIEND_BUSY:
+				return LanguageManager.Instance.Text[Sheet.Interface, 909];
+			case SFSAPIResponses.SFSAPIResponseErrorCode.MATCHMAKING_INVITE_FAILED:
+				return LanguageManager.Instance.Text[Sheet.Interface, 910];
+		}
+		return "Search ended: " + data.ErrorCode;
 	}
 
 	private void SetStatus(string text, bool searching)
