@@ -19,6 +19,9 @@ public class OnlineTests : SceneTest
 
     public OnlineTests()
     {
+        // A match that an earlier test left unfinished no longer takes this test's pushes (nor reports its result).
+        SFSAPIResponses.onGameplayMessageReceived = null;
+        SFSAPIResponses.onGameplaySetTimerReceived = null;
         BuildConfig.ReadFromFile();
         StartScene.Create();
         Engine.Frames(10);
@@ -422,13 +425,13 @@ public class OnlineTests : SceneTest
         Tap(target.gameObject, 5);
     }
 
-    /// <summary>The arena's casual search by taps, met by the second client's, which sets its deck (the player's); that deck.</summary>
-    private CardData[] Paired(MultiplayerMenu arena)
+    /// <summary>The arena's casual (or ranked) search by taps, met by the second client's, which sets its deck (the player's); that deck.</summary>
+    private CardData[] Paired(MultiplayerMenu arena, bool ranked = false)
     {
-        Tap(arena.CasualTab);
-        Tap(arena.CasualSearch);
+        Tap(ranked ? arena.RankingTab : arena.CasualTab);
+        Tap(ranked ? arena.RankingSearch : arena.CasualSearch);
         Assert.Equal("Searching for an opponent...", arena.Status.Text);
-        Other().Handle("multi_random", Params("a", (byte)8));
+        Other().Handle("multi_random", Params("a", (byte)(ranked ? 0 : 8)));
         CardData[] cards = UserInterface.CurrentUser.ChoosenDeck.Cards.ToArray();
         other.Handle("gameplay_set_cards", Params("cd", new GameMessage(GameMessageType.SYNC_FLIPCOIN_SET_CARDS, GameMessageParameter.Player, 1,
             GameMessageParameter.Cards, PlayerInfoHelper.PackCardList(cards, true), GameMessageParameter.Time, StringEncoder.EncodeDateTime(System.DateTime.UtcNow)).Serialized()));
@@ -456,6 +459,31 @@ public class OnlineTests : SceneTest
         Assert.Equal(experience + balance.EXPERIENCE_MULTIPLAYER_CASUAL_WIN, user.Experience);
         Assert.Equal("MultiplayerMenu", MainMenuManager.Instance.TopMenuName);
         Assert.StartsWith("Victory", arena.Status.Text);
+    }
+
+    [Fact]
+    public void ARankedMatchLeftBeforeTheOpponentReportsKeepsTheMmrTheServerGivesOnceBothReported()
+    {
+        MultiplayerMenu arena = Arena();
+        Paired(arena, true);
+        other.Handle("gameplay_send_message", Params("lm", -1, "ml", new int[0], "id", 0, "d", Batch(0,
+            new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.Player, 1, GameMessageParameter.User, (int)GameResult.WinPlayer0, GameMessageParameter.Surrender, (int)GameResultReason.GaveUpWithButton))));
+        Engine.Frames(10);
+        // The result is tapped away at once: the match is left before the opponent reports it.
+        Input.Tap(512, 400);
+        Engine.Frames(10);
+        Assert.Equal("MultiplayerMenu", MainMenuManager.Instance.TopMenuName);
+        Assert.Null(server.Matches.Games[0].Result);
+
+        other.Handle("gameplay_game_over", Params("w", (byte)GameResult.WinPlayer0, "s", (byte)GameResultReason.GaveUpWithButton, "lm", -1, "ml", new int[0]));
+        Engine.Frames(10);
+
+        int mmr = Matches.StartMmr + Matches.MmrStep;
+        RankingData ranking = RankingInterface.RankingData;
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(mmr, UserInterface.CurrentUser.MMRPoints);
+        Assert.Equal(mmr, server.FindByUuid(UserInterface.CurrentUser.UUID).Profile.GetInt("u_m"));
+        Assert.Equal((ranking.GetLeagueByMMR(mmr) + 1, ranking.GetDivisionByMMR(mmr) + 1), (ranking.League, ranking.Division));
     }
 
     [Fact]
@@ -510,8 +538,10 @@ public class OnlineTests : SceneTest
         Assert.Empty(Engine.Exceptions);
         Assert.Equal(SlotID.Player1_Slot1, game.Data.GetCardPosition(put));
         Assert.Equal(1, bonus.BonusCounter.SafeGet(1));
+        bonus.CurrentEvent.UseBonusForRanking = true;
 
-        // The opponent gives up: back in the tavern, the bonus list shows what the bonus counted.
+        // The opponent gives up: back in the tavern, the bonus list shows what the bonus counted, and the ranking the
+        // game and its points (the base value and the bonus, for a win).
         other.Handle("gameplay_send_message", Params("lm", -1, "ml", new int[0], "id", 0, "d", Batch(0,
             new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.Player, 1, GameMessageParameter.User, (int)GameResult.WinPlayer0, GameMessageParameter.Surrender, (int)GameResultReason.GaveUpWithButton))));
         other.Handle("gameplay_game_over", Params("w", (byte)GameResult.WinPlayer0, "s", (byte)GameResultReason.GaveUpWithButton, "lm", -1, "ml", new int[0]));
@@ -519,6 +549,8 @@ public class OnlineTests : SceneTest
         Assert.Empty(Engine.Exceptions);
         Assert.Equal("TourmentEventBonusList", MainMenuManager.Instance.TopMenuName);
         Assert.Equal("x1", Object.FindObjectOfType<TourmentEventBonusItem>().QtyText.Text);
+        TourmentEventUser entry = EventHelper.CurrentUser;
+        Assert.Equal((1, 1, 0, 10 + 5), (entry.Matches, entry.Win, entry.Lost, entry.RankigPoints));
     }
 
     [Fact]
