@@ -18,11 +18,14 @@ public class CardAlbumGallery : DynamicTable
 	/// <summary>The current part's listener, given to each card that a cell shows.</summary>
 	public CardAlbumPart.GalleryListener Listener;
 
+	/// <summary>The cell (CardAlbumElement with its CountText) that the gallery's cells are copies of.</summary>
+	public GameObject CardElementPrefab;
+
 	private AbstractPool<DynamicTableElement> pool;
 
 	void Awake()
 	{
-		pool = new GameObjectWithScriptPool<DynamicTableElement, CardAlbumElement>(transform);
+		pool = new PrefabComponentPool<DynamicTableElement>(CardElementPrefab, transform);
 	}
 
 	/// <summary>

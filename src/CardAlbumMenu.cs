@@ -64,6 +64,7 @@ public class CardAlbumMenu : MenuEventCallback
 	{
 		Avatar.FitToResolution(AvatarPart.Mode.MenuBottom);
 		Header.FitToResolution();
+		Gallery.FitTouchboxToVisiblePart();
 		foreach (CardAlbumPart part in Parts)
 		{
 			part.FitToResolution();
