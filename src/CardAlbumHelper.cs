@@ -75,7 +75,10 @@ public static class CardAlbumHelper
 		return album.Count - cardsToRemove.Count >= BalanceInterface.GetCurrentBalance().CardsCountInDeck;
 	}
 
-	/// <summary>Takes the card out of the album, and out of each deck that then holds more copies than the album.</summary>
+	/// <summary>
+	/// Takes the card out of the album, and out of each deck that then holds more copies than the album; such a deck
+	/// takes in its place a card of the album that it holds fewer copies of, so that it keeps its cards (CanDeckBeBuilded).
+	/// </summary>
 	public static void RemoveCardFromAlbum(User user, CardData card)
 	{
 		user.CardsAlbum.Remove(card);
@@ -85,6 +88,11 @@ public static class CardAlbumHelper
 			if (deck.Cards.FindAll(c => c.Id == card.Id).Count > left)
 			{
 				deck.Cards.Remove(deck.Cards.Find(c => c.Id == card.Id));
+				CardData spare = user.CardsAlbum.Find(a => user.CardsAlbum.FindAll(c => c.Id == a.Id).Count > deck.Cards.FindAll(c => c.Id == a.Id).Count);
+				if (spare != null)
+				{
+					deck.Cards.Add(spare);
+				}
 			}
 		}
 	}

@@ -140,6 +140,29 @@ public class AlbumTests : SceneTest
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void ACardOfTheDeckMeltedLeavesTheChosenDeckItsCardsFromTheAlbum()
+    {
+        // A new player's album is the deck; a booster's card makes one more.
+        StartScene.Create();
+        Engine.Frames(10);
+        LeaveTutorialBook();
+        User user = UserInterface.CurrentUser;
+        user.AddCardToAlbum(user.CardsAlbum[0].Clone());
+        CardData card = user.CardsAlbum.First(c => user.CardsAlbum.Count(a => a.Id == c.Id) == 1);
+        ForgeMenu forge = OpenForge();
+
+        Drag(GalleryCard(forge, card.Id).gameObject, forge.MeltSlot.gameObject);
+        Tap(forge.MeltButton.gameObject);
+        Tap(((DialogBox)MainMenuManager.Instance.dialogs[1]).Buttons[0].gameObject);
+        Engine.Frames(10);
+
+        Assert.DoesNotContain(user.CardsAlbum, c => c.Id == card.Id);
+        Assert.True(CardMenuHelper.HasCorrectDeck(false));
+        Assert.All(user.ChoosenDeck.Cards, c => Assert.True(user.CardsAlbum.Count(a => a.Id == c.Id) >= user.ChoosenDeck.Cards.Count(d => d.Id == c.Id)));
+        Assert.Empty(Engine.Exceptions);
+    }
+
     private static DecraftSkillWrapper ShowDecraft(CardData card, DecraftMenu.FinishDelegate onFinish)
     {
         OpenForge();
