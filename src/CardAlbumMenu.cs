@@ -198,7 +198,11 @@ public class CardAlbumMenu : MenuEventCallback
 		{
 			Gallery.Listener = current.GetGalleryListener();
 			current.SwitchTo(null, true);
-			current.ResetGalleryImmediately();
+			// A part may leave the album as it comes in (ForgeMenu for an unclaimed forge result): the album's unload has no part then.
+			if (current != null)
+			{
+				current.ResetGalleryImmediately();
+			}
 		}
 	}
 }

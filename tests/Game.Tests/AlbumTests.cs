@@ -120,6 +120,31 @@ public class AlbumTests : SceneTest
     }
 
     [Fact]
+    public void AForgeResultLeftUnclaimedIsShownAndClaimedWhenTheAlbumOpensAfterANewStart()
+    {
+        User user = StartGame(1000, 0, CardType.Mercenary);
+        user.FUF_Status.IsFinished = true; // past the tutorial book, so that the new start ends in the city
+        ForgeMenu forge = OpenForge();
+        Drag(GalleryCard(forge, user.CardsAlbum[0].Id).gameObject, forge.ForgeSlot.gameObject);
+        Tap(forge.Button.gameObject);
+        Engine.Frames(10);
+        Assert.Equal("ForgeResult", MainMenuManager.Instance.TopMenuName);
+
+        Engine.Reset();
+        StartScene.Create();
+        Engine.Frames(30);
+        CardMenuHelper.ChangeMenuWithFade("CardAlbum");
+        Engine.Frames(200);
+        Assert.Equal("ForgeResult", MainMenuManager.Instance.TopMenuName);
+        Tap(MainMenuManager.Instance.TopMenu.GetComponentInChildren<RectangleButton>().gameObject);
+        Engine.Frames(10);
+        Assert.Empty(Engine.Exceptions);
+        Assert.Null(UserInterface.CurrentUser.ForgeCardToClaim);
+        Assert.Equal(2, UserInterface.CurrentUser.CardsAlbum.Count);
+        Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
+    }
+
+    [Fact]
     public void CardsMeltedAfterTheConfirmationLeaveTheAlbumAndRaiseTheBarsByTheirValue()
     {
         int deck = BalanceInterface.GetCurrentBalance().CardsCountInDeck;
