@@ -306,7 +306,6 @@ public class ForgeMenu : CardAlbumPart
 		// since CalculateValues reads that same state.
 		InitSlotsState();
 		UpdateInterface(true);
-		MeltButton.Recreate();
 		SaveVisibleAlpha();
 		SaveInvisibleAlpha();
 	}
@@ -329,6 +328,9 @@ public class ForgeMenu : CardAlbumPart
 			Filters.AnimateButtonsVisibility(true, ParentMenu.MenuInTransitionTime);
 			AfterTranslation(LanguageManager.Instance.CurrentLanguage, false);
 			UpdateInterface(true);
+			// Laid out here, where the page is active: its touch box comes from its shown parts, and an album
+			// loaded on another part's tab has this page inactive.
+			MeltButton.Recreate();
 			SwitchToAnimation(null, immediate);
 			SetAvatarPart();
 		}
