@@ -73,7 +73,7 @@ public class ZoomSkill : MonoBehaviour
     {
         PositionHelper.AdjustSizePerserveAspect(CircleLeft.gameObject, MainMenuManager.Instance.MenuCamera, Axis.X, sizeOfSkill, Axis.X, Axis.Y);
         CircleLeft.transform.localPosition = Vector3.zero;
-        PositionHelper.AdjustSizePerserveAspect(Icon.gameObject, CircleLeft.gameObject, Axis.X, 11.58f, Axis.X, Axis.Y);
+        PositionHelper.AdjustSizePerserveAspect(Icon.gameObject, CircleLeft.gameObject, Axis.X, 1.158f, Axis.X, Axis.Y);
         PositionHelper.AdjustElement(Icon.gameObject, PositionHelper.Center, CircleLeft.gameObject, PositionHelper.Right, Axis.X, Axis.Y);
         PositionHelper.AdjustElement(SkillType.gameObject, PositionHelper.Center, CircleLeft.gameObject, iconPosition, Axis.X, Axis.Y);
 
