@@ -64,6 +64,7 @@ public class CardAlbumMenu : MenuEventCallback
 	{
 		Avatar.FitToResolution(AvatarPart.Mode.MenuBottom);
 		Header.FitToResolution();
+		Gallery.FitTouchboxToVisiblePart();
 		foreach (CardAlbumPart part in Parts)
 		{
 			part.FitToResolution();
@@ -197,7 +198,11 @@ public class CardAlbumMenu : MenuEventCallback
 		{
 			Gallery.Listener = current.GetGalleryListener();
 			current.SwitchTo(null, true);
-			current.ResetGalleryImmediately();
+			// A part may leave the album as it comes in (ForgeMenu for an unclaimed forge result): the album's unload has no part then.
+			if (current != null)
+			{
+				current.ResetGalleryImmediately();
+			}
 		}
 	}
 }

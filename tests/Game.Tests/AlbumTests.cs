@@ -120,6 +120,31 @@ public class AlbumTests : SceneTest
     }
 
     [Fact]
+    public void AForgeResultLeftUnclaimedIsShownAndClaimedWhenTheAlbumOpensAfterANewStart()
+    {
+        User user = StartGame(1000, 0, CardType.Mercenary);
+        user.FUF_Status.IsFinished = true; // past the tutorial book, so that the new start ends in the city
+        ForgeMenu forge = OpenForge();
+        Drag(GalleryCard(forge, user.CardsAlbum[0].Id).gameObject, forge.ForgeSlot.gameObject);
+        Tap(forge.Button.gameObject);
+        Engine.Frames(10);
+        Assert.Equal("ForgeResult", MainMenuManager.Instance.TopMenuName);
+
+        Engine.Reset();
+        StartScene.Create();
+        Engine.Frames(30);
+        CardMenuHelper.ChangeMenuWithFade("CardAlbum");
+        Engine.Frames(200);
+        Assert.Equal("ForgeResult", MainMenuManager.Instance.TopMenuName);
+        Tap(MainMenuManager.Instance.TopMenu.GetComponentInChildren<RectangleButton>().gameObject);
+        Engine.Frames(10);
+        Assert.Empty(Engine.Exceptions);
+        Assert.Null(UserInterface.CurrentUser.ForgeCardToClaim);
+        Assert.Equal(2, UserInterface.CurrentUser.CardsAlbum.Count);
+        Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
+    }
+
+    [Fact]
     public void CardsMeltedAfterTheConfirmationLeaveTheAlbumAndRaiseTheBarsByTheirValue()
     {
         int deck = BalanceInterface.GetCurrentBalance().CardsCountInDeck;
@@ -137,6 +162,29 @@ public class AlbumTests : SceneTest
         Assert.Equal(10 + BalanceInterface.GetCurrentBalance().GetForgeValue(card), user.Bars);
         Assert.Equal(deck, user.CardsAlbum.Count);
         Assert.Empty(user.CardsToMelt);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ACardOfTheDeckMeltedLeavesTheChosenDeckItsCardsFromTheAlbum()
+    {
+        // A new player's album is the deck; a booster's card makes one more.
+        StartScene.Create();
+        Engine.Frames(10);
+        LeaveTutorialBook();
+        User user = UserInterface.CurrentUser;
+        user.AddCardToAlbum(user.CardsAlbum[0].Clone());
+        CardData card = user.CardsAlbum.First(c => user.CardsAlbum.Count(a => a.Id == c.Id) == 1);
+        ForgeMenu forge = OpenForge();
+
+        Drag(GalleryCard(forge, card.Id).gameObject, forge.MeltSlot.gameObject);
+        Tap(forge.MeltButton.gameObject);
+        Tap(((DialogBox)MainMenuManager.Instance.dialogs[1]).Buttons[0].gameObject);
+        Engine.Frames(10);
+
+        Assert.DoesNotContain(user.CardsAlbum, c => c.Id == card.Id);
+        Assert.True(CardMenuHelper.HasCorrectDeck(false));
+        Assert.All(user.ChoosenDeck.Cards, c => Assert.True(user.CardsAlbum.Count(a => a.Id == c.Id) >= user.ChoosenDeck.Cards.Count(d => d.Id == c.Id)));
         Assert.Empty(Engine.Exceptions);
     }
 
