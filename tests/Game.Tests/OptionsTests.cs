@@ -193,6 +193,7 @@ public class OptionsTests : SceneTest
         Assert.Equal(Language.German, LanguageManager.Instance.CurrentLanguage);
         Assert.Equal("Optionen", options.Texts[0].Text);
         Assert.Equal("Optionen", PlayerBar.Instance.TabButtons[0].GetComponentInChildren<TextMeshWrapper>().Text);
+        Assert.Equal("Golddoppler", PlayerBar.Instance.TabButtons[1].GetComponentInChildren<TextMeshWrapper>().Text);
         Assert.Equal("Sprache", listener.text);
         Assert.Equal("de", server.Accounts.Single().Language);
 
