@@ -48,7 +48,7 @@ public class CampaignMenu : MenuEventCallback
 
 	public override void OnLoad()
 	{
-		Header.HeaderText.Text = "Campaign";
+		Header.HeaderText.Text = LanguageManager.Instance.Text[Sheet.Interface, 891];
 		for (int n = 0; n < missionButtons.Count; n++)
 		{
 			int chapter = missionKeys[n][0], mission = missionKeys[n][1];

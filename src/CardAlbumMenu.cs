@@ -92,6 +92,7 @@ public class CardAlbumMenu : MenuEventCallback
 	public override void OnLoad()
 	{
 		EmplaceCameraToCurrentMenu();
+		Header.HeaderText.Text = LanguageManager.Instance.Text[Sheet.Interface, 892];
 		foreach (CardAlbumPart part in Parts)
 		{
 			part.OnLoad();

@@ -46,6 +46,7 @@ public class MarketplaceMenu : MenuEventCallback
 
 	public override void OnLoad()
 	{
+		Header.HeaderText.Text = LanguageManager.Instance.Text[Sheet.Interface, 890];
 		foreach (ShopPart part in parts)
 		{
 			part.OnLoad();

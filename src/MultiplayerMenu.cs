@@ -58,6 +58,7 @@ public class MultiplayerMenu : MenuEventCallback
 	/// <summary>The friends list is made anew from the friends the login loaded; the last match's result is shown.</summary>
 	public override void OnLoad()
 	{
+		Header.HeaderText.Text = LanguageManager.Instance.Text[Sheet.Interface, 889];
 		foreach (MenuElement button in friendButtons.Keys)
 		{
 			Destroy(button.gameObject);

@@ -473,6 +473,7 @@ public class MatchTests : SceneTest
 		Assert.Same(city.Avatar, AvatarPart.MainAvatar);
 		Tap(city.ArmoryButton.gameObject);
 		Assert.Equal("MarketplaceMenu", MainMenuManager.Instance.TopMenuName);
+		Assert.Equal("Armory", Object.FindObjectOfType<MarketplaceMenu>().Header.HeaderText.Text);
 		Tap(Object.FindObjectOfType<MarketplaceMenu>().Header.BackButton.gameObject);
 		Assert.Equal("MainMenu", MainMenuManager.Instance.TopMenuName);
 		Tap(city.CampaignButton.gameObject);
