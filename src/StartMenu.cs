@@ -163,6 +163,7 @@ public class StartMenu : MonoBehaviour
 		Debug.LogError("StartMenu: " + message);
 		(MainMenuManager.Instance.dialogs[1] as DialogBox).Show("Connection", message, (DialogWindow dialog, int button) =>
 		{
+			dialog.Hide();
 			retry();
 		});
 	}

@@ -50,6 +50,22 @@ public class ServerTests : SceneTest
     }
 
     [Fact]
+    public void WithoutTheServerTheStartOffersToTryAgainAndItsOkClosesTheDialogAndConnects()
+    {
+        server.Stop();
+        StartScene.Create();
+        Engine.Frames(10);
+        DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
+        Assert.True(dialog.IsActive);
+
+        Server.Start(null, server.Port);
+        Tap(dialog.Buttons[0].gameObject, 10);
+
+        Assert.False(dialog.IsActive);
+        Assert.True(SFSAPICoreInternal.Instance.IsConnected);
+    }
+
+    [Fact]
     public void ASecondStartOfTheDeviceOnARestartedServerLogsInWithTheProfileItSynchronized()
     {
         string folder = Path.Combine(DataRoot, "server");
