@@ -92,7 +92,7 @@ public class StartMenu : MonoBehaviour
 		{
 			if (state == SFSAPIBundleDownloader.BundleDownloaderState.Downloading)
 			{
-				Loading.Instance.Show(loginLoading, 0, new System.Tuple<string, float>("Downloading", progress));
+				Loading.Instance.Show(loginLoading, 0, new Tuple<string, float>("Downloading", progress));
 			}
 			else if (state == SFSAPIBundleDownloader.BundleDownloaderState.UnpackError)
 			{

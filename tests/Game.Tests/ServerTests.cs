@@ -161,6 +161,7 @@ public class ServerTests : SceneTest
         DialogBox dialog = null;
 
         StartScene.Create();
+        RunUntil(() => UnityEngine.Object.FindObjectOfType<SplashLoading>().Text.Text == "Downloading");
         RunUntil(() => (dialog = (DialogBox)MainMenuManager.Instance.dialogs[1]).IsActive);
         Assert.Contains("could not be unpacked", dialog.Message.Text);
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "configuration.enc")));
