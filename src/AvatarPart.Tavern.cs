@@ -7,6 +7,7 @@ using UnityEngine;
 public partial class AvatarPart
 {
 	private tk2dSprite avatarFire;
+	[SerializeField]
 	private TextMeshWrapper levelText;
 
 	public tk2dSprite AvatarFire
