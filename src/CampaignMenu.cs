@@ -37,13 +37,14 @@ public class CampaignMenu : MenuEventCallback
 				button.transform.localPosition = new Vector3(0f, y, 0f);
 				button.TouchBoxWidth = 8f;
 				button.TouchBoxHeight = 0.8f;
-				GameGuiSlot.CreateText("Text", button.transform, Vector3.zero);
+				GameGuiSlot.CreateText("Text", button.transform, Vector3.zero).characterSize = 0.3f;
 				missionButtons.Add(button);
 				missionKeys.Add(new int[] { chapter, i });
 				y -= 1f;
 			}
 		}
 		resultText = GameGuiSlot.CreateText("Result", transform, new Vector3(0f, y - 0.5f, 0f));
+		resultText.characterSize = 0.3f;
 	}
 
 	public override void OnLoad()
