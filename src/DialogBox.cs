@@ -53,6 +53,7 @@ public class DialogBox : DialogWindow
 	{
 		Title.Text = title;
 		Message.Text = message;
+		TextHelper.WrapLines(Message, PositionHelper.GetSize(gameObject).x * 0.9f);
 		this.onButton = onButton;
 		for (int i = 0; i < Buttons.Length; i++)
 		{

@@ -222,7 +222,7 @@ public class ShopTests : SceneTest
 
         Assert.Empty(Engine.Exceptions);
         Assert.True(MessageDialog.IsActive);
-        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 420], MessageDialog.Message.Text);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 420], MessageDialog.Message.Text.Replace("\n", " "));
         Assert.False(GoldDoublerItem.GoldDoublerActive);
         Assert.True(panel.BuyGoldDoublerButton.gameObject.activeSelf);
     }
@@ -254,7 +254,7 @@ public class ShopTests : SceneTest
         Tap(window.GetComponentInChildren<RectangleButton>().gameObject);
         Assert.Empty(Engine.Exceptions);
         Assert.True(MessageDialog.IsActive);
-        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 420], MessageDialog.Message.Text);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 420], MessageDialog.Message.Text.Replace("\n", " "));
         Assert.Same(offer, offers.GetCurrentSpecialOffer());
         Assert.Equal(diamonds, UserInterface.CurrentUser.Shards);
     }
