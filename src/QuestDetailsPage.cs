@@ -29,6 +29,8 @@ public class QuestDetailsPage : MonoBehaviour
 		quest = questData;
 		TitleText.Text = LanguageManager.Instance.Text[Sheet.Quests, quest.TextIdQuestName];
 		DescriptionText.Text = QuestInterface.FillQuestText(quest, LanguageManager.Instance.Text[Sheet.Quests, quest.TextIdQuestLongDescription]);
+		// Within the tab's content box, 1.96 wide at its narrowest.
+		TextHelper.WrapLines(DescriptionText, 1.8f);
 		RewardText.Text = RewardDescription();
 		ProgressBar.SetProgress(quest, false);
 		SetBottomButtonsVisible(bottomButtonsVisible);
