@@ -92,7 +92,7 @@ public class StartMenu : MonoBehaviour
 		{
 			if (state == SFSAPIBundleDownloader.BundleDownloaderState.Downloading)
 			{
-				Loading.Instance.Show(loginLoading, 0, new System.Tuple<string, float>("Downloading", progress));
+				Loading.Instance.Show(loginLoading, 0, new Tuple<string, float>("Downloading", progress));
 			}
 			else if (state == SFSAPIBundleDownloader.BundleDownloaderState.UnpackError)
 			{
@@ -163,6 +163,7 @@ public class StartMenu : MonoBehaviour
 		Debug.LogError("StartMenu: " + message);
 		(MainMenuManager.Instance.dialogs[1] as DialogBox).Show("Connection", message, (DialogWindow dialog, int button) =>
 		{
+			dialog.Hide();
 			retry();
 		});
 	}
