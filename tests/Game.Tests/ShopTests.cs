@@ -40,6 +40,17 @@ public class ShopTests : SceneTest
         Tap(target, 30);
     }
 
+    /// <summary>The player leaves the tutorial book and the game starts again: the login ends in the city.</summary>
+    private static void StartAgainPastTheBook()
+    {
+        UserInterface.CurrentUser.FUF_Status.IsFinished = true;
+        PlayerInfoSynchronizer.Synchronize(delegate() { });
+        Engine.Frames(5);
+        Engine.Reset();
+        StartScene.Create();
+        Engine.Frames(30);
+    }
+
     /// <summary>Taps a faction's card, then the avatar's ensign button and the dialog's Yes.</summary>
     private static void BuyFaction(FactionShop shop, CardFraction faction)
     {
@@ -231,12 +242,7 @@ public class ShopTests : SceneTest
     public void ALoginWhoseOfferTriggerHoldsOpensTheOffersWindowWithItsTextsAndStorePriceAndItsBuyEndsUnpaid()
     {
         Assert.Null(MainMenuManager.Instance.TopMenu.GetComponent<OfferWindow>()); // the book's login shows no offer
-        UserInterface.CurrentUser.FUF_Status.IsFinished = true; // past the tutorial book
-        PlayerInfoSynchronizer.Synchronize(delegate() { });
-        Engine.Frames(5);
-        Engine.Reset();
-        StartScene.Create();
-        Engine.Frames(30); // the login ends in the city
+        StartAgainPastTheBook();
 
         UserSpecialOffer offers = UserInterface.CurrentUser.SpecialOffer;
         SpecialOfferData offer = offers.GetCurrentSpecialOffer();
@@ -270,12 +276,7 @@ public class ShopTests : SceneTest
             "{\"balance.starter_pack\":{\"init_level\":\"1\"},\"special_offer.2\":{\"player_level\":\"50\"}}");
         StartScene.Create();
         Engine.Frames(10);
-        UserInterface.CurrentUser.FUF_Status.IsFinished = true; // past the tutorial book
-        PlayerInfoSynchronizer.Synchronize(delegate() { });
-        Engine.Frames(5);
-        Engine.Reset();
-        StartScene.Create();
-        Engine.Frames(30); // the login ends in the city
+        StartAgainPastTheBook();
 
         Assert.Empty(Engine.Exceptions);
         Assert.False(UserInterface.CurrentUser.SpecialOffer.IsOfferActive());
@@ -319,12 +320,7 @@ public class ShopTests : SceneTest
     {
         Assert.False(UserInterface.CurrentUser.starterOffer.OfferInitialized);
         UserInterface.CurrentUser.Level = 3;
-        UserInterface.CurrentUser.FUF_Status.IsFinished = true;
-        PlayerInfoSynchronizer.Synchronize(delegate() { });
-        Engine.Frames(5);
-        Engine.Reset();
-        StartScene.Create();
-        Engine.Frames(30);
+        StartAgainPastTheBook();
 
         UserStarterOffer starter = UserInterface.CurrentUser.starterOffer;
         Assert.Empty(Engine.Exceptions);
