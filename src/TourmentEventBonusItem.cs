@@ -2,7 +2,7 @@
  * Fills in and lays out one bonus row for the dynamic table. DoCreate runs once per element and
  * attaches a pooled skill icon under SkillPart. DoInitialize runs after it: it shows or hides the
  * count and subtotal texts by OnlyBonus, picks the icon part and texts from the bonus type, sizes
- * the background, trims the name and then positions everything. Layout must come after the texts
+ * the background, positions everything and then trims the name. Layout must come after the texts
  * and the background are set, because it measures the text bounds and scales most offsets by the
  * background's width. All sizes and positions come from named parameters on the table's menu
  * manager.
@@ -58,33 +58,15 @@ public class TourmentEventBonusItem : DynamicTableElement
         QtyText.gameObject.SetActive(!Data.OnlyBonus);
         SubtotalText.gameObject.SetActive(!Data.OnlyBonus);
 
-        // Order matters: the name trim and EmplaceElements both measure the filled texts and the
-        // resized background.
+        // Order matters: EmplaceElements measures the filled texts and the resized background.
         SetIconContent();
         SetTextContent();
         ResizeBackground();
-
-        // The name is cut with dots at a fraction of the background width, from 0.06 at ar3_4 to
-        // 0.07 at ar9_16. A row that also shows quantity and subtotal uses 0.04 to 0.05. For
-        // example, a 1000-wide background at 3:4 leaves the name 60 units when only the bonus is
-        // shown, and 40 otherwise.
-        if (Data.OnlyBonus)
-        {
-            TextHelper.EndWithDotsIfNeeded(
-                NameText, 
-                ConvertHelper.LerpBetween(0.06f, 0.07f, ConvertHelper.AspectRatio.ar3_4, ConvertHelper.AspectRatio.ar9_16)
-                * PositionHelper.GetSize(Background.gameObject).x);
-        }
-        else
-        {
-            TextHelper.EndWithDotsIfNeeded(
-                NameText, 
-                ConvertHelper.LerpBetween(0.04f, 0.05f, ConvertHelper.AspectRatio.ar3_4, ConvertHelper.AspectRatio.ar9_16)
-                * PositionHelper.GetSize(Background.gameObject).x);
-        }
-        
-        
         EmplaceElements();
+
+        // The name is cut with dots, at its shown size, where the bonus column begins.
+        TextHelper.EndWithDotsIfNeeded(NameText,
+            PositionHelper.GetPosition(BonusText.gameObject, PositionHelper.Left).x - PositionHelper.GetPosition(NameText.gameObject, PositionHelper.Left).x);
     }
 
     /// <summary>

@@ -548,7 +548,9 @@ public class OnlineTests : SceneTest
         Engine.Frames(300);
         Assert.Empty(Engine.Exceptions);
         Assert.Equal("TourmentEventBonusList", MainMenuManager.Instance.TopMenuName);
-        Assert.Equal("x1", Object.FindObjectOfType<TourmentEventBonusItem>().QtyText.Text);
+        TourmentEventBonusItem item = Object.FindObjectOfType<TourmentEventBonusItem>();
+        Assert.Equal("x1", item.QtyText.Text);
+        Assert.DoesNotContain("...", item.NameText.Text);
         TourmentEventUser entry = EventHelper.CurrentUser;
         Assert.Equal((1, 1, 0, 10 + 5), (entry.Matches, entry.Win, entry.Lost, entry.RankigPoints));
     }
