@@ -82,10 +82,10 @@ public class LanguageOptionsItem : MonoBehaviour
         // the middle of these rows.
         int noOfRows = SelectableLanguages.Length / flagsPerRow;
 
-        // Example: optionsWidth 4 gives tiles 1 wide and 0.8 high, because the height is a fifth
-        // of the full width, not of one tile.
+        // Example: optionsWidth 4 gives tiles 1 wide and 0.4 high: the grid's height is a fifth of
+        // its width, shared by its rows, so it fits the gap that OptionsItem leaves below the line.
         tileWidth = optionsWidth / (float)flagsPerRow;;
-        tileHeight = optionsWidth * 0.2f;
+        tileHeight = optionsWidth * 0.2f / noOfRows;
 
         Vector3 buttonPositionDelta = new Vector3();
 
@@ -94,8 +94,8 @@ public class LanguageOptionsItem : MonoBehaviour
             // Centres the grid on x = 0: with tileWidth 1 the four columns land at -1.5, -0.5, 0.5
             // and 1.5.
             float xPos = ((i % flagsPerRow) * tileWidth) - (tileWidth * flagsPerRow * 0.5f) + (tileWidth * 0.5f);
-            // Row 0 is at the top: with tileHeight 0.8 and 2 rows, row 0 sits at y = 0.4 and row 1
-            // at y = -0.4.
+            // Row 0 is at the top: with tileHeight 0.4 and 2 rows, row 0 sits at y = 0.2 and row 1
+            // at y = -0.2.
             float yPos = -(i / flagsPerRow) * tileHeight + tileHeight * noOfRows * 0.5f - tileHeight * 0.5f;
             languageButtons[i].transform.localPosition = new Vector3(xPos, yPos, 0);
             ProcedurallyAnimatedButton anim = languageButtons[i].GetComponent<ProcedurallyAnimatedButton>();
@@ -171,7 +171,7 @@ public class LanguageOptionsItem : MonoBehaviour
             // Each horizontal line spans all columns, starting from the grid's left edge.
             L.SetPosition(1, new Vector3(tileWidth*flagsPerRow, 0, 0));
 
-            // With 2 rows of height 0.8, the single horizontal line lands at y = 0, between the
+            // With 2 rows of height 0.4, the single horizontal line lands at y = 0, between the
             // rows.
             linesHorizontal[i].transform.localPosition = new Vector3(
                 -tileWidth * flagsPerRow * 0.5f,

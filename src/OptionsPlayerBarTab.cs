@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player bar's options tab ("Tab2", which QuestHelper.OpenOptionsTab opens): the options panel (OptionsItem,
-/// from the "OptionsTab" asset group) in a single-cell table. The bar hands it the touches of its flag grid.
+/// from the "OptionsTab" asset group) in a single-cell table that scrolls down the panel. The bar hands it the touches of its flag grid.
 /// </summary>
 public class OptionsPlayerBarTab : PlayerBarTab
 {
@@ -22,7 +22,14 @@ public class OptionsPlayerBarTab : PlayerBarTab
 	public override void LoadContent(object paramater)
 	{
 		Table.InitializeRegularGrid(1, 1, Table.VisiblePartWidth, Table.VisiblePartHeight);
-		Table.SetCellData(0, 0, new DynamicTableElementData { Pool = pool });
+		DynamicTableElementData data = new DynamicTableElementData { Pool = pool };
+		Table.SetCellData(0, 0, data);
+		// The panel lays itself out on the camera, from the visible part's middle down past its bottom (the shop,
+		// purchases and social rows): the cell runs down to the panel's bottom, the panel staying where it lies,
+		// so that a drag scrolls the table to them.
+		float height = -Table.Root.InverseTransformPoint(PositionHelper.GetCompoundBounds(Table.GetCellElement(0, 0).gameObject, false).min).y;
+		data.CellPivot = new Vector3(0.5f, 1f - 0.5f * Table.VisiblePartHeight / height, 0f);
+		Table.InitializeRegularGrid(1, 1, Table.VisiblePartWidth, height);
 	}
 
 	public override string GetName()
