@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The avatar bar in a match: the player's nick and HP (HealthValueText over HealthBackground) and,
+/// The avatar bar in a match: the player's level left of the nick, the nick and HP (HealthValueText over HealthBackground) and,
 /// on RightBar, the buttons of the player's skills; Width sizes the whole bar.
 /// </summary>
 public partial class AvatarPart
@@ -21,10 +21,13 @@ public partial class AvatarPart
 		set { transform.localScale = Vector3.one * (value / BaseWidth); }
 	}
 
-	/// <summary>Adds the nick, the HP and the right bar that a match shows.</summary>
+	/// <summary>Adds the level, the nick, the HP and the right bar that a match shows.</summary>
 	public void CreateMatchParts()
 	{
 		NickText = GameGuiSlot.CreateText("Nick", transform, Vector3.zero);
+		// At the character size of the city avatar's nick, a nick fits between the level and the HP.
+		NickText.characterSize = 0.4f;
+		levelText = GameGuiSlot.CreateText("LevelText", transform, new Vector3(-2f, 0f, 0f)).gameObject.AddComponent<TextMeshWrapper>();
 		HealthBackground = new GameObject("HealthBackground");
 		HealthBackground.transform.parent = transform;
 		HealthBackground.transform.localPosition = new Vector3(2f, 0f, 0f);
