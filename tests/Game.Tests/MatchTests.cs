@@ -250,12 +250,7 @@ public class MatchTests : SceneTest
 		Engine.Frames(10);
 		LeaveTutorialBook();
 		GameOptions options = AiOptions(Ashes(), Ashes(), 8);
-		options.Interfaces[0] = new GuiPlayerInterface();
-		options.ProcessorInterface = new GuiMessageProcessorInterface();
-		options.CreateGraphic = true;
-		GameManager game = new GameManager();
-		game.StartGame(options);
-		Engine.Frames(30);
+		GameManager game = StartOnTheScreen(options);
 		GameGui gui = GameGui.Instance;
 		Assert.Equal("Your turn", gui.YourTurnMessage.Text.text);
 		int card = gui.Players[0].HandSlots[1].CardId;
@@ -285,12 +280,7 @@ public class MatchTests : SceneTest
 		LeaveTutorialBook();
 		CardData discolor = CardsInterface.GetCardById(7);
 		GameOptions options = AiOptions(Deck(discolor.Clone(), discolor.Clone(), discolor.Clone(), discolor.Clone()), Ashes(), 8);
-		options.Interfaces[0] = new GuiPlayerInterface();
-		options.ProcessorInterface = new GuiMessageProcessorInterface();
-		options.CreateGraphic = true;
-		GameManager game = new GameManager();
-		game.StartGame(options);
-		Engine.Frames(30);
+		GameManager game = StartOnTheScreen(options);
 		GameHelper.MoveCard(game, game.Data.Players[1].CardsHand[0], SlotID.Player2_Slot1);
 		GameHelper.MoveCard(game, game.Data.Players[1].CardsHand[0], SlotID.Player2_Slot2);
 		GameGui gui = GameGui.Instance;
@@ -450,6 +440,26 @@ public class MatchTests : SceneTest
 	}
 
 	/// <summary>Starts the game against the server stand-in, logged in, with the configuration loaded.</summary>
+	/// <summary>Starts the match with the device player on the in-match screen (GameGui), as the program joins them.</summary>
+	private static GameManager StartOnTheScreen(GameOptions options)
+	{
+		options.Interfaces[0] = new GuiPlayerInterface();
+		options.ProcessorInterface = new GuiMessageProcessorInterface();
+		options.CreateGraphic = true;
+		GameManager game = new GameManager();
+		game.StartGame(options);
+		Engine.Frames(30);
+		return game;
+	}
+
+	/// <summary>Logs in and starts the book's first mission through GameScene.</summary>
+	private static GameManager StartFirstBookMission()
+	{
+		StartLoggedIn();
+		GameScene.Instance.StartGame(FUF.CreateFUFMission(0), false, true);
+		return GameScene.Instance.Game;
+	}
+
 	private static void StartLoggedIn()
 	{
 		Server.Start();
@@ -612,9 +622,7 @@ public class MatchTests : SceneTest
 	[Fact]
 	public void TheFirstMissionsBlockInputTakesTheTapsUntilItsCardIsPut()
 	{
-		StartLoggedIn();
-		GameScene.Instance.StartGame(FUF.CreateFUFMission(0), false, true);
-		GameManager game = GameScene.Instance.Game;
+		GameManager game = StartFirstBookMission();
 		Engine.Frames(30);
 		GameGui gui = GameGui.Instance;
 		Assert.True(Loading.Instance.IsEnabled);
@@ -648,9 +656,7 @@ public class MatchTests : SceneTest
 	[Fact]
 	public void InTheFirstMissionWhichDisablesSkillActivationsATapOnATableCardUsesNoSkill()
 	{
-		StartLoggedIn();
-		GameScene.Instance.StartGame(FUF.CreateFUFMission(0), false, true);
-		GameManager game = GameScene.Instance.Game;
+		GameManager game = StartFirstBookMission();
 		GameGui gui = GameGui.Instance;
 		for (int i = 0; i < 600 && gui.YourTurnMessage.Text.text != "Your turn"; i++)
 			Engine.Frame();
@@ -670,9 +676,7 @@ public class MatchTests : SceneTest
 	[Fact]
 	public void ADuelTextNamesNoMissingCardWhenASlotFacesAnEmptyOne()
 	{
-		StartLoggedIn();
-		GameScene.Instance.StartGame(FUF.CreateFUFMission(0), false, true);
-		GameManager game = GameScene.Instance.Game;
+		GameManager game = StartFirstBookMission();
 		GameGui gui = GameGui.Instance;
 		var shown = new List<string>();
 		// The player only ends its rounds: the opponent's cards face empty slots in the battle.

@@ -34,6 +34,14 @@ public class TavernTests : SceneTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	/// <summary>Enters the city, which shows the daily task window once a cycle; returns that window, if any.</summary>
+	private static DailyTaskWindow EnterCity()
+	{
+		CardMenuHelper.MainMenu.Enter();
+		Engine.Frames(20);
+		return Object.FindObjectOfType<DailyTaskWindow>();
+	}
+
 	[Fact]
 	public void TheQuestTabListsTheQuestsInProgressAndATapOnOneClaimsItFromItsPage()
 	{
@@ -176,9 +184,7 @@ public class TavernTests : SceneTest
 	{
 		StartDailyQuests();
 		LeaveTutorialBook();
-		CardMenuHelper.MainMenu.Enter();
-		Engine.Frames(20);
-		DailyTaskWindow window = Object.FindObjectOfType<DailyTaskWindow>();
+		DailyTaskWindow window = EnterCity();
 		DynamicTable carousel = window.GetComponentInChildren<DailyTaskScroll>().GetComponent<DynamicTable>();
 		Assert.Equal(DailyQuestInterface.GetCurrentDailyQuests(), carousel.GetCurrentlyCreatedElements().ConvertAll(e => ((DailyQuestTableElementData)e.Data).dailyQuestData));
 
@@ -187,15 +193,12 @@ public class TavernTests : SceneTest
 		Engine.Reset();
 		StartGame();
 		LeaveTutorialBook();
-		CardMenuHelper.MainMenu.Enter();
-		Engine.Frames(20);
-		Assert.Null(Object.FindObjectOfType<DailyTaskWindow>());
+		Assert.Null(EnterCity());
 		EnterTavern("QuestMenu");
-		CardMenuHelper.MainMenu.Enter();
-		Engine.Frames(20);
+		DailyTaskWindow again = EnterCity();
 
 		Assert.Empty(Engine.Exceptions);
-		Assert.Null(Object.FindObjectOfType<DailyTaskWindow>());
+		Assert.Null(again);
 		Assert.True(UserInterface.CurrentUser.HasSeenDailyQuestsToday);
 	}
 
@@ -204,9 +207,7 @@ public class TavernTests : SceneTest
 	{
 		StartDailyQuests();
 		LeaveTutorialBook();
-		CardMenuHelper.MainMenu.Enter();
-		Engine.Frames(20);
-		DailyTaskWindow window = Object.FindObjectOfType<DailyTaskWindow>();
+		DailyTaskWindow window = EnterCity();
 
 		Tap(window.transform.Find("GoButton").gameObject, 30);
 
