@@ -299,7 +299,7 @@ public class MessageProcessor : GameListenerAdapter {
                 animationMessages[animationMessages.Count - 1].Add(msg);
             } else if (msg.Type == GameMessageType.ON_PUT_PHASE_END) {
                 holdAnimations = true;
-            } else if (msg.Type == GameMessageType.BATTLE_PHASE_END_DONE || (msg.IsGameOver && holdAnimations)) {
+            } else if (msg.Type == GameMessageType.BATTLE_PHASE_END_DONE || ((msg.IsGameOver || msg.Type == GameMessageType.RESTART_PUT_PHASE_DONE) && holdAnimations)) {
                 holdAnimations = false;
                 if (battleTurnToSkip != game.Data.TurnCounter) {
                     FlushAllAnimations(game, onFinish);

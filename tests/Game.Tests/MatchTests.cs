@@ -424,6 +424,44 @@ public class MatchTests : SceneTest
 		Assert.Contains(played.Skip(put), m => m.Type == GameMessageType.ON_END_ROUND && m.Player == 1);
 	}
 
+	[Fact]
+	public void AfterAPassivePeaceRestartsThePutPhaseTheScreenShowsYourTurnTheHandAndEachPut()
+	{
+		StartScene.Create();
+		Engine.Frames(10);
+		LeaveTutorialBook();
+		CardData peace = Card(CardElement.Fire, 5);
+		PeaceSkill skill = new PeaceSkill();
+		skill.SetParameters(ParameterActivation.Passive, ParameterChoose.False);
+		peace.Skills.Add(skill);
+		GameOptions options = AiOptions(Deck(peace, peace.Clone(), peace.Clone(), peace.Clone(), peace.Clone()), Ashes(), 8);
+		var played = new List<GameMessage>();
+		options.Components.Add(new MessageListener(played));
+		GameManager game = StartOnTheScreen(options);
+		for (int i = 0; i < 100 && !played.Exists(m => m.Type == GameMessageType.RESTART_PUT_PHASE_DONE); i++)
+		{
+			PlayByTaps(game);
+			Engine.Frames(30);
+		}
+		int restart = played.FindIndex(m => m.Type == GameMessageType.RESTART_PUT_PHASE_DONE);
+		Assert.True(restart >= 0);
+		// The computer puts first in the new put phase, then the device player's round begins.
+		for (int i = 0; i < 100 && played.FindIndex(restart, m => m.Type == GameMessageType.ON_BEGIN_ROUND && m.Player == 0) < 0; i++)
+			Engine.Frames(10);
+		Engine.Frames(30);
+		GameGui gui = GameGui.Instance;
+
+		Assert.Equal("Your turn", gui.YourTurnMessage.Text.text);
+		Assert.Equal(game.Data.Players[0].CardsHand, gui.Players[0].HandSlots.Select(slot => slot.CardId).Where(id => id >= 0));
+		Assert.Equal(game.Data.Players[1].GameSlots.Select(slot => slot.TopCard), gui.Players[1].TableSlots.Select(slot => slot.CardId));
+		GameGuiSlot card = System.Array.Find(gui.Players[0].HandSlots, slot => slot.CardId >= 0);
+		int put = card.CardId;
+		Tap(card.gameObject);
+		Tap(gui.Players[0].TableSlots[0].gameObject);
+		Assert.Equal(put, gui.Players[0].TableSlots[0].CardId);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	private class MessageListener : GameComponent
 	{
 		private readonly List<GameMessage> played;
