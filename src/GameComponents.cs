@@ -34,3 +34,55 @@ public class AutoClaimGameOver : GameComponent
 		Scheduler.Instance.AddTask(ResultTime, delegate { GameScene.Instance.LeaveFinishedGame(game); });
 	}
 }
+
+/// <summary>
+/// The round timer of a match against another player, as ServerPlayer starts it (TIMER_STARTED: the seat whose time
+/// runs, and its moments Time1 and Time2) and cancels it (TIMER_CANCEL). Past Time1 the messages are checked with the
+/// server (SYNC_TIMER_CHECK_MESSAGE); past Time2 that seat loses by the timer.
+/// </summary>
+public class RoundTimer : GameComponent
+{
+	private const string CheckTask = "RoundTimer.Check", EndTask = "RoundTimer.End";
+
+	public override void OnGameMessage(GameManager game, GameMessage msg)
+	{
+		if (msg.Type == GameMessageType.TIMER_STARTED)
+		{
+			int loser = msg.IntParameters[GameMessageParameter.User];
+			SmartfoxScheduler.Instance.AddTask(CheckTask, Moment(msg, GameMessageParameter.Time1), delegate
+			{
+				game.ProcessMessage(new GameMessage(GameMessageType.SYNC_TIMER_CHECK_MESSAGE, GameMessageParameter.Player, game.Options.DevicePlayer));
+			});
+			SmartfoxScheduler.Instance.AddTask(EndTask, Moment(msg, GameMessageParameter.Time2), delegate
+			{
+				game.ProcessMessage(new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.Player, game.Options.DevicePlayer,
+					GameMessageParameter.User, 1 - loser, GameMessageParameter.Surrender, (int)GameResultReason.TimerFinished));
+			});
+		}
+		else if (msg.Type == GameMessageType.TIMER_CANCEL)
+		{
+			Stop();
+		}
+	}
+
+	public override void OnGameFinished(GameManager game, GameMessage msg, GameResult result)
+	{
+		Stop();
+	}
+
+	public override void OnLeaveGame(GameManager game)
+	{
+		Stop();
+	}
+
+	private static System.DateTime Moment(GameMessage msg, GameMessageParameter time)
+	{
+		return System.DateTime.FromBinary(long.Parse(msg.StringParameters[time]));
+	}
+
+	private static void Stop()
+	{
+		SmartfoxScheduler.Instance.Cancel(CheckTask);
+		SmartfoxScheduler.Instance.Cancel(EndTask);
+	}
+}

@@ -200,7 +200,7 @@ public class MultiplayerMenu : MenuEventCallback
 	/// Starts the match that the server paired: this device is the seat the server gave (PlayerNumber), its opponent
 	/// a ServerPlayer of the opponent's UUID. Both decks are handed on through the match's connection (SetCards, and
 	/// TryGame or the opponent's push) before the game starts through GameScene, with the multiplayer rewards of its
-	/// kind and, for an event's match, the event's bonus (eventComponent).
+	/// kind, the round timer and, for an event's match, the event's bonus (eventComponent).
 	/// </summary>
 	public static void StartOnlineGame(SFSMatchmakingResponseData data, GameType type, GameComponent eventComponent)
 	{
@@ -236,6 +236,7 @@ public class MultiplayerMenu : MenuEventCallback
 			options.CreateGraphic = true;
 			options.InitializeTriggersAndActions();
 			options.Components.Add(new MultiplayerRewardComponent());
+			options.Components.Add(new RoundTimer());
 			if (eventComponent != null)
 			{
 				options.Components.Add(eventComponent);

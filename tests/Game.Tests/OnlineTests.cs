@@ -576,4 +576,24 @@ public class OnlineTests : SceneTest
         Assert.IsType<ServerPlayer>(game.Options.Players[0]);
         Assert.Equal(GameType.Friend, game.Options.CurrentGameType);
     }
+
+    [Fact]
+    public void AnArenaMatchWhoseOpponentStopsAnsweringEndsByTheTimerAsTheWaitingSidesVictory()
+    {
+        MultiplayerMenu arena = Arena();
+        Paired(arena);
+        // The opponent's game quits: nothing more comes from it.
+        other.Close();
+        Engine.Frames(300);
+        GameManager game = GameScene.Instance.Game;
+        Balance balance = BalanceInterface.GetCurrentBalance();
+        Input.Tap(934, 138);
+        Engine.Frames((int)(balance.MaxRoundTime * 30));
+        Assert.False(game.IsFinished);
+        Engine.Frames((int)(balance.AdditionalRoundTime * 30) + 30);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal((GameResult.WinPlayer0, GameResultReason.TimerFinished), (game.Data.Result, game.Data.ResultReason));
+        Assert.Equal((byte)GameResult.WinPlayer0, server.Matches.Games[0].Result);
+    }
 }
