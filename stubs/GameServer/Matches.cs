@@ -86,7 +86,8 @@ namespace GameServer
 
         /// <summary>
         /// A closed session's search and its player's invitations end (an inviter waiting for this player gets
-        /// InviteFailed); so does a match that none of its players is still connected to, whose result no one can report.
+        /// InviteFailed); so does a match that all of its players have left (each one's session in it closed), whose
+        /// result no one can report.
         /// </summary>
         public void Leave(Session session)
         {
@@ -95,7 +96,7 @@ namespace GameServer
             string me = session.User.Uuid;
             foreach (Invitation invitation in Invitations.Where(i => i.To == me)) Push(server.SessionOf(invitation.From), InviteFailed);
             Invitations.RemoveAll(i => i.From == me || i.To == me);
-            Games.RemoveAll(g => g.Result == null && g.IndexOf(me) >= 0 && g.Players.All(p => p == me || server.SessionOf(p) == null));
+            Games.RemoveAll(g => g.Result == null && g.IndexOf(me) >= 0 && g.Sessions.All(s => s == session || s.Closed));
         }
 
         public class Search
@@ -114,6 +115,8 @@ namespace GameServer
         {
             /// <summary>The players' UUIDs; index 0 is player 0.</summary>
             public readonly string[] Players = new string[2];
+            /// <summary>Each player's session in the match: the one it started on, or that last sent a request of it.</summary>
+            public readonly Session[] Sessions = new Session[2];
             public int Seed;
             /// <summary>The pool of the searches that made it ("ranked", "casual", "event" and its id), or null for a friend game.</summary>
             public string Pool;
@@ -221,6 +224,8 @@ namespace GameServer
             Match match = new Match { Pool = pool, Seed = random.Next(), Made = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds };
             match.Players[0] = first.User.Uuid;
             match.Players[1] = second.User.Uuid;
+            match.Sessions[0] = first;
+            match.Sessions[1] = second;
             Games.Add(match);
             for (int player = 0; player < 2; player++)
             {
@@ -270,7 +275,8 @@ namespace GameServer
                 return;
             }
             int player = match.IndexOf(me), opponent = 1 - player;
-            Session other = server.SessionOf(match.Players[opponent]);
+            match.Sessions[player] = session;
+            Session other = match.Sessions[opponent].Closed ? null : match.Sessions[opponent];
             switch (cmd)
             {
                 case "gameplay_try_game":

@@ -596,4 +596,30 @@ public class OnlineTests : SceneTest
         Assert.Equal((GameResult.WinPlayer0, GameResultReason.TimerFinished), (game.Data.Result, game.Data.ResultReason));
         Assert.Equal((byte)GameResult.WinPlayer0, server.Matches.Games[0].Result);
     }
+
+    [Fact]
+    public void AFriendMatchLeftByBothItsPlayersNoLongerKeepsThemBusy()
+    {
+        Other();
+        server.MakeFriends(other.User.Uuid, UserInterface.CurrentUser.UUID);
+        other.Handle("multi_random", Params("a", (byte)11, "u", UserInterface.CurrentUser.UUID));
+        SFSAPIRequests.RespondFriendMatchmaking(other.User.Uuid, SFSAPIRequests.FriendMatchmakingResponse.FRIEND_MATCHMAKING_RESPONSE_ACCEPT, 0, found.Add);
+        Engine.Frames(5);
+        Assert.Single(server.Matches.Games);
+        // The friend's game quits and starts again while this one is in the match; then this one quits and starts again.
+        other.Close();
+        Other();
+        Session left = server.SessionOf(UserInterface.CurrentUser.UUID);
+        SFSAPICoreInternal.Instance.SmartFox.Disconnect();
+        while (!left.Closed) System.Threading.Thread.Sleep(1);
+        Engine.Reset();
+        StartScene.Create();
+        LeaveTutorialBook();
+
+        SFSAPIRequests.StartFriendMatchmaking(other.User.Uuid, found.Add);
+        Engine.Frames(5);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(15, LastPush("multi_random").GetByte("a"));
+    }
 }
