@@ -55,7 +55,12 @@ public static class PlayerInfoSynchronizer
 			{
 				RankingData ranking = RankingInterface.RankingData;
 				int mmr = parameters.GetInt("mmr");
-				UserInterface.CurrentUser.MMRPoints = mmr;
+				// A rating that moved since the profile was stored (a ranked result reported after the game quit) is stored.
+				if (UserInterface.CurrentUser.MMRPoints != mmr)
+				{
+					UserInterface.CurrentUser.MMRPoints = mmr;
+					Synchronize((ActionDelegate)null);
+				}
 				int league = ranking.GetLeagueByMMR(mmr);
 				if (league >= 0)
 				{
