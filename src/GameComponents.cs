@@ -37,26 +37,36 @@ public class AutoClaimGameOver : GameComponent
 
 /// <summary>
 /// The round timer of a match against another player, as ServerPlayer starts it (TIMER_STARTED: the seat whose time
-/// runs, and its moments Time1 and Time2) and cancels it (TIMER_CANCEL). Past Time1 the messages are checked with the
-/// server (SYNC_TIMER_CHECK_MESSAGE); past Time2 that seat loses by the timer.
+/// runs, and its moments Time1 and Time2 on the server's clock) and cancels it (TIMER_CANCEL). It counts real seconds
+/// to those moments from the message's making, as the server and the other game do, whatever frames this game runs: past Time1 the messages are
+/// checked with the server (SYNC_TIMER_CHECK_MESSAGE); past Time2 that seat loses by the timer.
 /// </summary>
 public class RoundTimer : GameComponent
 {
-	private const string CheckTask = "RoundTimer.Check", EndTask = "RoundTimer.End";
+	private const float CheckPeriod = 0.1f;
 
-	public override void OnGameMessage(GameManager game, GameMessage msg)
+	public override void OnGameMessageCreated(GameManager game, GameMessage msg)
 	{
 		if (msg.Type == GameMessageType.TIMER_STARTED)
 		{
+			Stop();
 			int loser = msg.IntParameters[GameMessageParameter.User];
-			SmartfoxScheduler.Instance.AddTask(CheckTask, Moment(msg, GameMessageParameter.Time1), delegate
+			System.DateTime now = SmartfoxScheduler.Instance.GetSynchronizedTime();
+			System.DateTime check = System.DateTime.UtcNow + (Moment(msg, GameMessageParameter.Time1) - now);
+			System.DateTime end = System.DateTime.UtcNow + (Moment(msg, GameMessageParameter.Time2) - now);
+			Scheduler.Instance.AddPeriodicTask(CheckPeriod, this, delegate
 			{
-				game.ProcessMessage(new GameMessage(GameMessageType.SYNC_TIMER_CHECK_MESSAGE, GameMessageParameter.Player, game.Options.DevicePlayer));
-			});
-			SmartfoxScheduler.Instance.AddTask(EndTask, Moment(msg, GameMessageParameter.Time2), delegate
-			{
-				game.ProcessMessage(new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.Player, game.Options.DevicePlayer,
-					GameMessageParameter.User, 1 - loser, GameMessageParameter.Surrender, (int)GameResultReason.TimerFinished));
+				if (System.DateTime.UtcNow >= end)
+				{
+					Stop();
+					game.ProcessMessage(new GameMessage(GameMessageType.GAME_OVER, GameMessageParameter.Player, game.Options.DevicePlayer,
+						GameMessageParameter.User, 1 - loser, GameMessageParameter.Surrender, (int)GameResultReason.TimerFinished));
+				}
+				else if (System.DateTime.UtcNow >= check)
+				{
+					check = System.DateTime.MaxValue;
+					game.ProcessMessage(new GameMessage(GameMessageType.SYNC_TIMER_CHECK_MESSAGE, GameMessageParameter.Player, game.Options.DevicePlayer));
+				}
 			});
 		}
 		else if (msg.Type == GameMessageType.TIMER_CANCEL)
@@ -80,9 +90,8 @@ public class RoundTimer : GameComponent
 		return System.DateTime.FromBinary(long.Parse(msg.StringParameters[time]));
 	}
 
-	private static void Stop()
+	private void Stop()
 	{
-		SmartfoxScheduler.Instance.Cancel(CheckTask);
-		SmartfoxScheduler.Instance.Cancel(EndTask);
+		Scheduler.Instance.CancelTasksFromOwner(this);
 	}
 }

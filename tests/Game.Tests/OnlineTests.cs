@@ -587,10 +587,20 @@ public class OnlineTests : SceneTest
         Engine.Frames(300);
         GameManager game = GameScene.Instance.Game;
         Balance balance = BalanceInterface.GetCurrentBalance();
+        (float max, float additional) = (balance.MaxRoundTime, balance.AdditionalRoundTime);
+        (balance.MaxRoundTime, balance.AdditionalRoundTime) = (3f, 1f);
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         Input.Tap(934, 138);
-        Engine.Frames((int)(balance.MaxRoundTime * 30));
+        // The timer counts real seconds: frames that run faster than the clock don't end the opponent's round.
+        Engine.Frames(1500);
         Assert.False(game.IsFinished);
-        Engine.Frames((int)(balance.AdditionalRoundTime * 30) + 30);
+        while (!game.IsFinished && clock.Elapsed.TotalSeconds < 10)
+        {
+            System.Threading.Thread.Sleep(20);
+            Engine.Frames(3);
+        }
+        (balance.MaxRoundTime, balance.AdditionalRoundTime) = (max, additional);
+        Engine.Frames(30);
 
         Assert.Empty(Engine.Exceptions);
         Assert.Equal((GameResult.WinPlayer0, GameResultReason.TimerFinished), (game.Data.Result, game.Data.ResultReason));
