@@ -99,6 +99,7 @@ public class GameGui : MenuEventCallback
 		EndTurnButton.TouchBoxWidth = 2f;
 		EndTurnButton.TouchBoxHeight = 1f;
 		GameGuiSlot.CreateText("Text", EndTurnButton.transform, Vector3.zero).text = "End turn";
+		EndTurnButton.GetComponentInChildren<TextMesh>().characterSize = 0.3f;
 		TalkingHead = GameGuiSlot.CreateText("TalkingHead", transform, new Vector3(0f, 2.2f, 0f));
 	}
 
