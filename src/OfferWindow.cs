@@ -319,14 +319,14 @@ public class OfferWindow : MenuEventCallback
 		
 		closeButton.SetScale(CloseButtonScale);
 
-		// The close button sits just left of the box's left edge and above its top (x -0.05, y 1.1
+		// The close button sits just left of the box's left edge and above its top (x -0.05, y 1.05
 		// of Background); the close text starts just right of it at x 0.02.
-		PositionHelper.AdjustElement(closeButton.gameObject, new Vector3(0.5f, 0.5f, 0), Background.gameObject, new Vector3(-0.05f, 1.1f, 0), new Axis[2] {Axis.X, Axis.Y});
+		PositionHelper.AdjustElement(closeButton.gameObject, new Vector3(0.5f, 0.5f, 0), Background.gameObject, new Vector3(-0.05f, 1.05f, 0), new Axis[2] {Axis.X, Axis.Y});
 		
 		closeText.Text = LanguageManager.Instance.Text[Sheet.Currency, 31];
 		closeText.ScreenCharacterSize = 2.5f;
 		closeText.gameObject.layer = LayerMask.NameToLayer("Menu");
-		PositionHelper.AdjustElement(closeText.gameObject, new Vector3(0f, 0.5f, 0), Background.gameObject, new Vector3(0.02f, 1.1f, 0), new Axis[2] {Axis.X, Axis.Y});
+		PositionHelper.AdjustElement(closeText.gameObject, new Vector3(0f, 0.5f, 0), Background.gameObject, new Vector3(0.02f, 1.05f, 0), new Axis[2] {Axis.X, Axis.Y});
 
 		contentInside[0].FitToBox(Background.gameObject);
 		if (contentInside.Length > 1)

@@ -239,7 +239,6 @@ public class OfferWindowElements : IWindowContent
         container.Description.ScreenCharacterSize = container.charSizeDescription;
         container.description.ScreenCharacterSize = container.charSizeDescriptionSec;
         container.bottomText.ScreenCharacterSize = container.charSizeSomeText;
-        container.headerText.ScreenCharacterSize = container.charSizeHeader;
         container.redLabelText.ScreenCharacterSize = container.charSizeRedLabel;
 
         // Refit runs after redLabelText has its text and size.
@@ -268,6 +267,8 @@ public class OfferWindowElements : IWindowContent
         container.timerOrnamentLeft.gameObject.AdjustSizePerserveAspect(box, Axis.X, container.ornamentSize, Axis.X, Axis.Y);
         container.belowTimerOrnament.gameObject.AdjustSizePerserveAspect(box, Axis.X, container.ornamentBottomSize, Axis.X, Axis.Y);
         container.header.gameObject.AdjustSizePerserveAspect(box, Axis.X, container.headerSize, Axis.X, Axis.Y);
+        // The header's text takes its size once the header is scaled, which would stretch it.
+        container.headerText.ScreenCharacterSize = container.charSizeHeader;
         // Column 1 of the timer frame's grid is set to 0.31 and the grid rebuilt before the frame
         // is scaled to timerSize.x of the box.
         container.timerObj.GetComponent<GridTexture>().ColumnWidths[1] = 0.31f;

@@ -125,6 +125,7 @@ public class RectangleButton : ProcedurallyColoredButton
 		label.transform.localPosition = new Vector3(0f, 0f, -0.02f);
 		label.Anchor = TextAnchor.MiddleCenter;
 		label.Aligment = TextAlignment.Center;
+		label.GetComponent<TextMesh>().characterSize = 0.7f * GetFaceSize(size).y;
 		label.DefinedColor = TextMeshWrapper.ColorTable.Light;
 		leftWing = Part("LeftWing", Vector3.zero, new Vector3(WingWidth, 0.8f * GetFaceSize(size).y, 1f));
 		rightWing = Part("RightWing", Vector3.zero, new Vector3(WingWidth, 0.8f * GetFaceSize(size).y, 1f));

@@ -253,6 +253,8 @@ public class ShopTests : SceneTest
         OfferWindow window = (OfferWindow)MainMenuManager.Instance.TopMenu.EventCallback;
         string[] texts = System.Array.ConvertAll(window.GetComponentsInChildren<TextMeshWrapper>(), text => text.Text);
         Assert.Contains(LanguageManager.Instance.Text[Sheet.Currency, 24], texts);
+        OfferWindowConteiner container = window.GetComponentInChildren<OfferWindowConteiner>();
+        Assert.Equal(container.charSizeHeader, container.headerText.ScreenCharacterSize, 3); // not stretched with the header
         Assert.Contains(texts, text => text.Contains(InAppBillingAND.Instance.GetPrice(offer.InAppId)));
         Assert.Equal(offer.AwardIds.Count, window.GetComponentsInChildren<CarouselAwardDancing>().Length);
 
