@@ -112,9 +112,9 @@ public class OptionsItem : DynamicTableElement
     }
 
     /// <summary>
-    /// Same anchor as entry 5 of textPositions, so the retrieve-purchases text shares that row.
+    /// Under entry 5 of textPositions (the purchases text), a line of its size lower.
     /// </summary>
-    Vector3 retrivePurcheseTextPos { get { return ConvertHelper.LerpBetween(new Vector3(0.18f, -0.251f, 1), new Vector3(0.225f, -0.2875f, 1), ConvertHelper.AspectRatio.ar3_4, ConvertHelper.AspectRatio.ar9_16); } }
+    Vector3 retrivePurcheseTextPos { get { return ConvertHelper.LerpBetween(new Vector3(0.18f, -0.296f, 1), new Vector3(0.225f, -0.3325f, 1), ConvertHelper.AspectRatio.ar3_4, ConvertHelper.AspectRatio.ar9_16); } }
 
     /// <summary>
     /// Centre of the social login icon; z stays 0 because the Vector3 is given only two arguments.
