@@ -216,6 +216,8 @@ public class DailyTaskWindow : MenuEventCallback {
 		GameObjectHelper.SetVisibilityRecursively(this.gameObject, 0f);
 
 		FitToResolution();
+		// The texts wrap and stand by the box, which is sized only now (AfterTranslation ran before).
+		SetTexts();
     }
 
     /// <summary>

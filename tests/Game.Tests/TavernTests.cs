@@ -187,6 +187,8 @@ public class TavernTests : SceneTest
 		DailyTaskWindow window = EnterCity();
 		DynamicTable carousel = window.GetComponentInChildren<DailyTaskScroll>().GetComponent<DynamicTable>();
 		Assert.Equal(DailyQuestInterface.GetCurrentDailyQuests(), carousel.GetCurrentlyCreatedElements().ConvertAll(e => ((DailyQuestTableElementData)e.Data).dailyQuestData));
+		// Its title wraps to the box, on one line, not to the box before the window sized it (a word a line).
+		Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 777], window.transform.Find("ContentBox/BoxContent/TitleNewBadge/TitleText").GetComponent<TextMeshWrapper>().Text);
 
 		Tap(window.transform.Find("CloseButton").gameObject, 30);
 		Assert.False(MainMenuManager.Instance.Menus[window.name].IsActive);
