@@ -340,11 +340,11 @@ public class DailyQuestElement : DynamicTableHorizontalCarouselAlikeElement
 		// Reward 2.
 		PositionHelper.AdjustElement(RewardTwoIcon.gameObject, PositionHelper.Left, Background.gameObject, new Vector3(0.6f, 0.0f, 0.0f), Axis.X);
 		// Reward two mirrors reward one from 0.6, placing the icon first and then the text after
-		// it. AdjustCompound then recenters the whole Rewards group on X.
+		// it. AdjustCompound then centres the whole Rewards group at RewardsPosition.
 		PositionHelper.AdjustElement(RewardTwoText.gameObject, PositionHelper.Left, RewardTwoIcon.gameObject, new Vector3(1.2f, 0.5f, 0.0f), Axis.X);
 
 		// Rewards group.
-		PositionHelper.AdjustCompound(Rewards, PositionHelper.Center, Background.gameObject, RewardsPosition, Axis.X);
+		PositionHelper.AdjustCompound(Rewards, PositionHelper.Center, Background.gameObject, RewardsPosition, Axis.X, Axis.Y);
 
         //Badge
 	    NewBadge.transform.parent = TitleText.transform.parent;
