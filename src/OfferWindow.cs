@@ -275,7 +275,9 @@ public class OfferWindow : MenuEventCallback
 			// Swipes on the carousel trigger nothing extra.
 			carouselBehaviour.OnSwipe = delegate() {return;};
 			(contentInside[1] as CarouselRewardTable).Table.DisableManageElements = true;
-			carouselBehaviour.SizeFactorPerUnit = 0.6f;
+			// The neighbouring reward is a column (a quarter of the view, some 3.3 units) away: at 0.88 a unit
+			// it is drawn at about two thirds of the centred one's size, as the daily quests' carousel draws its own.
+			carouselBehaviour.SizeFactorPerUnit = 0.88f;
 			
 			carouselBehaviour.XShiftFactorPerUnit = ConvertHelper.LerpBetween(
 				-0.1f,
