@@ -257,6 +257,8 @@ public class GoldLimitElements : MonoBehaviour
         //sizes and positions
         //_____________________________________________________________________________________________________________
         PositionHelper.AdjustSizePerserveAspect(TimerObj, refObj, Axis.Y, 0.094f);
+        // The timer, a child of the frame, takes its size again under the frame's new scale.
+        timer.SetSize(charSizeTimer);
         PositionHelper.AdjustSizePerserveAspect(timerOrnamentLeft.gameObject, refObj, Axis.X, 0.21f);
         PositionHelper.AdjustSizePerserveAspect(timerOrnamentRight.gameObject, refObj, Axis.X, 0.21f);
         // Anchors of -0.08 and 1.08 put the ornaments just outside the left and right edges of the

@@ -433,6 +433,7 @@ public class ShopTests : SceneTest
         GoldLimitElements panel = PlayerBar.Instance.GetComponentInChildren<GoldLimitElements>();
         Assert.Empty(Engine.Exceptions);
         Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 789], panel.topText.Text);
+        Assert.Equal(2f, panel.GetComponentInChildren<TimerComponent>().GetComponent<TextMeshWrapper>().ScreenCharacterSize, 3); // not shrunk with its frame
 
         Tap(panel.GetComponentInChildren<RectangleButton>().gameObject);
         Engine.Frames(30);
