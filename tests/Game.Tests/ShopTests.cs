@@ -287,7 +287,11 @@ public class ShopTests : SceneTest
         string[] texts = System.Array.ConvertAll(window.GetComponentsInChildren<TextMeshWrapper>(), text => text.Text);
         Assert.Contains(LanguageManager.Instance.Text[Sheet.Currency, 29], texts);
         Assert.Contains(texts, text => text.Contains(InAppBillingAND.Instance.GetPrice(UserStarterOffer.IAP_STARTER_OFFFER)));
-        Assert.StartsWith(UserStarterOffer.OFFER_TIME_HOURS + ":", window.GetComponentInChildren<TimerComponent>().GetComponent<TextMeshWrapper>().Text);
+        // The timer counts down to the starter offer's end on the server's real clock, so how far it got depends on the
+        // machine: it reads at most the offer's length and no less than what is left now (a second's leeway for a sync).
+        string[] shown = window.GetComponentInChildren<TimerComponent>().GetComponent<TextMeshWrapper>().Text.Split(':');
+        double left = (StringEncoder.DecodeDateTime(UserInterface.CurrentUser.starterOffer.ExpirationTime) - SmartfoxScheduler.Instance.GetSynchronizedTime()).TotalSeconds;
+        Assert.InRange<double>(int.Parse(shown[0]) * 3600 + int.Parse(shown[1]) * 60 + int.Parse(shown[2]), left - 1, UserStarterOffer.OFFER_TIME_HOURS * 3600);
 
         Tap(window.transform.Find("Close/Cross").gameObject, 60); // the window folds away
         Assert.Equal("MainMenu", MainMenuManager.Instance.TopMenuName);
