@@ -253,6 +253,8 @@ public class ShopTests : SceneTest
         OfferWindow window = (OfferWindow)MainMenuManager.Instance.TopMenu.EventCallback;
         string[] texts = System.Array.ConvertAll(window.GetComponentsInChildren<TextMeshWrapper>(), text => text.Text);
         Assert.Contains(LanguageManager.Instance.Text[Sheet.Currency, 24], texts);
+        OfferWindowConteiner container = window.GetComponentInChildren<OfferWindowConteiner>();
+        Assert.Equal(container.charSizeHeader, container.headerText.ScreenCharacterSize, 3); // not stretched with the header
         Assert.Contains(texts, text => text.Contains(InAppBillingAND.Instance.GetPrice(offer.InAppId)));
         Assert.Equal(offer.AwardIds.Count, window.GetComponentsInChildren<CarouselAwardDancing>().Length);
 
@@ -285,7 +287,11 @@ public class ShopTests : SceneTest
         string[] texts = System.Array.ConvertAll(window.GetComponentsInChildren<TextMeshWrapper>(), text => text.Text);
         Assert.Contains(LanguageManager.Instance.Text[Sheet.Currency, 29], texts);
         Assert.Contains(texts, text => text.Contains(InAppBillingAND.Instance.GetPrice(UserStarterOffer.IAP_STARTER_OFFFER)));
-        Assert.StartsWith(UserStarterOffer.OFFER_TIME_HOURS + ":", window.GetComponentInChildren<TimerComponent>().GetComponent<TextMeshWrapper>().Text);
+        // The timer counts down to the starter offer's end on the server's real clock, so how far it got depends on the
+        // machine: it reads at most the offer's length and no less than what is left now (a second's leeway for a sync).
+        string[] shown = window.GetComponentInChildren<TimerComponent>().GetComponent<TextMeshWrapper>().Text.Split(':');
+        double left = (StringEncoder.DecodeDateTime(UserInterface.CurrentUser.starterOffer.ExpirationTime) - SmartfoxScheduler.Instance.GetSynchronizedTime()).TotalSeconds;
+        Assert.InRange<double>(int.Parse(shown[0]) * 3600 + int.Parse(shown[1]) * 60 + int.Parse(shown[2]), left - 1, UserStarterOffer.OFFER_TIME_HOURS * 3600);
 
         Tap(window.transform.Find("Close/Cross").gameObject, 60); // the window folds away
         Assert.Equal("MainMenu", MainMenuManager.Instance.TopMenuName);
@@ -431,6 +437,7 @@ public class ShopTests : SceneTest
         GoldLimitElements panel = PlayerBar.Instance.GetComponentInChildren<GoldLimitElements>();
         Assert.Empty(Engine.Exceptions);
         Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 789], panel.topText.Text);
+        Assert.Equal(2f, panel.GetComponentInChildren<TimerComponent>().GetComponent<TextMeshWrapper>().ScreenCharacterSize, 3); // not shrunk with its frame
 
         Tap(panel.GetComponentInChildren<RectangleButton>().gameObject);
         Engine.Frames(30);
