@@ -404,6 +404,34 @@ public class TavernTests : SceneTest
 	}
 
 	[Fact]
+	public void ADragOnATiersCardPickOfThreeCardsCentresTheMiddleOneWhichTheClaimGives()
+	{
+		StartDailyQuests();
+		foreach (DailyQuestData quest in DailyQuestInterface.GetCurrentDailyQuests().GetRange(0, 2))
+		{
+			QuestInterface.IncreaseProgressOfQuest(quest.GetQuestData(), quest.GetMaxProgress());
+			DailyQuestInterface.ClaimDailyQuest(quest);
+			Engine.Frames(5);
+		}
+		int albumCount = UserInterface.CurrentUser.CardsAlbum.Count;
+		DailyQuestInterface.ClaimRewardsTier(DailyQuestInterface.GetCurrentRewardsCycle().OrderedTiers[1], null, true, true);
+		Engine.Frames(20);
+		CardChooseWindow window = (CardChooseWindow)MainMenuManager.Instance.TopMenu.EventCallback;
+		Assert.Equal(3, window.CardSet.ColumnsCount);
+
+		// A slow drag of the middle card to where the first stands, the centre.
+		Camera camera = MainMenuManager.Instance.MenuCamera;
+		Input.Drag(camera.WorldToScreenPoint(window.CardSet.GetCellElement(1, 0).transform.position), camera.WorldToScreenPoint(window.CardSet.GetCellElement(0, 0).transform.position), 60);
+		while (Input.HasQueuedInput) Engine.Frame();
+		Engine.Frames(20);
+		Tap(window.ClaimButton.gameObject);
+		Engine.Frames(20);
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(new[] { CardsListsInterface.GetCardListByID(1).cardsIds[1] }, UserInterface.CurrentUser.CardsAlbum.Skip(albumCount).Select(c => c.Id));
+	}
+
+	[Fact]
 	public void TheDebugPanelsButtonsStartFinishAndClaimADailyQuestByTaps()
 	{
 		new GameObject("TestDailyQuestsGUI", typeof(TestDailyQuestsGUI));
