@@ -256,6 +256,26 @@ public class AlbumTests : SceneTest
     }
 
     [Fact]
+    public void AfterAGalleryScrollATapOnTheZoomsCardClosesItAndLeavesNoCardUnderIt()
+    {
+        User user = StartGame(0, 0);
+        foreach (CardData card in CardsInterface.GetAllCards().Values) user.AddCardToAlbum(card.Clone());
+        ForgeMenu forge = OpenForge();
+        Input.Drag(new Vector2(875, 550), new Vector2(135, 550), 10);
+        while (Input.HasQueuedInput) Engine.Frame();
+        Engine.Frames(30);
+
+        Tap(forge.Gallery.GetCurrentlyCreatedElements().Cast<CardAlbumElement>().ElementAt(3).cardGraphic.gameObject);
+        Engine.Frames(5);
+        Assert.Equal("ZoomMenu", MainMenuManager.Instance.TopMenuName);
+        Tap(ZoomMenu.Instance.CardObject.gameObject);
+        Engine.Frames(5);
+        Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
+        Assert.Empty(ZoomMenu.Instance.GetComponentsInChildren<Card>(true));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void TheCardChooseWindowZoomsATappedCardAndHandsBackTheCardScrolledToItsMiddle()
     {
         StartGame(0, 0);
