@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The game's main menus by name, and the player level each menu or feature needs, which the configuration's
+/// The game's main menus by name, and the player level after which each menu or feature opens, which the configuration's
 /// "menuLevels" part gives (a name it does not list is open from the start).
 /// </summary>
 public static class CardMenuHelper
@@ -92,7 +92,7 @@ public static class CardMenuHelper
 	/// <summary>Whether the current player's level opens the menu or feature.</summary>
 	public static bool HasAccessToMenu(string name)
 	{
-		return UserInterface.CurrentUser.Level >= GetLevelRequiredForMenu(name);
+		return UserInterface.CurrentUser.Level > GetLevelRequiredForMenu(name);
 	}
 
 	/// <summary>The menu of that name; one not made yet is made from its prefab and left closed, as ChangeMenuWithFade makes it.</summary>

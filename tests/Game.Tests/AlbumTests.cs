@@ -406,6 +406,7 @@ public class AlbumTests : SceneTest
         Assert.Equal(skill.Name, fusion.SkillButton.GetComponentInChildren<TextMesh>().text);
 
         // Below the fusion's level, the player is told the level it needs.
+        user.Level = balance.GetMinLevelForFusion(1) - 1;
         Tap(fusion.Button.gameObject);
         Engine.Frames(10);
         DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
@@ -413,7 +414,7 @@ public class AlbumTests : SceneTest
         Assert.Contains(balance.GetMinLevelForFusion(1).ToString(), dialog.Message.Text);
         Tap(dialog.Buttons[0].gameObject);
 
-        user.Level = CardMenuHelper.GetLevelRequiredForMenu("CardFusionMenu");
+        user.Level = balance.GetMinLevelForFusion(1);
         int cost = balance.GetFusionCost(user, skill);
         float time = balance.GetFusionTime(user, skill);
         Tap(fusion.Button.gameObject);
@@ -440,7 +441,7 @@ public class AlbumTests : SceneTest
     {
         Balance balance = BalanceInterface.GetCurrentBalance();
         User user = StartGame(0, 5000);
-        user.Level = CardMenuHelper.GetLevelRequiredForMenu("CardFusionMenu");
+        user.Level = balance.GetMinLevelForFusion(1);
         int required = balance.GetRequiredCardsForFusion(user);
         AnimatedFusionMenu fusion = PrepareFusion(user, required - 1, out CardData hero, out CardData mercenary);
         Tap(fusion.Button.gameObject);
