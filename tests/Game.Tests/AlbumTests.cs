@@ -256,6 +256,26 @@ public class AlbumTests : SceneTest
     }
 
     [Fact]
+    public void AfterAGalleryScrollATapOnTheZoomsCardClosesItAndLeavesNoCardUnderIt()
+    {
+        User user = StartGame(0, 0);
+        foreach (CardData card in CardsInterface.GetAllCards().Values) user.AddCardToAlbum(card.Clone());
+        ForgeMenu forge = OpenForge();
+        Input.Drag(new Vector2(875, 550), new Vector2(135, 550), 10);
+        while (Input.HasQueuedInput) Engine.Frame();
+        Engine.Frames(30);
+
+        Tap(forge.Gallery.GetCurrentlyCreatedElements().Cast<CardAlbumElement>().ElementAt(3).cardGraphic.gameObject);
+        Engine.Frames(5);
+        Assert.Equal("ZoomMenu", MainMenuManager.Instance.TopMenuName);
+        Tap(ZoomMenu.Instance.CardObject.gameObject);
+        Engine.Frames(5);
+        Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
+        Assert.Empty(ZoomMenu.Instance.GetComponentsInChildren<Card>(true));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void TheCardChooseWindowZoomsATappedCardAndHandsBackTheCardScrolledToItsMiddle()
     {
         StartGame(0, 0);
@@ -386,6 +406,7 @@ public class AlbumTests : SceneTest
         Assert.Equal(skill.Name, fusion.SkillButton.GetComponentInChildren<TextMesh>().text);
 
         // Below the fusion's level, the player is told the level it needs.
+        user.Level = balance.GetMinLevelForFusion(1) - 1;
         Tap(fusion.Button.gameObject);
         Engine.Frames(10);
         DialogBox dialog = (DialogBox)MainMenuManager.Instance.dialogs[1];
@@ -393,7 +414,7 @@ public class AlbumTests : SceneTest
         Assert.Contains(balance.GetMinLevelForFusion(1).ToString(), dialog.Message.Text);
         Tap(dialog.Buttons[0].gameObject);
 
-        user.Level = CardMenuHelper.GetLevelRequiredForMenu("CardFusionMenu");
+        user.Level = balance.GetMinLevelForFusion(1);
         int cost = balance.GetFusionCost(user, skill);
         float time = balance.GetFusionTime(user, skill);
         Tap(fusion.Button.gameObject);
@@ -420,7 +441,7 @@ public class AlbumTests : SceneTest
     {
         Balance balance = BalanceInterface.GetCurrentBalance();
         User user = StartGame(0, 5000);
-        user.Level = CardMenuHelper.GetLevelRequiredForMenu("CardFusionMenu");
+        user.Level = balance.GetMinLevelForFusion(1);
         int required = balance.GetRequiredCardsForFusion(user);
         AnimatedFusionMenu fusion = PrepareFusion(user, required - 1, out CardData hero, out CardData mercenary);
         Tap(fusion.Button.gameObject);
