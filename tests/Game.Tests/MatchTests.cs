@@ -396,16 +396,23 @@ public class MatchTests : SceneTest
 		Assert.Equal(8, game.Data.Players[0].HP);
 	}
 
-	[Fact]
-	public void APassivePeacePledgesTheTableFightsNoDuelAndTheOtherPlayerPutsInANewRound()
+	/// <summary>Player 0's deck of cards with a passive Peace against the computer's ashes; played keeps the messages played.</summary>
+	private static GameOptions PassivePeaceOptions(List<GameMessage> played)
 	{
 		CardData peace = Card(CardElement.Fire, 5);
 		PeaceSkill skill = new PeaceSkill();
 		skill.SetParameters(ParameterActivation.Passive, ParameterChoose.False);
 		peace.Skills.Add(skill);
 		GameOptions options = AiOptions(Deck(peace, peace.Clone(), peace.Clone(), peace.Clone(), peace.Clone()), Ashes(), 8);
-		var played = new List<GameMessage>();
 		options.Components.Add(new MessageListener(played));
+		return options;
+	}
+
+	[Fact]
+	public void APassivePeacePledgesTheTableFightsNoDuelAndTheOtherPlayerPutsInANewRound()
+	{
+		var played = new List<GameMessage>();
+		GameOptions options = PassivePeaceOptions(played);
 		GameManager game = new GameManager();
 		game.StartGame(options);
 		for (int i = 0; i < 100 && !played.Exists(m => m.Type == GameMessageType.RESTART_PUT_PHASE_DONE); i++)
@@ -430,13 +437,8 @@ public class MatchTests : SceneTest
 		StartScene.Create();
 		Engine.Frames(10);
 		LeaveTutorialBook();
-		CardData peace = Card(CardElement.Fire, 5);
-		PeaceSkill skill = new PeaceSkill();
-		skill.SetParameters(ParameterActivation.Passive, ParameterChoose.False);
-		peace.Skills.Add(skill);
-		GameOptions options = AiOptions(Deck(peace, peace.Clone(), peace.Clone(), peace.Clone(), peace.Clone()), Ashes(), 8);
 		var played = new List<GameMessage>();
-		options.Components.Add(new MessageListener(played));
+		GameOptions options = PassivePeaceOptions(played);
 		GameManager game = StartOnTheScreen(options);
 		for (int i = 0; i < 100 && !played.Exists(m => m.Type == GameMessageType.RESTART_PUT_PHASE_DONE); i++)
 		{

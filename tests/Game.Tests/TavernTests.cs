@@ -374,8 +374,8 @@ public class TavernTests : SceneTest
 		Assert.Equal(EventStatus.Past, data.Status);
 	}
 
-	[Fact]
-	public void ATierWithACardPickOpensTheCardChooseWindowAndGivesThePickedCardWhichTheProfileKeeps()
+	/// <summary>Starts the daily quests and claims two of them, which give the points of the tier with the card pick.</summary>
+	private void StartDailyQuestsWithTheCardPicksPoints()
 	{
 		StartDailyQuests();
 		foreach (DailyQuestData quest in DailyQuestInterface.GetCurrentDailyQuests().GetRange(0, 2))
@@ -384,6 +384,12 @@ public class TavernTests : SceneTest
 			DailyQuestInterface.ClaimDailyQuest(quest);
 			Engine.Frames(5);
 		}
+	}
+
+	[Fact]
+	public void ATierWithACardPickOpensTheCardChooseWindowAndGivesThePickedCardWhichTheProfileKeeps()
+	{
+		StartDailyQuestsWithTheCardPicksPoints();
 		DailyQuestRewardsTier pick = DailyQuestInterface.GetCurrentRewardsCycle().OrderedTiers[1];
 		int albumCount = UserInterface.CurrentUser.CardsAlbum.Count;
 
@@ -408,13 +414,7 @@ public class TavernTests : SceneTest
 	[Fact]
 	public void ADragOnATiersCardPickOfThreeCardsCentresTheMiddleOneWhichTheClaimGives()
 	{
-		StartDailyQuests();
-		foreach (DailyQuestData quest in DailyQuestInterface.GetCurrentDailyQuests().GetRange(0, 2))
-		{
-			QuestInterface.IncreaseProgressOfQuest(quest.GetQuestData(), quest.GetMaxProgress());
-			DailyQuestInterface.ClaimDailyQuest(quest);
-			Engine.Frames(5);
-		}
+		StartDailyQuestsWithTheCardPicksPoints();
 		int albumCount = UserInterface.CurrentUser.CardsAlbum.Count;
 		DailyQuestInterface.ClaimRewardsTier(DailyQuestInterface.GetCurrentRewardsCycle().OrderedTiers[1], null, true, true);
 		Engine.Frames(20);
