@@ -98,8 +98,9 @@ public class GameGui : MenuEventCallback
 		EndTurnButton.transform.localPosition = new Vector3(5.5f, -3.2f, 0f);
 		EndTurnButton.TouchBoxWidth = 2f;
 		EndTurnButton.TouchBoxHeight = 1f;
-		GameGuiSlot.CreateText("Text", EndTurnButton.transform, Vector3.zero).text = "End turn";
-		EndTurnButton.GetComponentInChildren<TextMesh>().characterSize = 0.3f;
+		TextMesh endTurn = GameGuiSlot.CreateText("Text", EndTurnButton.transform, Vector3.zero);
+		endTurn.text = "End turn";
+		endTurn.characterSize = 0.3f;
 		TalkingHead = GameGuiSlot.CreateText("TalkingHead", transform, new Vector3(0f, 2.2f, 0f));
 	}
 
