@@ -38,8 +38,8 @@ public class AutoClaimGameOver : GameComponent
 /// <summary>
 /// The round timer of a match against another player, as ServerPlayer starts it (TIMER_STARTED: the seat whose time
 /// runs, and its moments Time1 and Time2 on the server's clock) and cancels it (TIMER_CANCEL). It counts real seconds
-/// to those moments from the message's making, as the server and the other game do, whatever frames this game runs:
-/// past Time1 the messages are checked with the server (SYNC_TIMER_CHECK_MESSAGE); past Time2 that seat loses by the timer.
+/// to those moments on the server's clock as it reads in real seconds (GetSynchronizedRealTime), as the server and the
+/// other game do, whatever frames this game runs: past Time1 the messages are checked with the server (SYNC_TIMER_CHECK_MESSAGE); past Time2 that seat loses by the timer.
 /// </summary>
 public class RoundTimer : GameComponent
 {
@@ -51,7 +51,7 @@ public class RoundTimer : GameComponent
 		{
 			Stop();
 			int loser = msg.IntParameters[GameMessageParameter.User];
-			System.DateTime now = SmartfoxScheduler.Instance.GetSynchronizedTime();
+			System.DateTime now = SmartfoxScheduler.Instance.GetSynchronizedRealTime();
 			System.DateTime check = System.DateTime.UtcNow + (Moment(msg, GameMessageParameter.Time1) - now);
 			System.DateTime end = System.DateTime.UtcNow + (Moment(msg, GameMessageParameter.Time2) - now);
 			Scheduler.Instance.AddPeriodicTask(CheckPeriod, this, delegate

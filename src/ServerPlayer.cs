@@ -90,9 +90,14 @@ public class ServerPlayer : Player
 		}
 		else if (msg.Type == GameMessageType.END_ROUND_DONE && msg.Player == game.Options.DevicePlayer && game.Data.RoundCounter == 7)
 		{
-			// When RoundCounter is 7 the device player's timer is cancelled instead of being
-			// passed on. ShouldFlushAfterThisMessage also skips the flush for this case.
-			connection.CancelTimer(game.Options.DevicePlayer);
+			// When RoundCounter is 7 the device player's timer starts again (force) instead of being
+			// passed on: the battle follows, whose messages the other game awaits from this one until
+			// its BATTLE_PHASE_END_DONE passes the timer on. ShouldFlushAfterThisMessage also skips
+			// the flush for this case.
+			SmartfoxScheduler.Instance.OnSynchronize(delegate()
+			{
+				connection.SetTimer(game.Options.DevicePlayer, SmartfoxScheduler.Instance.GetSynchronizedTime(), true);
+			});
 		}
 	}
 	

@@ -15,6 +15,7 @@ public class SmartfoxScheduler : SynchronizedScheduler
 
 	private DateTime serverTime;
 	private float receivedAt;
+	private DateTime receivedAtUtc;
 	private bool synchronized;
 	private bool requestPending;
 	private readonly List<ActionDelegate> waiting = new List<ActionDelegate>();
@@ -39,6 +40,12 @@ public class SmartfoxScheduler : SynchronizedScheduler
 	public override DateTime GetSynchronizedTime()
 	{
 		return synchronized ? serverTime.AddSeconds(Time.realtimeSinceStartup - receivedAt) : DateTime.UtcNow;
+	}
+
+	/// <summary>The server's time counted in real seconds since its last answer, whatever frames the game has run since.</summary>
+	public DateTime GetSynchronizedRealTime()
+	{
+		return synchronized ? serverTime + (DateTime.UtcNow - receivedAtUtc) : DateTime.UtcNow;
 	}
 
 	public override bool IsTimeSynchronized()
@@ -103,6 +110,7 @@ public class SmartfoxScheduler : SynchronizedScheduler
 			{
 				serverTime = Epoch.AddMilliseconds(parameters.GetLong("t"));
 				receivedAt = Time.realtimeSinceStartup;
+				receivedAtUtc = DateTime.UtcNow;
 				synchronized = true;
 			}
 			if (synchronized)

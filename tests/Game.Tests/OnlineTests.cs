@@ -50,6 +50,7 @@ public class OnlineTests : SceneTest
             string key = (string)keysAndValues[i];
             if (value is byte b) parameters.PutByte(key, b);
             else if (value is int n) parameters.PutInt(key, n);
+            else if (value is long l) parameters.PutLong(key, l);
             else if (value is bool f) parameters.PutBool(key, f);
             else if (value is int[] a) parameters.PutIntArray(key, a);
             else parameters.PutUtfString(key, (string)value);
@@ -280,6 +281,30 @@ public class OnlineTests : SceneTest
         Assert.Equal(game.Data.Result, second.Data.Result);
         Assert.Equal(game.Data.Players.Select(p => p.HP), second.Data.Players.Select(p => p.HP));
         Assert.Equal((byte)game.Data.Result, server.Matches.Games[0].Result);
+    }
+
+    [Fact]
+    public void UntilTheBattleAfterTheLastRoundReachedTheOtherSideItsTimerOnTheDeviceIsNotCancelled()
+    {
+        Match();
+        CardData[] deck = new[] { 3, 5, 1, 6, 2, 4, 6, 1 }.Select(v => new CardData { Test = true, Element = CardElement.Fire, Value = v, CampaignValue = -1 }).ToArray();
+        GameManager game = new GameManager(), second = new GameManager();
+        SecondDevice device = new SecondDevice(this, UserInterface.CurrentUser.UUID);
+        second.StartGame(Seats(deck.Select(c => c.Clone()).ToArray(), 1, device));
+        game.StartGame(Seats(deck, 0, new ServerPlayer(found[0].UUID)));
+        System.Predicate<SFSObject> battle = p => p.GetUtfString("cmd") == "gameplay_message"
+            && ServerGameConnection.DecodeDataFromServer("", p.GetUtfString("d")).Any(m => m.Type == GameMessageType.BATTLE_PHASE_END_DONE);
+        for (int i = 0; i < 3000 && !otherPushes.Exists(battle); i++)
+        {
+            Engine.Frame();
+            device.Deliver();
+        }
+
+        // The other game waits for the battle's messages from the device (RoundCounter 7 ended): a game that quits
+        // before they went out is ended by the other's timer on it, which must still run.
+        Assert.Empty(Engine.Exceptions);
+        Assert.Contains(otherPushes, battle);
+        Assert.DoesNotContain(otherPushes.Take(otherPushes.FindIndex(battle)), p => p.GetUtfString("cmd") == "gameplay_timer" && p.GetBool("c"));
     }
 
     [Fact]
@@ -605,6 +630,23 @@ public class OnlineTests : SceneTest
         Assert.Empty(Engine.Exceptions);
         Assert.Equal((GameResult.WinPlayer0, GameResultReason.TimerFinished), (game.Data.Result, game.Data.ResultReason));
         Assert.Equal((byte)GameResult.WinPlayer0, server.Matches.Games[0].Result);
+    }
+
+    [Fact]
+    public void FramesRunAtOnceAfterTheEndTurnDontEndTheOpponentWhoseRoundBeginsInTime()
+    {
+        MultiplayerMenu arena = Arena();
+        Paired(arena);
+        Engine.Frames(300);
+        GameManager game = GameScene.Instance.Game;
+        Input.Tap(934, 138);
+        Engine.Frames(1500);
+        // The opponent's round begins: its game starts its timer on the server's clock.
+        other.Handle("gameplay_set_timer", Params("p", (byte)1, "t", System.DateTime.UtcNow.ToBinary(), "f", false, "c", false));
+        Engine.Frames(30);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.False(game.IsFinished);
     }
 
     [Fact]
