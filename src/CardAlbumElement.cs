@@ -40,11 +40,9 @@ public class CardAlbumElement : DynamicTableElement
 
 	protected override void DoClear()
 	{
-		// The card may have left the cell (dragged into a slot); only a card still here goes back, and plain: the
-		// gallery's touches would answer a tap on it in the next screen that borrows it (the zoom).
+		// The card may have left the cell (dragged into a slot); only a card still here goes back.
 		if (cardGraphic != null && cardGraphic.transform.parent == transform)
 		{
-			DestroyImmediate(cardGraphic.GetComponent<CardBehavior>());
 			CardManager.Instance.PushCard(cardGraphic);
 		}
 		cardGraphic = null;

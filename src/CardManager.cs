@@ -43,9 +43,13 @@ public class CardManager : MonoBehaviour
 		return card;
 	}
 
-	/// <summary>Takes a card back: it waits, inactive, until PopCard lends it again.</summary>
+	/// <summary>
+	/// Takes a card back: it waits, inactive, until PopCard lends it again. It goes back plain, without the album's
+	/// touches (CardBehavior), which would answer a tap on it in the next screen that borrows it (the zoom).
+	/// </summary>
 	public void PushCard(Card card)
 	{
+		DestroyImmediate(card.GetComponent<CardBehavior>());
 		card.transform.parent = transform;
 		card.transform.localScale = Vector3.one;
 		card.SetCardSize(CardSize.Normal);

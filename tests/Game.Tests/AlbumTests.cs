@@ -276,6 +276,26 @@ public class AlbumTests : SceneTest
     }
 
     [Fact]
+    public void AfterACardCameBackFromTheForgeSlotATapOnTheZoomsCardClosesItAndLeavesNoCardUnderIt()
+    {
+        User user = StartGame(0, 0, 2, CardType.Mercenary);
+        ForgeMenu forge = OpenForge();
+        Drag(GalleryCard(forge, user.CardsAlbum[0].Id).gameObject, forge.ForgeSlot.gameObject);
+        Input.Drag(Screen(forge.ForgeSlot.gameObject), new Vector2(512, 600), 5);
+        while (Input.HasQueuedInput) Engine.Frame();
+        Engine.Frames(10);
+
+        Tap(GalleryCard(forge, user.CardsAlbum[0].Id).gameObject);
+        Engine.Frames(5);
+        Assert.Equal("ZoomMenu", MainMenuManager.Instance.TopMenuName);
+        Tap(ZoomMenu.Instance.CardObject.gameObject);
+        Engine.Frames(5);
+        Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
+        Assert.Empty(ZoomMenu.Instance.GetComponentsInChildren<Card>(true));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void TheCardChooseWindowZoomsATappedCardAndHandsBackTheCardScrolledToItsMiddle()
     {
         StartGame(0, 0);
