@@ -92,6 +92,7 @@ public class GameGui : MenuEventCallback
 			Players[p] = slots;
 		}
 		Multiplier = GameGuiSlot.CreateText("Multiplier", transform, Vector3.zero);
+		Multiplier.characterSize = 0.5f;
 		YourTurnMessage = GameGuiSlot.CreateText("YourTurn", transform, new Vector3(0f, -2f, 0f)).gameObject.AddComponent<GameGuiText>();
 		EndTurnButton = new GameObject("EndTurn").AddComponent<Button>();
 		EndTurnButton.transform.parent = transform;

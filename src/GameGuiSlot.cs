@@ -24,6 +24,7 @@ public class GameGuiSlot : MenuElement
 		gameSlot.TouchBoxWidth = 2.2f;
 		gameSlot.TouchBoxHeight = 1.6f;
 		gameSlot.CardText = CreateText("Card", go.transform, Vector3.zero);
+		gameSlot.CardText.characterSize = 0.5f;
 		gameSlot.ValueText = CreateText("Value", go.transform, new Vector3(0f, -0.9f, 0f));
 		return gameSlot;
 	}

@@ -253,6 +253,9 @@ public class MatchTests : SceneTest
 		GameManager game = StartOnTheScreen(options);
 		GameGui gui = GameGui.Instance;
 		Assert.Equal("Your turn", gui.YourTurnMessage.Text.text);
+		// Each hand card's label lies in its card's box (at a character size of 1 it ran over the next card).
+		foreach (GameGuiSlot slot in gui.Players[0].HandSlots)
+			Assert.True(slot.CardText.GetComponent<Renderer>().bounds.size.x <= slot.TouchBoxWidth);
 		int card = gui.Players[0].HandSlots[1].CardId;
 
 		Tap(gui.Players[0].TableSlots[2].gameObject);
