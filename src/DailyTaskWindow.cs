@@ -71,7 +71,17 @@ public class DailyTaskWindow : MenuEventCallback {
     /// </summary>
     private Vector3 CarouselPosition {
         get {
-            return new Vector3(0f, 0.81f, -0.5f);
+            return new Vector3(0f, 0.1f, -0.5f);
+        }
+    }
+
+    /// <summary>
+    /// Scale of the carousel, set once its cells are made (each cell keeps its world size when the pool parents it):
+    /// its cells, 0.85 by 1.15, fill the space between the title and the info text.
+    /// </summary>
+    private float CarouselScale {
+        get {
+            return 2f;
         }
     }
     
@@ -250,6 +260,7 @@ public class DailyTaskWindow : MenuEventCallback {
         box.SetContent(BoxContent, Vector3.zero, null, false, null, false);
 
         TaskScroll.transform.localPosition = CarouselPosition;
+        TaskScroll.transform.localScale = new Vector3(CarouselScale, CarouselScale, 1f);
 
         PositionHelper.AdjustElement(CloseButton, PositionHelper.Center, MenuCamera, CloseButtonPosition, Axis.X, Axis.Y);
 

@@ -189,6 +189,14 @@ public class TavernTests : SceneTest
 		Assert.Equal(DailyQuestInterface.GetCurrentDailyQuests(), carousel.GetCurrentlyCreatedElements().ConvertAll(e => ((DailyQuestTableElementData)e.Data).dailyQuestData));
 		// Its title wraps to the box, on one line, not to the box before the window sized it (a word a line).
 		Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 777], window.transform.Find("ContentBox/BoxContent/TitleNewBadge/TitleText").GetComponent<TextMeshWrapper>().Text);
+		// The centred quest's rewards row lies in its cell, and its texts read at 12 px or more (they were 8 px high).
+		Transform cell = carousel.GetCellElement(1, 0).GetComponentInChildren<CutFrame>().transform;
+		Bounds frame = cell.GetComponent<Renderer>().bounds;
+		foreach (Renderer part in cell.Find("Rewards").GetComponentsInChildren<Renderer>())
+			Assert.True(part.bounds.min.x >= frame.min.x && part.bounds.max.x <= frame.max.x);
+		Camera camera = MainMenuManager.Instance.MenuCamera;
+		foreach (TextMesh text in cell.GetComponentsInChildren<TextMesh>())
+			Assert.True(camera.WorldToScreenPoint(text.GetComponent<Renderer>().bounds.max).y - camera.WorldToScreenPoint(text.GetComponent<Renderer>().bounds.min).y >= 12f);
 
 		Tap(window.transform.Find("CloseButton").gameObject, 30);
 		Assert.False(MainMenuManager.Instance.Menus[window.name].IsActive);
