@@ -228,6 +228,10 @@ public class ShopTests : SceneTest
         Assert.Empty(Engine.Exceptions);
         Assert.True(panel.BuyGoldDoublerButton.gameObject.activeSelf);
         Assert.False(panel.RefreshButton.gameObject.activeSelf);
+        Bounds box = PlayerBar.Instance.Background.GetComponent<Renderer>().bounds;
+        Bounds[] texts = System.Array.ConvertAll(panel.GetComponentsInChildren<TextMesh>(), text => text.GetComponent<Renderer>().bounds);
+        Assert.All(texts, a => Assert.True(box.min.x <= a.min.x && a.max.x <= box.max.x && box.min.y <= a.min.y && a.max.y <= box.max.y));
+        Assert.DoesNotContain(texts, a => System.Array.Exists(texts, b => a != b && a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y));
 
         Tap(panel.BuyGoldDoublerButton.gameObject);
 
