@@ -203,8 +203,6 @@ public class DailyQuestTab : TavernSubmenuTab
 		// up 0.92.
 		BackgroundPaper.transform.localPosition = BackgroundPaper.transform.localPosition.addToY(PositionHelper.GetCompoundSize(BackgroundPaper).y * 0.46f).getWithZ(-0.25f);
 		Counter.SetActive(true);
-		PositionHelper.AdjustCompound(TimerRoot.gameObject, new Vector3(0.5f, 0.7f, 1f), (ParentMenu as QuestMenu).TopPaper, PositionHelper.Bottom, Axis.X, Axis.Y);
-		TimerRoot.transform.localPosition = TimerRoot.transform.localPosition.getWithZ(0f);
 		PositionHelper.AdjustElement(RewardsDepthMaskLeft, PositionHelper.Right, BackgroundGradientCenter, PositionHelper.Left, Axis.X, Axis.Y);
 		PositionHelper.AdjustElement(RewardsDepthMaskRight, PositionHelper.Left, BackgroundGradientCenter, PositionHelper.Right, Axis.X, Axis.Y);
 		// Both masks sit 0.5 lower in z than the centre gradient, the right one copying the left
@@ -593,6 +591,10 @@ public class DailyQuestTab : TavernSubmenuTab
 		PositionHelper.AdjustElement(InfoTextLeftOrnament, new Vector3(1.1f, 0.5f, 0f), InfoText.gameObject, PositionHelper.Left, Axis.X, Axis.Y);
 		PositionHelper.AdjustElement(InfoTextRightOrnament, new Vector3(-0.1f, 0.5f, 0f), InfoText.gameObject, PositionHelper.Right, Axis.X, Axis.Y);
 		SecondTimeText.Text = LanguageManager.Instance.Text[Sheet.Interface, 785];
+		// The timer and its second line hang under the top paper, on which the tavern's tabs stand; placed once
+		// both have their texts (FitToResolution runs before OnLoad makes the timer).
+		PositionHelper.AdjustCompound(TimerRoot.gameObject, new Vector3(0.5f, 1f, 1f), (ParentMenu as QuestMenu).TopPaper, PositionHelper.Bottom, Axis.X, Axis.Y);
+		TimerRoot.transform.localPosition = TimerRoot.transform.localPosition.getWithZ(0f);
 	}
 
 	/// <summary>

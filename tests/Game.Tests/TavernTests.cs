@@ -252,6 +252,7 @@ public class TavernTests : SceneTest
 		Tap(GameObject.Find("Tavern/Tabs/RankingTab"), 10);
 		Tap(Object.FindObjectOfType<TourmentEventRankingTab>().SignUpButton.gameObject, 10);
 		List<DynamicTableElement> rows = Object.FindObjectOfType<TourmentEventRankingList>().GetCurrentlyCreatedElements().FindAll(e => e is TourmentEventRankingElement);
+		Assert.True(PositionHelper.GetCompoundBounds(GameObject.Find("Tavern/EventsMenu/RankingTab/RankingList/Headers"), false).max.y < GameObject.Find("Tavern/Tabs/DailyQuestTab/Text").GetComponent<Renderer>().bounds.min.y); // under the tabs' labels
 		Tap(GameObject.Find("Tavern/Tabs/DescriptionTab"), 10);
 
 		Assert.Empty(Engine.Exceptions);
@@ -306,6 +307,7 @@ public class TavernTests : SceneTest
 		Tap(GameObject.Find("Tavern/Tabs/DailyQuestTab"));
 		Engine.Frames(30);
 		DailyQuestTab tab = Object.FindObjectOfType<DailyQuestTab>();
+		Assert.True(PositionHelper.GetCompoundBounds(tab.transform.Find("TimerRoot").gameObject, false).max.y < GameObject.Find("Tavern/Tabs/RankingTab/Text").GetComponent<Renderer>().bounds.min.y); // under the tabs' labels
 		DailyTaskScroll scroll = Object.FindObjectOfType<DailyTaskScroll>();
 		DynamicTable carousel = scroll.GetComponent<DynamicTable>();
 		Assert.Equal(DailyQuestInterface.GetCurrentDailyQuests(), carousel.GetCurrentlyCreatedElements().ConvertAll(e => ((DailyQuestTableElementData)e.Data).dailyQuestData));
