@@ -265,7 +265,13 @@ public class AlbumTests : SceneTest
         while (Input.HasQueuedInput) Engine.Frame();
         Engine.Frames(30);
 
-        Tap(forge.Gallery.GetCurrentlyCreatedElements().Cast<CardAlbumElement>().ElementAt(3).cardGraphic.gameObject);
+        ZoomAndClose(forge.Gallery.GetCurrentlyCreatedElements().Cast<CardAlbumElement>().ElementAt(3).cardGraphic.gameObject);
+    }
+
+    /// <summary>A tap on card opens the zoom; a tap on the zoom's card closes it and leaves no card under it.</summary>
+    private static void ZoomAndClose(GameObject card)
+    {
+        Tap(card);
         Engine.Frames(5);
         Assert.Equal("ZoomMenu", MainMenuManager.Instance.TopMenuName);
         Tap(ZoomMenu.Instance.CardObject.gameObject);
@@ -285,14 +291,7 @@ public class AlbumTests : SceneTest
         while (Input.HasQueuedInput) Engine.Frame();
         Engine.Frames(10);
 
-        Tap(GalleryCard(forge, user.CardsAlbum[0].Id).gameObject);
-        Engine.Frames(5);
-        Assert.Equal("ZoomMenu", MainMenuManager.Instance.TopMenuName);
-        Tap(ZoomMenu.Instance.CardObject.gameObject);
-        Engine.Frames(5);
-        Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
-        Assert.Empty(ZoomMenu.Instance.GetComponentsInChildren<Card>(true));
-        Assert.Empty(Engine.Exceptions);
+        ZoomAndClose(GalleryCard(forge, user.CardsAlbum[0].Id).gameObject);
     }
 
     [Fact]

@@ -257,8 +257,8 @@ public class OnlineTests : SceneTest
         return options;
     }
 
-    [Fact]
-    public void TwoDevicesPlayAWholeMatchThroughTheServerToTheSameResult()
+    /// <summary>The device's game (seat 0, ServerPlayer) against the second device's, both played by the computer, until done.</summary>
+    private (GameManager, GameManager) TwoDevices(System.Func<GameManager, GameManager, bool> done)
     {
         Match();
         CardData[] deck = new[] { 3, 5, 1, 6, 2, 4, 6, 1 }.Select(v => new CardData { Test = true, Element = CardElement.Fire, Value = v, CampaignValue = -1 }).ToArray();
@@ -267,11 +267,18 @@ public class OnlineTests : SceneTest
 
         second.StartGame(Seats(deck.Select(c => c.Clone()).ToArray(), 1, device));
         game.StartGame(Seats(deck, 0, new ServerPlayer(found[0].UUID)));
-        for (int i = 0; i < 3000 && !(game.IsFinished && second.IsFinished); i++)
+        for (int i = 0; i < 3000 && !done(game, second); i++)
         {
             Engine.Frame();
             device.Deliver();
         }
+        return (game, second);
+    }
+
+    [Fact]
+    public void TwoDevicesPlayAWholeMatchThroughTheServerToTheSameResult()
+    {
+        (GameManager game, GameManager second) = TwoDevices((game, second) => game.IsFinished && second.IsFinished);
         Engine.Frames(10);
 
         Assert.Empty(Engine.Exceptions);
@@ -286,19 +293,9 @@ public class OnlineTests : SceneTest
     [Fact]
     public void UntilTheBattleAfterTheLastRoundReachedTheOtherSideItsTimerOnTheDeviceIsNotCancelled()
     {
-        Match();
-        CardData[] deck = new[] { 3, 5, 1, 6, 2, 4, 6, 1 }.Select(v => new CardData { Test = true, Element = CardElement.Fire, Value = v, CampaignValue = -1 }).ToArray();
-        GameManager game = new GameManager(), second = new GameManager();
-        SecondDevice device = new SecondDevice(this, UserInterface.CurrentUser.UUID);
-        second.StartGame(Seats(deck.Select(c => c.Clone()).ToArray(), 1, device));
-        game.StartGame(Seats(deck, 0, new ServerPlayer(found[0].UUID)));
         System.Predicate<SFSObject> battle = p => p.GetUtfString("cmd") == "gameplay_message"
             && ServerGameConnection.DecodeDataFromServer("", p.GetUtfString("d")).Any(m => m.Type == GameMessageType.BATTLE_PHASE_END_DONE);
-        for (int i = 0; i < 3000 && !otherPushes.Exists(battle); i++)
-        {
-            Engine.Frame();
-            device.Deliver();
-        }
+        TwoDevices((game, second) => otherPushes.Exists(battle));
 
         // The other game waits for the battle's messages from the device (RoundCounter 7 ended): a game that quits
         // before they went out is ended by the other's timer on it, which must still run.
