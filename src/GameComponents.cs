@@ -37,9 +37,10 @@ public class AutoClaimGameOver : GameComponent
 
 /// <summary>
 /// The round timer of a match against another player, as ServerPlayer starts it (TIMER_STARTED: the seat whose time
-/// runs, and its moments Time1 and Time2 on the server's clock) and cancels it (TIMER_CANCEL). It counts real seconds
-/// to those moments on the server's clock as it reads in real seconds (GetSynchronizedRealTime), as the server and the
-/// other game do, whatever frames this game runs: past Time1 the messages are checked with the server (SYNC_TIMER_CHECK_MESSAGE); past Time2 that seat loses by the timer.
+/// runs, and its moments Time1 and Time2 on the server's clock) and cancels it (TIMER_CANCEL). It counts to those
+/// moments on the server's clock read in real seconds (SmartfoxScheduler.GetSynchronizedRealTime), as the server and
+/// the other game do, whatever frames this game runs: past Time1 the messages are checked with the server
+/// (SYNC_TIMER_CHECK_MESSAGE); past Time2 that seat loses by the timer.
 /// </summary>
 public class RoundTimer : GameComponent
 {
