@@ -215,14 +215,14 @@ public class DailyTaskScroll : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns the column of the cell nearest the root shifted by the current scroll x.
+	/// Returns the column of the cell nearest the content point at the table's corner (Position's x), at any scale.
 	/// </summary>
 	public int GetCenterQuestIndex()
 	{
 		int column;
 		int row;
 		bool found;
-		Table.GetNearestCell(Table.Root.position + new Vector3(Table.Position.x, 0f, 0f), out column, out row, out found);
+		Table.GetNearestCell(Table.Root.TransformPoint(Table.Position.x, 0f, 0f), out column, out row, out found);
 		return column;
 	}
 

@@ -65,7 +65,7 @@ public class DynamicTableHorizontalCarouselAlikeBehaviour : DynamicTableListener
 	{
 		int column, row;
 		bool isInside;
-		table.GetNearestCell(table.Root.position + new Vector3(table.Position.x, 0f, 0f), out column, out row, out isInside);
+		table.GetNearestCell(table.Root.TransformPoint(table.Position.x, 0f, 0f), out column, out row, out isInside);
 		if (column >= 0)
 		{
 			table.TargetToPosition(new Vector2(table.GetCellPosition(column, row).x, table.Position.y));

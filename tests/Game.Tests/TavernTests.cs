@@ -213,6 +213,25 @@ public class TavernTests : SceneTest
 	}
 
 	[Fact]
+	public void ADragLeftOnTheDailyTaskWindowsCarouselCentresTheNextQuestWhereTheCarouselStands()
+	{
+		StartDailyQuests();
+		LeaveTutorialBook();
+		DynamicTable carousel = EnterCity().GetComponentInChildren<DailyTaskScroll>().GetComponent<DynamicTable>();
+		Vector3 centre = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(carousel.transform.position);
+
+		Input.Drag(new Vector2(centre.x, centre.y), new Vector2(centre.x - 100, centre.y), 10);
+		while (Input.HasQueuedInput) Engine.Frame();
+		Engine.Frames(30);
+
+		Assert.Empty(Engine.Exceptions);
+		// The hard quest, the next one, stands where the normal one stood: in the middle, at the carousel's height.
+		Vector3 hard = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(carousel.GetCellElement(2, 0).transform.position);
+		Assert.Equal(centre.x, hard.x, 0.5f);
+		Assert.Equal(centre.y, hard.y, 0.5f);
+	}
+
+	[Fact]
 	public void TheDailyTaskWindowsGoLeavesOnlyTheTavernOnItsQuestMenu()
 	{
 		StartDailyQuests();
