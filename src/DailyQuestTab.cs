@@ -93,7 +93,19 @@ public class DailyQuestTab : TavernSubmenuTab
 	{
 		get
 		{
-			return ConvertHelper.LerpBetween(new Vector3(0f, 1.17f, -0.5f), new Vector3(0f, 1.25f, -0.5f), ConvertHelper.AspectRatio.ar3_4, ConvertHelper.AspectRatio.ar9_16);
+			return ConvertHelper.LerpBetween(new Vector3(0f, 1.17f, -0.5f), new Vector3(0f, 1.16f, -0.5f), ConvertHelper.AspectRatio.ar3_4, ConvertHelper.AspectRatio.ar9_16);
+		}
+	}
+
+	/// <summary>
+	/// Scale of the carousel, set once its cells are made (each cell keeps its world size when the pool parents it):
+	/// its cells, with their badges and buttons, fill the space between the timer and the counter.
+	/// </summary>
+	private float CarouselScale
+	{
+		get
+		{
+			return 1.3f;
 		}
 	}
 
@@ -519,6 +531,7 @@ public class DailyQuestTab : TavernSubmenuTab
 		TaskScroll.transform.parent = base.transform;
 		TaskScroll.CreateCarousel();
 		TaskScroll.transform.localPosition = CarouselPosition;
+		TaskScroll.transform.localScale = new Vector3(CarouselScale, CarouselScale, 1f);
 		TaskScroll.SetOnClaimDelegate(delegate
 		{
 			Reload();
