@@ -554,6 +554,7 @@ public class GoldDoublerItem : DynamicTableElement
         RefreshButton.Recreate();
         BuyGoldDoublerButton.Recreate();
         ClaimGoldDoublerButton.Recreate();
+        BuyUnlimitedButton.Recreate();
         // The claim button is rebuilt in the plain Active state with no transition time, and the
         // HiperActive state is applied again afterwards.
         ClaimGoldButton.ChangeState(ButtonState.Active, 0.0f);

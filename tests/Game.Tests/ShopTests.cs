@@ -243,6 +243,25 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
+    public void ATapOnTheGoldDoublersUnlimitedOfferReachesTheStoreAndEndsUnpaid()
+    {
+        PlayerBar.Instance.CurrentTab = "Tab3";
+        PlayerBar.Instance.Show(AvatarPart.MainAvatar, null);
+        Engine.Frames(5);
+        GoldDoublerItem panel = (GoldDoublerItem)PlayerBar.Instance.GetComponentInChildren<GoldDoublerPlayerBarTab>().Table.GetCellElement(0, 0);
+
+        Bounds face = panel.BuyUnlimitedButton.Face.bounds;
+        Vector3 point = MainMenuManager.Instance.MenuCamera.WorldToScreenPoint(face.center - face.extents * 0.5f); // a point of its face besides its centre
+        Input.Tap(point.x, point.y);
+        Engine.Frames(30);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.True(MessageDialog.IsActive);
+        Assert.Equal(LanguageManager.Instance.Text[Sheet.Interface, 420], MessageDialog.Message.Text.Replace("\n", " "));
+        Assert.False(GoldDoublerItem.GoldDoublerForever);
+    }
+
+    [Fact]
     public void ALoginWhoseOfferTriggerHoldsOpensTheOffersWindowWithItsTextsAndStorePriceAndItsBuyEndsUnpaid()
     {
         Assert.Null(MainMenuManager.Instance.TopMenu.GetComponent<OfferWindow>()); // the book's login shows no offer
