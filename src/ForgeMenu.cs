@@ -552,12 +552,13 @@ public class ForgeMenu : CardAlbumPart
 			if (slotFromWhichCardWasPicked != null)
 			{
 				// If the refused card still sits in its origin slot, it is released and taken out
-				// of the forge state.
+				// of the forge state, and the gallery shows it again.
 				if (slotFromWhichCardWasPicked.CardInside == card) 
 				{
 					slotFromWhichCardWasPicked.ReleaseCard(true);
 					allUsedCards.Remove(card.Data);
 					UserInterface.CurrentUser.CardToForge = null;
+					ResetGalleryImmediately();
 				}
 			}
 			
