@@ -103,6 +103,7 @@ public class GameGui : MenuEventCallback
 		endTurn.text = "End turn";
 		endTurn.characterSize = 0.3f;
 		TalkingHead = GameGuiSlot.CreateText("TalkingHead", transform, new Vector3(0f, 2.2f, 0f));
+		TalkingHead.characterSize = 0.3f;
 	}
 
 	/// <summary>The device player's seat and its interface when it takes touches (none while the loading screen, a tutorial's BlockInput, covers the screen).</summary>
@@ -191,6 +192,7 @@ public class GameGui : MenuEventCallback
 		if (msg.Type == GameMessageType.ANIM_DEBUG_TEXT)
 		{
 			TalkingHead.text = msg.StringParameters[GameMessageParameter.Text];
+			TextHelper.WrapLines(TalkingHead, PositionHelper.GetSize(MenuCamera).x * .95f);
 			time = msg.FloatParameters.SafeGet(GameMessageParameter.Time, AnimationTime);
 		}
 		int task = Scheduler.Instance.AddTask(time, onFinish);

@@ -659,7 +659,22 @@ public class MatchTests : SceneTest
 
 		Assert.Empty(Engine.Exceptions);
 		Assert.DoesNotContain("$", texts.Find(t => t.EndsWith(end)));
-		Assert.Equal(texts.Find(t => t.EndsWith(end)), GameGui.Instance.TalkingHead.text);
+		Assert.Equal(texts.Find(t => t.EndsWith(end)), GameGui.Instance.TalkingHead.text.Replace('\n', ' '));
+	}
+
+	[Fact]
+	public void TheTalkingHeadsTextLiesInsideTheScreen()
+	{
+		StartFirstBookMission();
+		GameGui gui = GameGui.Instance;
+		// The opponent's card put shows the mission's longest text, which asks for the player's move.
+		for (int i = 0; i < 600 && gui.YourTurnMessage.Text.text != "Your turn"; i++)
+			Engine.Frame();
+		Bounds bounds = gui.TalkingHead.GetComponent<Renderer>().bounds;
+
+		Assert.NotEqual(string.Empty, gui.TalkingHead.text);
+		Assert.True(gui.MenuCamera.WorldToScreenPoint(bounds.min).x >= 0f && gui.MenuCamera.WorldToScreenPoint(bounds.max).x <= Screen.width);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
