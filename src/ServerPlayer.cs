@@ -73,10 +73,11 @@ public class ServerPlayer : Player
 			});
 		}
 		else if ((msg.Type == GameMessageType.END_ROUND_DONE && msg.Player == game.Options.DevicePlayer && game.Data.RoundCounter != 7) ||
-		         (msg.Type == GameMessageType.BATTLE_PHASE_END_DONE  && msg.Player == game.Options.DevicePlayer))
+		         (msg.Type == GameMessageType.BATTLE_PHASE_END_DONE  && msg.Player == game.Options.DevicePlayer) ||
+		         (msg.Type == GameMessageType.RESTART_PUT_PHASE_DONE && msg.Player == game.Options.DevicePlayer))
 		{
-			// When the device player finishes the battle phase, or ends a round while RoundCounter
-			// is not 7, the opponent's timer starts.
+			// When the device player finishes the battle phase, or its battle restarts the put phase,
+			// or it ends a round while RoundCounter is not 7, the opponent's timer starts.
 			SmartfoxScheduler.Instance.OnSynchronize(delegate()
 			{
 				connection.SetTimer(game.Options.OpponentPlayer,
@@ -92,8 +93,9 @@ public class ServerPlayer : Player
 		{
 			// When RoundCounter is 7 the device player's timer starts again (force) instead of being
 			// passed on: the battle follows, whose messages the other game awaits from this one until
-			// its BATTLE_PHASE_END_DONE passes the timer on. ShouldFlushAfterThisMessage also skips
-			// the flush for this case.
+			// its BATTLE_PHASE_END_DONE, or the RESTART_PUT_PHASE_DONE of a battle that restarts the
+			// put phase, passes the timer on. ShouldFlushAfterThisMessage also skips the flush for
+			// this case.
 			SmartfoxScheduler.Instance.OnSynchronize(delegate()
 			{
 				connection.SetTimer(game.Options.DevicePlayer, SmartfoxScheduler.Instance.GetSynchronizedTime(), true);
@@ -192,8 +194,8 @@ public class ServerPlayer : Player
 	
 	private bool ShouldFlushAfterThisMessage(GameMessage msg)
 	{
-		// Matches the round-7 timer cancel in OnGameMessage, so this message does not force a
-		// flush.
+		// The END_ROUND_DONE of round 7, on which OnGameMessage starts the device player's own
+		// timer again, does not force a flush: the battle's messages follow it.
 		if (msg.Type == GameMessageType.END_ROUND_DONE && game.Data.RoundCounter == 7)
 			return false;
 		

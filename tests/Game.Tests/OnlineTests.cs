@@ -254,14 +254,16 @@ public class OnlineTests : SceneTest
         options.Cards[1] = deck.Select(c => c.Clone()).ToArray();
         options.HP[0] = options.HP[1] = 20;
         options.ShuffleCards = new[] { false, false };
+        // Timed as the arena times an online match.
+        options.Components.Add(new RoundTimer());
         return options;
     }
 
     /// <summary>The device's game (seat 0, ServerPlayer) against the second device's, both played by the computer, until done.</summary>
-    private (GameManager, GameManager) TwoDevices(System.Func<GameManager, GameManager, bool> done)
+    private (GameManager, GameManager) TwoDevices(System.Func<GameManager, GameManager, bool> done, CardData[] deck = null)
     {
         Match();
-        CardData[] deck = new[] { 3, 5, 1, 6, 2, 4, 6, 1 }.Select(v => new CardData { Test = true, Element = CardElement.Fire, Value = v, CampaignValue = -1 }).ToArray();
+        deck = deck ?? new[] { 3, 5, 1, 6, 2, 4, 6, 1 }.Select(v => new CardData { Test = true, Element = CardElement.Fire, Value = v, CampaignValue = -1 }).ToArray();
         GameManager game = new GameManager(), second = new GameManager();
         SecondDevice device = new SecondDevice(this, UserInterface.CurrentUser.UUID);
 
@@ -302,6 +304,24 @@ public class OnlineTests : SceneTest
         Assert.Empty(Engine.Exceptions);
         Assert.Contains(otherPushes, battle);
         Assert.DoesNotContain(otherPushes.Take(otherPushes.FindIndex(battle)), p => p.GetUtfString("cmd") == "gameplay_timer" && p.GetBool("c"));
+    }
+
+    [Fact]
+    public void AGameThatQuitsAfterItsRound6WhereTheOthersBattleRestartsThePutPhaseIsEndedByTheOthersTimer()
+    {
+        CardData peace = new CardData { Test = true, Element = CardElement.Fire, Value = 5, CampaignValue = -1 };
+        PeaceSkill skill = new PeaceSkill();
+        skill.SetParameters(ParameterActivation.Passive, ParameterChoose.False);
+        peace.Skills.Add(skill);
+        // The second game ends its round 6 and quits; the device plays round 7, whose battle restarts the put phase
+        // with the second's round.
+        (GameManager game, _) = TwoDevices((game, second) => second.Data.RoundCounter == 6, Enumerable.Range(0, 8).Select(i => peace.Clone()).ToArray());
+        other.Close();
+        ByTheTimer(game, () => { });
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(new[] { 20, 20 }, game.Data.Players.Select(p => p.HP));
+        Assert.Equal((GameResult.WinPlayer0, GameResultReason.TimerFinished), (game.Data.Result, game.Data.ResultReason));
     }
 
     [Fact]
@@ -599,6 +619,22 @@ public class OnlineTests : SceneTest
         Assert.Equal(GameType.Friend, game.Options.CurrentGameType);
     }
 
+    /// <summary>With rounds of 3 s and 1 s more, plays, then runs frames in real time until the game is over (10 s at most).</summary>
+    private static void ByTheTimer(GameManager game, System.Action play)
+    {
+        Balance balance = BalanceInterface.GetCurrentBalance();
+        (float max, float additional) = (balance.MaxRoundTime, balance.AdditionalRoundTime);
+        (balance.MaxRoundTime, balance.AdditionalRoundTime) = (3f, 1f);
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        play();
+        while (!game.IsFinished && clock.Elapsed.TotalSeconds < 10)
+        {
+            System.Threading.Thread.Sleep(20);
+            Engine.Frames(3);
+        }
+        (balance.MaxRoundTime, balance.AdditionalRoundTime) = (max, additional);
+    }
+
     [Fact]
     public void AnArenaMatchWhoseOpponentStopsAnsweringEndsByTheTimerAsTheWaitingSidesVictory()
     {
@@ -608,20 +644,13 @@ public class OnlineTests : SceneTest
         other.Close();
         Engine.Frames(300);
         GameManager game = GameScene.Instance.Game;
-        Balance balance = BalanceInterface.GetCurrentBalance();
-        (float max, float additional) = (balance.MaxRoundTime, balance.AdditionalRoundTime);
-        (balance.MaxRoundTime, balance.AdditionalRoundTime) = (3f, 1f);
-        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-        Input.Tap(934, 138);
-        // The timer counts real seconds: frames that run faster than the clock don't end the opponent's round.
-        Engine.Frames(1500);
-        Assert.False(game.IsFinished);
-        while (!game.IsFinished && clock.Elapsed.TotalSeconds < 10)
+        ByTheTimer(game, () =>
         {
-            System.Threading.Thread.Sleep(20);
-            Engine.Frames(3);
-        }
-        (balance.MaxRoundTime, balance.AdditionalRoundTime) = (max, additional);
+            Input.Tap(934, 138);
+            // The timer counts real seconds: frames that run faster than the clock don't end the opponent's round.
+            Engine.Frames(1500);
+            Assert.False(game.IsFinished);
+        });
         Engine.Frames(30);
 
         Assert.Empty(Engine.Exceptions);
