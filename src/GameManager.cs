@@ -186,8 +186,8 @@ public class GameManager
 			isInside = false;
 			if (!finishedNow)
 			{
-				// The processor calls back once the message's animations have played.
-				isProcessing = false;
+				// The processor calls back once the message's animations have played; the messages that
+				// come meanwhile wait in the queue until then.
 				return;
 			}
 			AfterMessage(queued);

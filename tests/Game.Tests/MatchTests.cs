@@ -467,6 +467,36 @@ public class MatchTests : SceneTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void AMessageThatArrivesWhileTheBattlesAnimationsPlayIsPlayedAfterThem()
+	{
+		StartScene.Create();
+		Engine.Frames(10);
+		LeaveTutorialBook();
+		var played = new List<GameMessage>();
+		GameOptions options = AiOptions(Deck(Card(CardElement.Fire, 5), Card(CardElement.Water, 5), Card(CardElement.Wood, 5), Card(CardElement.Fire, 6), Card(CardElement.Water, 6)),
+			Deck(Card(CardElement.Ash, 1), Card(CardElement.Ash, 1), Card(CardElement.Ash, 1), Card(CardElement.Ash, 2), Card(CardElement.Ash, 2)), 50);
+		options.Components.Add(new MessageListener(played));
+		GameManager game = StartOnTheScreen(options);
+		// The battle is played up to its end, whose animations play before the rest.
+		for (int i = 0; i < 100 && !played.Exists(m => m.Type == GameMessageType.ON_BATTLE_PHASE_END); i++)
+		{
+			PlayByTaps(game);
+			Engine.Frames(10);
+		}
+		Assert.DoesNotContain(played, m => m.Type == GameMessageType.BATTLE_PHASE_END_DONE);
+		// A message from the server, as ServerPlayer hands on what arrives.
+		game.ProcessMessage(new GameMessage(GameMessageType.NONE, GameMessageParameter.Player, 1), false);
+		int end = played.FindIndex(m => m.Type == GameMessageType.ON_BATTLE_PHASE_END);
+		for (int i = 0; i < 100 && played.FindIndex(end, m => m.Type == GameMessageType.ON_BEGIN_ROUND) < 0; i++)
+			Engine.Frames(10);
+
+		Assert.Empty(Engine.Exceptions);
+		// The next turn's hands and round come after the battle's end.
+		int done = played.FindIndex(m => m.Type == GameMessageType.BATTLE_PHASE_END_DONE);
+		Assert.True(done > 0 && played.FindIndex(end, m => m.Type == GameMessageType.ON_CARDS_RANDOM) > done);
+	}
+
 	private class MessageListener : GameComponent
 	{
 		private readonly List<GameMessage> played;
