@@ -282,20 +282,7 @@ public class AlbumTests : SceneTest
     }
 
     [Fact]
-    public void AfterACardCameBackFromTheForgeSlotATapOnTheZoomsCardClosesItAndLeavesNoCardUnderIt()
-    {
-        User user = StartGame(0, 0, 2, CardType.Mercenary);
-        ForgeMenu forge = OpenForge();
-        Drag(GalleryCard(forge, user.CardsAlbum[0].Id).gameObject, forge.ForgeSlot.gameObject);
-        Input.Drag(Screen(forge.ForgeSlot.gameObject), new Vector2(512, 600), 5);
-        while (Input.HasQueuedInput) Engine.Frame();
-        Engine.Frames(10);
-
-        ZoomAndClose(GalleryCard(forge, user.CardsAlbum[0].Id).gameObject);
-    }
-
-    [Fact]
-    public void ACardDraggedOutOfTheForgeSlotIsBackInTheGalleryWithItsCount()
+    public void ACardDraggedOutOfTheForgeSlotIsBackInTheGalleryWithItsCountAndATapOnItsZoomsCardClosesIt()
     {
         User user = StartGame(0, 0, 2, CardType.Mercenary);
         ForgeMenu forge = OpenForge();
@@ -305,7 +292,7 @@ public class AlbumTests : SceneTest
         Engine.Frames(10);
 
         Assert.Equal("x2", GalleryCard(forge, user.CardsAlbum[0].Id).GetComponentInParent<CardAlbumElement>().CountText.Text);
-        Assert.Empty(Engine.Exceptions);
+        ZoomAndClose(GalleryCard(forge, user.CardsAlbum[0].Id).gameObject);
     }
 
     [Fact]
