@@ -152,6 +152,7 @@ public class AndroidAssetBundles : MonoBehaviour
             }
         }
 
+        WasCorrectlyUnzipped = true;
         return true;
     }
 
@@ -192,6 +193,7 @@ public class AndroidAssetBundles : MonoBehaviour
                     }
                     catch (IOException ex)
                     {
+                        s.Close();
                         return false;
                     }
                 }
@@ -229,6 +231,7 @@ public class AndroidAssetBundles : MonoBehaviour
                     }
                     catch (IOException ex)
                     {
+                        s.Close();
                         return false;
                     }
                 }
@@ -276,25 +279,27 @@ public class AndroidAssetBundles : MonoBehaviour
         PopulateOBBData();
 
         // Check the external storage is actually mounted before attempting to read OBB files
-        AndroidJavaClass jc = new AndroidJavaClass("android.os.Environment");
-        string st = jc.CallStatic<String>("getExternalStorageState");
-
-        // Any state other than "mounted", such as removed or read-only, yields null, which callers
-        // treat as no expansion file.
-        if (st != EnvironmentMediaMonted)
+        using (AndroidJavaClass jc = new AndroidJavaClass("android.os.Environment"))
         {
-            return null;
-        }
+            string st = jc.CallStatic<String>("getExternalStorageState");
 
-        // Using unity streaming assets will cause the application to crawl on loading obbs..
-        // Read this for more details http://forum.unity3d.com/threads/how-to-assetbundle-from-obb-file-expansion-android.112937/page-2
-        // Get the external files directory
-        using (AndroidJavaObject externalFilesDir = jc.CallStatic<AndroidJavaObject>("getExternalStorageDirectory"))
-        {
-            string externalStoragePath = externalFilesDir.Call<string>("getPath");
-            // Gives "<external>/Android/obb/<package>", the folder where Android keeps expansion
-            // files.
-            return string.Format("{0}/{1}/{2}", externalStoragePath, obbPath, obbPackage);
+            // Any state other than "mounted", such as removed or read-only, yields null, which callers
+            // treat as no expansion file.
+            if (st != EnvironmentMediaMonted)
+            {
+                return null;
+            }
+
+            // Using unity streaming assets will cause the application to crawl on loading obbs..
+            // Read this for more details http://forum.unity3d.com/threads/how-to-assetbundle-from-obb-file-expansion-android.112937/page-2
+            // Get the external files directory
+            using (AndroidJavaObject externalFilesDir = jc.CallStatic<AndroidJavaObject>("getExternalStorageDirectory"))
+            {
+                string externalStoragePath = externalFilesDir.Call<string>("getPath");
+                // Gives "<external>/Android/obb/<package>", the folder where Android keeps expansion
+                // files.
+                return string.Format("{0}/{1}/{2}", externalStoragePath, obbPath, obbPackage);
+            }
         }
     }
 
