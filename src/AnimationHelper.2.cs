@@ -36,6 +36,7 @@ public static partial class AnimationHelper
         object positionLock = new object();
         object sashLock = new object();
         object maskLock = new object();
+        bool guiShrunk = false;
         // Puts MenuTopCamera back under GameGui, undoing the detach done before GameGui is shrunk.
         // particlesFront is unparented first so it is not destroyed along with swordRoot. mask is
         // destroyed on its own because it was unparented from swordRoot.
@@ -97,7 +98,7 @@ public static partial class AnimationHelper
                            , PositionHelper.GetSize(GameGui.Instance.MenuTopCamera).x * 0.95f
                            , 3
                            , 0.25f);
-        text.GetComponent<TextMeshWrapper>().Text.Trim();
+        text.GetComponent<TextMeshWrapper>().Text = text.GetComponent<TextMeshWrapper>().Text.Trim();
         text.transform.localScale = textMiddleScale;
 
         // Taken before the 0.9 lift below, so the sword rises a further 1.4 units (2.3 - 0.9)
@@ -152,9 +153,13 @@ public static partial class AnimationHelper
             {
                 if(t == TransformEventType.OnListFinished)
                 {
-                    GameGui.Instance.MenuTopCamera.transform.parent = null;
-                    GameGui.Instance.gameObject.transform.localScale *= 0.01f;
-                    GameGui.Instance.gameObject.transform.position += Vector3.one * 345f;
+                    if(!guiShrunk)
+                    {
+                        guiShrunk = true;
+                        GameGui.Instance.MenuTopCamera.transform.parent = null;
+                        GameGui.Instance.gameObject.transform.localScale *= 0.01f;
+                        GameGui.Instance.gameObject.transform.position += Vector3.one * 345f;
+                    }
                     TransformManager.Instance.AddTransform(hider, new Wait(0.2f), hideTransform2);
                 }
             }, new Wait(0.1f), hideTransform1);
@@ -199,9 +204,13 @@ public static partial class AnimationHelper
             {
                 Scheduler.Instance.AddTask(1.3f, delegate()
                 {
-                    GameGui.Instance.MenuTopCamera.transform.parent = null;
-                    GameGui.Instance.gameObject.transform.localScale *= 0.01f;
-                    GameGui.Instance.gameObject.transform.position += Vector3.one * 345f;
+                    if(!guiShrunk)
+                    {
+                        guiShrunk = true;
+                        GameGui.Instance.MenuTopCamera.transform.parent = null;
+                        GameGui.Instance.gameObject.transform.localScale *= 0.01f;
+                        GameGui.Instance.gameObject.transform.position += Vector3.one * 345f;
+                    }
                     particles.GetComponent<ParticleGroup>().SpeedUp(1.8f);
                 });
 
@@ -308,6 +317,7 @@ public static partial class AnimationHelper
         {
             if(t == TransformEventType.OnListFinished)
             {
+                GameObject.Destroy(darkenObj.GetComponent<Renderer>().sharedMaterial);
                 GameObject.Destroy(darkenObj);
             }
         }, new RecursiveVisibilityTransform(0f, hideTime, true, false));
