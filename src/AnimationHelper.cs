@@ -117,7 +117,7 @@ public static partial class AnimationHelper
 		// text settles. The text then jumps to the large starting scale.
 		text.transform.localScale = textFinalScale;
 		TextHelper.WrapLines(text.GetComponent<TextMesh>(), PositionHelper.GetSize(GameGui.Instance.MenuTopCamera).x * .95f, 3, 0.25f);
-		text.GetComponent<TextMeshWrapper>().Text.Trim();
+		text.GetComponent<TextMeshWrapper>().Text = text.GetComponent<TextMeshWrapper>().Text.Trim();
 		text.transform.localScale = textScale;
 		
 		// The target is measured from the bottom-anchored spot before the 0.9 lift below, so the
