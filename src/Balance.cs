@@ -312,7 +312,7 @@ public class Balance
 	/// <summary>
 	/// Probability that we choose rare instead of base text in chat
 	/// </summary>
-	[CardBalanceField(PelroVo.FieldType.Gameplay, "ISC_CHAT_RARE_TEXT_PROBABILITY")]
+	[CardBalanceField(PelroVo.FieldType.Gameplay, "MISC_CHAT_RARE_TEXT_PROBABILITY")]
 	public float RareChatTextProbability = 0.1f;
 
 	#endregion
