@@ -256,6 +256,14 @@ public class BigButton : MenuElement
 		// Pending state transforms call back into this button, so they are cancelled before it
 		// goes away.
 		this.CancelChangeStateAnimations();
+		UnityEngine.Object.Destroy(this.dotMaterial);
+		for (int i = 0; i < this.contents.Count; i++)
+		{
+			if (this.contents[i].Renderer != null)
+			{
+				UnityEngine.Object.Destroy(this.contents[i].Renderer.sharedMaterial);
+			}
+		}
 	}
 
 	public void OnApplicationPause()
@@ -943,7 +951,7 @@ public class BigButton : MenuElement
 			this.IsText = (this.Obj.GetComponent<TextMesh>() != null);
 			// Each content gets its own material copy, so the later sharedMaterial writes for
 			// saturation and alpha reach only this content.
-			Material material = new Material(this.Obj.GetComponent<Renderer>().material);
+			Material material = new Material(this.Obj.GetComponent<Renderer>().sharedMaterial);
 			material.shader = ((!this.IsText) ? Shader.Find("Tequila/SaturationColorize") : Shader.Find("Tequila/SaturationColorizeText"));
 			this.Obj.GetComponent<Renderer>().material = material;
 			PositionHelper.AdjustElement(this.Obj, this.ContentPivot, button.gameObject, this.ButtonPivot, new Axis[]
