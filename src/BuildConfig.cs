@@ -10,7 +10,7 @@ using System.IO;
 public class BuildConfig : MonoBehaviour
 {
 	/// <summary>
-	/// Set only at the end of ReadFromFile; ReadFromCommandLine leaves it unchanged.
+	/// Set at the end of ReadFromFile and of ReadFromCommandLine.
 	/// </summary>
 	private static bool parsed = false;
     private static string assetResolution;
@@ -48,7 +48,7 @@ public class BuildConfig : MonoBehaviour
 
     public static void Setup(string configFileName)
     {
-        if(string.IsNullOrEmpty(ConfigFileName))
+        if(string.IsNullOrEmpty(configFileName))
             ReadFromCommandLine();
         else
             ReadFromFile();
@@ -74,6 +74,7 @@ public class BuildConfig : MonoBehaviour
         obbBuild = CommandLineReader.GetCustomArgument("obbBuild").Equals("true");
         androidVersionCode = CommandLineReader.GetCustomArgument("androidVersionCode");
 		int.TryParse(CommandLineReader.GetCustomArgument("buildCounter"), out buildCounter);
+        parsed = true;
     }
 
     /// <summary>
@@ -95,7 +96,7 @@ public class BuildConfig : MonoBehaviour
         }
 
         // Each line is "key=value"; empty lines are skipped.
-        string[] lines = textAsset.text.Split('\n');
+        string[] lines = textAsset.text.Split(new char[]{'\r', '\n'});
         foreach (var line in lines)
         {
             if(string.IsNullOrEmpty(line))
@@ -136,27 +137,36 @@ public class BuildConfig : MonoBehaviour
         // Writes into Assets/Resources, the folder Resources.Load reads from, replacing any
         // existing file. The format is the one ReadFromFile parses: one key=value per line, with
         // flags as "true" or "false".
-        string path = Path.Combine(Path.Combine(Application.dataPath, "Resources"), ConfigFileName);
+        string path = Path.Combine(Path.Combine(Application.dataPath, "Resources"), ConfigFileName + ".txt");
         if (File.Exists(path))
         {
             File.Delete(path);
         }
         StreamWriter writer = new StreamWriter(path);
-        writer.WriteLine("assetResolution=" + assetResolution);
-        writer.WriteLine("outputPath=" + OutputPath);
-        writer.WriteLine("startingBundleVersion=" + StartingBundleVersion);
-        writer.WriteLine("bundledAssetsType=" + BundledAssetsType);
-        writer.WriteLine("applicationVersion=" + ApplicationVersion);
-        writer.WriteLine("serverType=" + ServerType);
-        writer.WriteLine("balancerIP=" + BalancerIP);
-        writer.WriteLine("branchName=" + BranchName);
-        writer.WriteLine("androidVersionCode=" + AndroidVersionCode);
-        writer.WriteLine("smartfoxDebug=" + (SmartfoxDebug?"true":"false"));
-        writer.WriteLine("developmentBuild=" + (DevelopmentBuild?"true":"false"));
-        writer.WriteLine("obbBuild=" + (ObbBuild?"true":"false"));
-        writer.WriteLine("buildCounter=" + BuildCounter);
+        try
+        {
+            writer.WriteLine("assetResolution=" + assetResolution);
+            writer.WriteLine("outputPath=" + OutputPath);
+            writer.WriteLine("startingBundleVersion=" + StartingBundleVersion);
+            writer.WriteLine("bundledAssetsType=" + BundledAssetsType);
+            writer.WriteLine("applicationVersion=" + ApplicationVersion);
+            writer.WriteLine("serverType=" + ServerType);
+            writer.WriteLine("balancerIP=" + BalancerIP);
+            writer.WriteLine("branchName=" + BranchName);
+            writer.WriteLine("androidVersionCode=" + AndroidVersionCode);
+            writer.WriteLine("smartfoxDebug=" + (SmartfoxDebug?"true":"false"));
+            writer.WriteLine("developmentBuild=" + (DevelopmentBuild?"true":"false"));
+            writer.WriteLine("obbBuild=" + (ObbBuild?"true":"false"));
+            writer.WriteLine("buildCounter=" + BuildCounter);
 
-        writer.Close();
+            writer.Close();
+        }
+        catch
+        {
+            writer.Close();
+            File.Delete(path);
+            throw;
+        }
     }
 
     /// <summary>
