@@ -27,12 +27,13 @@ public class CarouselAwardDancing : DynamicTableHorizontalCarouselAlikeElement
 		{
 			GameObject realObject = new GameObject();
 			GameObject award = creator.GetAward(new AwardData(new Award[1] { AwardsInterface.GetAwardById(awardTableData.awardsIds[i]) }), 0);
+			realObject.name = award.name;
 			Rewards.Add(realObject);
 			Rewards[i].transform.parent = base.transform;
 			// Each pass overwrites the resizable object, so only the last reward's holder ends up
 			// used.
 			base.ResizableObject = Rewards[i].transform;
-			Rewards[i].transform.localPosition = Vector3.zero;
+			Rewards[i].transform.localPosition = new Vector3((GetNextRewardPositon(i) - 0.5f) * sizeOfRowAndColumn.x * PositionHelper.GetSize(MainMenuManager.Instance.MenuCamera).x, 0f, 0f);
 			SetUpShadow(i);
 			Card componentInChildren = award.GetComponentInChildren<Card>();
 			if (componentInChildren != null)
@@ -44,7 +45,11 @@ public class CarouselAwardDancing : DynamicTableHorizontalCarouselAlikeElement
 			{
 				// Card and gold-doubler rewards turn the cell into a transparent button the size
 				// of the cell.
-				ProcedurallyAnimatedButton procedurallyAnimatedButton = base.gameObject.AddComponent<ProcedurallyAnimatedButton>();
+				ProcedurallyAnimatedButton procedurallyAnimatedButton = base.gameObject.GetComponent<ProcedurallyAnimatedButton>();
+				if (procedurallyAnimatedButton == null)
+				{
+					procedurallyAnimatedButton = base.gameObject.AddComponent<ProcedurallyAnimatedButton>();
+				}
 				procedurallyAnimatedButton.TouchBoxWidth = sizeOfRowAndColumn.x * PositionHelper.GetSize(MainMenuManager.Instance.MenuCamera).x;
 				procedurallyAnimatedButton.TouchBoxHeight = sizeOfRowAndColumn.y * PositionHelper.GetSize(MainMenuManager.Instance.MenuCamera).y;
 				procedurallyAnimatedButton.IsTransparent = true;
@@ -91,16 +96,21 @@ public class CarouselAwardDancing : DynamicTableHorizontalCarouselAlikeElement
 	protected override void DoClear()
 	{
 		Object.Destroy(shadow);
+		ProcedurallyAnimatedButton button = base.gameObject.GetComponent<ProcedurallyAnimatedButton>();
+		if (button != null)
+		{
+			Object.DestroyImmediate(button);
+		}
 		for (int i = 0; i < cardsToPush.Count; i++)
 		{
 			CardManager.Instance.PushCard(cardsToPush[i]);
 		}
 		for (int j = 0; j < Rewards.Count; j++)
 		{
-			// Rewards holds the wrapper objects, which are given no name here.
+			// Rewards holds the wrapper objects, which are named after the award they hold.
 			if (Rewards[j].name.Contains("Booster"))
 			{
-				ResourcesHelper.UnloadAsset(Rewards[j].transform.FindChild("BoosterImage").GetComponent<Renderer>().material.mainTexture, false);
+				ResourcesHelper.UnloadAsset(Rewards[j].transform.FindChild(Rewards[j].name + "/BoosterImage").GetComponent<Renderer>().material.mainTexture, false);
 			}
 			Object.Destroy(Rewards[j]);
 		}
