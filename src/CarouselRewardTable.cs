@@ -19,9 +19,14 @@ public class CarouselRewardTable : IWindowContent
 
 		protected override DynamicTableElement CreateElement()
 		{
-			// Assumes the template carries a CarouselAwardDancing; with an AwardTableElement
-			// template the cast yields null and the assignment throws.
-			CarouselAwardDancing carouselAwardDancing = base.CreateElement() as CarouselAwardDancing;
+			// Carousel settings apply only when the template carries a CarouselAwardDancing;
+			// other templates, such as AwardTableElement, are returned as created.
+			DynamicTableElement element = base.CreateElement();
+			CarouselAwardDancing carouselAwardDancing = element as CarouselAwardDancing;
+			if (carouselAwardDancing == null)
+			{
+				return element;
+			}
 			carouselAwardDancing.creator = rewardCreator;
 			carouselAwardDancing.sizeOfRowAndColumn = new Vector3(0.22f, 0.22f, 1f);
 			return carouselAwardDancing;
