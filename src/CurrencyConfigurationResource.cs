@@ -51,6 +51,10 @@ public class CurrencyConfigurationResource : MonoBehaviour
 									for (int k = 0; k < itemsIDs.Length; k++)
 									{
 
+										if (itemsIDs[k].Trim().Length == 0)
+										{
+											continue;
+										}
 										configurations[j].ItemsID.Add(int.Parse(itemsIDs[k]));
 									}
 								}
