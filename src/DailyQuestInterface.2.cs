@@ -188,7 +188,7 @@ public class DailyQuestInterface {
     }    
 
     public static AwardData GetAwardDataForClaim(int pointsClaimed) {
-        return GetAwardDataForClaim(GetCurrentRewardsCycle(), pointsClaimed, UserInterface.CurrentUser.UsedRewardCycleIds );
+        return GetAwardDataForClaim(GetCurrentRewardsCycle(), pointsClaimed, UserInterface.CurrentUser.RewardTiersClaimed );
     }
 
     /// <summary>
@@ -327,13 +327,6 @@ public class DailyQuestInterface {
                     UserInterface.CurrentUser.DailyQuestsBeginTime = beginTimeForCycle;
                 }
 
-                // This sync happens on top of the one from CallWithPlayerInfoSynch, so when
-                // synchronize is true, onFinish runs twice.
-                PlayerInfoSynchronizer.Synchronize(() => {
-                    if (onFinish != null) {
-                        onFinish();
-                    }
-                });
             } ,onFinish,synchronize);
             
         }) ;
@@ -390,11 +383,6 @@ public class DailyQuestInterface {
                     UserInterface.CurrentUser.RewardCycleBeginTime = beginTimeForCycle;
                 }
 
-                PlayerInfoSynchronizer.Synchronize(() => {
-                    if (onFinish != null) {
-                        onFinish();
-                    }
-                });
             } ,onFinish,synchronize);
         });
     }
@@ -832,9 +820,9 @@ public class DailyQuestInterface {
         }
         if (UserInterface.CurrentUser.IsRewardsToClaim && rewardCycles.ContainsKey(UserInterface.CurrentUser.ClaimRewardCycleId)) {
             //get previous rewards for claim
-            DailyQuestRewardsCycle previousRewardCycle = rewardCycles[UserInterface.CurrentUser.ClaimRewardCycleId];
-            // This updates the shared definition in rewardCycles in place, not a clone, so its
-            // tier state stays changed after this call.
+            DailyQuestRewardsCycle previousRewardCycle = rewardCycles[UserInterface.CurrentUser.ClaimRewardCycleId].Clone();
+            // This updates a clone, so the shared definition in rewardCycles keeps its tier
+            // state after this call.
             UpdateRewardsCycle(previousRewardCycle, UserInterface.CurrentUser.RewardTiersClaimed, UserInterface.CurrentUser.HasClaimedSpecialDailyQuestReward, PointsClaimed);
 
             foreach (DailyQuestRewardsTier rewardTier in previousRewardCycle.RewardTiers.Values) {
