@@ -588,8 +588,6 @@ public class DailyQuestInterface
                     UserInterface.CurrentUser.DailyQuestsBeginTime =  newBeginTime;
                 }
 
-                PlayerInfoSynchronizer.Synchronize(() => { if (onFinish != null) { onFinish.Invoke(); } });
-
             }, onFinish, synchronize);
 
         });
@@ -658,7 +656,6 @@ public class DailyQuestInterface
                     DateTime newBeginTime = GetBeginTimeForCycle(rewardsEndTime, SmartfoxScheduler.Instance.GetSynchronizedTime(), cycleDurationMs);
                     UserInterface.CurrentUser.RewardCycleBeginTime = newBeginTime;
                 }
-                PlayerInfoSynchronizer.Synchronize(() =>{ if (onFinish != null) { onFinish.Invoke(); } });
             },onFinish,synchronize);
         });
     }
@@ -1289,8 +1286,8 @@ public class DailyQuestInterface
         // windows or individual syncs.
         if (UserInterface.CurrentUser.IsRewardsToClaim && rewardCycles.ContainsKey(UserInterface.CurrentUser.ClaimRewardCycleId))
         {
-            // The template is used directly, so the flags on its tiers change.
-            DailyQuestRewardsCycle currentRewardCycle = rewardCycles[UserInterface.CurrentUser.ClaimRewardCycleId];
+            // A clone, so the template's tiers keep their flags and award ids.
+            DailyQuestRewardsCycle currentRewardCycle = rewardCycles[UserInterface.CurrentUser.ClaimRewardCycleId].Clone();
             UpdateRewardsCycle(currentRewardCycle, UserInterface.CurrentUser.RewardTiersClaimed, UserInterface.CurrentUser.HasClaimedSpecialDailyQuestReward, PointsClaimed);
             
             foreach (DailyQuestRewardsTier tier in currentRewardCycle.RewardTiers.Values)
@@ -1454,6 +1451,7 @@ public class DailyQuestInterface
         UserInterface.CurrentUser.CurrentRewardCycleId = GetNextRewardCycleId(UserInterface.CurrentUser.CurrentRewardCycleId, UserInterface.CurrentUser.UsedRewardCycleIds);
 
         int currentRewardCycleId = UserInterface.CurrentUser.CurrentRewardCycleId;
+        currentRewardsCycle = null;
         if (currentRewardCycleId != UNDEFINED_INT && rewardCycles.ContainsKey(currentRewardCycleId))
         {
 
