@@ -34,9 +34,10 @@ public class DailyQuestRewardsTier
 		cloneInstance.Index = this.Index;
 		cloneInstance.IsClaimed = this.IsClaimed;
 		cloneInstance.Points = this.Points;
+		cloneInstance.IsSpecial = this.IsSpecial;
 		cloneInstance.AwardIds = new List<int>(this.AwardIds);
 		// AwardsList is rebuilt from AwardIds with no picks, so picked cards on the source tier
-		// are not carried over; IsSpecial is not copied either.
+		// are not carried over.
 		cloneInstance.Update(new List<Tuple<int, int>>());
 		cloneInstance.CanCardBePicked = this.CanCardBePicked;
 
