@@ -192,10 +192,15 @@ public class DailyQuestElement : DynamicTableHorizontalCarouselAlikeElement
         RewardTwoText.DefinedColor = GetColor(questData.CurrentProgress == questData.MaxProgress, questData.IsClaimed);
 
 		// CreateQuestButton reuses an existing button, so the button is created once and kept
-		// across reinitializations; its label and color follow whether progress equals max.
+		// while the card needs one; its label and color follow whether progress equals max.
 		if (dailyQuestTableElementData.HasButtons && !dailyQuestTableElementData.dailyQuestData.IsClaimed())
 		{
 			CreateQuestButton(questData.CurrentProgress == questData.MaxProgress);
+		}
+		else if (Button != null)
+		{
+			Destroy(Button.gameObject);
+			Button = null;
 		}
 	    // ClaimedIcon is always set active or inactive here, so its state follows the current
 	    // quest.
@@ -206,6 +211,7 @@ public class DailyQuestElement : DynamicTableHorizontalCarouselAlikeElement
         else
 	    {
 	    ClaimedIcon.gameObject.SetActive(false);
+	    Background.SetColors(new Color(0.4549f, 0.3137f, 0.1333f), new Color(0.4549f, 0.3137f, 0.1333f));
 	    }
 
 		//Badge
