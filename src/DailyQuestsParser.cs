@@ -184,14 +184,14 @@ public class DailyQuestsParser
 		{
 			try
 			{
-				// A bad group or description value falls back to the easy group; if only the
-				// description fails, the group already set stays and the catch then overwrites it
-				// with the easy group.
+				// A bad group value falls back to the easy group; a non-numeric description is
+				// skipped and leaves the group as set.
 				DailyQuestType dailyQuestType = (DailyQuestType)(int.Parse(dailyQuestJsonObject["group"].ToString()));
                 questData.Group = DailyQuestInterface.GetQuestGroupForDailyQuestType(dailyQuestType);
-				if (dailyQuestJsonObject.ContainsKey(JsonKeyTaskDescription))
+				int descriptionId;
+				if (dailyQuestJsonObject.ContainsKey(JsonKeyTaskDescription) && int.TryParse(dailyQuestJsonObject[JsonKeyTaskDescription].ToString(), out descriptionId))
 				{
-					questData.TextIdQuestDescription = int.Parse(dailyQuestJsonObject[JsonKeyTaskDescription].ToString());
+					questData.TextIdQuestDescription = descriptionId;
 				}
 			}
 			catch (Exception ex)
