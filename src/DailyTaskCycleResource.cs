@@ -86,13 +86,19 @@ public class DailyTaskCycleResource
                         continue;
                     }
 
-                    // If a later id is not numeric, the throw reaches the catch and leaves the
-                    // tier holding only the ids added before it.
+                    // If any id is not numeric, the throw reaches the catch before clearing and
+                    // leaves the tier's existing ids in place.
+                    int[] parsedIds = new int[rewardarray.Length];
+                    for (int i = 0; i < rewardarray.Length; ++i)
+                    {
+                        parsedIds[i] = Int32.Parse(rewardarray[i]);
+                    }
+
                     tier.AwardIds.Clear();
                  
                     for (int i = 0; i < rewardarray.Length && i < rewardarray.Length; ++i)
                     {
-                        index = Int32.Parse(rewardarray[i]);
+                        index = parsedIds[i];
 
                         // A negative id is dropped on its own while the rest are kept, so "-1,7"
                         // stores only 7.
