@@ -31,7 +31,7 @@ public class DailyTaskScroll : MonoBehaviour
         // Clears the table before filling it, since reloads build the carousel again.
         Table.Clear();
         Table.StartModify();
-        Table.SetDimension(3, 1);
+        Table.SetDimension(onlyEasy ? 1 : 3, 1);
 
         DynamicTable.RowData rowData = Table.GetRowData(0);
         rowData.Height = 1.5f;
