@@ -53,6 +53,7 @@ public class DecraftMenu : MenuEventCallback
 	/// zoom-out lands there.
 	/// </summary>
 	private TouchMenuManager previousMenu;
+	private bool bottomMaskScaled;
 	private FinishDelegate onFinish;
 	private static DecraftMenu instance;
 
@@ -367,7 +368,11 @@ public class DecraftMenu : MenuEventCallback
 		SkillScroll.NotifyContentChanged();
 
 		// The bottom mask is enlarged by 1.5 and anchored near the top of the bottom border.
-		SkillScroll.BottomEdge.Mask.transform.localScale *= 1.5f;
+		if (!bottomMaskScaled)
+		{
+			SkillScroll.BottomEdge.Mask.transform.localScale *= 1.5f;
+			bottomMaskScaled = true;
+		}
 		PositionHelper.AdjustElement(SkillScroll.BottomEdge.Mask, new Vector3(0.5f, 1.0f, 0.5f), SkillScroll.BottomEdge.Border, new Vector3(0.5f, 0.9f, 0.5f), new Axis[] { Axis.X, Axis.Y });
 
 		// Refreshing the button here prices the preselected skills at once, so a card whose skills
@@ -528,7 +533,7 @@ public class DecraftMenu : MenuEventCallback
 
 		ActionDelegate finishAnimation = () =>
 		{
-			Destroy(zoomCamera);
+			Destroy(zoomCamera.gameObject);
 
 			for (int i = 0; i < allCameras.Length; i++)
 			{
