@@ -22,6 +22,7 @@ public class DrawOutline : MonoBehaviour {
     public float smooter;
 
     private bool created;
+    private Mesh outlineMesh;
 
 	// Use this for initialization
 	void Start () {
@@ -81,8 +82,10 @@ public class DrawOutline : MonoBehaviour {
         Mesh mesh = mf.sharedMesh;
             if (mesh == null)
             {
+                if (outlineMesh != null) { DestroyImmediate(outlineMesh); }
                 mf.mesh = new Mesh();
                 mesh = mf.sharedMesh;
+                outlineMesh = mesh;
             }
         return mesh;
     }
@@ -121,7 +124,7 @@ public class DrawOutline : MonoBehaviour {
 
         //0 8 15
         uv[8] = new Vector2(1, 0.025f);
-        uv[9] = new Vector2(1, -0.225f);
+        uv[9] = new Vector2(1, 0.225f);
         uv[10] = new Vector2(1, 0.275f);
 
         uv[11] = new Vector2(1, 0.475f);
