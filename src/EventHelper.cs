@@ -130,10 +130,11 @@ public static class EventHelper
 
         // Champion
         List<int> championKeyList = new List<int>(GetEventToShow().ChampionRewards.Keys);
+        championKeyList.Sort();
         // Take only one (as items put according to position is exclusive)
         for (int i = 0; i < championKeyList.Count; ++i)
         {
-            // The first key in the dictionary's enumeration order with Position at or below it
+            // The first key in ascending order with Position at or below it
             // wins. With keys 1, 10 and 100 in that order and Position 7, key 1 fails, key 10 pays
             // out and the loop stops.
             if (CurrentUser.Position <= championKeyList[i])

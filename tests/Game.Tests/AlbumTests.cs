@@ -296,6 +296,33 @@ public class AlbumTests : SceneTest
     }
 
     [Fact]
+    public void TheForgeCardDroppedBackOnItsSlotStaysAndAMeltAfterItsMoveToTheMeltSlotLeavesTheNextForgeCard()
+    {
+        User user = StartGame(0, 0, 3, CardType.Mercenary);
+        int id = user.CardsAlbum[0].Id;
+        ForgeMenu forge = OpenForge();
+        Drag(GalleryCard(forge, id).gameObject, forge.ForgeSlot.gameObject);
+        Input.Drag(Screen(forge.ForgeSlot.gameObject), Screen(forge.ForgeSlot.gameObject) + new Vector2(20, 20), 5);
+        while (Input.HasQueuedInput) Engine.Frame();
+        Engine.Frames(10);
+        Assert.NotNull(user.CardToForge);
+        Assert.Same(user.CardToForge, forge.ForgeSlot.CardInside.Data);
+        Input.Drag(Screen(forge.ForgeSlot.gameObject), new Vector2(512, 600), 5);
+        while (Input.HasQueuedInput) Engine.Frame();
+        Engine.Frames(10);
+        Assert.Equal("x3", GalleryCard(forge, id).GetComponentInParent<CardAlbumElement>().CountText.Text);
+
+        // A card to the forge, moved to the melt slot, then a card to the forge and one to the melt slot.
+        Drag(GalleryCard(forge, id).gameObject, forge.ForgeSlot.gameObject);
+        Drag(forge.ForgeSlot.CardInside.gameObject, forge.MeltSlot.gameObject);
+        Drag(GalleryCard(forge, id).gameObject, forge.ForgeSlot.gameObject);
+        Drag(GalleryCard(forge, id).gameObject, forge.MeltSlot.gameObject);
+        Assert.Equal(2, user.CardsToMelt.Count);
+        Assert.Same(user.CardToForge, forge.ForgeSlot.CardInside.Data);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void TheCardChooseWindowZoomsATappedCardAndHandsBackTheCardScrolledToItsMiddle()
     {
         StartGame(0, 0);
