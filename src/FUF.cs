@@ -111,6 +111,7 @@ public static class FUF
 		out string log)
 	{
 		List<string> sounds = AssetBundleSoundManager.Instance.GetAllSoundList();
+		List<string> allSounds = new List<string>(sounds);
 		List<int> ids;
 		List<Sheet> sheets;
 		
@@ -125,13 +126,13 @@ public static class FUF
 		{
 			// A sound belongs to id N when its name starts with "N_fuf_"; for example, id 12
 			// matches "12_fuf_intro".
-			List<string> matchedSounds = sounds.FindAll(s => s.StartsWith(ids[n] + "_fuf_"));
+			List<string> matchedSounds = allSounds.FindAll(s => s.StartsWith(ids[n] + "_fuf_"));
 			for (int i = 0; i < matchedSounds.Count; i++)
 			{
-				soundsOK.Add(matchedSounds[i]);
-				// Matched sounds leave the pool, so a repeated id finds nothing the second time
-				// and is reported as not matched.
-				sounds.Remove(matchedSounds[i]);
+				// Matched sounds leave the pool; a repeated id still matches through allSounds
+				// and each sound is added to soundsOK once.
+				if (sounds.Remove(matchedSounds[i]))
+					soundsOK.Add(matchedSounds[i]);
 			}
 			if (matchedSounds.Count == 0)
 			{
