@@ -202,6 +202,8 @@ public class FUF_BookMenu : MenuEventCallback
 			{
 				if (element == BookCard && evt.Type == MenuEventType.Special && evt.SpecialValue == 3)
 				{
+					InitPointLightForCardPushed();
+					ScheduleVoiceOver();
 					ReturnCardToInitSlot();
 				}
 				else
