@@ -508,9 +508,9 @@ public class ForgeMenu : CardAlbumPart
 		SetSlotSelection(false);
 		MeltSlot.SetDiagramVisible(false);
 		ForgeSlot.SetDiagramVisible(false);
-		// && binds tighter than ||, so this is (forge slot and empty) or melt slot: the melt slot
-		// takes any number of cards, the forge slot only one.
-		bool setableSlot = ForgeSlot == slot && slot.CardInside == null || MeltSlot == slot;
+		// && binds tighter than ||, so this is (forge slot and empty or origin) or melt slot: the
+		// melt slot takes any number of cards, the forge slot only one.
+		bool setableSlot = ForgeSlot == slot && (slot.CardInside == null || slot == slotFromWhichCardWasPicked) || MeltSlot == slot;
 		bool slotIsTheSameAsBeforePike = slot != null && slot == slotFromWhichCardWasPicked;
 		// Dropping on a slot other than the origin is allowed if it is empty or is the melt slot.
 		bool slotIsLotterySlot = !slotIsTheSameAsBeforePike && slot != null && (slot.isEmpty() || slot == MeltSlot);
@@ -522,8 +522,9 @@ public class ForgeMenu : CardAlbumPart
 		// slotIsLotterySlot true and accountForMelt false, so it becomes CardToForge.
 		if ((slotIsTheSameAsBeforePike || slotIsLotterySlot) && setableSlot == true && accountForMelt == false)
 		{
-			// The card joins allUsedCards so the next gallery rebuild hides it.
-			allUsedCards.Add(card.Data);
+			// The card joins allUsedCards so the next gallery rebuild hides it (once: dropped back on
+			// its own slot, it is there already).
+			if (!slotIsTheSameAsBeforePike) { allUsedCards.Add(card.Data); }
 			if (slot == MeltSlot)
 			{
 				UserInterface.CurrentUser.CardsToMelt.Add(card.Data);
@@ -536,6 +537,7 @@ public class ForgeMenu : CardAlbumPart
 			}
 			// The origin slot gives up the card before the target slot takes it.
 			if (slotFromWhichCardWasPicked != null) { slotFromWhichCardWasPicked.ReleaseCard(true); }
+			slotFromWhichCardWasPicked = null;
 			slot.PutCardToThisSlot(card, column, row, delegate {
 				// Melt-slot cards are locked against dragging, and handlers are attached only once
 				// placement is done.
