@@ -27,6 +27,7 @@ public class ForgeProgressBar : MonoBehaviour
 	private int forgePriceValue;
 	private int toMeltValue;
 	private int toMeltSumValue;
+	private int bottomTextsAnimationId;
 
 	private readonly Color FinishedColor = new Color(255.0f / 255.0f, 154.0f / 255.0f, 4.0f / 255.0f, 0.6f);
 	private readonly Color NotFinishedColor = new Color(0.0f, 134.0f/255.0f, 94.0f/255.0f, 0.6f);
@@ -221,10 +222,14 @@ public class ForgeProgressBar : MonoBehaviour
 
 		// At 0.43 s, just after the 0.42 passed to each text animation, the final strings are
 		// written and the texts are recentered.
+		int animationId = ++bottomTextsAnimationId;
 		Scheduler.Instance.AddTask(0.43f,
 		() =>
 		{
-			UpdateBottomTexts(forgePrice, meltSum, toMelt);
+			if (animationId == bottomTextsAnimationId)
+			{
+				UpdateBottomTexts(forgePrice, meltSum, toMelt);
+			}
 		});
 	}
 
