@@ -172,6 +172,7 @@ public class ForgeResultMenu : MenuEventCallback
         // transform and textures, and AnimateShowCard needs both cards.
         Scheduler.Instance.AddTask(1.1f, gameObject, delegate
         {
+            ReleaseFinalCard();
             CreateFinalCard();
             CreateGhost(finalCard);
             AnimateShowCard();
@@ -431,8 +432,11 @@ public class ForgeResultMenu : MenuEventCallback
     {
         // The pending forge card is added to the album locally and then cleared before the server
         // sync. On success onFinish runs; on error only input is unblocked.
-        UserInterface.CurrentUser.AddCardToAlbum(UserInterface.CurrentUser.ForgeCardToClaim);
-        UserInterface.CurrentUser.ForgeCardToClaim = null;
+        if (UserInterface.CurrentUser.ForgeCardToClaim != null)
+        {
+            UserInterface.CurrentUser.AddCardToAlbum(UserInterface.CurrentUser.ForgeCardToClaim);
+            UserInterface.CurrentUser.ForgeCardToClaim = null;
+        }
         PlayerInfoSynchronizer.Synchronize(onFinish, delegate(SFSAPIResponseErrorCode errorCode)
                 {
                     BlockInput = false;
@@ -600,6 +604,27 @@ public class ForgeResultMenu : MenuEventCallback
     #endregion
 
     #region Card
+
+    /// <summary>
+    /// Returns the previously shown card to CardManager and destroys its particles.
+    /// </summary>
+    private void ReleaseFinalCard()
+    {
+        if (particlesAppear != null)
+            UnityEngine.Object.Destroy(particlesAppear.gameObject);
+        if (particlesIdle != null)
+            UnityEngine.Object.Destroy(particlesIdle.gameObject);
+        if (finalCardParticles != null)
+            UnityEngine.Object.DestroyImmediate(finalCardParticles.gameObject);
+        if (finalCard != null)
+        {
+            ProcedurallyAnimatedButton cardButton = finalCard.gameObject.GetComponent<ProcedurallyAnimatedButton>();
+            if (cardButton != null)
+                UnityEngine.Object.DestroyImmediate(cardButton);
+            CardManager.Instance.PushCard(finalCard);
+            finalCard = null;
+        }
+    }
 
     private void CreateFinalCard()
     {
