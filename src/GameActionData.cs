@@ -115,6 +115,7 @@ public class GameMessage
         if (IntParameters.Count != otherMessage.IntParameters.Count) return false;
         if (FloatParameters.Count != otherMessage.FloatParameters.Count) return false;
         if (StringParameters.Count != otherMessage.StringParameters.Count) return false;
+        if (IntTableParameters.Count != otherMessage.IntTableParameters.Count) return false;
         foreach (var p in IntParameters.Keys)
         {
             if (!otherMessage.IntParameters.ContainsKey(p)) return false;
