@@ -411,7 +411,7 @@ public class GameLogicEffect
 				messages.Add (hitG);
 				doneMessages.Add (hitG.ToDoneMessage());
 			} else {
-				alertId = collaborateSkill.GetAlertId (game, skillId);
+				alertId = collaborateSkill.GetAlertId (game, cardId);
 			}
 		}
 	
@@ -661,7 +661,7 @@ public class GameLogicEffect
 				// With a choice, only the chosen card is swapped. It is paired with the first card
 				// of the opponent's hand for an Enemy owner, and with the first card of the own
 				// stack otherwise.
-				if (game.Data.Players [user].CardsStack.Count > 0) {
+				if ((exchangeHandSkill.Owner == ParameterOwner.Enemy ? game.Data.Players [(user + 1) % 2].CardsHand.Count : game.Data.Players [user].CardsStack.Count) > 0) {
 					cards1.Add (exchangeHandSkill.Choices [0]);
 				} else {
 					alertId = exchangeHandSkill.GetAlertId (game, cardId);
@@ -909,7 +909,7 @@ public class GameLogicEffect
 		if (skill is CopySkill) {
 			CopySkill copySkill = (CopySkill)skill;
 			if (copySkill.Choices [0] < 0) {
-				alertId = copySkill.GetAlertId (game, skillId);
+				alertId = copySkill.GetAlertId (game, cardId);
 				return messages;
 			}
 			GameMessage change2 = new GameMessage (
@@ -1246,8 +1246,8 @@ public class GameLogicEffect
 						GameMessageParameter.User, user, GameMessageParameter.Power, Mathf.Min(replicate.SelfDamage, game.Data.Players [user].HP));
 					messages.Add (hitG);
 					doneMessages.Add (hitG.ToDoneMessage ());
-					// Self damage that is lethal records the caster's own owner as the winner.
-					GameLogic.IsGameOver = GameHelper.GetPlayer(game.Data.GetCardPosition (cardId));
+					// Self damage that is lethal records the caster owner's opponent as the winner.
+					GameLogic.IsGameOver = (user + 1) % 2;
 				} else {
 					GameMessage hitG = new GameMessage (GameMessageType.HIT_FROM_SKILL,
 						GameMessageParameter.User, user, GameMessageParameter.Power, replicate.SelfDamage);
@@ -1574,7 +1574,7 @@ public class GameLogicEffect
 						GameMessageParameter.User, user2, GameMessageParameter.Power, Mathf.Min(substitute.SelfDamage, game.Data.Players [user2].HP));
 					messages.Add (hitG);
 					doneMessages.Add (hitG.ToDoneMessage ());
-					GameLogic.IsGameOver = GameHelper.GetPlayer(game.Data.GetCardPosition(cardId));
+					GameLogic.IsGameOver = (user2 + 1) % 2;
 				} else {
 					GameMessage hitG = new GameMessage (GameMessageType.HIT_FROM_SKILL,
 						GameMessageParameter.User, user2, GameMessageParameter.Power, substitute.SelfDamage);
@@ -2109,11 +2109,10 @@ public class GameLogicEffect
 			switch (messages [i].Type) {
 			case GameMessageType.CHANGE_ELEMENT:
 				List<int> elements = new List<int> ();
-				// The elements are read from the card data as it stands when this runs, not from
-				// the message's own Element table.
+				// The elements are read from the message's own Element table.
 				int[] cards1 = messages [i].IntTableParameters [GameMessageParameter.Cards];
 				for (int j = 0; j < cards1.Length; j++) {
-					elements.Add ((int)game.Data.GetCardDataForLocalId (cards1 [j]).Element);
+					elements.Add (messages [i].IntTableParameters [GameMessageParameter.Element] [j]);
 				}
 				// Branches that set F1 build their own element animation, so the generic one is
 				// left out for them.
