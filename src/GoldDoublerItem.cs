@@ -752,6 +752,7 @@ public class GoldDoublerItem : DynamicTableElement
                 AnimateRefresh(1.0f, () =>
                 {
                     ClaimGoldDoubler(time);
+                    RefreshButton.ChangeState(ButtonState.Active);
                 });
 				SwrveEventsDictionary.MONETIZATION_STORE_GOLD_DOUBLER_CLAIM.post();
             });
@@ -876,17 +877,17 @@ public class GoldDoublerItem : DynamicTableElement
     }
 
     /// <summary>
-    /// Starts a new timed period: it increments the refresh count and streak, then sets the
-    /// expiration and the refresh date. When the clock is synchronized, the interval is recomputed
-    /// from server time using the count just incremented. Otherwise the caller's precomputed string
+    /// Starts a new timed period: it sets the expiration, increments the refresh count and streak,
+    /// then sets the refresh date. When the clock is synchronized, the interval is recomputed
+    /// from server time using the count before the increment. Otherwise the caller's precomputed string
     /// is used. It then reschedules the expiry task, rebuilds the panel and syncs to the server.
     /// </summary>
     public void ClaimGoldDoubler(string experationTime)
     {
+        UserInterface.CurrentUser.GoldDoublerExpirationDate = SmartfoxScheduler.Instance.IsTimeSynchronized() ? StringEncoder.EncodeDateTime(SFSAPIData.ServerTime.AddSeconds(GetNewExpirationDateIntervalSeconds(UserInterface.CurrentUser.GoldDoublerNumRefreshes))) : experationTime;
         // The increment stops short of int.MaxValue, so the count cannot overflow.
         if (UserInterface.CurrentUser.GoldDoublerNumRefreshes < int.MaxValue - 1) { ++UserInterface.CurrentUser.GoldDoublerNumRefreshes; }
         UserInterface.CurrentUser.SwrveData.incrementGoldDoublerStreak();
-        UserInterface.CurrentUser.GoldDoublerExpirationDate = SmartfoxScheduler.Instance.IsTimeSynchronized() ? StringEncoder.EncodeDateTime(SFSAPIData.ServerTime.AddSeconds(GetNewExpirationDateIntervalSeconds(UserInterface.CurrentUser.GoldDoublerNumRefreshes))) : experationTime;
         UserInterface.CurrentUser.GoldDoublerRefreshDate = StringEncoder.EncodeDateTime(SFSAPIData.ServerTime);
         SetGoldDoublerTimer();
         SetGoldDoublerMode();
