@@ -248,7 +248,10 @@ public class LocalAssetBundle : MonoBehaviour
 	
 	public T Load<T>(string name) where T : UnityEngine.Object
 	{
-        LoadBundle();
+        if (!LoadBundle())
+        {
+            return null;
+        }
 		T result = bundle.LoadAsset<T>(EncodeObjectNameInsideAssetBundle(name));
 		return result;
 	}
@@ -294,21 +297,23 @@ public class LocalAssetBundle : MonoBehaviour
         PopulateOBBData();
 
         // Check the external storage is actually mounted before attempting to read OBB files
-        AndroidJavaClass jc = new AndroidJavaClass("android.os.Environment");
-        string st = jc.CallStatic<String>("getExternalStorageState");
-
-        if (st != EnvironmentMediaMonted)
+        using (AndroidJavaClass jc = new AndroidJavaClass("android.os.Environment"))
         {
-            return null;
-        }
+            string st = jc.CallStatic<String>("getExternalStorageState");
 
-        // Using unity streaming assets will cause the application to crawl on loading obbs..
-        // Read this for more details http://forum.unity3d.com/threads/how-to-assetbundle-from-obb-file-expansion-android.112937/page-2
-        // Get the external files directory
-        using (AndroidJavaObject externalFilesDir = jc.CallStatic<AndroidJavaObject>("getExternalStorageDirectory"))
-        {
-            string externalStoragePath = externalFilesDir.Call<string>("getPath");
-            return string.Format("{0}/{1}/{2}", externalStoragePath, obbPath, obbPackage);
+            if (st != EnvironmentMediaMonted)
+            {
+                return null;
+            }
+
+            // Using unity streaming assets will cause the application to crawl on loading obbs..
+            // Read this for more details http://forum.unity3d.com/threads/how-to-assetbundle-from-obb-file-expansion-android.112937/page-2
+            // Get the external files directory
+            using (AndroidJavaObject externalFilesDir = jc.CallStatic<AndroidJavaObject>("getExternalStorageDirectory"))
+            {
+                string externalStoragePath = externalFilesDir.Call<string>("getPath");
+                return string.Format("{0}/{1}/{2}", externalStoragePath, obbPath, obbPackage);
+            }
         }
     }
 
