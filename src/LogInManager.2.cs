@@ -99,6 +99,13 @@ public static class LogInManager
                 });
 
             }
+            else
+            {
+                if (onFinish != null)
+                {
+                    onFinish(errorCode1);
+                }
+            }
         }, false);
     }
 
