@@ -219,7 +219,13 @@ public class MessageProcessor : GameListenerAdapter
 					}
 					else
 					{
+						animationMessages = new List<List<GameMessage>>();
 						game.Options.ProcessorInterface.RefreshImmediately( game );
+
+						if ( onFinish != null )
+						{
+							onFinish.Invoke();
+						}
 					}
 
 					return;
