@@ -304,7 +304,11 @@ public class MessageProcessor : GameListenerAdapter {
                 if (battleTurnToSkip != game.Data.TurnCounter) {
                     FlushAllAnimations(game, onFinish);
                 } else {
+                    animationMessages = new List<List<GameMessage>>();
                     game.Options.ProcessorInterface.RefreshImmediately(game);
+                    if (onFinish != null) {
+                        onFinish();
+                    }
                 }
                 return;
             }
