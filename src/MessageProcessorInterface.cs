@@ -50,15 +50,24 @@ public class MessageProcessorInterface : GameListenerAdapter
 			// adding scheduler
 			
 			cancelAnimation.Add( null );
+			int index = i;
 			int scId = Scheduler.Instance.AddTask( shift, delegate
 			{
 				game.NotifyAnimationMessageStarted( msg );
 
-				PlayAnimation( game, msg, delegate
+				ActionDelegate cancel = PlayAnimation( game, msg, delegate
 				{
+					if ( index < animationFinished.Count )
+					{
+						animationFinished[ index ] = true;
+					}
 					game.NotifyAnimationMessageFinished( msg );
 					animLock.Release( msg );
 				} );
+				if ( index < cancelAnimation.Count )
+				{
+					cancelAnimation[ index ] = cancel;
+				}
 			} );
 			shiftSchedulerID.Add( scId );
 		}
