@@ -92,14 +92,14 @@ public class MissionData {
         clone.DescriptionId = DescriptionId;
         clone.SummaryDescriptionId = SummaryDescriptionId;
         clone.ImageId = ImageId;
-        clone.AwardId = AwardId;
+        clone.AwardId = (int[])AwardId.Clone();
         clone.Decks = new List<int>();
         clone.OpponentNameId = OpponentNameId;
         clone.OpponentExperience = OpponentExperience;
         clone.PlayerHP = PlayerHP;
         clone.OpponentHP = OpponentHP;
         clone.OpponentAvatar = OpponentAvatar;
-        clone.StarSteps = StarSteps;
+        clone.StarSteps = (int[])StarSteps.Clone();
         
         foreach(int deck in Decks)
         {
