@@ -85,8 +85,8 @@ public class MissionRewardResource
 		{
 			if (key.StartsWith(MISSION_RESOURCE_PLAYER_HP_PREFIX))
 			{
-				// The number after the prefix is used as it stands as the index into
-				// chapter.Missions.
+				// The number after the prefix is 1-based like the reward keys and becomes the
+				// index into chapter.Missions after the decrement below.
 				string mission_id_string = key.Substring(MISSION_RESOURCE_PLAYER_HP_PREFIX.Length);
 				int mission_id;
 				try
@@ -98,6 +98,11 @@ public class MissionRewardResource
 					TDebug.LogError("error in mission_id_string "+e.Message);
 					continue;
 				}
+				if (mission_id <= 0 || mission_id > chapter.Missions.Count)
+				{
+					continue;
+				}
+				mission_id--;
 				int user_hp;
 				try
 				{
@@ -127,6 +132,11 @@ public class MissionRewardResource
 					TDebug.LogError("error in mission_id_string "+e.Message);
 					continue;
 				}
+				if (mission_id <= 0 || mission_id > chapter.Missions.Count)
+				{
+					continue;
+				}
+				mission_id--;
 				int opp_hp;
 				try
 				{
