@@ -231,7 +231,7 @@ public class NotificationManager : MonoBehaviour
     private void Next()
     {
         // An empty queue changes nothing; callers clear isShown beforehand.
-        if (notificationQueue.Count > 0)
+        if (!lockNotification && notificationQueue.Count > 0)
         {
             isShown = true;
             activeNotification = notificationQueue.Dequeue();
@@ -258,7 +258,7 @@ public class NotificationManager : MonoBehaviour
     {
         // A notice that had already slid in fully (active is null) is not replayed; display moves
         // on to the queue.
-        if (activeNotification != null) Show();
+        if (activeNotification != null) { isShown = true; Show(); }
         else Next();
     }
 
