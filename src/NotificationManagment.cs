@@ -129,7 +129,7 @@ public class NotificationManagment : MonoBehaviour
             // request waits for getNextNotification.
             ActionDelegate ad = new ActionDelegate(() =>
             {
-                if (!isShowing)
+                if (!isShowing && !lockNotification && notiQueue.Count > 0)
                 {
                     showNotification(notiQueue.Dequeue());
                 }
@@ -151,7 +151,7 @@ public class NotificationManagment : MonoBehaviour
     public void requestNotification(NotiRequest noti)
     {
         notiQueue.Enqueue(noti);
-        if (!isShowing)
+        if (!isShowing && !lockNotification)
         {
             showNotification(notiQueue.Dequeue());
         }
@@ -164,7 +164,7 @@ public class NotificationManagment : MonoBehaviour
         {
             // Clears isShowing first, so an empty queue leaves the manager idle.
             isShowing = false;
-            if (notiQueue.Count > 0)
+            if (!lockNotification && notiQueue.Count > 0)
             {
                 showNotification(notiQueue.Dequeue());
             }
@@ -209,7 +209,7 @@ public class NotificationManagment : MonoBehaviour
         /// </summary>
         void Hide()
         {
-            ITransform transform1 = new LinearPositionTransform(oldPosition, 0.3f);
+            ITransform transform1 = new PositionTransform(oldPosition, 0.3f, true);
 
             TransformManager.Instance.AddTransform(staticNotification, (id, obj, transform, t) =>
             {
@@ -218,9 +218,9 @@ public class NotificationManagment : MonoBehaviour
                     isShowing = false;
                 Dot.GetComponent<PulsingCounter>().StopTicking();
                 Dot.gameObject.transform.localScale = oldScale;
-                // Deferred to a frame task that resets requestTime to -1 and then advances the
-                // queue.
-                Scheduler.Instance.AddTaskAtFrame(0, ()=> { activeNotification.requestTime = -1f; getNextNotification(); }, Hide);
+                // Deferred to a frame task that resets requestTime to -1, unless locked, and then
+                // advances the queue.
+                Scheduler.Instance.AddTaskAtFrame(0, ()=> { if (!lockNotification) activeNotification.requestTime = -1f; getNextNotification(); }, Hide);
                 }
             }
             , transform1);
@@ -232,7 +232,7 @@ public class NotificationManagment : MonoBehaviour
         void HideForNow()
         {
             // activeNotification is left untouched, so LastOrNext can show it again.
-            staticNotification.transform.position = oldPosition;
+            staticNotification.transform.localPosition = oldPosition;
             isShowing = false;
             Dot.GetComponent<PulsingCounter>().StopTicking();
             Dot.gameObject.transform.localScale = oldScale;
