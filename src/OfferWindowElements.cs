@@ -95,6 +95,9 @@ public class OfferWindowElements : IWindowContent {
 
 		// Each call builds a new timer from the stored expiration time. The timer's own placement
 		// comes later, once timerObj has its final size and position.
+		if (container.timer != null) {
+			GameObject.Destroy (container.timer.gameObject);
+		}
 		container.timer = TimerComponent.Create (container.transform, 3, UserInterface.CurrentUser.starterOffer.ExpirationTime.DecodeDateTime ());
 		
 		// Both description texts wrap to 80% of the box width. They must wrap before being
