@@ -264,7 +264,7 @@ public class OpenBoosterCardAnimation : MonoBehaviour {
 					cardElement.AttachedCard.transform.position + 0.6f * cardElement.AttachedCard.transform.forward, 0.5f);
 
 				TransformManager.Instance.AddTransform(cardElement.AttachedCard.gameObject, delegate (int id, GameObject obj, ITransform transform, TransformEventType t) {
-					if (t != TransformEventType.OnListFinished)
+					if (t == TransformEventType.OnListFinished)
 						animLock.Release(cardElement.transform);
 				},
 					springTransform);
@@ -723,6 +723,7 @@ public class OpenBoosterCardAnimation : MonoBehaviour {
 			Vector3 targetPosition = targetPositions[i];
 
 			object objLock = new object();
+			animLock.Block(objLock);
 
 			Color color = ColorHelper.GetColor(obj);
 
