@@ -314,6 +314,11 @@ ConvertHelper.LerpBetween(new Vector3(0.18f, -0.005f, 1f), new Vector3(0.225f, -
         TextHelper.WrapLines(Texts[8].gameObject.GetComponent<TextMesh>(), PositionHelper.GetSize(Lines[0].gameObject).x * 0.7f, 2);
         // Removes trailing whitespace left by wrapping.
         Texts[8].Text = Texts[8].Text.TrimEnd();
+        // Re-anchored against the camera, as in Initialize, because wrapping changes its extent.
+        Vector3 backup = gameObject.transform.position;
+        gameObject.transform.position = MainMenuManager.Instance.MenuCamera.transform.position;
+        PositionHelper.AdjustElement(Texts[8].gameObject, PositionHelper.Left, MainMenuManager.Instance.MenuCamera, textPositions[8]);
+        gameObject.transform.position = backup;
     }
 
     /// <summary>
