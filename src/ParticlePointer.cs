@@ -92,10 +92,14 @@ public class ParticlePointer : MenuElement
 		
 		// Only the attach sound plays here; these particles are not tracked, so no detach sound
 		// follows.
+		AudioSource loopingAudioSource = null;
 		if (attachParticleSfxName != null && playSound) {
-			SoundManager.Instance.PlaySound(attachParticleSfxName, 
+			AudioSource source = SoundManager.Instance.PlaySound(attachParticleSfxName, 
 			                                AttachParticleSfxVolume, 0, 0, 
 			                                loopAttachSound);
+			if (loopAttachSound) {
+				loopingAudioSource = source;
+			}
 		}
 
 		// Each axis is drawn in 0..1 and passed to PositionHelper with the touch box size and
@@ -120,6 +124,9 @@ public class ParticlePointer : MenuElement
 		// the default of 1 it lives about 2 seconds. A destroyed object compares equal to null, so
 		// that case is skipped.
 		Scheduler.Instance.AddTask(ParticleDetachTime, delegate {
+			if (loopingAudioSource != null) {
+				loopingAudioSource.Stop();
+			}
 			if (particles != null) {
 				particles.Destroy(ParticleDetachTime, ParticleDetachSpeedup);
 			}
