@@ -30,10 +30,12 @@ namespace PlayerInfoParser
             SFSExtender.PutAndEncodeIntArray(playerInfo, SubParser.Signature(FORGE, "c"), cardArr);
             uint[] cardArr2 = PlayerInfoHelper.PackCard(user.CardToForge);
             SFSExtender.PutAndEncodeIntArray(playerInfo, SubParser.Signature(FORGE, "f"), cardArr2);
-            // Calls ToArray on CardsToMelt, so packing requires a non-null list even though Parse
-            // sets it to null when the key is absent.
-            uint[] cardArr3 = PlayerInfoHelper.PackCardList(user.CardsToMelt.ToArray(), false);
-            SFSExtender.PutAndEncodeIntArray(playerInfo, SubParser.Signature(FORGE, "m"), cardArr3);
+            // A null CardsToMelt writes no key, and Parse reads that missing key back as null.
+            if (user.CardsToMelt != null)
+            {
+                uint[] cardArr3 = PlayerInfoHelper.PackCardList(user.CardsToMelt.ToArray(), false);
+                SFSExtender.PutAndEncodeIntArray(playerInfo, SubParser.Signature(FORGE, "m"), cardArr3);
+            }
         }
 
         public override void Parse(SFSObject playerInfo, ref User user)
