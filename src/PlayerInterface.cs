@@ -154,15 +154,17 @@ public abstract class PlayerInterface : GameListenerAdapter
             List<PlayerChoiceInfo> putChoices = choices.FindAll(info => info.Type == ChoiceType.Element && info.Subtype == ChoiceSubtype.Put);
             if (putChoices.Count > 0)
             {
-                BroadcastChoice(putChoices[UnityEngine.Random.Range(0, putChoices.Count - 1)]);
+                BroadcastChoice(putChoices[UnityEngine.Random.Range(0, putChoices.Count)]);
                 return;
             }
 
-            int selectedChoice = UnityEngine.Random.Range(0, choices.Count - 2);
+            int selectedChoice = UnityEngine.Random.Range(0, choices.Count);
+            PlayerChoiceInfo selected = choices.Count > 0 ? choices[selectedChoice] : null;
             // Any other choice is broadcast through the scheduler after a 0.5 second delay.
             Scheduler.Instance.AddTask(0.5f, () =>
             {
-                BroadcastChoice(choices[selectedChoice]);
+                if (choices.Contains(selected))
+                    BroadcastChoice(selected);
             });
         }
     }
