@@ -70,6 +70,7 @@ public class QuestBottomBar : MonoBehaviour {
     /// Unlike Hide, this skips the animation and leaves the button's look untouched.
     /// </summary>
     public void HideImmediately(ActionDelegate onFinish = null) {
+        TransformManager.Instance.Cancel(animateTransformId);
         gameObject.transform.localPosition = hidePosition;
         IsShown = false;
         if (onFinish != null) {
