@@ -367,8 +367,8 @@ public class QuestShuffleList
 	
 	/// <summary>
 	/// Copies the list references to the same QuestData objects. The cursor is restored by stepping
-	/// from 0, e.g. cursor 2 goes 0→1→2. Because adds bypass the field, MaxQuestPosition is rebuilt
-	/// from the held positions only.
+	/// from 0, e.g. cursor 2 goes 0→1→2. MaxQuestPosition is copied from the source after the
+	/// adds.
 	/// </summary>
 	public QuestShuffleList Clone()
 	{
@@ -378,6 +378,7 @@ public class QuestShuffleList
 		{
 			questShuffles.AddQuestFromPathPosition(this.quests[i], this.questPositions[i], this.questIterations[i], false);
 		}
+		questShuffles.MaxQuestPosition = this.MaxQuestPosition;
 		
 		//set current index
 		for(int i=0; i<this.currentQuestIndex;i++)
