@@ -159,7 +159,7 @@ public class QuestsParser
 
         try
         {
-            int rewardId = questJson.ContainsKey(QuestsParser.JsonKeyIsGeneric) ? int.Parse(questJson[QuestsParser.JsonKeyRewardId].ToString()) : 1;
+            int rewardId = questJson.ContainsKey(QuestsParser.JsonKeyRewardId) ? int.Parse(questJson[QuestsParser.JsonKeyRewardId].ToString()) : 1;
             var questType = (QuestType)int.Parse(questJson[QuestsParser.JsonKeyTypeId].ToString());
 
             if (questJson.ContainsKey(QuestsParser.JsonKeySeqNumber))
@@ -323,7 +323,7 @@ public class QuestsParser
     {
         // paramId is checked before param when both exist. The fallback of 0 applies only when
         // neither exists, which callers rule out by validating first.
-        if (dict.ContainsKey(JsonKeyParamId))
+        if (dict.ContainsKey(JsonKeyParamId) && dict[JsonKeyParamId] != null)
         {
             return int.Parse(dict[QuestsParser.JsonKeyParamId].ToString());
         }
