@@ -180,7 +180,7 @@ public class QuestsParser
 
 		try
 		{
-			int isGenericAsInt = questJson.ContainsKey(JsonKeyIsGeneric) ? int.Parse(questJson[JsonKeyRewardId].ToString()) : 1;			
+			int isGenericAsInt = questJson.ContainsKey(JsonKeyRewardId) ? int.Parse(questJson[JsonKeyRewardId].ToString()) : 1;			
 
 			QuestType type = (QuestType) int.Parse(questJson[JsonKeyTypeId].ToString());			
 
@@ -324,12 +324,12 @@ public class QuestsParser
 	}
 
 	/// <summary>
-	/// "paramId" wins when both id keys are present. The 0 fallback cannot happen after
+	/// A non-null "paramId" wins when both id keys are present. The 0 fallback cannot happen after
 	/// IsDictionaryContainingParameter has passed.
 	/// </summary>
 	private static int GetQuestParameter(Dictionary<string, object> dict)
 	{
-		if (dict.ContainsKey(JsonKeyParamId))
+		if (dict.ContainsKey(JsonKeyParamId) && dict[JsonKeyParamId] != null)
 		{
 			return int.Parse(dict[JsonKeyParamId].ToString());
 		}
