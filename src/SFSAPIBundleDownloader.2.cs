@@ -194,8 +194,8 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
     /// Downloads all bundles and launches OnFinish when complete with bundles list
     /// </summary>
     public void DownloadAndUnpackAllBundles(BundleDownloadAndUnpackProgressDelegate progressDelegate, bool isRetry = false) {
-        downloadedBundlesSizeBytes = 0;
         if (!isRetry) {
+            downloadedBundlesSizeBytes = 0;
             urllListCurrentlyDownloading.Clear();
             urllListCurrentlyDownloading.AddRange(URLList);
 
@@ -218,9 +218,11 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
 
         ApplicationSettings.Current.BlockScreenSleep(this);
         bundleDownloadAndUnpackProgressDelegate = progressDelegate;
+        if (!isRetry) {
+            currentDownloadIndex = 0;
+            currentBundlesSizeIndex = 0;
+        }
         bundleDownloadAndUnpackProgressDelegate(BundleDownloaderState.Downloading, currentDownloadIndex, urllListCurrentlyDownloading.Count, 0f, null);
-        currentDownloadIndex = 0;
-        currentBundlesSizeIndex = 0;
         DownloadSingleConfiguration(currentDownloadIndex);
 
         checkBundlesToHandle = true;
@@ -264,7 +266,7 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
             bundleDOWNLOADS_DONE = true;
         }
 
-        if (!string.IsNullOrEmpty(currentDownloadBundle.error)) {
+        if (!string.IsNullOrEmpty(currentDownloadBundle.error) || !string.IsNullOrEmpty(currentDownloadDescription.error)) {
             checkBundlesToHandle = false;
             DownloadError(currentDownloadBundle.url, currentDownloadBundle.error);               
             return;
@@ -273,6 +275,7 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
         bundleDownloadAndUnpackProgressDelegate(BundleDownloaderState.Downloading, currentDownloadIndex, urllListCurrentlyDownloading.Count, progress, null);
 
         if (bundleDOWNLOADS_DONE) {
+            checkBundlesToHandle = false;
             downloadedBundlesSizeBytes += currentDownloadBundle.bytesDownloaded;
             if (currentDownloadBundle.bytesDownloaded > 10000000)
                 bundleDownloadAndUnpackProgressDelegate(BundleDownloaderState.Unpacking, currentDownloadIndex, urllListCurrentlyDownloading.Count, 0f, null);
@@ -287,6 +290,8 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
         checkBundlesToHandle = false;
 
         StopAllCoroutines();
+        currentDownloadBundle.Dispose();
+        currentDownloadDescription.Dispose();
         currentDownloadBundle = null;
         currentDownloadDescription = null;
         for (int i = 0; i < itemsToDownload.Count; i++) {
@@ -294,7 +299,7 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
         }
 
         Scheduler.Instance.AddTaskAtFrame(1, delegate {
-            DownloadAndUnpackAllBundles(bundleDownloadAndUnpackProgressDelegate, true);
+            DownloadSingleConfiguration(currentDownloadIndex);
         });
     }
 
@@ -303,6 +308,11 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
         SFSAPIDownloadedBundle bundle = new SFSAPIDownloadedBundle(currentDownloadDescription.text, currentDownloadBundle.bytes);
         downloadedBundles.Add(bundle);
         if (bundle.Unpack() == false) {
+            downloadedBundles.Remove(bundle);
+            downloadedBundlesSizeBytes -= currentDownloadBundle.bytesDownloaded;
+            currentDownloadBundle.Dispose();
+            currentDownloadDescription.Dispose();
+            bundleDownloadAndUnpackProgressDelegate(BundleDownloaderState.Error, currentDownloadIndex, urllListCurrentlyDownloading.Count, 0f, null);
             return;
         }
 
@@ -315,8 +325,9 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
         currentDownloadIndex += 2;   //we need also files ending with desc                     
 
         if (currentDownloadIndex + 1 > urllListCurrentlyDownloading.Count) {
+            List<SFSAPIDownloadedBundle> finishedBundles = new List<SFSAPIDownloadedBundle>(downloadedBundles);
             if (BundleLoadingFinished()) {
-                bundleDownloadAndUnpackProgressDelegate(BundleDownloaderState.Finished, currentDownloadIndex, urllListCurrentlyDownloading.Count, 1f, downloadedBundles);
+                bundleDownloadAndUnpackProgressDelegate(BundleDownloaderState.Finished, currentDownloadIndex, urllListCurrentlyDownloading.Count, 1f, finishedBundles);
                 downloadedBundles.Clear();
             }
         }
