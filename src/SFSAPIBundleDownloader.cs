@@ -193,9 +193,8 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
 
 	public void DownloadAndUnpackAllBundles (BundleDownloadAndUnpackProgressDelegate progressDelegate, bool isRetry = false)
 	{
-		downloadedBundlesSizeBytes = 0;
-		
 		if (!isRetry) {
+			downloadedBundlesSizeBytes = 0;
 			
 			urllListCurrentlyDownloading.Clear ();
 			urllListCurrentlyDownloading.AddRange (urlList);
@@ -221,9 +220,11 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
 		
 		bundleDownloadAndUnpackProgressDelegate = progressDelegate;
 		
+		if (!isRetry) {
+			currentDownloadIndex = 0;
+			currentBundlesSizeIndex = 0;
+		}
 		bundleDownloadAndUnpackProgressDelegate(BundleDownloaderState.Downloading, currentDownloadIndex, urllListCurrentlyDownloading.Count, 0, null);
-		currentDownloadIndex = 0;
-		currentBundlesSizeIndex = 0;
 		
 		DownloadSingleConfiguration (currentDownloadIndex);
 		
@@ -270,7 +271,7 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
 			isDownloaded = true;
 		}
 		
-		if (!string.IsNullOrEmpty (currentDownloadBundle.error)) {
+		if (!string.IsNullOrEmpty (currentDownloadBundle.error) || !string.IsNullOrEmpty (currentDownloadDescription.error)) {
 			checkBundlesToHandle = false;
 			DownloadError (currentDownloadBundle.url, currentDownloadBundle.error);
 		} else {
@@ -295,6 +296,8 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
 		
 		StopAllCoroutines ();
 		
+		currentDownloadBundle.Dispose ();
+		currentDownloadDescription.Dispose ();
 		currentDownloadBundle = null;
 		currentDownloadDescription = null;
 		
@@ -314,6 +317,10 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
 		SFSAPIDownloadedBundle newDownloadedBundle = new SFSAPIDownloadedBundle (currentDownloadDescription.text, currentDownloadBundle.bytes);
 		downloadedBundles.Add (newDownloadedBundle);
 		if (!newDownloadedBundle.Unpack ()) {
+			downloadedBundles.Remove (newDownloadedBundle);
+			downloadedBundlesSizeBytes -= currentDownloadBundle.bytesDownloaded;
+			currentDownloadBundle.Dispose ();
+			currentDownloadDescription.Dispose ();
 			bundleDownloadAndUnpackProgressDelegate (BundleDownloaderState.UnpackError, currentDownloadIndex, urllListCurrentlyDownloading.Count, 1, downloadedBundles);
 		} else {
 		
@@ -329,8 +336,9 @@ public class SFSAPIBundleDownloader : MonoBehaviour {
 			currentBundlesSizeIndex++;
 			currentDownloadIndex += 2;
 			if (currentDownloadIndex + 1 > urllListCurrentlyDownloading.Count) {
+				List<SFSAPIDownloadedBundle> finishedBundles = new List<SFSAPIDownloadedBundle> (downloadedBundles);
 				if (BundleLoadingFinished ()) {
-					bundleDownloadAndUnpackProgressDelegate (BundleDownloaderState.Finished, currentDownloadIndex, urllListCurrentlyDownloading.Count, 1, downloadedBundles);
+					bundleDownloadAndUnpackProgressDelegate (BundleDownloaderState.Finished, currentDownloadIndex, urllListCurrentlyDownloading.Count, 1, finishedBundles);
 					downloadedBundles.Clear ();
 				}
 			} else {
