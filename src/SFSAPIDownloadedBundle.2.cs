@@ -15,7 +15,7 @@ public class SFSAPIDownloadedBundle {
     }
 
     public string Unpacked {
-        get { return this.name; }
+        get { return this.unpacked.ToString(); }
     }
 
     private string[] splittedBundleDescription = null;
@@ -87,7 +87,7 @@ public class SFSAPIDownloadedBundle {
             }
 
             Dictionary<string, object> downloadedConfiguration = (Dictionary<string, object>)MiniJSON.Json.Deserialize(jsonMap);
-            if (downloadedConfiguration.ContainsKey("configurationId")) {
+            if (downloadedConfiguration != null && downloadedConfiguration.ContainsKey("configurationId")) {
                 configurationNumber = int.Parse(downloadedConfiguration["configurationId"].ToString());
                 AvatarManager managerAvatar = UnityEngine.Object.FindObjectOfType(typeof(AvatarManager)) as AvatarManager;
                 managerAvatar.SmallAvatarManager.AddPrefix(configurationNumber + "-");
