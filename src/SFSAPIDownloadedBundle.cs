@@ -37,7 +37,7 @@ public class SFSAPIDownloadedBundle{
 	
 	public string Unpacked{
 		get{
-			return name;
+			return unpacked.ToString();
 		}
 	}
 	
@@ -106,7 +106,7 @@ public class SFSAPIDownloadedBundle{
 			} 
 
 			var result = (Dictionary<string,object>) Json.Deserialize (json);
-			if (result.ContainsKey ("configurationId")) {
+			if (result != null && result.ContainsKey ("configurationId")) {
 				configurationNumber = int.Parse (result ["configurationId"].ToString ());
 	
 				AvatarManager imageManager = UnityEngine.Object.FindObjectOfType (typeof(AvatarManager)) as AvatarManager;
