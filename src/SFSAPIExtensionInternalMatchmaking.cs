@@ -116,6 +116,7 @@ public class SFSAPIExtensionInternalMatchmaking
 	/// </summary>
 	public static OutgoingRequest CreateStartMatchmakingRequest(MatchmakingGameType matchmakingGameType, SFSAPIMatchmakingResponseDelegate onFinish)
 		{
+			Scheduler.Instance.CancelTask (matchmakingParams.schedulerTaskID);
 			matchmakingParams = new MatchmakingParams();
 					matchmakingParams.rollCounter = 0;
 			matchmakingParams.matchmakingDelegate = onFinish;
@@ -285,6 +286,7 @@ public class SFSAPIExtensionInternalMatchmaking
 		/// </summary>
 		public static void PrepareStartFriendMatchmaking(string friendUUID, SFSAPIMatchmakingResponseDelegate onFinish)
 		{
+				Scheduler.Instance.CancelTask (matchmakingParams.schedulerTaskID);
 				matchmakingParams = new MatchmakingParams();
 
 				SFSObject parameters = new SFSObject();
