@@ -603,12 +603,16 @@ public class ServerGameConnection {
     private void SendDataToServer(string data, int dataCode, int version, SmartfoxResponseDelegate onResponse) {
         // The footprint is prefixed so the receiving side can filter on it.
         data = footprint + data;
+        this.onResponse -= onResponse;
         int lastMessageID;
         int[] missingMessages;
         GetLastMessageAndMissionMessages(out lastMessageID, out missingMessages);
         GenerateDebugMessage(new GameMessage(GameMessageType.SYNC_SEND_MESSAGE, GameMessageParameter.Player, DevicePlayer, GameMessageParameter.MessageID, lastSendMessageID));
         SFSAPIRequests.GameplaySendMessage(lastMessageID, missingMessages, lastSendMessageID, data, (type, errorCode, parameters) => {
             ParseMessagesFromParameters(parameters);
+            if (onResponse != null) {
+                onResponse(this, type, errorCode, parameters);
+            }
         });
     }
 
