@@ -72,7 +72,7 @@ public class SkillActivationIcon : MonoBehaviour {
     public void InitializeWithSkill(Skill skill) {
         this.skill = skill;
         Icon.Initialize(skill.IconName);
-        Color color = Color.white;
+        Color color = new Color(1, 1, 1, alpha);
         this.GetComponent<tk2dSprite>().color = color;
     }
 
