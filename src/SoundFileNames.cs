@@ -372,7 +372,7 @@ public class SoundFileNames {
 
     public const string VOICE_DRAW = "5_gameplay_ann" ;
 
-    public const string VOICE_INCORRECT_CARD_COUNT = "188_interface_alt_pl" ;
+    public const string VOICE_INCORRECT_CARD_COUNT = "188_interface_ann" ;
 
     public const string VOICE_LEVEL_UP = "128_interface_ann" ;
 
