@@ -115,6 +115,7 @@ public class SpecialOfferConfigurationParser
         catch (Exception ex)
         {
             TDebug.LogError("SpecialOfferConfigurationParser::ParseJSONOffer ex:" + ex);
+            parsedOffer = null;
         }
 
         return parsedOffer;
