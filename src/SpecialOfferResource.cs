@@ -94,12 +94,12 @@ public class SpecialOfferResource
 					}
 
 					// Splits on commas and drops empty pieces: "3,,7,-2" clears the list and then
-					// adds 3 and 7, skipping the negative id. A non-numeric piece ends the loop
-					// through the catch, and the ids added before it stay.
+					// adds 3 and 7, skipping the negative id. A non-numeric piece skips the key
+					// through the catch and leaves the reward list as it is.
 					string[] reawrds = resource.Attributes[key].Split(new string[]{","}, System.StringSplitOptions.RemoveEmptyEntries);
 					if(reawrds.Length > 0)
 					{
-						specialOfferData.AwardIds.Clear();
+						List<int> parsedIds = new List<int>();
 
 						for(int i = 0; i < reawrds.Length; i++)
 						{
@@ -107,8 +107,14 @@ public class SpecialOfferResource
 
 							if(value >= 0)
 							{
-								specialOfferData.AwardIds.Add(value);
+								parsedIds.Add(value);
 							}
+						}
+
+						specialOfferData.AwardIds.Clear();
+						foreach(int parsedId in parsedIds)
+						{
+							specialOfferData.AwardIds.Add(parsedId);
 						}
 					}
 				}
