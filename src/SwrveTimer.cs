@@ -24,7 +24,7 @@ public class SwrveTimer
 			{
 				// The deep-link value is seconds from now. Values that are zero, negative or
 				// unparsable add no timer.
-				float value = float.Parse(deepLinkValue);
+				float value = float.Parse(deepLinkValue, System.Globalization.CultureInfo.InvariantCulture);
 				if (value > 0.0)
 					this.timers.Add(format.Message.Name, Time.time + value);
 			}
