@@ -185,7 +185,11 @@ public static class TequilaOptimizer
 
 			for (int i = 0; i < CurrentStaticColliders.Count; i++)
 			{
-				Rigidbody rigidBody = CurrentStaticColliders[i].gameObject.AddComponent<Rigidbody>();
+				Rigidbody rigidBody = CurrentStaticColliders[i].GetComponent<Rigidbody>();
+				if (rigidBody == null)
+				{
+					rigidBody = CurrentStaticColliders[i].gameObject.AddComponent<Rigidbody>();
+				}
 				rigidBody.isKinematic = true;
 			}
 
