@@ -62,6 +62,10 @@ public class TipsManager
 		Random gen = new Random();
 			
 		int tipsCount = tips[type.ToString()].Count;		
+		if (tipsCount == 0)
+		{
+			return "Te same żywioły remisują ze sobą.";
+		}
 		return tips[type.ToString()][ gen.Next(0, tipsCount) ];
 	}
 	
