@@ -101,6 +101,7 @@ public class UserGoldCap
                 UnityEngine.Debug.LogError(" CheckLimitedGoldExpiration : EXPIRED, CAP RESET, goldearned = 0 ");
                 ExpirationTime = LIMITED_GOLD_EXPIRATION_TIME_NONE;
                 GoldEarned = 0;
+                GoldCapExtended = false;
                 SetLimitedGoldExpirationTime(null);
             }, null, null);
 
