@@ -549,7 +549,8 @@ public class VassalsInterface {
 	}
 
 	/// <summary>
-	/// onFinish runs whether or not the server accepted the claim.
+	/// onFinish runs only when the server accepted the claim; otherwise the cached list is fetched
+	/// again.
 	/// </summary>
 	private static void SynchronizeRewardsClaim(List<VassalData> vassalsToClaim, ActionDelegate onFinish = null) {
 		Sfs2X.Entities.Data.SFSArray sfsArray = CreateSFSArrayForVassalsToClaim(vassalsToClaim);
@@ -559,8 +560,8 @@ public class VassalsInterface {
 					if (onFinish != null) {
 						onFinish();
 					}
-				} else if (onFinish != null) {
-					onFinish();
+				} else {
+					SynchronizeVassalsList(forceSynchronization: true);
 				}
 			});
 	}
