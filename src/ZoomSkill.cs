@@ -181,7 +181,7 @@ public class ZoomSkill : MonoBehaviour
         Icon.GetComponent<Renderer>().material.color = color;
 
         NameText.Color = new Color(NameText.Color.r, NameText.Color.g, NameText.Color.b, 1);
-        DescriptionText.Color = new Color(NameText.Color.r, NameText.Color.g, NameText.Color.b, 1);
+        DescriptionText.Color = new Color(DescriptionText.Color.r, DescriptionText.Color.g, DescriptionText.Color.b, 1);
 
 
         ChangeSkillShader();
