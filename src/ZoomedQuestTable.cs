@@ -144,10 +144,12 @@ public class ZoomedQuestTable : DynamicTable
             SetCellData(0, 0, data);
 
             var topPadding = GetRowData(0);
-            topPadding.TopPadding *= topPaddingFactor;
+            topPadding.TopPadding = tableElementPaddingVertical * topPaddingFactor;
+            SetRowData(0, topPadding);
 
             var bottomPadding = GetRowData(0);
-            bottomPadding.BottomPadding *= bottomPaddingFactor;
+            bottomPadding.BottomPadding = tableElementPaddingVertical * bottomPaddingFactor;
+            SetRowData(0, bottomPadding);
         }
         EndModify();
     }
