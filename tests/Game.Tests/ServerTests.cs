@@ -168,6 +168,24 @@ public class ServerTests : SceneTest
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void ALoginWhoseServerListsABundleWithoutAConfigurationUnpacksItAndGoesOnToTheBook()
+    {
+        string bundles = Path.Combine(DataRoot, "server", "bundles");
+        Directory.CreateDirectory(bundles);
+        using (ZipArchive zip = ZipFile.Open(Path.Combine(bundles, "1026.zip"), ZipArchiveMode.Create))
+        using (StreamWriter writer = new StreamWriter(zip.CreateEntry("notes.txt").Open()))
+            writer.Write("x");
+        File.WriteAllText(Path.Combine(bundles, "1026.txt"), "notes.txt 1 0 0 0 1026.zip\n");
+        Server.Start(Path.Combine(DataRoot, "server"));
+
+        StartScene.Create();
+        RunUntil(() => MainMenuManager.Instance.TopMenuName == "FUF_BookMenu");
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "notes.txt")));
+        Assert.Equal(1026, SFSAPIData.CurrentBundleVersion);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     /// <summary>Runs frames, giving the downloads time between them, until done holds.</summary>
     private static void RunUntil(Func<bool> done)
     {

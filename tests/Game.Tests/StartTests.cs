@@ -85,6 +85,18 @@ public class BuildConfigTests : SceneTest
         Assert.Equal("a", BuildConfig.BranchName);
     }
 
+    [Fact]
+    public void AFileWithWindowsLineEndingsReadsItsFlagsAndValues()
+    {
+        string folder = Path.Combine(DataRoot, "Resources");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "build_config.txt"), "startingBundleVersion=7\r\nbuildCounter=3\r\nsmartfoxDebug=true\r\ndevelopmentBuild=false\r\nobbBuild=false\r\nbalancerIP=127.0.0.1\r\n");
+        Resources.Folder = folder;
+        BuildConfig.ReadFromFile();
+        Assert.True(BuildConfig.SmartfoxDebug);
+        Assert.Equal("127.0.0.1", BuildConfig.BalancerIP);
+    }
+
     /// <summary>The shipped build_config again, so that the tests after this one reach the server on this machine.</summary>
     public override void Dispose()
     {
