@@ -40,7 +40,7 @@ public class DailyTaskScroll : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The table always has three columns. With onlyEasy only column 0 gets width and data. Buttons
+	/// The table has three columns, or with onlyEasy one, column 0, for the Easy quest. Buttons
 	/// controls whether cells show their buttons.
 	/// </summary>
 	public void CreateCarousel(bool buttons = true, bool onlyEasy = false)
@@ -52,7 +52,7 @@ public class DailyTaskScroll : MonoBehaviour
 		Table.DisableManageElements = true;
 		Table.MinPositionCorrect = new Vector2(-0.5f * Table.VisiblePartWidth, 0f);
 		Table.MaxPositionCorrect = new Vector2(0.5f * Table.VisiblePartWidth, 0f);
-		Table.SetDimension(3, 1);
+		Table.SetDimension(onlyEasy ? 1 : 3, 1);
 		DynamicTable.RowData rowData = Table.GetRowData(0);
 		rowData.Height = 1.5f;
 		rowData.TopPadding = (rowData.BottomPadding = 0f);
