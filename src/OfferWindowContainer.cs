@@ -43,8 +43,8 @@ public class OfferWindowConteiner : MonoBehaviour
     public TextMeshWrapper currencyText;
 
     /// <summary>
-    /// FitToBox assigns a newly created TimerComponent here on every call, replacing any earlier
-    /// reference.
+    /// FitToBox assigns a newly created TimerComponent here on every call, destroying any earlier
+    /// one.
     /// </summary>
     public TimerComponent timer;
 
@@ -247,6 +247,10 @@ public class OfferWindowElements : IWindowContent
         // Counts toward the running offer's expiration time (the starter offer's for a starter
         // offer); for the gold doubler the new timer is hidden at once.
         DateTime expirationTime = offerData.Type == SpecialOfferData.OfferType.Starter ? StringEncoder.DecodeDateTime(UserInterface.CurrentUser.starterOffer.ExpirationTime) : UserInterface.CurrentUser.SpecialOffer.ExpirationTime;
+        if (container.timer != null)
+        {
+            UnityEngine.Object.Destroy(container.timer.gameObject);
+        }
         container.timer = TimerComponent.Create(container.transform, 3f, expirationTime);
 
         if (showGoldDoubler)
