@@ -39,18 +39,20 @@ public class StarterPackResource
 						string[] s_arr= starterPackResource.Attributes[attr].Split(new string[]{","}, StringSplitOptions.RemoveEmptyEntries);
 						if (s_arr.Length > 0)
 						{
-							UserStarterOffer.REWARDS_TO_PURHASE_IDS.Clear();
+							System.Collections.Generic.List<int> ids = new System.Collections.Generic.List<int>();
 							for (int i=0; i<s_arr.Length; i++)
 							{
-								// If an entry fails to parse, the ids added before it stay in the
-								// list and the rest are skipped.
+								// If an entry fails to parse, the attribute is skipped and the
+								// reward list stays as it was.
 								temp = int.Parse(s_arr[i]);
 								// Negative ids are left out of the list.
 								if (temp >=0)
 								{
-									UserStarterOffer.REWARDS_TO_PURHASE_IDS.Add(temp);
+									ids.Add(temp);
 								}
 							}
+							UserStarterOffer.REWARDS_TO_PURHASE_IDS.Clear();
+							UserStarterOffer.REWARDS_TO_PURHASE_IDS.AddRange(ids);
 						}
 					}
 					catch (Exception)
