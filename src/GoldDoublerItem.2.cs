@@ -470,6 +470,7 @@ public class GoldDoublerItem : DynamicTableElement
 				
 				AnimateRefresh (1f, () => {
 					ClaimGoldDoubler (time);
+					RefreshButton.ChangeState(ButtonState.Active);
 				});
 				SwrveEventsDictionary.MONETIZATION_STORE_GOLD_DOUBLER_CLAIM.post();
 			});
@@ -626,13 +627,13 @@ public class GoldDoublerItem : DynamicTableElement
 	#region Logic
 	void ClaimGoldDoubler (string experationTime)
 	{
+		UserInterface.CurrentUser.GoldDoublerExpirationDate = SmartfoxScheduler.Instance.IsTimeSynchronized() ? 
+			StringEncoder.EncodeDateTime(SFSAPIData.ServerTime.AddSeconds(GetNewExpirationDateIntervalSeconds(UserInterface.CurrentUser.GoldDoublerNumRefreshes))) 
+			: experationTime;
 		if (UserInterface.CurrentUser.GoldDoublerNumRefreshes < int.MaxValue - 1) {
 			UserInterface.CurrentUser.GoldDoublerNumRefreshes++;
 		}
         UserInterface.CurrentUser.SwrveData.incrementGoldDoublerStreak();
-		UserInterface.CurrentUser.GoldDoublerExpirationDate = SmartfoxScheduler.Instance.IsTimeSynchronized() ? 
-			StringEncoder.EncodeDateTime(SFSAPIData.ServerTime.AddSeconds(GetNewExpirationDateIntervalSeconds(UserInterface.CurrentUser.GoldDoublerNumRefreshes))) 
-			: experationTime;
 		UserInterface.CurrentUser.GoldDoublerRefreshDate = StringEncoder.EncodeDateTime (SFSAPIData.ServerTime);//claim date is also refresh date
 		SetGoldDoublerTimer ();
 		SetGoldDoublerMode ();
