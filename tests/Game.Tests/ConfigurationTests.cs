@@ -119,6 +119,19 @@ public class ConfigurationTests : SceneTest
         Assert.Equal(10, current.GetFusionSpeedupCost(1800));
     }
 
+    [Fact]
+    public void ABooksSwrveResourceSetsTheHPOfTheMissionsItNumbersFromOne()
+    {
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "swrve_resources.json"),
+            "{\"book.1\": {\"player_hp_mission_1\": \"33\", \"opponent_hp_mission_3\": \"44\"}}");
+        StartScene.Create();
+        Engine.Frames(10);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(new[] { 33, 25 }, new[] { MissionsInterface.GetMissionById(1).PlayerHP, MissionsInterface.GetMissionById(2).PlayerHP });
+        Assert.Equal(44, MissionsInterface.GetMissionById(3).OpponentHP);
+    }
+
     private static Dictionary<string, object> Card(int id, List<object> slots)
     {
         return new Dictionary<string, object>

@@ -243,6 +243,27 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
+    public void ARenewedGoldDoublerLastsThePeriodOfTheRenewalsBeforeIt()
+    {
+        StartAgainPastTheBook();
+        User user = UserInterface.CurrentUser;
+        user.GoldDoublerNumRefreshes = 2;
+        user.GoldDoublerExpirationDate = StringEncoder.EncodeDateTime(SFSAPIData.ServerTime.AddHours(1));
+        PlayerBar.Instance.CurrentTab = "Tab3";
+        PlayerBar.Instance.Show(AvatarPart.MainAvatar, null);
+        Engine.Frames(5);
+        GoldDoublerItem panel = (GoldDoublerItem)PlayerBar.Instance.GetComponentInChildren<GoldDoublerPlayerBarTab>().Table.GetCellElement(0, 0);
+
+        // The end of a renewal (a tap on Refresh plays particles that the stand-in's Resources lack).
+        panel.ClaimGoldDoubler(null);
+
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(3, user.GoldDoublerNumRefreshes);
+        double seconds = (StringEncoder.DecodeDateTime(user.GoldDoublerExpirationDate) - SFSAPIData.ServerTime).TotalSeconds;
+        Assert.InRange(seconds, GoldDoublerItem.GetNewExpirationDateIntervalSeconds(2) - 10, GoldDoublerItem.GetNewExpirationDateIntervalSeconds(2));
+    }
+
+    [Fact]
     public void ATapOnTheGoldDoublersUnlimitedOfferReachesTheStoreAndEndsUnpaid()
     {
         PlayerBar.Instance.CurrentTab = "Tab3";
