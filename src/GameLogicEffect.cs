@@ -468,7 +468,7 @@ public class GameLogicEffect
 				doneMessages.Add(m.ToDoneMessage());
 			}
 			else
-				alertId = sSkill.GetAlertId(game, skillId);
+				alertId = sSkill.GetAlertId(game, cardId);
 		}
 		#endregion
 
@@ -733,7 +733,7 @@ public class GameLogicEffect
 						alertId = sSkill.GetAlertId(game, cardId);
                 }
 			}
-			else if (game.Data.Players[p].CardsStack.Count > 0)
+			else if ((sSkill.Owner == ParameterOwner.Enemy ? game.Data.Players[(p + 1) % 2].CardsHand.Count : game.Data.Players[p].CardsStack.Count) > 0)
                 targets.Add(sSkill.Choices[0]);
 			else
 				alertId = sSkill.GetAlertId(game, cardId);
@@ -860,7 +860,7 @@ public class GameLogicEffect
 			doneMessages.Add(m.ToDoneMessage());
 
 			// Self damage hits the owner of the acting card after the skills are disabled; if it
-			// is lethal, IsGameOver is set to that same owner's index.
+			// is lethal, IsGameOver is set to the other player's index.
 			if (sSkill.SelfDamage > 0)
 			{
 				int selfDmg = GameHelper.GetPlayer(game.Data.GetCardPosition(cardId));
@@ -870,7 +870,7 @@ public class GameLogicEffect
 						new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, Mathf.Min(sSkill.SelfDamage, game.Data.Players[selfDmg].HP) });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
-					GameLogic.IsGameOver = GameHelper.GetPlayer(game.Data.GetCardPosition(cardId));
+					GameLogic.IsGameOver = (selfDmg + 1) % 2;
 				}
 				else
 				{
@@ -1002,7 +1002,7 @@ public class GameLogicEffect
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 
-					GameLogic.IsGameOver = GameHelper.GetPlayer(game.Data.GetCardPosition(cardId));
+					GameLogic.IsGameOver = (selfDmg + 1) % 2;
 				}
 				else
 				{
@@ -1098,7 +1098,7 @@ public class GameLogicEffect
 
 			if (sSkill.Choices[0] < 0)
 			{
-				alertId = sSkill.GetAlertId(game, skillId);
+				alertId = sSkill.GetAlertId(game, cardId);
                 return messages;
 			}
 
@@ -1420,7 +1420,7 @@ public class GameLogicEffect
 						new object[] { GameMessageParameter.User, selfDmg, GameMessageParameter.Power, Mathf.Min(sSkill.SelfDamage, game.Data.Players[selfDmg].HP) });
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
-					GameLogic.IsGameOver = GameHelper.GetPlayer(game.Data.GetCardPosition(cardId));
+					GameLogic.IsGameOver = (selfDmg + 1) % 2;
 				}
 				else
 				{
@@ -1756,7 +1756,7 @@ public class GameLogicEffect
 					messages.Add(m1);
 					doneMessages.Add(m1.ToDoneMessage());
 
-					GameLogic.IsGameOver = GameHelper.GetPlayer(game.Data.GetCardPosition(cardId));
+					GameLogic.IsGameOver = (selfDmg + 1) % 2;
 				}
 				else
 				{
@@ -2511,11 +2511,10 @@ public class GameLogicEffect
 				case GameMessageType.CHANGE_ELEMENT:
 				{
                     List<int> newColors = new List<int>();
-					// Colors for the animation are read from game.Data for each card as it is now,
-					// not taken from the message's Element array.
+					// Colors for the animation are taken from the message's Element array.
 					int[] target = messages[i].IntTableParameters[GameMessageParameter.Cards];
 					for (int j = 0; j < target.Length; j++)
-						newColors.Add((int)game.Data.GetCardDataForLocalId(target[j]).Element);
+						newColors.Add(messages[i].IntTableParameters[GameMessageParameter.Element][j]);
 
 					// F1 marks element changes whose animation the skill branch has already built,
 					// such as color transfer, mass enchant or surge.
