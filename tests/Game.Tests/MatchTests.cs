@@ -109,6 +109,45 @@ public class MatchTests : SceneTest
 	}
 
 	[Fact]
+	public void ASkillsLethalSelfDamageEndsTheMatchWithTheOpponentsVictory()
+	{
+		CardData injurer = Card(CardElement.Fire, 5);
+		InjureSkill injure = new InjureSkill { Owner = ParameterOwner.Enemy, SelfDamage = 3 };
+		injure.SetParameters(ParameterActivation.Instant, ParameterChoose.False);
+		injurer.Skills.Add(injure);
+		GameManager game = Table(Deck(injurer, injurer.Clone(), injurer.Clone(), injurer.Clone()), Ashes(), 2);
+		int card = game.Data.Players[0].CardsHand[0];
+
+		game.ProcessMessage(new GameMessage(GameMessageType.ON_CARD_PUT, GameMessageParameter.Player, 0, GameMessageParameter.CardId, card, GameMessageParameter.SlotId, (int)SlotID.Player1_Slot1));
+
+		Assert.Empty(Engine.Exceptions);
+		Assert.Equal(0, game.Data.Players[0].HP);
+		Assert.Equal(GameResult.WinPlayer1, game.Data.Result);
+	}
+
+	[Fact]
+	public void ExchangingAChosenCardWithTheOpponentsEmptyHandShowsTheSkillsAlert()
+	{
+		StartScene.Create();
+		Engine.Frames(2);
+		CardData exchanger = CardsInterface.GetCardById(9);
+		GameManager game = Table(Deck(exchanger.Clone(), exchanger.Clone(), exchanger.Clone(), exchanger.Clone()), Ashes(), 8);
+		foreach (int theirs in game.Data.Players[1].CardsHand.ToArray())
+			GameHelper.MoveCard(game, theirs, SlotID.Player2_Stack);
+		int card = game.Data.Players[0].CardsHand[0];
+		GameHelper.MoveCard(game, card, SlotID.Player1_Slot1);
+		GameHelper.MoveCard(game, game.Data.Players[0].CardsHand[0], SlotID.Player1_Stack);
+		Skill exchange = game.Data.GetCardDataForLocalId(card).Skills.Find(skill => skill is ExchangeHandSkill);
+		((ParameterSkill)exchange).SetParameters(exchange.Activation, ParameterChoose.True);
+		exchange.SaveParameter(game.Data.Players[0].CardsHand[0]);
+
+		List<GameMessage> messages = GameLogicEffect.ProcessSkill(game, card, exchange.Id);
+
+		Assert.DoesNotContain(GameMessageType.EXCHANGE_CARDS, Types(messages));
+		Assert.Equal(exchange.GetAlertId(game, card), messages.Find(m => m.Type == GameMessageType.ANIM_SHOW_ALLERT).IntParameters[GameMessageParameter.TextId]);
+	}
+
+	[Fact]
 	public void ACardsInstantSkillActsWhenItIsPutAndThePutPlaysItOnTheTable()
 	{
 		StartScene.Create();
