@@ -391,6 +391,17 @@ public class OnlineTests : SceneTest
     }
 
     [Fact]
+    public void ASearchStartedWhileAnotherWaitsStopsTheOthersRollSoThePlayerStaysInTheNewSearch()
+    {
+        SFSAPIRequests.StartRankingMatchmaking(found.Add);
+        Engine.Frames(10);
+        SFSAPIRequests.StartCasualMatchmaking(found.Add, -1);
+        Engine.Frames((int)(BalanceInterface.GetCurrentBalance().JoinTime * 30));
+
+        Assert.Equal("casual", Assert.Single(server.Matches.Searches).Pool);
+    }
+
+    [Fact]
     public void AnInvitationFailsToOneselfANonFriendOrAFriendOfflineOrBusyAndARefusalToldToWaitSaysSo()
     {
         Account me = server.FindByUuid(UserInterface.CurrentUser.UUID), offline = server.CreateAccount();
