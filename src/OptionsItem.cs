@@ -373,6 +373,10 @@ public class OptionsItem : DynamicTableElement
         TextHelper.WrapLines(Texts[8].gameObject.GetComponent<TextMesh>(), PositionHelper.GetSize(Lines[0].gameObject).x * 0.7f, 2, 100f);
         // Trims the trailing whitespace left by wrapping.
         Texts[8].Text = Texts[8].Text.TrimEnd();
+        Vector3 restorePos = gameObject.transform.position;
+        gameObject.transform.position = MainMenuManager.Instance.MenuCamera.transform.position;
+        PositionHelper.AdjustElement(Texts[8].gameObject, PositionHelper.Left, MainMenuManager.Instance.MenuCamera, textPositions[8], Axis.X, Axis.Y); //readjust pos to text length
+        gameObject.transform.position = restorePos;
     }
 
     /// <summary>
