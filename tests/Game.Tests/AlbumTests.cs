@@ -120,6 +120,24 @@ public class AlbumTests : SceneTest
     }
 
     [Fact]
+    public void ASecondForgeResultShowsOnlyItsOwnCard()
+    {
+        User user = StartGame(1000, 0, CardType.Mercenary);
+        for (int i = 0; i < 2; i++)
+        {
+            ForgeMenu forge = OpenForge();
+            Drag(GalleryCard(forge, user.CardsAlbum[0].Id).gameObject, forge.ForgeSlot.gameObject);
+            Tap(forge.Button.gameObject);
+            Engine.Frames(200);
+            Assert.Equal("ForgeResult", MainMenuManager.Instance.TopMenuName);
+            Assert.Single(MainMenuManager.Instance.TopMenu.GetComponentsInChildren<Card>());
+            Tap(MainMenuManager.Instance.TopMenu.GetComponentInChildren<RectangleButton>().gameObject, 10);
+        }
+        Assert.Equal(3, user.CardsAlbum.Count);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void AForgeResultLeftUnclaimedIsShownAndClaimedWhenTheAlbumOpensAfterANewStart()
     {
         User user = StartGame(1000, 0, CardType.Mercenary);
@@ -252,6 +270,21 @@ public class AlbumTests : SceneTest
         User read = ReadProfileAgain();
         Assert.Equal(user.Gold, read.Gold);
         Assert.Equal(new[] { card.Skills[0].Id }, read.CardsAlbum.Single(c => c.Id == card.Id).Skills.Select(s => s.Id));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheDecraftOpenedAgainKeepsItsSkillMask()
+    {
+        User user = StartGame(0, 0);
+        CardData card = CardWithAnAddedSkill(user);
+        ShowDecraft(card, null);
+        Vector3 scale = DecraftMenu.Instance.SkillScroll.BottomEdge.Mask.transform.localScale;
+        Tap(DecraftMenu.Instance.Header.BackButton.gameObject, 30);
+        Assert.Equal("CardAlbum", MainMenuManager.Instance.TopMenuName);
+
+        ShowDecraft(card, null);
+        Assert.Equal(scale, DecraftMenu.Instance.SkillScroll.BottomEdge.Mask.transform.localScale);
         Assert.Empty(Engine.Exceptions);
     }
 
