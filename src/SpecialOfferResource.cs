@@ -112,10 +112,7 @@ public class SpecialOfferResource
 						}
 
 						specialOfferData.AwardIds.Clear();
-						foreach(int parsedId in parsedIds)
-						{
-							specialOfferData.AwardIds.Add(parsedId);
-						}
+						specialOfferData.AwardIds.AddRange(parsedIds);
 					}
 				}
 				catch(System.Exception)
