@@ -150,13 +150,8 @@ public class ServerTests : SceneTest
     [Fact]
     public void ALoginListsTheBundlesOfTheServersFolderAndOneWhoseConfigurationCannotBeDecryptedOffersARetry()
     {
-        // Bundle 1026, with an encrypted configuration, which the key's placeholder parts cannot decrypt.
-        string bundles = Path.Combine(DataRoot, "server", "bundles");
-        Directory.CreateDirectory(bundles);
-        using (ZipArchive zip = ZipFile.Open(Path.Combine(bundles, "1026.zip"), ZipArchiveMode.Create))
-        using (StreamWriter writer = new StreamWriter(zip.CreateEntry("configuration.enc").Open()))
-            writer.Write(Convert.ToBase64String(new byte[64]));
-        File.WriteAllText(Path.Combine(bundles, "1026.txt"), "configuration.enc 1 0 0 0 1026.zip\n");
+        // An encrypted configuration, which the key's placeholder parts cannot decrypt.
+        PutBundle("configuration.enc", Convert.ToBase64String(new byte[64]));
         Server.Start(Path.Combine(DataRoot, "server"));
         DialogBox dialog = null;
 
@@ -171,12 +166,7 @@ public class ServerTests : SceneTest
     [Fact]
     public void ALoginWhoseServerListsABundleWithoutAConfigurationUnpacksItAndGoesOnToTheBook()
     {
-        string bundles = Path.Combine(DataRoot, "server", "bundles");
-        Directory.CreateDirectory(bundles);
-        using (ZipArchive zip = ZipFile.Open(Path.Combine(bundles, "1026.zip"), ZipArchiveMode.Create))
-        using (StreamWriter writer = new StreamWriter(zip.CreateEntry("notes.txt").Open()))
-            writer.Write("x");
-        File.WriteAllText(Path.Combine(bundles, "1026.txt"), "notes.txt 1 0 0 0 1026.zip\n");
+        PutBundle("notes.txt", "x");
         Server.Start(Path.Combine(DataRoot, "server"));
 
         StartScene.Create();
@@ -184,6 +174,17 @@ public class ServerTests : SceneTest
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "notes.txt")));
         Assert.Equal(1026, SFSAPIData.CurrentBundleVersion);
         Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Bundle 1026 in the server's folder: a zip of one file holding text, and its description.</summary>
+    private void PutBundle(string file, string text)
+    {
+        string bundles = Path.Combine(DataRoot, "server", "bundles");
+        Directory.CreateDirectory(bundles);
+        using (ZipArchive zip = ZipFile.Open(Path.Combine(bundles, "1026.zip"), ZipArchiveMode.Create))
+        using (StreamWriter writer = new StreamWriter(zip.CreateEntry(file).Open()))
+            writer.Write(text);
+        File.WriteAllText(Path.Combine(bundles, "1026.txt"), file + " 1 0 0 0 1026.zip\n");
     }
 
     /// <summary>Runs frames, giving the downloads time between them, until done holds.</summary>
