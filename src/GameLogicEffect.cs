@@ -820,6 +820,9 @@ public class GameLogicEffect
 						if (sk.Activation == default(ParameterActivation) && sk.SkillState == default(Skill.State))
                             destiny.Add(j);
 					}
+					// A target with no eligible skill keeps its skills.
+					if (destiny.Count == 0)
+						continue;
                     int dest = UnityEngine.Random.Range(0, destiny.Count);
 					removedSkill.Add(tar.Skills[destiny[dest]].Id);
 					removedCards.Add(targets[i]);
@@ -1515,8 +1518,8 @@ public class GameLogicEffect
 			{
 				for (int i = 0; i < 3; i++)
 				{
-					valueSelf = game.Data.Players[p].GameSlots[i].GetPledgeValue(game.Data);
-					valueEnemy = game.Data.Players[opp].GameSlots[i].GetPledgeValue(game.Data);
+					valueSelf += game.Data.Players[p].GameSlots[i].GetPledgeValue(game.Data);
+					valueEnemy += game.Data.Players[opp].GameSlots[i].GetPledgeValue(game.Data);
 
 					if (game.Data.Players[p].GameSlots[i].GetPledgeValue(game.Data) > 0)
 						clearSelf.Add((int)game.Data.Players[p].GameSlots[i].Id);

@@ -148,6 +148,39 @@ public class MatchTests : SceneTest
 	}
 
 	[Fact]
+	public void AccumulationOverAllSlotsHitsForEverySlotsPledgeAndARandomDisableSparesACardWithoutSkills()
+	{
+		StartScene.Create();
+		Engine.Frames(2);
+		CardData accumulator = CardsInterface.GetCardById(14), disabler = CardsInterface.GetCardById(7);
+		GameManager game = Table(Deck(accumulator.Clone(), disabler.Clone(), Card(CardElement.Ash, 2), Card(CardElement.Ash, 3)), Ashes(), 8);
+		List<int> hand = game.Data.Players[0].CardsHand;
+		int card = hand.Find(id => game.Data.GetCardDataForLocalId(id).Skills.Exists(skill => skill is AccumulationSkill));
+		int other = hand.Find(id => game.Data.GetCardDataForLocalId(id).Skills.Exists(skill => skill is DisableSkill));
+		GameHelper.MoveCard(game, card, SlotID.Player1_Slot1);
+		foreach (SlotID slot in new[] { SlotID.Player1_Slot2, SlotID.Player1_Slot3 })
+		{
+			int pledge = hand.Find(id => game.Data.GetCardDataForLocalId(id).Skills.Count == 0);
+			GameHelper.MoveCard(game, pledge, slot);
+			GameHelper.PledgeTopCard(game, pledge);
+		}
+		AccumulationSkill accumulation = (AccumulationSkill)game.Data.GetCardDataForLocalId(card).Skills.Find(skill => skill is AccumulationSkill);
+		accumulation.Scope = ParameterScope.All;
+
+		GameMessage hit = GameLogicEffect.ProcessSkill(game, card, accumulation.Id).Find(m => m.Type == GameMessageType.HIT_FROM_SKILL);
+		Assert.Equal(5, hit.IntParameters[GameMessageParameter.Power]);
+
+		GameHelper.MoveCard(game, other, SlotID.Player1_Slot2);
+		GameHelper.MoveCard(game, game.Data.Players[1].CardsHand[0], SlotID.Player2_Slot1);
+		DisableSkill disable = (DisableSkill)game.Data.GetCardDataForLocalId(other).Skills.Find(skill => skill is DisableSkill);
+		disable.SetParameters(disable.Activation, ParameterChoose.False);
+		disable.Random = ParameterRandom.True;
+
+		List<GameMessage> messages = GameLogicEffect.ProcessSkill(game, other, disable.Id);
+		Assert.DoesNotContain(GameMessageType.CHANGE_SKILLS_STATE, Types(messages));
+	}
+
+	[Fact]
 	public void ACardsInstantSkillActsWhenItIsPutAndThePutPlaysItOnTheTable()
 	{
 		StartScene.Create();
