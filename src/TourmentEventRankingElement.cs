@@ -272,7 +272,6 @@ public class TourmentEventRankingElement : UserElement
 			Axis.X,
 			Axis.Y
 		});
-		this.Avatar.LevelText.GetComponent<TextMesh>().characterSize *= 0.7f;
 		PositionHelper.AdjustElement(this.NameText.gameObject, PositionHelper.Left, base.gameObject, new Vector3(TourmentEventRankingElement.NameColumnPosition, 1f, 0f), new Axis[]
 		{
 			Axis.X
@@ -333,6 +332,7 @@ public class TourmentEventRankingElement : UserElement
 			Axis.X,
 			Axis.Y
 		});
+		this.Avatar.LevelText.GetComponent<TextMesh>().characterSize *= 0.7f;
 	}
 
 	public TextMeshWrapper PositionText;

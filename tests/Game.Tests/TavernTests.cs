@@ -308,6 +308,7 @@ public class TavernTests : SceneTest
 			new object[] { parsed.Data.Nick, parsed.Data.AvatarID, parsed.Data.Faction, parsed.Data.Experience, parsed.Win, parsed.Lost, parsed.Matches, parsed.Ratio, parsed.RankigPoints, parsed.ParticipationPoints, parsed.Position });
 
 		rivalEntry.RankingPoints = 30;
+		float levelSize = Object.FindObjectOfType<TourmentEventRankingElement>().Avatar.LevelText.GetComponent<TextMesh>().characterSize;
 		MainMenuManager.Instance.CloseMenu("Tavern");
 		CardMenuHelper.Tavern.GetSubmenu("EventsMenu").Enter();
 		Engine.Frames(10);
@@ -320,6 +321,7 @@ public class TavernTests : SceneTest
 		}
 		Assert.Equal(new[] { TourmentEventRankingElementData.PositionStatus.Up, TourmentEventRankingElementData.PositionStatus.Down },
 			rows.ConvertAll(r => ((TourmentEventRankingElementData)r).Status).ToArray());
+		Assert.All(Object.FindObjectsOfType<TourmentEventRankingElement>(), row => Assert.Equal(levelSize, row.Avatar.LevelText.GetComponent<TextMesh>().characterSize)); // refilled rows keep their level's size
 	}
 
 	[Fact]
