@@ -3,9 +3,9 @@
  * prefab carries this component and a template for each look of reward. GetAward makes an empty
  * root named "Award_<kind>" (tables look for "Booster", "_Card" and "_Pick" in it), puts under it a
  * copy of the template for the award's type at that type's scale, a Counter text with the amount
- * or count, and a shadow at ShadowYPosition, and gives it an AwardHolder. Card rewards show a card
- * taken from CardManager's pool, as the first child, with a Circle behind it; the tables hand the
- * card back when they clear the reward.
+ * or count (empty under a feature, for its name), and a shadow at ShadowYPosition, and gives it an
+ * AwardHolder. Card rewards show a card taken from CardManager's pool, as the first child, with a
+ * Circle behind it; the tables hand the card back when they clear the reward.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -79,6 +79,7 @@ public class GameRewardsCreator : MonoBehaviour
 			case AwardType.Feature:
 				art = AddArt(root, FeatureTemplate.gameObject, Vector3.one, Vector3.zero);
 				art.GetComponent<tk2dSprite>().SetSprite("feature_" + award.parameters[0]);
+				counter = string.Empty; // the text under it, which the caller fills with the feature's name
 				break;
 			case AwardType.Card:
 				// Built either from cards or from card ids.

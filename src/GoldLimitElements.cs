@@ -141,6 +141,11 @@ public class GoldLimitElements : MonoBehaviour
         GoldIcon.gameObject.SetActive(false);
         increaseGain.gameObject.SetActive(false);
         videoIcon.gameObject.SetActive(false);
+        foreach (GameObject other in otherWaysToGainGold)
+        {
+            if (other != null)
+                Destroy(other);
+        }
     }
 
     /// <summary>
@@ -522,6 +527,8 @@ public class GoldLimitElements : MonoBehaviour
         AddVisiTransform(value, timerOrnamentLeft.gameObject);
         AddVisiTransform(value, timerOrnamentRight.gameObject);
         AddVisiTransform(value, description.gameObject);
+        foreach (GameObject other in otherWaysToGainGold)
+            AddVisiTransform(value, other);
     }
 
     private void AnimStateIncrease(float value)

@@ -422,6 +422,14 @@ public class ShopTests : SceneTest
         Assert.Empty(Engine.Exceptions);
         Assert.False(panel.GetComponentInChildren<RectangleButton>(true).gameObject.activeSelf);
         Assert.True(panel.increaseGain.gameObject.activeSelf);
+
+        panel.HideLastAndShowNext(GoldLimitElements.State.GoldLimitY, box);
+        Engine.Frames(60);
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Award_GoldDoubler");
+        panel.HideLastAndShowNext(GoldLimitElements.State.Increase, box);
+        Engine.Frames(60);
+        Assert.Empty(Engine.Exceptions);
+        Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("Award_")); // the other ways to gain gold leave with their state
     }
 
     [Fact]
