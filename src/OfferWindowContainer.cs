@@ -426,21 +426,21 @@ public class OfferWindowElements : IWindowContent
 
     /// <summary>
     /// Computes the truncated discount in percent between the regular doubler product and the
-    /// HereAndNow gold-doubler offer. It returns 0 when either price fails float.TryParse (for
-    /// example, one with a currency sign), when no such offer exists, when the discount price is 0,
-    /// or when it is not below the base. Example: base 8 and discount 2 give (1 - 0.25) * 100 = 75;
-    /// base 3 and discount 2 give 33.33, cast to 33.
+    /// HereAndNow gold-doubler offer, from the store's price amounts (not its shown price texts,
+    /// which carry a currency and the player's number format). It returns 0 when no such offer
+    /// exists, when the discount price is 0, or when it is not below the base. Example: base 8 and
+    /// discount 2 give (1 - 0.25) * 100 = 75; base 3 and discount 2 give 33.33, cast to 33.
     /// </summary>
     private int GetSavePercentValue()
     {
         int result = 0;
-        float basePrice;
-        if (float.TryParse(GetProductPrice(BalanceInterface.GetCurrentBalance().GoldDoublerUnlimitedInAppID), out basePrice))
+        float basePrice = (float)InAppBillingAND.Instance.GetPriceDouble(BalanceInterface.GetCurrentBalance().GoldDoublerUnlimitedInAppID);
+        if (basePrice > 0)
         {
             SpecialOfferData goldDoubHereAndNow = SpecialOfferInterface.GetGoldDoublerHereAndNow();
 
             float discountPrice;
-            if (goldDoubHereAndNow != null && float.TryParse(GetProductPrice(goldDoubHereAndNow.InAppId), out discountPrice) && discountPrice != 0 && basePrice > discountPrice)
+            if (goldDoubHereAndNow != null && (discountPrice = (float)InAppBillingAND.Instance.GetPriceDouble(goldDoubHereAndNow.InAppId)) != 0 && basePrice > discountPrice)
             {
                 result = (int)((1 - (discountPrice / basePrice)) * 100);
             }
