@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 // data exchange is done via GameMessages (string serializable)
@@ -265,9 +266,9 @@ public class GameMessage
         int i = 0;
         foreach (var parameter in parameters.Keys)
         {
-            // The default ToString and the float.Parse below both use the current culture. Sender
-            // and receiver need the same decimal separator.
-            serializedParameterParts[i++] = ((int)parameter) + ":" + parameters[parameter].ToString();
+            // Written and read (float.Parse below) in the invariant culture, round-trip, so peers
+            // with other decimal separators read the same value.
+            serializedParameterParts[i++] = ((int)parameter) + ":" + parameters[parameter].ToString("R", CultureInfo.InvariantCulture);
         }
         return StringEncoder.EncodeStringArray(serializedParameterParts);
     }
@@ -314,7 +315,7 @@ public class GameMessage
         for (var i = 0; i < serializedParameterParts.Length; i++)
         {
             var pair = serializedParameterParts[i].Split(':');
-            parameters.SetValue((GameMessageParameter)int.Parse(pair[0]), float.Parse(pair[1]));
+            parameters.SetValue((GameMessageParameter)int.Parse(pair[0]), float.Parse(pair[1], CultureInfo.InvariantCulture));
         }
         return parameters;
     }

@@ -133,12 +133,18 @@ public class OnlineTests : SceneTest
         other.Handle("gameplay_send_message", Params("lm", 0, "ml", new int[0], "id", 0, "d", Batch(0, Put(1, 10))));
         // The push of batch 1 is lost on its way: the server has it, the game does not.
         server.Matches.Games[0].Batches[1][1] = Batch(1, Put(1, 11));
-        other.Handle("gameplay_send_message", Params("lm", 0, "ml", new int[0], "id", 2, "d", Batch(2, Put(1, 12))));
+        GameMessage shifted = Put(1, 12);
+        shifted.FloatParameters[GameMessageParameter.AnimationShift] = 0.5f;
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // the other device writes 0,5
+        string batch = Batch(2, shifted);
+        System.Globalization.CultureInfo.CurrentCulture = culture;
+        other.Handle("gameplay_send_message", Params("lm", 0, "ml", new int[0], "id", 2, "d", batch));
         Engine.Frames(5);
         connection.FinishConnection(true);
 
         Assert.Equal(new[] { Put(0, 3), new GameMessage(GameMessageType.CARD_PUT_DONE, GameMessageParameter.Player, 0) }, relayed);
-        Assert.Equal(new[] { Put(1, 10), Put(1, 11), Put(1, 12) }, arrived);
+        Assert.Equal(new[] { Put(1, 10), Put(1, 11), shifted }, arrived);
     }
 
     [Fact]
