@@ -46,7 +46,7 @@ public class TourmentEventBonusItem : DynamicTableElement
         // explicitly.
         SkillIcon.gameObject.layer = LayerMask.NameToLayer("Menu");
         SkillIcon.transform.parent = SkillPart.transform;
-        SkillIcon.transform.position = Vector3.zero;
+        SkillIcon.transform.localPosition = Vector3.zero;
     }
 
     /// <summary>
