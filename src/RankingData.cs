@@ -288,12 +288,12 @@ public class RankingData {
 	}
 	
 	/// <summary>
-	/// Both arguments are 1-based. The method returns the list entry at division-1, for example
-	/// 1532 for division 2 in league 4.
+	/// Both arguments are 1-based. The division's lower bound, the list entry at division, is
+	/// exclusive, so the minimum is one above it, for example 1466 for division 2 in league 4.
 	/// </summary>
 	public int MinimumPointsForDivisionInLeague(int division, int league)
 	{
-		return leagueScoreRanges[league-1][division-1];
+		return leagueScoreRanges[league-1][division] + 1;
 	}
 	
 	public MatchmakingHelper MatchmakingHelper
