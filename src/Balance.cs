@@ -335,13 +335,13 @@ public class Balance
 	/// <summary>
 	/// Bonus if fusion for the right faction
 	/// </summary>
-	[CardBalanceField(PelroVo.FieldType.CardAlbum, "MISC_DECK_BUILD_OTHER_FRACTION_PROBABILITY_FACTOR")]
+	[CardBalanceField(PelroVo.FieldType.CardAlbum, "MISC_BONUS_FOR_FUSE_RIGHT_FACTION")]
 	public int BonusForFuseRightFaction = 2;
 
 	/// <summary>
 	/// Bonus for a card that belongs to the main faction of a player
 	/// </summary>
-	[CardBalanceField(PelroVo.FieldType.CardAlbum, "MISC_DECK_BUILD_OTHER_FRACTION_PROBABILITY_FACTOR")]
+	[CardBalanceField(PelroVo.FieldType.CardAlbum, "MISC_BONUS_FOR_PLAYER_FACTION")]
 	public int BonusForPlayerFaction = 2;
 	#endregion
 
