@@ -302,6 +302,7 @@ public class MessageProcessor : GameListenerAdapter {
             } else if (msg.Type == GameMessageType.BATTLE_PHASE_END_DONE || ((msg.IsGameOver || msg.Type == GameMessageType.RESTART_PUT_PHASE_DONE) && holdAnimations)) {
                 holdAnimations = false;
                 if (battleTurnToSkip != game.Data.TurnCounter) {
+                    isDuringBattleAnimation = true;
                     FlushAllAnimations(game, onFinish);
                 } else {
                     animationMessages = new List<List<GameMessage>>();
@@ -341,6 +342,7 @@ public class MessageProcessor : GameListenerAdapter {
         AnimationRunner animationRunner = new AnimationRunner();
         animationRunner.Run(anotherAnimationMessages, game, delegate
         {
+            isDuringBattleAnimation = false;
             game.Options.ProcessorInterface.AfterAnimation(game, delegate
             {
                 if (onAnimationFinished != null) {
