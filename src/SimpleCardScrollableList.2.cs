@@ -130,15 +130,15 @@ public class SimpleCardScrollableList : DynamicTable
 			CancelTouch();
 			MainMenuManager.Instance.EnableInput = false;
 			// Runs two frames later with input disabled, so the cancelled swipe and touch settle
-			// first; if the table is still targeting, input stays disabled.
+			// first; input comes back whether or not the zoom then opens.
 			Scheduler.Instance.AddTaskAtFrame(2, delegate
 			{
+				MainMenuManager.Instance.EnableInput = true;
 				if (!IsTargeting)
 				{
 					SimpleCardElement componentInAncestor = GameObjectHelper.GetComponentInAncestor<SimpleCardElement>(element.gameObject);
 					if (componentInAncestor != null)
 					{
-						MainMenuManager.Instance.EnableInput = true;
 						CardData cardToZoom = (componentInAncestor.Data as SimpleCardElement.LogicData).Card;
 						// Matches by reference, not equality, so the zoom starts at the exact
 						// tapped instance even when duplicate cards are listed; -1 if absent.
